@@ -1,0 +1,734 @@
+using System.ComponentModel;
+using System.Windows.Forms;
+
+using Kingdee.BOS.WebApi.Client;
+
+using FlexCell;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Microsoft.VisualBasic;
+
+namespace K3Cloud数据接口
+{
+	public partial class MainForm : Form
+	{
+		/// <summary>
+		/// Container for non-visual components owned by the form, declared with the interface type
+		/// so any IContainer implementation can be assigned.
+		/// </summary>
+		private IContainer components;
+
+		/// <summary>
+		/// Every control below is a field of this partial class. Public and internal ones can be
+		/// referenced from outside the form by name, so renaming or changing their access can break
+		/// code elsewhere in the assembly.
+		/// </summary>
+		public TabControl TabControl2;
+
+		public TabPage TabPage4;
+
+		public Button Bbom;
+
+		public Button Bpz;
+
+		public Button Bxsck;
+
+		public Button BXsdd;
+
+		public PictureBox PictureBox1;
+
+		public TabPage TabPage5;
+
+		/// <summary>
+		/// Log output is written here as text. Error text is kept apart in Txterr on its own tab
+		/// page.
+		/// </summary>
+		public TextBox txtlog;
+
+		public TabPage TabPage6;
+
+		public TextBox Txterr;
+
+		public Button Button22;
+
+		public Button Button20;
+
+		public TextBox TxtEnd;
+
+		public Label Label6;
+
+		public TextBox TxtStart;
+
+		public Label Label4;
+
+		public Button BtFhta;
+
+		public Button BtSltz;
+
+		/// <summary>
+		/// Dtp1 and Dtp2 are independent pickers. Nothing in this declaration keeps one before the
+		/// other.
+		/// </summary>
+		public DateTimePicker Dtp2;
+
+		public Button Btysptfp;
+
+		public Button Btyfptfp;
+
+		public Button Btxsptfp;
+
+		public Button Btcgptfp;
+
+		public Button Btwwrk;
+
+		public Button Btwwck;
+
+		public Button Btwwdd;
+
+		public Button Button2;
+
+		public Button Button4;
+
+		public Button Button5;
+
+		public Button Button6;
+
+		public Button Button7;
+
+		public Button Button8;
+
+		public Button Button9;
+
+		public Button Button10;
+
+		public Button Btkh;
+
+		public Button Btgys;
+
+		public Button Btgdzz;
+
+		public Button Btbom;
+
+		public Button Btwl;
+
+		public Button Btpz;
+
+		public Button Btqtrk;
+
+		public Button Btqtck;
+
+		public Button Btdbd;
+
+		public Button Btpyrk;
+
+		public Button Btpkhs;
+
+		public Button Btxsfp;
+
+		public Button Btcgfp;
+
+		public Button Btcprk;
+
+		public Button Btscll;
+
+		public Button Btxsck;
+
+		public Button Btcgdd;
+
+		public Button Btcgsq;
+
+		public Button Btxsdd;
+
+		public Button Btwgrk;
+
+		public Label Label2;
+
+		public DateTimePicker Dtp1;
+
+		public Label Label1;
+
+		public PictureBox PicturBox2;
+
+		public TabPage TabPage1;
+
+		public TextBox TxtAbort;
+
+		public TextBox Lb;
+
+		/// <summary>
+		/// The status strip hosts StatusLabel and ProgressStatusLabel. The ToolStripStatusLabel
+		/// items are not controls, so they are reached through these fields rather than through the
+		/// form's Controls collection.
+		/// </summary>
+		public StatusStrip SS;
+
+		public ToolStripStatusLabel StatusLabel;
+
+		private TabPage ExtraTab;
+
+		/// <summary>
+		/// A FlexCell Grid, not a Windows Forms DataGridView, so it is filled and read through
+		/// FlexCell's own API.
+		/// </summary>
+		private Grid resultGrid;
+
+		/// <summary>
+		/// The filter boxes and date pickers from here to ExportButton share ExtraTab with
+		/// resultGrid, so they read as one query-and-export panel.
+		/// </summary>
+		internal TextBox FilterTextBox2;
+
+		internal Label FirstLabel;
+
+		internal TextBox FilterNameBox;
+
+		internal Label SecondLabel;
+
+		internal TextBox FilterCodeBox;
+
+		internal Label ThirdLabel;
+
+		internal DateTimePicker EndDatePicker;
+
+		internal Button QueryButton;
+
+		internal Label FourthLabel;
+
+		internal DateTimePicker StartDatePicker;
+
+		internal Label FifthLabel;
+
+		internal PictureBox LogoBox;
+
+		internal Button ExportButton;
+
+		public TabPage TabPage8;
+
+		/// <summary>
+		/// ParamsGroup holds the connection parameter boxes and their labels. BSave is declared
+		/// between them and the other options, but its placement in the layout is not fixed by this
+		/// declaration.
+		/// </summary>
+		private GroupBox ParamsGroup;
+
+		private Label SixthLabel;
+
+		private Label SeventhLabel;
+
+		private Label EighthLabel;
+
+		private Label NinthLabel;
+
+		private Label TenthLabel;
+
+		private TextBox ParamBoxOne;
+
+		private TextBox FilterTextBox;
+
+		private TextBox ParamBoxThree;
+
+		private TextBox ParamBoxFour;
+
+		private TextBox ParamBoxFive;
+
+		private TextBox ParamBoxSix;
+
+		private Label ParamLabel;
+
+		public Button BSave;
+
+		private CheckBox EnableCheck;
+
+		private Label CheckLabel;
+
+		internal Button OptionButtonOne;
+
+		internal Button OptionButtonTwo;
+
+		internal Button OptionButtonThree;
+
+		public Button BCgdd;
+
+		public Button BWgrk;
+
+		internal Button OptionButtonFour;
+
+		internal Button OptionButtonFive;
+
+		internal Button OptionButtonSix;
+
+		public Button BCust;
+
+		private Button ActionButtonOne;
+
+		private Button ActionButtonTwo;
+
+		private Button ActionButtonThree;
+
+		private Button ActionButtonFour;
+
+		private Button ActionButtonFive;
+
+		private Button ActionButtonSix;
+
+		public Button BStock;
+
+		public Button BSupp;
+
+		public Button BDept;
+
+		public Button BItem;
+
+		public Button BJdScrk;
+
+		internal Button ActionButtonSeven;
+
+		internal Button ActionButtonEight;
+
+		public Button BJdscll;
+
+		internal Button ActionButtonNine;
+
+		public Button BJdsctl;
+
+		public Button BJdsctk;
+
+		internal Button ActionButtonTen;
+
+		internal Button ActionButtonEleven;
+
+		public Button BCgtl;
+
+		internal Button ActionButtonTwelve;
+
+		public Button BXsth;
+
+		internal Button ActionButtonThirteen;
+
+		internal Button ActionButtonFourteen;
+
+		public Button BPyrk;
+
+		public Button BPk;
+
+		internal Button ActionButtonFifteen;
+
+		internal Button ActionButtonSixteen;
+
+		internal Button ActionButtonSeventeen;
+
+		internal Button ActionButtonEighteen;
+
+		public Button BSctkd;
+
+		public Button BScrkd;
+
+		public Button BSctld;
+
+		public Button BSclld;
+
+		public Button BMo;
+
+		public Button BWwtl;
+
+		public Button BWwlld;
+
+		public Button bwwdd;
+
+		public Button BXWwlld;
+
+		public Button BXscll;
+
+		public Button BXscrkd;
+
+		public Button button23;
+
+		public Button BXsctld;
+
+		public Button BXwwtld;
+
+		public Button button26;
+
+		public Button button25;
+
+		private GroupBox ModeGroup;
+
+		private GroupBox FilterGroup;
+
+		/// <summary>
+		/// Radio buttons within one GroupBox are mutually exclusive, so FilterRadioOne and
+		/// FilterRadioTwo select exactly one option at a time. ModeGroup, SortGroup, ScopeGroup and
+		/// ChoiceGroup each form their own separate exclusive set.
+		/// </summary>
+		private RadioButton FilterRadioOne;
+
+		private RadioButton FilterRadioTwo;
+
+		private ToolStripStatusLabel ProgressStatusLabel;
+
+		public Button BXScylqd;
+
+		public Button Bwlqd;
+
+		public Button Bwwwlqd;
+
+		public Button BXwwwlqd;
+
+		public Button BXgsqd;
+
+		public Button BXxgsqd;
+
+		private TextBox SearchBox;
+
+		private Label SearchLabel;
+
+		private Button SearchButton;
+
+		public Button button27;
+
+		public Button button28;
+
+		public Button button29;
+
+		public Button button30;
+
+		internal Button ActionButtonNineteen;
+
+		internal Button ActionButtonTwenty;
+
+		internal Button ActionButtonTwentyOne;
+
+		internal Button ActionButtonTwentyTwo;
+
+		private Label DetailLabel;
+
+		private TextBox DetailBox;
+
+		internal Button ActionButtonTwentyThree;
+
+		internal Button ActionButtonTwentyFour;
+
+		private GroupBox ScopeGroup;
+
+		private RadioButton ScopeRadioOne;
+
+		private RadioButton ScopeRadioTwo;
+
+		internal Button ActionButtonTwentyFive;
+
+		internal Button ActionButtonTwentySix;
+
+		internal Button ActionButtonTwentySeven;
+
+		/// <summary>
+		/// ProgressIndicator is public so long-running transfers can update it. Setting its Value
+		/// outside Minimum..Maximum throws ArgumentOutOfRangeException.
+		/// </summary>
+		public ProgressBar ProgressIndicator;
+
+		internal Button ActionButtonTwentyEight;
+
+		internal Button ActionButtonTwentyNine;
+
+		internal Button ActionButtonThirty;
+
+		internal Button ActionButtonThirtyOne;
+
+		internal Button ActionButtonThirtyTwo;
+
+		internal Button ActionButtonThirtyThree;
+
+		internal Button ActionButtonThirtyFour;
+
+		internal Button ActionButtonThirtyFive;
+
+		internal Button ActionButtonThirtySix;
+
+		public Button BTlsqd;
+
+		public Button bsubitem;
+
+		public Button button42;
+
+		public Button button43;
+
+		public Button button44;
+
+		private Button ActionButtonForty;
+
+		public Button button46;
+
+		public Button bsupgroup;
+
+		public Button bcustgroup;
+
+		public Button bitemgroup;
+
+		private GroupBox SortGroup;
+
+		private RadioButton SortRadioOne;
+
+		private RadioButton SortRadioTwo;
+
+		internal GroupBox ConditionGroup;
+
+		internal Button ConditionQueryButton;
+
+		internal TextBox ConditionBoxOne;
+
+		internal Label ConditionLabelOne;
+
+		internal TextBox ConditionBoxTwo;
+
+		internal Label ConditionLabelTwo;
+
+		internal TextBox CompanyFilterBox;
+
+		internal Label ConditionLabelThree;
+
+		internal TextBox AccountFilterBox;
+
+		internal Label ConditionLabelFour;
+
+		public Button buser;
+
+		public Button bunit;
+
+		private TabPage PeriodTab;
+
+		internal Button ActionButtonFortyThree;
+
+		internal Button ActionButtonFortyFour;
+
+		internal Button ActionButtonFortyFive;
+
+		internal Button ActionButtonFortySix;
+
+		public Button button58;
+
+		internal Button ActionButtonFortyEight;
+
+		internal Button ActionButtonFortyNine;
+
+		internal Button ActionButtonFifty;
+
+		internal Button ActionButtonFiftyOne;
+
+		internal Button ActionButtonFiftyTwo;
+
+		internal TextBox PeriodBoxOne;
+
+		internal Label PeriodLabelOne;
+
+		internal TextBox ItemNameTextBox;
+
+		internal Label PeriodLabelTwo;
+
+		internal TextBox CustomerTextBox;
+
+		internal Label PeriodLabelThree;
+
+		internal DateTimePicker StartDatePicker2;
+
+		internal Button ActionButtonFiftyThree;
+
+		internal Label PeriodLabelFour;
+
+		internal DateTimePicker EndDatePicker3;
+
+		internal Label PeriodLabelFive;
+
+		internal PictureBox PeriodLogoBox;
+
+		/// <summary>
+		/// A second FlexCell Grid, independent of resultGrid, placed on PeriodTab with its own date
+		/// range pickers StartDatePicker2 and EndDatePicker3.
+		/// </summary>
+		private Grid PeriodGrid;
+
+		internal GroupBox ErrorGroup;
+
+		internal Button ErrorQueryButton;
+
+		/// <summary>
+		/// Despite the ErrorGroup name, this group holds server, database, user and password entry
+		/// fields. The password is kept as plain TextBox text unless its PasswordChar or
+		/// UseSystemPasswordChar property is set.
+		/// </summary>
+		internal TextBox PasswordTextBox;
+
+		internal Label ErrorLabelOne;
+
+		internal TextBox UserTextBox;
+
+		internal Label ErrorLabelTwo;
+
+		internal TextBox DatabaseTextBox;
+
+		internal Label ErrorLabelThree;
+
+		internal TextBox ServerTextBox;
+
+		internal Label ErrorLabelFour;
+
+		private TabPage ReturnTab;
+
+		internal TextBox ExportEndCodeBox;
+
+		internal Label ReturnLabelOne;
+
+		internal TextBox CustomerBox;
+
+		internal Label ReturnLabelTwo;
+
+		internal DateTimePicker EndDatePicker2;
+
+		internal Label ReturnLabelThree;
+
+		internal Label ReturnLabelFour;
+
+		internal PictureBox ReturnLogoBox;
+
+		public Button button84;
+
+		public Button button85;
+
+		public Button button86;
+
+		public Button button87;
+
+		public Button button88;
+
+		public Button button89;
+
+		public Button button90;
+
+		public Button button91;
+
+		internal Button ActionButtonSixtyThree;
+
+		public Button button93;
+
+		internal Button ActionButtonSixtyFive;
+
+		internal Button ActionButtonSixtySix;
+
+		public Button button94;
+
+		public Button bSchbd;
+
+		public Button btschbd;
+
+		public Button btlsq;
+
+		public Button button98;
+
+		public Button button97;
+
+		public Button button99;
+
+		public Button button100;
+
+		internal Button ActionButtonSeventyTwo;
+
+		internal Button ActionButtonSeventyThree;
+
+		public Button button103;
+
+		internal Button ActionButtonSeventyFive;
+
+		internal Button ActionButtonSeventySix;
+
+		public Button bzzcxd;
+
+		public Button btZzcxd;
+
+		internal Button ActionButtonSeventySeven;
+
+		internal Button ActionButtonSeventyEight;
+
+		public Button button106;
+
+		public Button button107;
+
+		internal Button ActionButtonEightyOne;
+
+		internal Button ActionButtonEightyTwo;
+
+		internal Button ActionButtonEightyThree;
+
+		internal Button ActionButtonEightyFour;
+
+		internal Button ActionButtonEightyFive;
+
+		private GroupBox ChoiceGroup;
+
+		private RadioButton ChoiceRadioOne;
+
+		private RadioButton ChoiceRadioTwo;
+
+		internal Button ActionButtonEightySix;
+
+		public Button BXscbld;
+
+		public Button Bscbld;
+
+		/// <summary>
+		/// ExportStartDatePicker pairs with EndDatePicker2 on ReturnTab. The order of the two dates
+		/// is not enforced here.
+		/// </summary>
+		internal DateTimePicker ExportStartDatePicker;
+
+		internal Button ActionButtonEightySeven;
+
+		internal Button ActionButtonEightyEight;
+
+		internal Button ActionButtonEightyNine;
+
+		internal Button ActionButtonNinety;
+
+		public Button button54;
+
+		public Button button56;
+
+		public Button button57;
+
+		internal Button ActionButtonNinetyFour;
+
+		private Button ActionButtonNinetyFive;
+
+		public Button BInitXsthd;
+
+		public Button BInitXsckd;
+
+		public Button BInitCgtld;
+
+		public Button BInitCgrkd;
+
+		public Button button61;
+
+		public Button button62;
+
+		public Button button63;
+
+		public Button button64;
+
+		public Button button65;
+
+		public Button button66;
+
+		public Button button67;
+
+		public Button button68;
+
+		public Button button69;
+
+		public Button button24;
+
+		public Button button70;
+
+		public Button button71;
+
+		private Button ActionButtonOneHundredEight;
+	}
+}
