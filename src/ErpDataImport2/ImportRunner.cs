@@ -79,7 +79,7 @@ namespace ErpDataImport2
                     // count resolved above is passed as the first argument.
                     if (K3Cloud.Integration.ErpGateway.QueryFirstIntValue(System.Convert.ToString(reader["确认情况"])) == 0)
                     {
-                        string str = K3Cloud.Integration.ErpGateway.SaveBill(num2, System.Convert.ToString(reader["打印方式"]), System.Convert.ToString(reader["负责人"]));
+                        string str = K3Cloud.Integration.ErpGateway.SaveBill(System.Convert.ToString(num2), System.Convert.ToString(reader["打印方式"]), System.Convert.ToString(reader["负责人"]));
                         // An empty return string means success. Any other value is logged as an
                         // error under the record's code and applicant.
                         if (str == "")

@@ -44,9 +44,9 @@ namespace K3CloudSync10
         this.MainForm.Lb.Text = "开始进行连接测试！";
         // Chr(13) is a bare carriage return, and it is the line separator used for every message
         // appended to the text boxes.
-        this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "开始进行连接测试！" + Convert.ToString(Interaction.Chr(13));
+        this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "开始进行连接测试！" + Convert.ToString(Strings.Chr(13));
         this.MainForm.Txterr.Refresh();
-        this.MainForm.txtlog.Text = this.MainForm.txtlog.Text + "开始进行格式测试！" + Convert.ToString(Interaction.Chr(13));
+        this.MainForm.txtlog.Text = this.MainForm.txtlog.Text + "开始进行格式测试！" + Convert.ToString(Strings.Chr(13));
         this.MainForm.txtlog.Refresh();
         bool flag = true;
         this.MainForm.Lb.Refresh();
@@ -57,7 +57,7 @@ namespace K3CloudSync10
           string cmdText1 = "SELECT name,sql FROM [sqlite_master] ";
           // The table name comes from SessionState.ClientVersion and is joined into the SQL text
           // as a quoted literal, so a quote character in that name would change the query.
-          string cmdText2 = cmdText1 + "where type=" + Convert.ToString(Interaction.Chr(39)) + "table" + Convert.ToString(Interaction.Chr(39)) + " and name=" + Convert.ToString(Interaction.Chr(39)) + SessionState.ClientVersion + Convert.ToString(Interaction.Chr(39));
+          string cmdText2 = cmdText1 + "where type=" + Convert.ToString(Strings.Chr(39)) + "table" + Convert.ToString(Strings.Chr(39)) + " and name=" + Convert.ToString(Strings.Chr(39)) + SessionState.ClientVersion + Convert.ToString(Strings.Chr(39));
           OleDbCommand oleDbCommand = new OleDbCommand(Convert.ToString(cmdText2), connection);
           OleDbDataReader dataReader1 = oleDbCommand.ExecuteReader();
           DataTable dataTable2 = new DataTable();
@@ -170,75 +170,75 @@ namespace K3CloudSync10
               switch (index2)
               {
                 case 0:
-                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含entryuuid字段，请检查！" + Convert.ToString(Interaction.Chr(13));
+                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含entryuuid字段，请检查！" + Convert.ToString(Strings.Chr(13));
                   flag = false;
                   break;
                 case 1:
-                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含uuid字段，请检查！" + Convert.ToString(Interaction.Chr(13));
+                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含uuid字段，请检查！" + Convert.ToString(Strings.Chr(13));
                   flag = false;
                   break;
                 case 2:
-                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含materialno字段，请检查！" + Convert.ToString(Interaction.Chr(13));
+                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含materialno字段，请检查！" + Convert.ToString(Strings.Chr(13));
                   flag = false;
                   break;
                 case 3:
-                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含orderno字段，请检查！" + Convert.ToString(Interaction.Chr(13));
+                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含orderno字段，请检查！" + Convert.ToString(Strings.Chr(13));
                   flag = false;
                   break;
                 case 4:
-                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含orderseq字段，请检查！" + Convert.ToString(Interaction.Chr(13));
+                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含orderseq字段，请检查！" + Convert.ToString(Strings.Chr(13));
                   flag = false;
                   break;
                 case 6:
-                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含submaterialno字段，请检查！" + Convert.ToString(Interaction.Chr(13));
+                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含submaterialno字段，请检查！" + Convert.ToString(Strings.Chr(13));
                   flag = false;
                   break;
                 case 7:
-                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含submaterialqty字段，请检查！" + Convert.ToString(Interaction.Chr(13));
+                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含submaterialqty字段，请检查！" + Convert.ToString(Strings.Chr(13));
                   flag = false;
                   break;
                 case 8:
-                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含required_date字段，请检查！" + Convert.ToString(Interaction.Chr(13));
+                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含required_date字段，请检查！" + Convert.ToString(Strings.Chr(13));
                   flag = false;
                   break;
                 case 9:
-                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含used字段，请检查！" + Convert.ToString(Interaction.Chr(13));
+                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含used字段，请检查！" + Convert.ToString(Strings.Chr(13));
                   flag = false;
                   break;
                 case 10:
-                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含batchno字段，请检查！" + Convert.ToString(Interaction.Chr(13));
+                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含batchno字段，请检查！" + Convert.ToString(Strings.Chr(13));
                   flag = false;
                   break;
                 case 11:
-                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含serialno字段，请检查！" + Convert.ToString(Interaction.Chr(13));
+                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含serialno字段，请检查！" + Convert.ToString(Strings.Chr(13));
                   flag = false;
                   break;
                 case 12:
-                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含validity字段，请检查！" + Convert.ToString(Interaction.Chr(13));
+                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含validity字段，请检查！" + Convert.ToString(Strings.Chr(13));
                   flag = false;
                   break;
                 case 13:
-                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含validityperiod字段，请检查！" + Convert.ToString(Interaction.Chr(13));
+                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含validityperiod字段，请检查！" + Convert.ToString(Strings.Chr(13));
                   flag = false;
                   break;
                 case 14:
-                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含material_batchno字段，请检查！" + Convert.ToString(Interaction.Chr(13));
+                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含material_batchno字段，请检查！" + Convert.ToString(Strings.Chr(13));
                   flag = false;
                   break;
                 case 15:
-                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含archive字段，请检查！" + Convert.ToString(Interaction.Chr(13));
+                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含archive字段，请检查！" + Convert.ToString(Strings.Chr(13));
                   flag = false;
                   break;
                 case 16:
-                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含material_sn字段，请检查！" + Convert.ToString(Interaction.Chr(13));
+                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含material_sn字段，请检查！" + Convert.ToString(Strings.Chr(13));
                   flag = false;
                   break;
                 case 17:
-                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含spare1字段，请检查！" + Convert.ToString(Interaction.Chr(13));
+                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含spare1字段，请检查！" + Convert.ToString(Strings.Chr(13));
                   flag = false;
                   break;
                 case 18:
-                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含uuid字段，请检查！" + Convert.ToString(Interaction.Chr(13));
+                  this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "接口中未包含uuid字段，请检查！" + Convert.ToString(Strings.Chr(13));
                   flag = false;
                   break;
               }
@@ -269,7 +269,7 @@ namespace K3CloudSync10
             {
               connection.Open();
               string cmdText3 = "SELECT name,sql FROM [sqlite_master] ";
-              string cmdText4 = cmdText3 + "where type=" + Convert.ToString(Interaction.Chr(39)) + "table" + Convert.ToString(Interaction.Chr(39)) + " and name=" + Convert.ToString(Interaction.Chr(39)) + SessionState.ClientVersion + Convert.ToString(Interaction.Chr(39));
+              string cmdText4 = cmdText3 + "where type=" + Convert.ToString(Strings.Chr(39)) + "table" + Convert.ToString(Strings.Chr(39)) + " and name=" + Convert.ToString(Strings.Chr(39)) + SessionState.ClientVersion + Convert.ToString(Strings.Chr(39));
               OleDbCommand oleDbCommand = new OleDbCommand(Convert.ToString(cmdText4), connection);
               OleDbDataReader dataReader2 = oleDbCommand.ExecuteReader();
               this.MainForm.Lb.Text = "开始检测主表uuid重复！";
@@ -288,7 +288,7 @@ namespace K3CloudSync10
                 if (!flag1)
                 {
                   TextBox txterr = this.MainForm.Txterr;
-                  txterr.Text = txterr.Text + "主表:接口中uuid重复--" + Convert.ToString(dataReader2["uuid"]) + Convert.ToString(Interaction.Chr(13));
+                  txterr.Text = txterr.Text + "主表:接口中uuid重复--" + Convert.ToString(dataReader2["uuid"]) + Convert.ToString(Strings.Chr(13));
                   this.MainForm.Txterr.Refresh();
                   this.MainForm.TabControl2.SelectedIndex = 2;
                   this.MainForm.Txterr.Focus();
@@ -300,7 +300,7 @@ namespace K3CloudSync10
               }
               dataReader2.Close();
               cmdText3 = "SELECT name,sql FROM [sqlite_master] ";
-              string cmdText5 = cmdText3 + "where type=" + Convert.ToString(Interaction.Chr(39)) + "table" + Convert.ToString(Interaction.Chr(39)) + " and name=" + Convert.ToString(Interaction.Chr(39)) + SessionState.ClientVersion + Convert.ToString(Interaction.Chr(39));
+              string cmdText5 = cmdText3 + "where type=" + Convert.ToString(Strings.Chr(39)) + "table" + Convert.ToString(Strings.Chr(39)) + " and name=" + Convert.ToString(Strings.Chr(39)) + SessionState.ClientVersion + Convert.ToString(Strings.Chr(39));
               // The same command object is reused with new text. The previous reader must be
               // closed first, because an OleDb connection allows only one open reader at a time.
               oleDbCommand.CommandText = Convert.ToString(cmdText5);
@@ -314,7 +314,7 @@ namespace K3CloudSync10
                 if (!flag2)
                 {
                   TextBox txterr = this.MainForm.Txterr;
-                  txterr.Text = txterr.Text + "主表:接口中materialno数值不正确--" + Convert.ToString(dataReader3["materialno"]) + Convert.ToString(Interaction.Chr(13));
+                  txterr.Text = txterr.Text + "主表:接口中materialno数值不正确--" + Convert.ToString(dataReader3["materialno"]) + Convert.ToString(Strings.Chr(13));
                   this.MainForm.Txterr.Refresh();
                   this.MainForm.TabControl2.SelectedIndex = 2;
                   this.MainForm.Txterr.Focus();
@@ -326,7 +326,7 @@ namespace K3CloudSync10
               }
               dataReader3.Close();
               cmdText3 = "SELECT name,sql FROM [sqlite_master] ";
-              string cmdText6 = cmdText3 + "where type=" + Convert.ToString(Interaction.Chr(39)) + "table" + Convert.ToString(Interaction.Chr(39)) + " and name=" + Convert.ToString(Interaction.Chr(39)) + SessionState.ClientVersion + Convert.ToString(Interaction.Chr(39));
+              string cmdText6 = cmdText3 + "where type=" + Convert.ToString(Strings.Chr(39)) + "table" + Convert.ToString(Strings.Chr(39)) + " and name=" + Convert.ToString(Strings.Chr(39)) + SessionState.ClientVersion + Convert.ToString(Strings.Chr(39));
               oleDbCommand.CommandText = Convert.ToString(cmdText6);
               OleDbDataReader dataReader4 = oleDbCommand.ExecuteReader();
               this.MainForm.Lb.Text = "开始检测主表orderno数值！";
@@ -340,7 +340,7 @@ namespace K3CloudSync10
                   TextBox txterr = this.MainForm.Txterr;
                   // This pass puts the order number before the message text, unlike the other
                   // passes, which put the value after it.
-                  txterr.Text = txterr.Text + Convert.ToString(dataReader4["orderno"]) + " 主表:接口中orderno数值不正确" + Convert.ToString(Interaction.Chr(13));
+                  txterr.Text = txterr.Text + Convert.ToString(dataReader4["orderno"]) + " 主表:接口中orderno数值不正确" + Convert.ToString(Strings.Chr(13));
                   this.MainForm.Txterr.Refresh();
                   this.MainForm.TabControl2.SelectedIndex = 2;
                   this.MainForm.Txterr.Focus();
@@ -352,7 +352,7 @@ namespace K3CloudSync10
               }
               dataReader4.Close();
               cmdText3 = "SELECT name,sql FROM [sqlite_master] ";
-              string cmdText9 = cmdText3 + "where type=" + Convert.ToString(Interaction.Chr(39)) + "table" + Convert.ToString(Interaction.Chr(39)) + " and name=" + Convert.ToString(Interaction.Chr(39)) + SessionState.ClientVersion + Convert.ToString(Interaction.Chr(39));
+              string cmdText9 = cmdText3 + "where type=" + Convert.ToString(Strings.Chr(39)) + "table" + Convert.ToString(Strings.Chr(39)) + " and name=" + Convert.ToString(Strings.Chr(39)) + SessionState.ClientVersion + Convert.ToString(Strings.Chr(39));
               oleDbCommand.CommandText = Convert.ToString(cmdText9);
               OleDbDataReader dataReader6 = oleDbCommand.ExecuteReader();
               this.MainForm.Lb.Text = "开始检测主表orderseq数值！";
@@ -364,7 +364,7 @@ namespace K3CloudSync10
                 if (!flag4)
                 {
                   TextBox txterr = this.MainForm.Txterr;
-                  txterr.Text = txterr.Text + "主表:接口中orderseq数值不正确--" + Convert.ToString(dataReader6["orderseq"]) + Convert.ToString(Interaction.Chr(13));
+                  txterr.Text = txterr.Text + "主表:接口中orderseq数值不正确--" + Convert.ToString(dataReader6["orderseq"]) + Convert.ToString(Strings.Chr(13));
                   this.MainForm.Txterr.Refresh();
                   this.MainForm.TabControl2.SelectedIndex = 2;
                   this.MainForm.Txterr.Focus();
@@ -376,7 +376,7 @@ namespace K3CloudSync10
               }
               dataReader6.Close();
               cmdText3 = "SELECT name,sql FROM [sqlite_master] ";
-              string cmdText10 = cmdText3 + "where type=" + Convert.ToString(Interaction.Chr(39)) + "table" + Convert.ToString(Interaction.Chr(39)) + " and name=" + Convert.ToString(Interaction.Chr(39)) + SessionState.ClientVersion + Convert.ToString(Interaction.Chr(39));
+              string cmdText10 = cmdText3 + "where type=" + Convert.ToString(Strings.Chr(39)) + "table" + Convert.ToString(Strings.Chr(39)) + " and name=" + Convert.ToString(Strings.Chr(39)) + SessionState.ClientVersion + Convert.ToString(Strings.Chr(39));
               oleDbCommand.CommandText = Convert.ToString(cmdText10);
               OleDbDataReader dataReader7 = oleDbCommand.ExecuteReader();
               this.MainForm.Lb.Text = "开始检测主表submaterialno数值！";
@@ -388,7 +388,7 @@ namespace K3CloudSync10
                 if (!flag5)
                 {
                   TextBox txterr = this.MainForm.Txterr;
-                  txterr.Text = txterr.Text + "主表:接口中submaterialno数值不正确--" + Convert.ToString(dataReader7["submaterialno"]) + Convert.ToString(Interaction.Chr(13));
+                  txterr.Text = txterr.Text + "主表:接口中submaterialno数值不正确--" + Convert.ToString(dataReader7["submaterialno"]) + Convert.ToString(Strings.Chr(13));
                   this.MainForm.Txterr.Refresh();
                   this.MainForm.TabControl2.SelectedIndex = 2;
                   this.MainForm.Txterr.Focus();
@@ -401,7 +401,7 @@ namespace K3CloudSync10
               dataReader7.Close();
               this.MainForm.Refresh();
               cmdText3 = "SELECT name,sql FROM [sqlite_master] ";
-              string cmdText11 = cmdText3 + "where type=" + Convert.ToString(Interaction.Chr(39)) + "table" + Convert.ToString(Interaction.Chr(39)) + " and name=" + Convert.ToString(Interaction.Chr(39)) + SessionState.ClientVersion + Convert.ToString(Interaction.Chr(39));
+              string cmdText11 = cmdText3 + "where type=" + Convert.ToString(Strings.Chr(39)) + "table" + Convert.ToString(Strings.Chr(39)) + " and name=" + Convert.ToString(Strings.Chr(39)) + SessionState.ClientVersion + Convert.ToString(Strings.Chr(39));
               oleDbCommand.CommandText = Convert.ToString(cmdText11);
               OleDbDataReader dataReader8 = oleDbCommand.ExecuteReader();
               this.MainForm.Lb.Text = "开始检测主表required_date数值！";
@@ -413,7 +413,7 @@ namespace K3CloudSync10
                 if (!flag6)
                 {
                   TextBox txterr = this.MainForm.Txterr;
-                  txterr.Text = txterr.Text + "主表:接口中required_date数值不正确--" + Convert.ToString(dataReader8["required_date"]) + Convert.ToString(Interaction.Chr(13));
+                  txterr.Text = txterr.Text + "主表:接口中required_date数值不正确--" + Convert.ToString(dataReader8["required_date"]) + Convert.ToString(Strings.Chr(13));
                   this.MainForm.Txterr.Refresh();
                   this.MainForm.TabControl2.SelectedIndex = 2;
                   this.MainForm.Txterr.Focus();
@@ -425,7 +425,7 @@ namespace K3CloudSync10
               }
               dataReader8.Close();
               cmdText3 = "SELECT name,sql FROM [sqlite_master] ";
-              string cmdText7 = cmdText3 + "where type=" + Convert.ToString(Interaction.Chr(39)) + "table" + Convert.ToString(Interaction.Chr(39)) + " and name=" + Convert.ToString(Interaction.Chr(39)) + SessionState.ClientVersion + Convert.ToString(Interaction.Chr(39));
+              string cmdText7 = cmdText3 + "where type=" + Convert.ToString(Strings.Chr(39)) + "table" + Convert.ToString(Strings.Chr(39)) + " and name=" + Convert.ToString(Strings.Chr(39)) + SessionState.ClientVersion + Convert.ToString(Strings.Chr(39));
               oleDbCommand.CommandText = Convert.ToString(cmdText7);
               OleDbDataReader dataReader5 = oleDbCommand.ExecuteReader();
               this.MainForm.Lb.Text = "开始检测主表uuid重复！";
@@ -447,7 +447,7 @@ namespace K3CloudSync10
                     Convert.ToString(dataReader5["materialno"]),
                     " 订单号:",
                     Convert.ToString(dataReader5["orderno"]),
-                    " 在K3系统中未匹配到对应值,请先维护！" + Convert.ToString(Interaction.Chr(13))
+                    " 在K3系统中未匹配到对应值,请先维护！" + Convert.ToString(Strings.Chr(13))
                   };
                   txterr.Text = string.Concat(strArray);
                   this.MainForm.Txterr.Refresh();
@@ -465,7 +465,7 @@ namespace K3CloudSync10
               if (!flag)
               {
                 this.MainForm.Lb.Text = "";
-                this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + Convert.ToString(Interaction.Chr(13));
+                this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + Convert.ToString(Strings.Chr(13));
                 this.MainForm.Txterr.Refresh();
                 Interaction.MsgBox("较验失败，请注意错误！", MsgBoxStyle.OkOnly, "测试失败");
                 return;
@@ -479,13 +479,13 @@ namespace K3CloudSync10
           {
             connection.Open();
             string str1 = "SELECT name,sql FROM [sqlite_master] ";
-            string str2 = str1 + "where type=" + Convert.ToString(Interaction.Chr(39)) + "table" + Convert.ToString(Interaction.Chr(39)) + " and name=" + Convert.ToString(Interaction.Chr(39)) + SessionState.ClientVersion + Convert.ToString(Interaction.Chr(39));
+            string str2 = str1 + "where type=" + Convert.ToString(Strings.Chr(39)) + "table" + Convert.ToString(Strings.Chr(39)) + " and name=" + Convert.ToString(Strings.Chr(39)) + SessionState.ClientVersion + Convert.ToString(Strings.Chr(39));
             // The LIKE conditions are joined with OR and no parentheses. AND binds tighter than
             // OR, so each OR branch is tested on its own rather than together with the type and
             // name filter.
-            string str3 = str2 + " and sql like" + Convert.ToString(Interaction.Chr(39)) + "%InterID%" + Convert.ToString(Interaction.Chr(39));
-            string str4 = str3 + " or sql like" + Convert.ToString(Interaction.Chr(39)) + "%FNumber%" + Convert.ToString(Interaction.Chr(39));
-            string cmdText8 = str4 + " or sql like" + Convert.ToString(Interaction.Chr(39)) + "%RedInvoice%" + Convert.ToString(Interaction.Chr(39));
+            string str3 = str2 + " and sql like" + Convert.ToString(Strings.Chr(39)) + "%InterID%" + Convert.ToString(Strings.Chr(39));
+            string str4 = str3 + " or sql like" + Convert.ToString(Strings.Chr(39)) + "%FNumber%" + Convert.ToString(Strings.Chr(39));
+            string cmdText8 = str4 + " or sql like" + Convert.ToString(Strings.Chr(39)) + "%RedInvoice%" + Convert.ToString(Strings.Chr(39));
             OleDbCommand oleDbCommand = new OleDbCommand(cmdText8, connection);
             OleDbDataReader dataReader = oleDbCommand.ExecuteReader();
             DataTable dataTable3 = new DataTable();
@@ -529,7 +529,7 @@ namespace K3CloudSync10
                 // This has the same effect as Application.DoEvents.
                 new WindowsFormsApplicationBase().DoEvents();
                 TextBox txterr = this.MainForm.Txterr;
-                txterr.Text = txterr.Text + "主表:接口中" + Convert.ToString(dataReader["submaterialno"]) + "生成信息保存失败,请检查！" + Convert.ToString(Interaction.Chr(13));
+                txterr.Text = txterr.Text + "主表:接口中" + Convert.ToString(dataReader["submaterialno"]) + "生成信息保存失败,请检查！" + Convert.ToString(Strings.Chr(13));
                 this.MainForm.Txterr.Refresh();
                 this.MainForm.Txterr.Focus();
                 this.MainForm.Txterr.Select(this.MainForm.Txterr.TextLength, 0);
@@ -565,7 +565,7 @@ namespace K3CloudSync10
       string requiredDate)
     {
       TextBox local = this.MainForm.txtlog;
-      local.Text = local.Text + Convert.ToString(DateTime.Now) + " 订单号:" + orderNo + Convert.ToString(Interaction.Chr(13));
+      local.Text = local.Text + Convert.ToString(DateTime.Now) + " 订单号:" + orderNo + Convert.ToString(Strings.Chr(13));
       using (OleDbConnection connection = new OleDbConnection(SessionState.ServerVersion))
       {
         connection.Open();
@@ -798,7 +798,7 @@ namespace K3CloudSync10
             string jsonData1 = api.Submit("PUR_Requisition", "{\"Ids\":\"" + str16 + "\"}");
             string jsonData2 = api.Audit("PUR_Requisition", "{\"Ids\":\"" + str16 + "\"}");
             TextBox control = this.MainForm.txtlog;
-            control.Text = control.Text + "第" + num10 + "行生成单号" + str16 + "生成完成" + Convert.ToString(Interaction.Chr(13));
+            control.Text = control.Text + "第" + num10 + "行生成单号" + str16 + "生成完成" + Convert.ToString(Strings.Chr(13));
             // The log tab is brought forward only when IsPosted is set. Error paths always switch
             // to tab 2.
             if (SessionState.IsPosted)
@@ -814,7 +814,7 @@ namespace K3CloudSync10
           // the message. If the Errors array is empty, the [0] index throws.
           JArray jarray8 = JArray.Parse(jobject22["Result"]["ResponseStatus"]["Errors"].ToString());
           string str31 = jarray8[0]["FieldName"].ToString();
-          this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "第" + str31 + "行生成需求单失败！请对源数据重新检查！" + Convert.ToString(Interaction.Chr(13));
+          this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "第" + str31 + "行生成需求单失败！请对源数据重新检查！" + Convert.ToString(Strings.Chr(13));
           this.MainForm.Txterr.Focus();
           this.MainForm.Txterr.Select(this.MainForm.Txterr.TextLength, 0);
           this.MainForm.Txterr.ScrollToCaret();

@@ -302,7 +302,7 @@ namespace K3Cloud数据接口
                 // 使等待光标可见。
                 ImportWorker obj = new ImportWorker();
                 // The worker gets a reference to this form before RunImport is called.
-                obj._frmMain = this;
+                obj.MainWindow = this;
                 obj.RunImport();
                 //导入主子表数据 
 

@@ -166,9 +166,9 @@ namespace K3Cloud数据接口
                 // the wait cursor showing.
                 this.Cursor = Cursors.WaitCursor;
                 K3CloudSyncJob form2con = new K3CloudSyncJob();
-                // Owner is set before DrXmlPort runs.
+                // Owner is set before Execute runs.
                 form2con.Owner = this;
-                form2con.DrXmlPort();
+                form2con.Execute();
                 this.Cursor = Cursors.Default;
             }
 

@@ -177,7 +177,7 @@ namespace K3Cloud数据接口
 				// The wait cursor is reset only on the normal path. If RunSync throws, the cursor
 				// stays as the wait cursor.
 				base.Cursor = Cursors.WaitCursor;
-				K3CloudSync1.DataSyncWorker worker = new K3CloudSync1.DataSyncWorker();
+				DataSyncWorker worker = new DataSyncWorker();
 				// The worker is given this form before RunSync so it can reach the main form while
 				// it runs.
 				worker.HostForm = this;

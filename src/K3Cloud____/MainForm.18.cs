@@ -17,6 +17,11 @@ namespace K3Cloud数据接口
 		/// Reads request bills of form CN_RWLBSQ for the configured company between the two picked
 		/// dates, fills resultGrid and exports it to Excel.
 		/// </summary>
+		/// <summary>
+		/// The CN_RWLBSQ fields that both reports ask for, in the order of grid columns 1 to 23.
+		/// </summary>
+		private const string sFields = "FID,FDATE,FBillNo,FDocumentStatus,F_ELNENEX_Subject,F_ELNENEX_Post,F_ELNENEX_BudgetAmount,F_ELNENEX_AvailableBudget,F_ELNENEX_Qty,F_ELNENEX_Applicant,F_ELNENEX_SubmitDate,F_ELNENEX_Activator,F_ELNENEX_ActivationCode,F_ELNENEX_ValidityType,F_ELNENEX_ExpiryDate,F_ELNENEX_AppliedLimit,F_ELNENEX_FinanceLimit,F_ELNENEX_UsedLimit,F_ELNENEX_IsSupplement,F_ELNENEX_Dept,F_ELNENEX_MonthlyCap,F_ELNENEX_MonthlyUsed,F_ELNENEX_ExecStatus";
+
 		private void ExportBillsByDate(System.Object e, System.EventArgs o)
 		{
 			K3CloudApiClient client = new K3CloudApiClient(SessionState.ServerAddress);

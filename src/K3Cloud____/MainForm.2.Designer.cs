@@ -125,7 +125,7 @@ namespace K3Cloud数据接口
             {
                 this.Cursor = Cursors.WaitCursor;
                 ImportTool.BillImporter importer = new ImportTool.BillImporter();
-                importer.OwnerForm = this;
+                importer.HostForm = this;
                 importer.RunImport();
                 this.Cursor = Cursors.Default;
             }

@@ -3,7 +3,7 @@ namespace K3Cloud数据接口
     using App.Records;
     using DataImport7;
     using FlexCell;
-    using K3CloudSync4;
+    using BillSync;
     using Kingdee.BOS.WebApi.Client;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
@@ -198,7 +198,7 @@ namespace K3Cloud数据接口
             if (!string.IsNullOrEmpty(SessionState.ClientVersion) && !SessionState.q90wCABAPF)
             {
                 this.Cursor = Cursors.WaitCursor;
-                new BillSyncTask { eFuthcIZWy = this }.RunImport();
+                new BillSyncWorker { OwnerForm = this }.SyncBills();
                 this.Cursor = Cursors.Default;
             }
         }

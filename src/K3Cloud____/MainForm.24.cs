@@ -11,18 +11,8 @@ using App.Records;
 using K3CloudDataSync6;
 namespace K3Cloud数据接口
 {
-	public class MainForm : Form
+	public partial class MainForm : Form
 	{
-		private Grid resultGrid;
-
-		internal DateTimePicker EndDatePicker;
-
-		internal DateTimePicker StartDatePicker;
-
-		private RadioButton ScopeRadioOne;
-
-		private RadioButton ScopeRadioTwo;
-
 		private void ExportBills(object e, EventArgs o)
 		{
 			K3CloudApiClient k3CloudApiClient = new K3CloudApiClient(SessionState.ServerAddress);

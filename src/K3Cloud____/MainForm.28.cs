@@ -12,12 +12,6 @@ namespace K3Cloud数据接口
 {
     public partial class MainForm : Form
     {
-        private Grid resultGrid;
-
-        internal DateTimePicker EndDatePicker;
-
-        internal DateTimePicker StartDatePicker;
-
         /// <summary>
         /// Checks the login, queries usage records for the chosen date range, fills the grid with a
         /// header row plus one row per record, then exports the grid to Excel.

@@ -1,6 +1,6 @@
 using App.Records;
 using DataSync2;
-using K3Cloud数据接口.Resources;
+using Resources;
 using K3CloudSync2;
 using Kingdee.BOS.WebApi.Client;
 using Newtonsoft.Json;

@@ -14,44 +14,6 @@ namespace K3Cloud数据接口
 {
     public partial class MainForm : Form
     {
-        private Grid resultGrid;
-
-        private TextBox FilterTextBox;
-
-        private RadioButton SortRadioOne;
-
-        private RadioButton SortRadioTwo;
-
-        internal GroupBox ConditionGroup;
-
-        internal TextBox ConditionBoxOne;
-
-        internal TextBox ConditionBoxTwo;
-
-        internal TextBox CompanyFilterBox;
-
-        internal TextBox AccountFilterBox;
-
-        public Button buser;
-
-        public Button bunit;
-
-        internal TextBox ItemNameTextBox;
-
-        internal TextBox CustomerTextBox;
-
-        internal DateTimePicker StartDatePicker2;
-
-        internal DateTimePicker EndDatePicker3;
-
-        internal TextBox PasswordTextBox;
-
-        internal TextBox UserTextBox;
-
-        internal TextBox DatabaseTextBox;
-
-        internal TextBox ServerTextBox;
-
         private void ImportBasicDataClick(object sender, global::System.EventArgs e)
         {
             SessionState.SortColumn = "";

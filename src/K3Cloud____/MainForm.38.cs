@@ -217,7 +217,7 @@ namespace K3Cloud数据接口
 				DataSyncService syncService = new DataSyncService ();
 				syncService.MainForm = this;
 				
-				syncService.Synchronize ();
+				syncService.RunBillSync ();
 				Cursor = Cursors.Default;
 			}
 		}

@@ -12,16 +12,6 @@ namespace K3Cloud数据接口
 {
 	public partial class MainForm : Form
 	{
-		private FlexCell.Grid resultGrid;
-		private System.Windows.Forms.TextBox FilterTextBox;
-		internal System.Windows.Forms.TextBox ItemNameTextBox;
-		internal System.Windows.Forms.TextBox CustomerTextBox;
-		internal System.Windows.Forms.DateTimePicker StartDatePicker2;
-		internal System.Windows.Forms.DateTimePicker EndDatePicker3;
-		internal System.Windows.Forms.TextBox PasswordTextBox;
-		internal System.Windows.Forms.TextBox UserTextBox;
-		internal System.Windows.Forms.TextBox DatabaseTextBox;
-		internal System.Windows.Forms.TextBox ServerTextBox;
 		/// <summary>
 		/// Builds the connection string from the four login boxes, runs the item query with the
 		/// filter boxes as parameters, fills the grid and exports it to Excel. The query is run

@@ -7,11 +7,6 @@ namespace K3Cloud数据接口
 {
     public partial class MainForm : Form
     {
-        public MainForm()
-        {
-            InitializeComponent();
-        }
-
         private void Btnend_Click(object sender, EventArgs e)
         {
 

@@ -178,7 +178,7 @@ namespace K3Cloud数据接口
             if (!string.IsNullOrEmpty(SessionState.ClientVersion) && !SessionState.q90wCABAPF)
             {
                 base.Cursor = Cursors.WaitCursor;
-                DataSyncWorker dataSyncWorker = new DataSyncWorker();
+                App.DataSync.DataSyncWorker dataSyncWorker = new App.DataSync.DataSyncWorker();
                 dataSyncWorker.Form = this;
                 dataSyncWorker.RunDataSync();
                 base.Cursor = Cursors.Default;

@@ -3,11 +3,6 @@ namespace K3Cloud数据接口
     partial class MainForm
     {
         /// <summary>
-        /// Required designer variable.
-        /// </summary>
-        private System.ComponentModel.IContainer components = null;
-
-        /// <summary>
         /// Clean up any resources being used.
         /// </summary>
         /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
@@ -285,24 +280,15 @@ namespace K3Cloud数据接口
         #endregion
 
         private System.Windows.Forms.Button btnConnectDB;
-        internal System.Windows.Forms.TextBox txtlog;
         private System.Windows.Forms.Button Btnend;
-        internal System.Windows.Forms.TextBox Lb;
-
         private System.Windows.Forms.StatusStrip StatusStrip1;
         private System.Windows.Forms.ToolStripStatusLabel TSSLbl11;
         private System.Windows.Forms.ToolStripStatusLabel TSSLbl13;
-        internal System.Windows.Forms.ToolStripStatusLabel StatusLabel;
         private System.Windows.Forms.ToolStripStatusLabel TSSLbl12;
-        internal System.Windows.Forms.TextBox Txterr;
         private System.Windows.Forms.Timer UTimer;
-        internal System.Windows.Forms.ProgressBar ProgressIndicator;
         private System.Windows.Forms.ToolTip ToolTip1;
-        public System.Windows.Forms.TabControl TabControl2;
-        public System.Windows.Forms.TabPage TabPage1;
         public System.Windows.Forms.TabPage TabPage2;
         private System.Windows.Forms.TabPage TabPage3;
-        internal System.Windows.Forms.TextBox TxtAbort;
         private System.Data.OleDb.OleDbConnection ADODB_Connection2;
         private System.Windows.Forms.ToolStripStatusLabel tsslbl21;
     }

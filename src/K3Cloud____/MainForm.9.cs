@@ -202,7 +202,7 @@ namespace K3Cloud数据接口
 				// The wait cursor is shown only around RunSync, and the default cursor is restored
 				// after it returns.
 				this.Cursor = System.Windows.Forms.Cursors.WaitCursor;
-				var newform = new DataSyncWorker();
+				var newform = new K3CloudDataSync5.DataSyncWorker();
 				newform.ParentForm = this;
 				newform.RunSync();
 				this.Cursor = System.Windows.Forms.Cursors.Default;

@@ -106,9 +106,9 @@ namespace K3Cloud数据接口
             if (!string.IsNullOrEmpty(SessionState.DataSourceName) && !SessionState.DialogCancelled)
             {
                 Cursor = Cursors.WaitCursor;
-                ErpImporter importer = new ErpImporter();
-                importer.MainForm = this;
-                importer.Import();
+                DataImport7.K3CloudImporter importer = new DataImport7.K3CloudImporter();
+                importer.ParentForm = this;
+                importer.RunImport();
                 Cursor = Cursors.Default;
             }
         }

@@ -36,5 +36,43 @@ namespace App.IntSettings
 		public static int WorkerCount;
 
 		public static int LogLevel;
+
+		public static int aurp2kQuyg;
+
+		public static int LookupMode;
+
+		public static int CheckMode;
+
+		public static int RetryCount;
+
+		public static int BufferSize;
+
+		public static int ConnectionLimit;
+
+		public static int CustomerSyncMode;
+
+		public static int LookupOption;
+
+		public static int MaxRetries;
+
+		public static int FieldLengthLimit;
+
+		public static int NumericLengthLimit;
+
+		public static int AltLookupMode;
+
+		public static int BillLookupMode;
+
+		public static int CheckLevel;
+
+		public static int DefaultMode;
+
+		public static int ExtraCheckMode;
+
+		public static int FilterMode;
+
+		public static int MaxAttempts;
+
+		public static int RetryLimit;
 	}
 }

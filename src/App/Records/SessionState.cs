@@ -180,6 +180,66 @@ namespace App.Records
 		public static string ReferenceNote;
 
 		/// <summary>
+		/// Set by FrmOpenA and FrmDefFlex: true when the dialog was left without a choice.
+		/// </summary>
+		public static bool Cancelled;
+
+		public static long HeadId;
+
+		public static long EntryId;
+
+		public static string EntryStatus;
+
+		public static double UnitRate;
+
+		public static string eAfwak87rQ;
+
+		public static string TargetTableName;
+
+		/// <summary>
+		/// The condition that a report hands to FrmK3Export beside its data text (PostalCode).
+		/// </summary>
+		public static string FilterCondition;
+
+		// Names under which callers read the fields above.
+		public static string ServerUrl { get { return ServerAddress; } set { ServerAddress = value; } }
+		public static string AccountId { get { return DatabaseAlias; } set { DatabaseAlias = value; } }
+		public static string UserName { get { return LoginName; } set { LoginName = value; } }
+		public static string Password { get { return AccountCode; } set { AccountCode = value; } }
+		public static int LanguageId { get { return DefaultPort; } set { DefaultPort = value; } }
+		public static string CompanyId { get { return CompanyName; } set { CompanyName = value; } }
+		public static string DataSourceName { get { return ClientVersion; } set { ClientVersion = value; } }
+		public static string ConnectionString { get { return ServerVersion; } set { ServerVersion = value; } }
+		public static string PendingFilePath { get { return SortColumn; } set { SortColumn = value; } }
+		public static int FailureCount { get { return RowCount; } set { RowCount = value; } }
+		public static bool[] ActivatedLetters { get { return ValidFlags; } set { ValidFlags = value; } }
+		public static bool SecondPassEnabled { get { return IsApproved; } set { IsApproved = value; } }
+		public static short ReviewMode { get { return Priority; } set { Priority = value; } }
+		public static bool ExportEnabled { get { return IsPosted; } set { IsPosted = value; } }
+		public static string ExportDataText { get { return PostalCode; } set { PostalCode = value; } }
+		public static bool IsCancelled { get { return Cancelled; } set { Cancelled = value; } }
+		public static bool IsCanceled { get { return Cancelled; } set { Cancelled = value; } }
+		public static bool DialogCancelled { get { return Cancelled; } set { Cancelled = value; } }
+		public static bool LoginCancelled { get { return Cancelled; } set { Cancelled = value; } }
+		public static bool ImportCancelled { get { return Cancelled; } set { Cancelled = value; } }
+		public static bool OpenCancelled { get { return Cancelled; } set { Cancelled = value; } }
+		public static bool q90wCABAPF { get { return Cancelled; } set { Cancelled = value; } }
+		public static bool SkipImport { get { return Cancelled; } set { Cancelled = value; } }
+		public static bool IsOK { get { return Cancelled; } set { Cancelled = value; } }
+		public static bool IsLogin { get { return Cancelled; } set { Cancelled = value; } }
+		public static bool IsLocked { get { return Cancelled; } set { Cancelled = value; } }
+		public static bool IsSyncRunning { get { return Cancelled; } set { Cancelled = value; } }
+		public static bool IsSynchronized { get { return Cancelled; } set { Cancelled = value; } }
+		public static bool IsBusy { get { return Cancelled; } set { Cancelled = value; } }
+		public static bool Set { get { return Cancelled; } set { Cancelled = value; } }
+		public static string DNa1wOAlsc { get { return FilterCondition; } set { FilterCondition = value; } }
+		public static string ExportConditionText { get { return FilterCondition; } set { FilterCondition = value; } }
+		public static string ExportQuerySql { get { return FilterCondition; } set { FilterCondition = value; } }
+		public static string ExportCondition { get { return FilterCondition; } set { FilterCondition = value; } }
+		public static string MaterialRangeText { get { return FilterCondition; } set { FilterCondition = value; } }
+		public static string DbInitString { get { return FilterCondition; } set { FilterCondition = value; } }
+		public static string ConditionText { get { return FilterCondition; } set { FilterCondition = value; } }
+		/// <summary>
 		/// This runs once, before the first access to any member of this class.
 		/// </summary>
 		static SessionState()

@@ -15,7 +15,7 @@ namespace K3Cloud.Integration
 	/// Static helpers that call the ERP web API with the login settings held in SessionState, and
 	/// run SQL statements.
 	/// </summary>
-	internal class ErpGateway
+	internal partial class ErpGateway
 	{
 		/// <summary>
 		/// Returns the new document number, or an empty string when the login or the save fails.

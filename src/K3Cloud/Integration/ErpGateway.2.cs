@@ -14,7 +14,7 @@ namespace K3Cloud.Integration
     /// Each public method signs in again with the session's settings before its one query, so no
     /// login state is kept between calls.
     /// </summary>
-    class ErpGateway
+    partial class ErpGateway
     {
         /// <summary>
         /// Doubles single quotes so a value spliced into a filter string stays inside its quoted

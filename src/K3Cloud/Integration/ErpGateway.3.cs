@@ -13,13 +13,13 @@ namespace K3Cloud.Integration
     /// is not 1 makes every method return its empty value (0, 0L or "") without contacting the
     /// form.
     /// </summary>
-    internal class ErpGateway
+    internal partial class ErpGateway
     {
         /// <summary>
         /// Doubles single quotes so a value stays inside its quoted literal in a filter string. A
         /// null value becomes an empty literal.
         /// </summary>
-        private static string EscapeFilterValue(string value)
+        private static string EscapeFilterValueOrEmpty(string value)
         {
             return (value ?? "").Replace("'", "''");
         }
@@ -40,7 +40,7 @@ namespace K3Cloud.Integration
                 // inventory-check record. It then yields an id only if exactly one record exists.
                 if (App.IntSettings.IntSettings2.BatchSize != 1)
                 {
-                    filter += " and FStockOrgId_Fnumber='" + EscapeFilterValue(stockOrgNumber) + "' and FMATERIALID_Fnumber='" + EscapeFilterValue(materialNumber) + "'  and FLOT_Text='" + EscapeFilterValue(lotText) + "'  and FLocId_Fnumber='" + EscapeFilterValue(locationNumber) + "'";
+                    filter += " and FStockOrgId_Fnumber='" + EscapeFilterValueOrEmpty(stockOrgNumber) + "' and FMATERIALID_Fnumber='" + EscapeFilterValueOrEmpty(materialNumber) + "'  and FLOT_Text='" + EscapeFilterValueOrEmpty(lotText) + "'  and FLocId_Fnumber='" + EscapeFilterValueOrEmpty(locationNumber) + "'";
                 }
                 string orderString = "";
                 int topRowCount = 0;
@@ -152,10 +152,10 @@ namespace K3Cloud.Integration
             if (loginResultType == 1)
             {
                 string formId = "BD_STOCK";
-                string filterValue = JsonConvert.ToString(EscapeFilterValue(number));
+                string filterValue = JsonConvert.ToString(EscapeFilterValueOrEmpty(number));
                 // JsonConvert.ToString quotes and JSON-escapes the value, and Substring strips the
                 // outer quotes so the text can sit inside this hand-built JSON string. For
-                // example, O'Neil becomes O''Neil after EscapeFilterValue, then "O''Neil" after
+                // example, O'Neil becomes O''Neil after EscapeFilterValueOrEmpty, then "O''Neil" after
                 // JsonConvert.ToString, and is inserted as O''Neil. A value of a\b is inserted as
                 // a\\b.
                 string query = "{\"FormId\":\"" + formId + "\",\"FieldKeys\":\"FSTOCKID\",\"FilterString\":\"FNumber='" + filterValue.Substring(1, filterValue.Length - 2) + "'\",\"OrderString\":\"\",\"TopRowCount\":0,\"StartRow\":0,\"Limit\":0}";

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 
 namespace K3Cloud.Integration
 {
-    class ErpGateway
+    partial class ErpGateway
     {
         /// <summary>
         /// Logs in, then looks up one supplier, customer or item and stores its details in shared
@@ -34,15 +34,15 @@ namespace K3Cloud.Integration
                     if (sType == "BD_Supplier")
                     {
                         // 供应商
-                        sWhere = "{\"FormId\":\"" + sType + "\",\"FieldKeys\":\"FSupplierId,FNumber,FName,FShortName,FAddress,FTel,FEMail,FContact,FFax\",\"FilterString\":\"fName='" + EscapeFilterValue(strNO) + "' and FFORBIDSTATUS=0\"}";
+                        sWhere = "{\"FormId\":\"" + sType + "\",\"FieldKeys\":\"FSupplierId,FNumber,FName,FShortName,FAddress,FTel,FEMail,FContact,FFax\",\"FilterString\":\"fName='" + EscapeJsonFilterValue(strNO) + "' and FFORBIDSTATUS=0\"}";
                     }
                     else if (sType == "BD_Customer")
                     {
-                        sWhere = "{\"FormId\":\"" + sType + "\",\"FieldKeys\":\"FCUSTID,FNumber,FName\",\"FilterString\":\"fName='" + EscapeFilterValue(strNO) + "' and FFORBIDSTATUS=0\"}";
+                        sWhere = "{\"FormId\":\"" + sType + "\",\"FieldKeys\":\"FCUSTID,FNumber,FName\",\"FilterString\":\"fName='" + EscapeJsonFilterValue(strNO) + "' and FFORBIDSTATUS=0\"}";
                     }
                     else 
                     {
-                        sWhere = "{\"FormId\":\"" + sType + "\",\"FieldKeys\":\"FMATERIALID,FNumber,FName\",\"FilterString\":\"fName='" + EscapeFilterValue(strNO) + "' and FFORBIDSTATUS=0\"}";
+                        sWhere = "{\"FormId\":\"" + sType + "\",\"FieldKeys\":\"FMATERIALID,FNumber,FName\",\"FilterString\":\"fName='" + EscapeJsonFilterValue(strNO) + "' and FFORBIDSTATUS=0\"}";
                     }
                 }
                 else {
@@ -50,11 +50,11 @@ namespace K3Cloud.Integration
                     if (sType == "BD_Supplier")
                     {
                         // 供应商
-                        sWhere = "{\"FormId\":\"" + sType + "\",\"FieldKeys\":\"FSupplierId,FNumber,FName,FShortName,FAddress,FTel,FEMail,FContact,FFax\",\"FilterString\":\"fName='" + EscapeFilterValue(strNO) + "' and PurchaseOrgId='" + EscapeFilterValue(wlNO) + "' and FFORBIDSTATUS=0\"}";
+                        sWhere = "{\"FormId\":\"" + sType + "\",\"FieldKeys\":\"FSupplierId,FNumber,FName,FShortName,FAddress,FTel,FEMail,FContact,FFax\",\"FilterString\":\"fName='" + EscapeJsonFilterValue(strNO) + "' and PurchaseOrgId='" + EscapeJsonFilterValue(wlNO) + "' and FFORBIDSTATUS=0\"}";
                     }
                     else
                     {
-                        sWhere = "{\"FormId\":\"" + sType + "\",\"FieldKeys\":\"FMATERIALID,FNumber,FName\",\"FilterString\":\"fnumber='" + EscapeFilterValue(strNO) + "' and fstockorgid='" + EscapeFilterValue(wlNO) + "' and FFORBIDSTATUS=0\"}";
+                        sWhere = "{\"FormId\":\"" + sType + "\",\"FieldKeys\":\"FMATERIALID,FNumber,FName\",\"FilterString\":\"fnumber='" + EscapeJsonFilterValue(strNO) + "' and fstockorgid='" + EscapeJsonFilterValue(wlNO) + "' and FFORBIDSTATUS=0\"}";
                     }
                 
                 }
@@ -107,7 +107,7 @@ namespace K3Cloud.Integration
         /// Prepares a value for use inside a quoted filter literal that itself sits in a JSON
         /// string. A null value comes back as null.
         /// </summary>
-        private static string EscapeFilterValue(string value)
+        private static string EscapeJsonFilterValue(string value)
         {
             if (value == null)
             {

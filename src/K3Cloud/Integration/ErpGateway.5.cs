@@ -11,7 +11,7 @@ namespace K3Cloud.Integration
     /// Each public method opens its own client and logs in again from the stored SessionState
     /// settings, so no session is shared or reused between calls.
     /// </summary>
-    internal class ErpGateway
+    internal partial class ErpGateway
     {
         /// <summary>
         /// Saves one bill built from number, name and code and returns the number the server

@@ -6,7 +6,7 @@ using System.Data.SqlClient;
 
 namespace K3Cloud.Integration
 {
-    class ErpGateway
+    partial class ErpGateway
     {
 		///提交
 		public static int SubmitAndAudit(string FNumber, string FMODEL, string FMODEL1)

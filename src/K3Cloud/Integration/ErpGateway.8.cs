@@ -8,7 +8,7 @@ using App.Records;
 
 namespace K3Cloud.Integration
 {
-    internal class ErpGateway
+    internal partial class ErpGateway
     {
         public static int SaveAndAuditBill(string billNo, string reference)
         {

@@ -6,7 +6,7 @@ using Kingdee.BOS.WebApi.Client;
 using Newtonsoft.Json.Linq;
 namespace K3Cloud.Integration
 {
-    internal class ErpGateway
+    internal partial class ErpGateway
     {
         public K3Cloud数据接口.MainForm mainForm;
         /// <summary>
