@@ -44,8 +44,9 @@ namespace Kingdee.BOS.WebApi.Client
         {
         }
 
-        public string Save(string formId, string data) { return SaveModel(formId, data); }
-        public string GroupSave(string formId, string data) { return SaveModel(formId, data); }
+        public string Save(string formId, string data) { return SaveModel(formId, data, false); }
+        // The group callers send the record itself, with no Model around it.
+        public string GroupSave(string formId, string data) { return SaveModel(formId, data, true); }
         public string Submit(string formId, string data) { return Mark(formId, data, "FDocumentStatus", "B"); }
         public string Audit(string formId, string data) { return Mark(formId, data, "FDocumentStatus", "C"); }
         public string ExcuteOperation(string formId, string opNumber, string data) { return Mark(formId, data, "Operation", opNumber); }
@@ -129,12 +130,12 @@ namespace Kingdee.BOS.WebApi.Client
             return new JObject { { "LoginResultType", 0 }, { "IsSuccess", false }, { "Message", "Passport login is not available in this stand-in." } }.ToString(Formatting.None);
         }
 
-        private string SaveModel(string formId, string data)
+        private string SaveModel(string formId, string data, bool flat)
         {
             JObject body;
             try { body = Parse(data) as JObject; }
             catch (JsonException ex) { return Failed("Model", "The request is not JSON: " + ex.Message); }
-            var model = body == null ? null : body["Model"] as JObject;
+            var model = body == null ? null : body["Model"] as JObject ?? (flat ? body : null);
             if (model == null) return Failed("Model", "The request has no Model object.");
             var header = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
             var entries = new List<JArray>();
@@ -186,8 +187,10 @@ namespace Kingdee.BOS.WebApi.Client
                         returned[key] = new JValue(header.TryGetValue(key, out given) ? given : null);
                     }
                 }
-                var status = new JObject { { "IsSuccess", true }, { "Errors", new JArray() }, { "SuccessEntitys", new JArray(new JObject { { "Id", id }, { "Number", number }, { "DIndex", 0 } }) } };
-                return new JObject { { "Result", new JObject { { "ResponseStatus", status }, { "Id", id }, { "Number", number }, { "NeedReturnData", new JArray(returned) } } } }.ToString(Formatting.None);
+                var saved = new JArray(new JObject { { "Id", id }, { "Number", number }, { "DIndex", 0 } });
+                var status = new JObject { { "IsSuccess", true }, { "Errors", new JArray() }, { "SuccessEntitys", saved } };
+                // Callers read SuccessEntitys both under ResponseStatus and beside it.
+                return new JObject { { "Result", new JObject { { "ResponseStatus", status }, { "Id", id }, { "Number", number }, { "SuccessEntitys", saved.DeepClone() }, { "NeedReturnData", new JArray(returned) } } } }.ToString(Formatting.None);
             }
         }
 
