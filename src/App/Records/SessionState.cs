@@ -197,7 +197,8 @@ namespace App.Records
 		public static string TargetTableName;
 
 		/// <summary>
-		/// The condition that a report hands to FrmK3Export beside its data text (PostalCode).
+		/// The connection text (from the four server/catalog/user/password boxes) that a report hands to FrmK3Export
+		/// beside its query text (PostalCode).
 		/// </summary>
 		public static string FilterCondition;
 
