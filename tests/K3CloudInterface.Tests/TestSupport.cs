@@ -90,6 +90,26 @@ namespace K3CloudInterface.Tests
 
         public static void Run(Action action) => Run(() => { action(); return 0; });
 
+        /// <summary>
+        /// Makes the picker (FrmOpenA) answer as it does after a file and a table were chosen: its
+        /// connection string, the table's row count, then OK with the table's name. Other dialogs are closed.
+        /// </summary>
+        public static void PickTable(string connectionString, string table, int rowCount)
+        {
+            App.Records.SessionState.ServerVersion = connectionString;
+            App.Records.SessionState.RowCount = rowCount;
+            OnDialog = form =>
+            {
+                var picker = form as K3Cloud数据接口.FrmOpenA;
+                if (picker == null) return;
+                Reflect.Get<ComboBox>(picker, "tableComboBox").Text = table;
+                picker.BOk_Click(picker, EventArgs.Empty);
+            };
+        }
+
+        /// <summary>The Jet connection string of a .mdb file in the working folder (the stand-in opens it as SQLite).</summary>
+        public static string Jet(string file) => "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Path.Combine(Folder, file);
+
         private static void CloseDialogs()
         {
             foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
