@@ -65,7 +65,7 @@ namespace K3Cloud数据接口
             string DW_STR_Sql;
             // Connection string built from session fields. The click handler builds the same
             // string, so both must change together.
-            DW_STR_Sql = "Data Source=" + SessionState.AddressLine + ";User ID=" + SessionState.CityName + ";Password=" + SessionState.RegionName + ";Database=" + SessionState.CountryName;
+            DW_STR_Sql = "Data Source=" + SessionState.AddressLine + ";User ID=" + SessionState.RegionName + ";Password=" + SessionState.CountryName + ";Database=" + SessionState.CityName;
             DW_conn = new SqlConnection(Convert.ToString(DW_STR_Sql));
             try
             {
@@ -397,7 +397,7 @@ namespace K3Cloud数据接口
             int i;
             SqlConnection DW_conn = default(SqlConnection);
             SqlCommand DW_cmd = default(SqlCommand);
-            DW_STR_Sql = "Data Source=" + SessionState.AddressLine + ";User ID=" + SessionState.CityName + ";Password=" + SessionState.RegionName + ";Database=" + SessionState.CountryName;
+            DW_STR_Sql = "Data Source=" + SessionState.AddressLine + ";User ID=" + SessionState.RegionName + ";Password=" + SessionState.CountryName + ";Database=" + SessionState.CityName;
             // Splits the combo text on '|'. An empty or unselected combo leaves fewer than three
             // parts, and index 2 then throws.
             DW_arry_选择数据库 = AccountComboBox.Text.Split('|');
