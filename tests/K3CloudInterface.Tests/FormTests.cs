@@ -112,6 +112,29 @@ namespace K3CloudInterface.Tests
         }
 
         /// <summary>The text of a MessageBox (Mono's message box form keeps it in a field, not in a control).</summary>
+        [Fact]
+        public void DataUpdateListsTheAccountSetsOfTheSqlServerLoginAndTicksEveryTable()
+        {
+            string folder = Ui.NewFolder();
+            Ui.Sql(Path.Combine(folder, "k3data.db"), "create table T_Dictionary (表号Id text, 中文简体 text, 分类 text, SubSystemId text); create table T_C_VoucherGroup (FNumber text, 集团KEY text);"
+                + "insert into T_Dictionary values ('A01', '7', '表号', 'SY01'), ('A02', '8', '表号', 'SY02'); insert into T_C_VoucherGroup values ('A01', 'K1'), ('A02', 'K2');");
+            var accounts = new List<string>();
+            var ticked = new List<string>();
+            Ui.OnDialog = dialog =>
+            {
+                if (!(dialog is Frmdataupdate)) return;
+                foreach (object item in Reflect.Get<ComboBox>(dialog, "AccountComboBox").Items) accounts.Add(item.ToString());
+                var grid = Reflect.Get<Grid>(dialog, "TableGrid");
+                for (int row = 1; row < grid.Rows; row++) ticked.Add(grid.Cell(row, 1).Text + grid.Cell(row, 2).Text);
+            };
+            Ui.Run(() => { using (var form = new MainForm()) Reflect.Click(form, "OpenDataUpdate"); });
+            // Only the SY01 account set of catalog k3data, which the ORGANIZATION login names.
+            Assert.Equal(new[] { "A01 | K1 | 7" }, accounts);
+            Assert.Equal(42, ticked.Count);
+            Assert.Equal("2b_collection", ticked[0]);
+            Assert.All(ticked, text => Assert.StartsWith("2", text));
+        }
+
         private static string Message(Form form) => Reflect.Get<string>(form, "msgbox_text");
     }
 }
