@@ -1,0 +1,184 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using FlexCell;
+using K3Cloud数据接口;
+using NPOI.HSSF.UserModel;
+using Xunit;
+
+namespace K3CloudInterface.Tests
+{
+    /// <summary>The reports of the main window: ERP bill queries (ExecuteBillQuery) and direct SQL Server queries, shown in resultGrid and exported.</summary>
+    public class ReportTests
+    {
+        [Fact]
+        public void ErpReportShowsTheSavedDocumentsAndExportsThem()
+        {
+            string folder = Ui.NewFolder();
+            SaveMaterial("101", "M-01", "Bolt");
+            SaveMaterial("102", "M-02", "Nut");
+            string workbook = Path.Combine(folder, "materials.xls");
+            SaveAs(workbook);
+            var grid = Ui.Run(() => Report("ExportBillReport")); // Btwl
+            Assert.Equal(new[] { "物料ID", "物料编码", "创建日期", "创建人", "创建人内码", "物料名称", "物料分组编码", "物料分组名称", "物料分组ID", "规格型号", "单位" }, grid[0].Skip(1));
+            Assert.Equal(new[] { "101", "M-01", "2024-03-01", "7", "100007", "Bolt", "G-1", "Fasteners", "11", "M6", "pcs" }, grid[1].Skip(1));
+            Assert.Equal("M-02", grid[2][2]);
+            Assert.Equal(3, grid.Count);
+            Assert.Contains("MessageBoxForm: 提示 OK", Ui.Dialogs); // "导出成功"
+            using (var stream = File.OpenRead(workbook))
+                Assert.Equal("Nut", new HSSFWorkbook(stream).GetSheetAt(0).GetRow(2).GetCell(6).StringCellValue);
+        }
+
+        [Fact]
+        public void ErpReportQueriesNothingWhenItsLoginIsRefused()
+        {
+            // The reports log in with ImportPath as the user (the start logs in with UserName).
+            Ui.Sql(Path.Combine(Ui.NewFolder(), "ConfigData.mdb"), "update ServerInfo set ImportPath = ''");
+            SaveMaterial("101", "M-01", "Bolt");
+            var grid = Ui.Run(() => Report("ExportBillReport")); // Btwl
+            Assert.Single(grid);
+            Assert.All(grid[0], text => Assert.Equal("", text));
+            Assert.Empty(Ui.Dialogs);
+        }
+
+        [Fact]
+        public void ErpReportsWhoseLoginIsHiddenStopBeforeTheQuery()
+        {
+            Ui.NewFolder();
+            Ui.Run(() =>
+            {
+                using (var form = new MainForm())
+                {
+                    // LoginResultType read under a hidden name: Value<int>() gets no token.
+                    Assert.IsType<ArgumentNullException>(Click(form, "ExportBillsToExcel")); // Bwlqd
+                    // The passport file's name is hidden.
+                    Assert.IsType<FileNotFoundException>(Click(form, "ExportBillsToExcel2")); // BXgsqd
+                    // Read with JObject.Value<int>(hidden name): 0, so the handler just returns.
+                    Assert.Null(Click(form, "QueryAndExportBills")); // Bwwwlqd
+                    Assert.Equal(1, Reflect.Get<Grid>(form, "resultGrid").Rows);
+                }
+            });
+            Assert.Empty(Ui.Dialogs);
+        }
+
+        [Fact]
+        public void ErpReportThatOpensFrmDefFlexFirstStopsAtItsSettingsDatabase()
+        {
+            Ui.NewFolder();
+            Ui.Run(() =>
+            {
+                using (var form = new MainForm())
+                {
+                    // FrmDefFlex opens its settings database through a hidden connection string.
+                    var error = Click(form, "ExportButtonClick"); // ExportButton
+                    // Its constructor made itself the shared instance before it failed: drop it for the tests that follow.
+                    FrmDefFlex.Default = null;
+                    Assert.IsType<ArgumentException>(error);
+                    Assert.Contains("initialization string", error.Message);
+                    Assert.Equal(1, Reflect.Get<Grid>(form, "resultGrid").Rows);
+                }
+            });
+            Assert.Empty(Ui.Dialogs);
+        }
+
+        [Fact]
+        public void SqlServerReportShowsTheMatchingCatalogRowsAndExportsThem()
+        {
+            string folder = Ui.NewFolder();
+            string columns = string.Join(", ", Enumerable.Range(9, 21).Select(i => "c" + i));
+            Ui.Sql(Path.Combine(folder, "k3data.db"), "create table sys_datainterface (id integer, createtime text, billtype text, billno text, itemcode text, qty real,"
+                + " managementunit text, customer text, itemname text, " + columns + ");"
+                + " insert into sys_datainterface (id, createtime, billtype, billno, itemcode, qty, managementunit, customer, itemname, c29) values"
+                + " (1, '2024-06-15', 'IN', 'B-001', 'I-9', 2.5, 'U1', 'Acme', 'Steel', 'last'),"
+                + " (2, '2024-06-16', 'IN', 'B-002', 'I-9', 4, 'U1', 'Other', 'Steel', 'last');");
+            string workbook = Path.Combine(folder, "interface.xls");
+            SaveAs(workbook);
+            var grid = Ui.Run(() => Report("QueryAndExport", form => // ActionButtonFiftyOne
+            {
+                Reflect.Get<TextBox>(form, "FilterTextBox").Text = "U1";
+                Reflect.Get<TextBox>(form, "CustomerTextBox").Text = "Acme";
+                Reflect.Get<TextBox>(form, "ItemNameTextBox").Text = "Steel";
+                Reflect.Get<DateTimePicker>(form, "StartDatePicker2").Value = new DateTime(2024, 6, 1);
+                Reflect.Get<DateTimePicker>(form, "EndDatePicker3").Value = new DateTime(2024, 6, 30);
+            }));
+            Assert.Equal(2, grid.Count);
+            Assert.Equal(new[] { "ID", "日期", "单据类型", "单据号", "物资代码" }, grid[0].Skip(1).Take(5));
+            Assert.Equal(new[] { "1", new DateTime(2024, 6, 15).ToShortDateString(), "IN", "B-001", "I-9" }, grid[1].Skip(1).Take(5));
+            Assert.Equal("last", grid[1][30]);
+            Assert.Contains("MessageBoxForm: 提示 OK", Ui.Dialogs); // "导出文件成功"
+            Assert.True(File.Exists(workbook));
+        }
+
+        [Fact]
+        public void SqlServerReportsWithABadConnectionStringStopAtTheDriversError()
+        {
+            File.Create(Path.Combine(Ui.NewFolder(), "k3data.db")).Dispose();
+            Ui.Run(() =>
+            {
+                using (var form = new MainForm())
+                {
+                    // Server, catalog, user and password joined with "1|" and "2|": no key=value pairs.
+                    Assert.Contains("initialization string", Click(form, "QueryAndExport2").Message); // ActionButtonFortyThree
+                    // A Provider key in a SqlConnection string.
+                    Assert.Contains("Keyword not supported: 'provider'", Click(form, "LoadGridFromSql").Message); // ActionButtonFiftyThree
+                    // A hidden connection string.
+                    Assert.Contains("initialization string", Click(form, "ExportReport").Message); // ActionButtonFortyFive
+                    Assert.Equal(1, Reflect.Get<Grid>(form, "resultGrid").Rows);
+                }
+            });
+            Assert.Empty(Ui.Dialogs);
+        }
+
+        /// <summary>Saves a material into the ERP stand-in as a caller of the ERP client would.</summary>
+        private static void SaveMaterial(string id, string number, string name)
+        {
+            new Kingdee.BOS.WebApi.Client.K3CloudApiClient("http://127.0.0.1/k3cloud/").Save("BD_MATERIAL", "{\"Model\":{\"FMATERIALID\":\"" + id + "\",\"FNumber\":\"" + number
+                // The report asks for the creator and its FUserID both.
+                + "\",\"FCreateDate\":\"2024-03-01\",\"FCreatorId\":\"7\",\"FCreatorId.FUserID\":\"100007\",\"FName\":\"" + name
+                + "\",\"FMaterialGroup\":{\"FNumber\":\"G-1\",\"FName\":\"Fasteners\",\"FID\":\"11\",\"FStandard\":\"M6\",\"FUnit\":\"pcs\"}}}");
+        }
+
+        /// <summary>Runs the report handler on a started main window; the texts of resultGrid, row by row.</summary>
+        private static List<string[]> Report(string handler, Action<MainForm> setUp = null)
+        {
+            using (var form = new MainForm())
+            {
+                setUp?.Invoke(form);
+                Reflect.Click(form, handler);
+                var grid = Reflect.Get<Grid>(form, "resultGrid");
+                return Enumerable.Range(0, grid.Rows).Select(r => Enumerable.Range(0, grid.Cols).Select(c => grid.Cell(r, c).Text ?? "").ToArray()).ToList();
+            }
+        }
+
+        /// <summary>Answers the save dialog that ExportToExcel("") opens with the path; other dialogs are just closed.</summary>
+        private static void SaveAs(string path)
+        {
+            Ui.OnDialog = form =>
+            {
+                var save = form.AcceptButton as Button;
+                var name = Controls(form).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
+                if (save == null || name == null) return;
+                name.Text = path;
+                save.PerformClick();
+            };
+        }
+
+        private static IEnumerable<Control> Controls(Control control)
+        {
+            foreach (Control child in control.Controls)
+            {
+                yield return child;
+                foreach (var grandChild in Controls(child)) yield return grandChild;
+            }
+        }
+
+        /// <summary>Calls the handler as its control's click would; the exception it ends with, or null.</summary>
+        private static Exception Click(MainForm form, string handler)
+        {
+            try { Reflect.Click(form, handler); return null; }
+            catch (System.Reflection.TargetInvocationException ex) { return ex.InnerException; }
+        }
+    }
+}
