@@ -30,6 +30,7 @@ namespace Kingdee.BOS.WebApi.Client
             return new JObject
             {
                 { "LoginResultType", ok ? 1 : 0 },
+                { "IsSuccess", ok },
                 { "Message", ok ? "Logged in to account " + acctId + " as " + userName + " (stand-in of " + ServerUrl + ")" : "The account and the user name must not be empty." }
             }.ToString(Formatting.None);
         }
