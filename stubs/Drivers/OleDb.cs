@@ -34,6 +34,8 @@ namespace System.Data.OleDb
 
         public OleDbCommand(string cmdText, OleDbConnection connection) : base(cmdText, connection) { }
 
+        protected override bool Positional => true;
+
         public OleDbDataReader ExecuteReader()
         {
             return new OleDbDataReader(Run());

@@ -224,6 +224,9 @@ namespace SqliteBridge
         public BridgeConnection Connection { get; set; }
         public SqliteParameterCollection Parameters => command.Parameters;
 
+        /// <summary>OleDb binds its parameters by position (each "?" in turn), whatever their names.</summary>
+        protected virtual bool Positional => false;
+
         protected SqliteDataReader Run()
         {
             Prepare();
@@ -242,6 +245,9 @@ namespace SqliteBridge
                 throw new InvalidOperationException("ExecuteReader requires an open and available Connection. The connection's current state is closed.");
             command.Connection = Connection.Db;
             command.CommandText = Bridge.Translate(CommandText);
+            if (Positional)
+                foreach (SqliteParameter parameter in command.Parameters)
+                    parameter.ParameterName = null;
         }
 
         public void Dispose()
