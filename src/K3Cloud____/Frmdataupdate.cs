@@ -426,22 +426,22 @@ namespace K3Cloud数据接口
                                 // the server reads them depends on the client culture and the
                                 // server's date settings. The time part is dropped, so the end
                                 // bound is midnight of the end day.
-                                SQlStr = "Update " + TableGrid.Cell(i, 3).Text + " Set " + TableGrid.Cell(i, 4).Text + " = " + SessionState.PageIndex + " Where Not (FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "')  ";
+                                SQlStr = "Update " + TableGrid.Cell(i, 2).Text + " Set " + TableGrid.Cell(i, 3).Text + " = " + SessionState.PageIndex + " Where Not (FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "')  ";
                                 break;
                             case "FID":
-                                SQlStr = "Update " + TableGrid.Cell(i, 3).Text + " Set " + TableGrid.Cell(i, 4).Text + " = " + SessionState.PageIndex + " Where Not (FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "')  ";
+                                SQlStr = "Update " + TableGrid.Cell(i, 2).Text + " Set " + TableGrid.Cell(i, 3).Text + " = " + SessionState.PageIndex + " Where Not (FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "')  ";
                                 break;
                             case "FVoucherID":
-                                SQlStr = "Update " + TableGrid.Cell(i, 3).Text + " Set " + TableGrid.Cell(i, 4).Text + " = " + SessionState.PageIndex + " Where Not (FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "')  ";
+                                SQlStr = "Update " + TableGrid.Cell(i, 2).Text + " Set " + TableGrid.Cell(i, 3).Text + " = " + SessionState.PageIndex + " Where Not (FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "')  ";
                                 break;
                             case "FEntryID":
-                                SQlStr = "Update " + TableGrid.Cell(i, 3).Text + " Set " + TableGrid.Cell(i, 4).Text + " = " + SessionState.PageIndex + " Where Not (FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "')  ";
+                                SQlStr = "Update " + TableGrid.Cell(i, 2).Text + " Set " + TableGrid.Cell(i, 3).Text + " = " + SessionState.PageIndex + " Where Not (FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "')  ";
                                 break;
                             case "FBillID":
-                                SQlStr = "Update " + TableGrid.Cell(i, 3).Text + " Set " + TableGrid.Cell(i, 4).Text + " = " + SessionState.PageIndex + " Where Not (FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "')  ";
+                                SQlStr = "Update " + TableGrid.Cell(i, 2).Text + " Set " + TableGrid.Cell(i, 3).Text + " = " + SessionState.PageIndex + " Where Not (FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "')  ";
                                 break;
                             default:
-                                SQlStr = "Update " + TableGrid.Cell(i, 3).Text + " Set " + TableGrid.Cell(i, 4).Text + " = " + SessionState.PageIndex + " Where Not (FDate>='" + StartDatePicker.Value.ToShortDateString() + "' And FDate <='" + EndDatePicker.Value.ToShortDateString() + "')  ";
+                                SQlStr = "Update " + TableGrid.Cell(i, 2).Text + " Set " + TableGrid.Cell(i, 3).Text + " = " + SessionState.PageIndex + " Where Not (FDate>='" + StartDatePicker.Value.ToShortDateString() + "' And FDate <='" + EndDatePicker.Value.ToShortDateString() + "')  ";
                                 break;
                         }
 
@@ -470,16 +470,16 @@ namespace K3Cloud数据接口
                         switch (TableGrid.Cell(i, 3).Text)
                         {
                             case "pk":
-                                SQlStr = "Update " + TableGrid.Cell(i, 3).Text + " Set " + TableGrid.Cell(i, 4).Text + " = " + SessionState.PageIndex + " Where FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'  ";
+                                SQlStr = "Update " + TableGrid.Cell(i, 2).Text + " Set " + TableGrid.Cell(i, 3).Text + " = " + SessionState.PageIndex + " Where FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'  ";
                                 break;
                             case "FID":
-                                SQlStr = "Update " + TableGrid.Cell(i, 3).Text + " Set " + TableGrid.Cell(i, 4).Text + " = " + SessionState.PageIndex + " Where FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'  ";
+                                SQlStr = "Update " + TableGrid.Cell(i, 2).Text + " Set " + TableGrid.Cell(i, 3).Text + " = " + SessionState.PageIndex + " Where FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'  ";
                                 break;
                             case "FVoucherID":
-                                SQlStr = "Update " + TableGrid.Cell(i, 3).Text + " Set " + TableGrid.Cell(i, 4).Text + " = " + SessionState.PageIndex + " Where FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'  ";
+                                SQlStr = "Update " + TableGrid.Cell(i, 2).Text + " Set " + TableGrid.Cell(i, 3).Text + " = " + SessionState.PageIndex + " Where FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'  ";
                                 break;
                             default:
-                                SQlStr = "Update " + TableGrid.Cell(i, 3).Text + " Set " + TableGrid.Cell(i, 4).Text + " = " + SessionState.PageIndex + " Where FDate>='" + StartDatePicker.Value.ToShortDateString() + "' And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'  ";
+                                SQlStr = "Update " + TableGrid.Cell(i, 2).Text + " Set " + TableGrid.Cell(i, 3).Text + " = " + SessionState.PageIndex + " Where FDate>='" + StartDatePicker.Value.ToShortDateString() + "' And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'  ";
                                 break;
                         }
 
@@ -509,16 +509,16 @@ namespace K3Cloud数据接口
                         switch (TableGrid.Cell(i, 3).Text)
                         {
                             case "pk":
-                                SQlStr = "Delete  From " + TableGrid.Cell(i, 3).Text + " Where " + TableGrid.Cell(i, 4).Text + " = " + SessionState.PageIndex + " And FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'  ";
+                                SQlStr = "Delete  From " + TableGrid.Cell(i, 2).Text + " Where " + TableGrid.Cell(i, 3).Text + " = " + SessionState.PageIndex + " And FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'  ";
                                 break;
                             case "FID":
-                                SQlStr = "Delete  From " + TableGrid.Cell(i, 3).Text + " Where " + TableGrid.Cell(i, 4).Text + " = " + SessionState.PageIndex + " And FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'  ";
+                                SQlStr = "Delete  From " + TableGrid.Cell(i, 2).Text + " Where " + TableGrid.Cell(i, 3).Text + " = " + SessionState.PageIndex + " And FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'  ";
                                 break;
                             case "FVoucherID":
-                                SQlStr = "Delete  From " + TableGrid.Cell(i, 3).Text + " Where " + TableGrid.Cell(i, 4).Text + " = " + SessionState.PageIndex + " And FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'  ";
+                                SQlStr = "Delete  From " + TableGrid.Cell(i, 2).Text + " Where " + TableGrid.Cell(i, 3).Text + " = " + SessionState.PageIndex + " And FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'  ";
                                 break;
                             default:
-                                SQlStr = "Delete  From " + TableGrid.Cell(i, 3).Text + " Where " + TableGrid.Cell(i, 4).Text + " = " + SessionState.PageIndex + " And FDate>='" + StartDatePicker.Value.ToShortDateString() + "' And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'  ";
+                                SQlStr = "Delete  From " + TableGrid.Cell(i, 2).Text + " Where " + TableGrid.Cell(i, 3).Text + " = " + SessionState.PageIndex + " And FDate>='" + StartDatePicker.Value.ToShortDateString() + "' And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'  ";
                                 break;
                         }
 
@@ -789,16 +789,16 @@ namespace K3Cloud数据接口
                         switch (TableGrid.Cell(i, 3).Text)
                         {
                             case "pk":
-                                SQlStr = "Update " + TableGrid.Cell(i, 3).Text + " Set " + TableGrid.Cell(i, 4).Text + " = " + SessionState.PageIndex + " Where FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'  ";
+                                SQlStr = "Update " + TableGrid.Cell(i, 2).Text + " Set " + TableGrid.Cell(i, 3).Text + " = " + SessionState.PageIndex + " Where FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'  ";
                                 break;
                             case "FID":
-                                SQlStr = "Update " + TableGrid.Cell(i, 3).Text + " Set " + TableGrid.Cell(i, 4).Text + " = " + SessionState.PageIndex + " Where FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'  ";
+                                SQlStr = "Update " + TableGrid.Cell(i, 2).Text + " Set " + TableGrid.Cell(i, 3).Text + " = " + SessionState.PageIndex + " Where FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'  ";
                                 break;
                             case "FVoucherID":
-                                SQlStr = "Update " + TableGrid.Cell(i, 3).Text + " Set " + TableGrid.Cell(i, 4).Text + " = " + SessionState.PageIndex + " Where FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'  ";
+                                SQlStr = "Update " + TableGrid.Cell(i, 2).Text + " Set " + TableGrid.Cell(i, 3).Text + " = " + SessionState.PageIndex + " Where FDate>='" + StartDatePicker.Value.ToShortDateString() + "'  And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'  ";
                                 break;
                             default:
-                                SQlStr = "Update " + TableGrid.Cell(i, 3).Text + " Set " + TableGrid.Cell(i, 4).Text + " = " + SessionState.PageIndex + " Where FDate>='" + StartDatePicker.Value.ToShortDateString() + "' And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'  ";
+                                SQlStr = "Update " + TableGrid.Cell(i, 2).Text + " Set " + TableGrid.Cell(i, 3).Text + " = " + SessionState.PageIndex + " Where FDate>='" + StartDatePicker.Value.ToShortDateString() + "' And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'  ";
                                 break;
                         }
 

@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
+using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using Mono.Data.Sqlite;
@@ -31,7 +32,7 @@ namespace SqliteBridge
             {
                 string catalog = Key(keys, "Initial Catalog") + Key(keys, "Database");
                 if (catalog == "") catalog = "master";
-                string file = Path.Combine(Environment.GetEnvironmentVariable("K3_SQLSERVER_DIR") ?? "", catalog + ".db");
+                string file = CatalogFile(catalog);
                 return File.Exists(file) ? Connect(file) : throw new InvalidOperationException("Cannot open database \"" + catalog + "\" requested by the login. The login failed.");
             }
             if (provider == "")
@@ -42,6 +43,36 @@ namespace SqliteBridge
             if (!File.Exists(path))
                 throw new InvalidOperationException("Could not find file '" + path + "'.");
             return Key(keys, "Extended Properties").IndexOf("Excel", StringComparison.OrdinalIgnoreCase) < 0 ? Connect(path) : Workbook(path);
+        }
+
+        private static string CatalogFile(string catalog)
+        {
+            return Path.Combine(Environment.GetEnvironmentVariable("K3_SQLSERVER_DIR") ?? "", catalog + ".db");
+        }
+
+        // A quoted text, or SQL Server's [server.]catalog.dbo. before a table name (group 1: the catalog).
+        private const string QuotedOrCatalog = @"'(?:[^']|'')*'|(?:(?:\[[^\]]*\]|\w+)\.)?(\[[^\]]*\]|\w+)\.\[?dbo\]?\.";
+
+        /// <summary>Attaches the file of each catalog that the SQL names as catalog.dbo.table (see CatalogFile), under the catalog's name.</summary>
+        public static void Attach(SqliteConnection db, string sql)
+        {
+            foreach (Match name in Regex.Matches(sql, QuotedOrCatalog, RegexOptions.IgnoreCase))
+            {
+                if (!name.Groups[1].Success) continue;
+                string catalog = name.Groups[1].Value.Trim('[', ']'), file = CatalogFile(catalog);
+                using (var attached = new SqliteCommand("SELECT count(*) FROM pragma_database_list WHERE name = @name COLLATE NOCASE", db))
+                {
+                    attached.Parameters.AddWithValue("@name", catalog);
+                    if (Convert.ToInt32(attached.ExecuteScalar()) > 0) continue;
+                }
+                if (!File.Exists(file))
+                    throw new InvalidOperationException("Database '" + catalog + "' does not exist. Make sure that the name is entered correctly.");
+                using (var attach = new SqliteCommand("ATTACH DATABASE @file AS \"" + catalog.Replace("\"", "\"\"") + "\"", db))
+                {
+                    attach.Parameters.AddWithValue("@file", file);
+                    attach.ExecuteNonQuery();
+                }
+            }
         }
 
         private static string Key(DbConnectionStringBuilder keys, string key)
@@ -118,10 +149,14 @@ namespace SqliteBridge
         /// <summary>
         /// The code's plain SQL in SQLite's words, one rule each: TOP n → LIMIT n; isnull(a, b) → ifnull(a, b); isnull(a) → (a IS NULL);
         /// convert(varchar|nvarchar(n), x, 120|111) → the first n characters of x as yyyy-mm-dd hh:mi:ss | yyyy/mm/dd; (NoLock) and
-        /// with(nolock) dropped; len( → length(; + beside a quoted text → ||.
+        /// with(nolock) dropped; len( → length(; + beside a quoted text → ||; [server.]catalog.dbo.table → "catalog".table (see Attach);
+        /// a quoted date in the current culture's short-date form → 'yyyy-MM-dd'.
         /// </summary>
         public static string Translate(string sql)
         {
+            sql = Regex.Replace(sql, QuotedOrCatalog, m => m.Groups[1].Success ? "\"" + m.Groups[1].Value.Trim('[', ']').Replace("\"", "\"\"") + "\"."
+                : DateTime.TryParseExact(m.Value.Trim('\''), CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern, CultureInfo.CurrentCulture, DateTimeStyles.None, out DateTime date)
+                ? date.ToString("\\'yyyy-MM-dd\\'", CultureInfo.InvariantCulture) : m.Value, RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"(\bwith\s*)?\(\s*nolock\s*\)", "", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"\blen\s*\(", "length(", RegexOptions.IgnoreCase);
             sql = Regex.Replace(sql, @"'(?:[^']|'')*'(\s*\+)?|\+(?=\s*')", m => m.Value[0] != '\'' ? "||" : m.Groups[1].Success ? m.Value.TrimEnd('+') + "||" : m.Value);
@@ -244,6 +279,7 @@ namespace SqliteBridge
             if (Connection?.Db == null)
                 throw new InvalidOperationException("ExecuteReader requires an open and available Connection. The connection's current state is closed.");
             command.Connection = Connection.Db;
+            Bridge.Attach(Connection.Db, CommandText);
             command.CommandText = Bridge.Translate(CommandText);
             if (Positional)
                 foreach (SqliteParameter parameter in command.Parameters)

@@ -113,19 +113,37 @@ namespace K3CloudInterface.Tests
 
         /// <summary>The text of a MessageBox (Mono's message box form keeps it in a field, not in a control).</summary>
         [Fact]
-        public void DataUpdateListsTheAccountSetsOfTheSqlServerLoginAndTicksEveryTable()
+        public void DataUpdateListsTheAccountSetsTicksEveryTableAndItsOkButtonRunsTheRangeOperationAndACopy()
         {
             string folder = Ui.NewFolder();
             Ui.Sql(Path.Combine(folder, "k3data.db"), "create table T_Dictionary (表号Id text, 中文简体 text, 分类 text, SubSystemId text); create table T_C_VoucherGroup (FNumber text, 集团KEY text);"
-                + "insert into T_Dictionary values ('A01', '7', '表号', 'SY01'), ('A02', '8', '表号', 'SY02'); insert into T_C_VoucherGroup values ('A01', 'K1'), ('A02', 'K2');");
+                + "insert into T_Dictionary values ('A01', '7', '表号', 'SY01'), ('A02', '8', '表号', 'SY02'); insert into T_C_VoucherGroup values ('A01', 'K1'), ('A02', 'K2');"
+                + "create table b_collection (pk int, FDate text); insert into b_collection values (1, '2026-12-01'), (1, '2026-12-10'), (1, '2026-12-20');"
+                + "create table t_gl_voucher (FID int, FDate text, FAccountBookID int);");
+            Ui.Sql(Path.Combine(folder, "Cloud2_0606.db"), "create table t_gl_voucher (FID int, FDate text, FAccountBookID int);"
+                + "insert into t_gl_voucher values (1, '2026-12-10', 7), (2, '2026-12-10', 8), (3, '2026-12-20', 7);");
             var accounts = new List<string>();
             var ticked = new List<string>();
+            Exception okError = null;
             Ui.OnDialog = dialog =>
             {
                 if (!(dialog is Frmdataupdate)) return;
                 foreach (object item in Reflect.Get<ComboBox>(dialog, "AccountComboBox").Items) accounts.Add(item.ToString());
                 var grid = Reflect.Get<Grid>(dialog, "TableGrid");
                 for (int row = 1; row < grid.Rows; row++) ticked.Add(grid.Cell(row, 1).Text + grid.Cell(row, 2).Text);
+                // Only b_collection stays ticked; 9–14 December; 范围外数据操作, then 凭证同步.
+                for (int row = 2; row < grid.Rows; row++) grid.Cell(row, 1).Text = "1";
+                Reflect.Get<DateTimePicker>(dialog, "StartDatePicker").Value = new DateTime(2026, 12, 9);
+                Reflect.Get<DateTimePicker>(dialog, "EndDatePicker").Value = new DateTime(2026, 12, 14);
+                try
+                {
+                    Reflect.Get<RadioButton>(dialog, "OperateRadio").Checked = true;
+                    Reflect.Click(dialog, "cmd_确定_Click");
+                    Reflect.Get<RadioButton>(dialog, "OperateRadio").Checked = false;
+                    Reflect.Get<RadioButton>(dialog, "VoucherRadio").Checked = true;
+                    Reflect.Click(dialog, "cmd_确定_Click");
+                }
+                catch (Exception e) { okError = e; }
             };
             Ui.Run(() => { using (var form = new MainForm()) Reflect.Click(form, "OpenDataUpdate"); });
             // Only the SY01 account set of catalog k3data, which the ORGANIZATION login names.
@@ -133,6 +151,10 @@ namespace K3CloudInterface.Tests
             Assert.Equal(42, ticked.Count);
             Assert.Equal("2b_collection", ticked[0]);
             Assert.All(ticked, text => Assert.StartsWith("2", text));
+            Assert.Null(okError);
+            // The rows outside the range got the account's number; the copy took account 7's row inside the range from Cloud2_0606.
+            Assert.Equal("7,1,7", Ui.Scalar(Path.Combine(folder, "k3data.db"), "select group_concat(pk) from (select pk from b_collection order by FDate)"));
+            Assert.Equal("1", Ui.Scalar(Path.Combine(folder, "k3data.db"), "select group_concat(FID) from t_gl_voucher"));
         }
 
         private static string Message(Form form) => Reflect.Get<string>(form, "msgbox_text");

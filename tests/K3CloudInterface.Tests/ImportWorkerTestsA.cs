@@ -172,8 +172,8 @@ namespace K3CloudInterface.Tests
             Pick("入库", 1);
             var run = Click("OnSecondSyncClick");
             Assert.Equal("检查服务器地址和账套参数是否合法" + NL + "--------------" + NL, run.Log);
-            // MS_GXSJK.[dbo].[vip_LogIntface_config] is a SQL Server name; the picked file cannot answer it.
-            Assert.Contains("syntax error", Assert.IsType<SqliteException>(run.Error).Message);
+            // MS_GXSJK.[dbo].[vip_LogIntface_config] reads catalog MS_GXSJK, which this machine does not hold.
+            Assert.Contains("'MS_GXSJK' does not exist", Assert.IsType<InvalidOperationException>(run.Error).Message);
             Assert.False(File.Exists(Store));
         }
 
