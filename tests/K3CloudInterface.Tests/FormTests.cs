@@ -111,7 +111,6 @@ namespace K3CloudInterface.Tests
             }
         }
 
-        /// <summary>The text of a MessageBox (Mono's message box form keeps it in a field, not in a control).</summary>
         [Fact]
         public void DataUpdateListsTheAccountSetsTicksEveryTableAndItsOkButtonRunsTheRangeOperationAndACopy()
         {
@@ -157,6 +156,7 @@ namespace K3CloudInterface.Tests
             Assert.Equal("1", Ui.Scalar(Path.Combine(folder, "k3data.db"), "select group_concat(FID) from t_gl_voucher"));
         }
 
+        /// <summary>The text of a MessageBox (Mono's message box form keeps it in a field, not in a control).</summary>
         private static string Message(Form form) => Reflect.Get<string>(form, "msgbox_text");
     }
 }
