@@ -46,8 +46,8 @@ namespace App.Import
 				dataTable.Dispose();
 				// The query runs a second time because the first reader was consumed by
 				// DataTable.Load to get the count; rows inserted in between can make the reader
-				// return more rows than RowCount, which would push ProgressIndicator.Value past
-				// Maximum.
+				// return more rows than RowCount, so the loop stops after RowCount rows to keep
+				// ProgressIndicator.Value within Maximum.
 				sqlDataReader = sqlCommand.ExecuteReader();
 				if (this.RowCount > 0)
 				{
@@ -57,7 +57,7 @@ namespace App.Import
 				}
 				App.Records.SessionState.IsDirty = false;
 				int num2 = 1;
-				while (sqlDataReader.Read())
+				while (num2 <= this.RowCount && sqlDataReader.Read())
 				{
 					// DoEvents keeps the window responsive during the synchronous loop, but it
 					// also lets user input run between records.
