@@ -567,14 +567,13 @@ namespace BillImport2
                     new OleDbConnection(SessionState.ServerVersion))
                 {
                     importConnection.Open();
-                    // Only combinations of 序号, 单号, 单据类型, 物料编码 and 赠品Y或N that occur on more than
-                    // one row are picked up. A combination found on a single row is never passed
-                    // to SaveBill.
+                    // Every combination of 序号, 单号, 单据类型, 物料编码 and 赠品Y或N that occurs on at
+                    // least one row is picked up and passed to SaveBill.
                     string groupQuery = "select 序号,单号,单据类型,物料编码,赠品Y或N from [" + 
                         SessionState.ClientVersion;
                     groupQuery += "$] ";
                     groupQuery += " group by 序号,单号,单据类型,物料编码,赠品Y或N";
-                    groupQuery += " having count(*)>1  ";
+                    groupQuery += " having count(*)>=1  ";
                     using (OleDbCommand importCommand = new OleDbCommand(groupQuery, importConnection))
                     {
                         // The first reader is used up by the DataTable only to count the groups
@@ -651,9 +650,9 @@ namespace BillImport2
                 connection.Open();
                 string query = "Select * ";
                 query = query + "from [" + SessionState.ClientVersion + "$] where";
-                // OLE DB matches "?" parameters by position, not by name. The four AddWithValue
-                // calls must stay in the same order as 单号, 序号, 单据类型 and 赠品Y或N here.
-                query = query + " 单号=? and 序号=? and 单据类型=? and 赠品Y或N=?";
+                // OLE DB matches "?" parameters by position, not by name. The five AddWithValue
+                // calls must stay in the same order as 单号, 序号, 单据类型, 赠品Y或N and 物料编码 here.
+                query = query + " 单号=? and 序号=? and 单据类型=? and 赠品Y或N=? and 物料编码=?";
                 // Rows that already have a value in 导入状态 are skipped.
                 query = query + " and isnull(导入状态)";
                 OleDbCommand command = new OleDbCommand(query, connection);
@@ -661,6 +660,7 @@ namespace BillImport2
                 command.Parameters.AddWithValue("?", Convert.ToString(serialNo));
                 command.Parameters.AddWithValue("?", Convert.ToString(billType));
                 command.Parameters.AddWithValue("?", Convert.ToString(giftFlag));
+                command.Parameters.AddWithValue("?", Convert.ToString(materialCode));
                 OleDbDataReader reader = command.ExecuteReader();
                 // A new client logs in on every call. Only LoginResultType 1 counts as success;
                 // any other value returns false without touching the form.
@@ -865,19 +865,21 @@ namespace BillImport2
                         entries.Add(entry);
                     }
                     reader.Close();
-                    // The second query drops 单号 and 赠品Y或N from the filter, so the detail lines
-                    // cover every unimported row with this 序号 and 单据类型, not just this group's
-                    // rows.
+                    // The second query uses the same filter as the first, so the detail lines
+                    // cover only this group's unimported rows.
                     query = "Select * ";
                     query = query + "from [" + SessionState.ClientVersion + "$] where";
-                    query = query + " 序号=? and 单据类型=?";
+                    query = query + " 单号=? and 序号=? and 单据类型=? and 赠品Y或N=? and 物料编码=?";
                     query += " and isnull(导入状态)";
                     command.CommandText = query;
                     // The parameters are cleared and added again in the order of the new WHERE
-                    // clause, 序号 then 单据类型.
+                    // clause, 单号, 序号, 单据类型, 赠品Y或N then 物料编码.
                     command.Parameters.Clear();
+                    command.Parameters.AddWithValue("?", Convert.ToString(billNo));
                     command.Parameters.AddWithValue("?", Convert.ToString(serialNo));
                     command.Parameters.AddWithValue("?", Convert.ToString(billType));
+                    command.Parameters.AddWithValue("?", Convert.ToString(giftFlag));
+                    command.Parameters.AddWithValue("?", Convert.ToString(materialCode));
                     reader = command.ExecuteReader();
                     while (reader.Read())
                     {
