@@ -406,7 +406,16 @@ namespace BillImport3
                     this.ParentForm.ProgressIndicator.Refresh();
                     // A failed bill is logged and the loop goes on with the next record. One bad
                     // record does not stop the run.
-                    if (!this.ImportBill(Convert.ToString(reader1[StringDecoder.urBtFrITOD(-1458983880 ^ -1983958851 ^ 548812739)]), Convert.ToString(reader1[StringDecoder.urBtFrITOD(437428798 ^ 437439654)]), Convert.ToString(reader1[StringDecoder.urBtFrITOD(unchecked(1877634282 - -681587196) ^ -1735724986)]), Convert.ToString(reader1[StringDecoder.urBtFrITOD(629784192 >> 5 ^ 19662430)]), Convert.ToString(reader1[StringDecoder.urBtFrITOD(-1578886959 ^ -1578863057)])))
+                    bool imported;
+                    try
+                    {
+                        imported = this.ImportBill(Convert.ToString(reader1[StringDecoder.urBtFrITOD(-1458983880 ^ -1983958851 ^ 548812739)]), Convert.ToString(reader1[StringDecoder.urBtFrITOD(437428798 ^ 437439654)]), Convert.ToString(reader1[StringDecoder.urBtFrITOD(unchecked(1877634282 - -681587196) ^ -1735724986)]), Convert.ToString(reader1[StringDecoder.urBtFrITOD(629784192 >> 5 ^ 19662430)]), Convert.ToString(reader1[StringDecoder.urBtFrITOD(-1578886959 ^ -1578863057)]));
+                    }
+                    catch (Exception)
+                    {
+                        imported = false;
+                    }
+                    if (!imported)
                     {
                         Application.DoEvents();
                         this.AppendError(StringDecoder.urBtFrITOD(-549623992 << 4 ^ -204048032) + Convert.ToString(reader1[StringDecoder.urBtFrITOD(-2018711621 ^ -145001115 ^ 1895300222)]) + StringDecoder.urBtFrITOD(629784192 >> 5 ^ 19749232), true);
