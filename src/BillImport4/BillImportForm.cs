@@ -1267,10 +1267,19 @@ namespace BillImport4
                         // is saved per call.
                         savedNumber = jarray7[0][StringDecoder.Decode(-1401177042 ^ -1401173246)].ToString();
                         // Submit must follow Save, and Audit must follow Submit, all on the saved
-                        // number. Their responses are not read, so a rejected submit or audit
-                        // still reports success here.
-                        k3CloudApiClient.Submit(text2, StringDecoder.Decode(unchecked(-666112423 - -1298223318) ^ 632108907) + savedNumber + StringDecoder.Decode(1508635977 ^ 1508638155));
-                        k3CloudApiClient.Audit(text2, StringDecoder.Decode(unchecked(-(1535323844)) ^ -1535321736) + savedNumber + StringDecoder.Decode(~1518635174 ^ -1518633405));
+                        // number. A rejected submit or audit makes the method return false.
+                        string submitResult = k3CloudApiClient.Submit(text2, StringDecoder.Decode(unchecked(-666112423 - -1298223318) ^ 632108907) + savedNumber + StringDecoder.Decode(1508635977 ^ 1508638155));
+                        if (!Newtonsoft.Json.Linq.Extensions.Value<bool>(JObject.Parse(submitResult)[StringDecoder.Decode(378943817 ^ 378945191)][StringDecoder.Decode(-1410744610 ^ -735728021 ^ 2144081739)][StringDecoder.Decode(-1537909915 ^ -979340434 ^ 1643454485)]))
+                        {
+                            ParentForm.TabControl2.SelectedIndex = 2;
+                            return false;
+                        }
+                        string auditResult = k3CloudApiClient.Audit(text2, StringDecoder.Decode(unchecked(-(1535323844)) ^ -1535321736) + savedNumber + StringDecoder.Decode(~1518635174 ^ -1518633405));
+                        if (!Newtonsoft.Json.Linq.Extensions.Value<bool>(JObject.Parse(auditResult)[StringDecoder.Decode(378943817 ^ 378945191)][StringDecoder.Decode(-1410744610 ^ -735728021 ^ 2144081739)][StringDecoder.Decode(-1537909915 ^ -979340434 ^ 1643454485)]))
+                        {
+                            ParentForm.TabControl2.SelectedIndex = 2;
+                            return false;
+                        }
                         ParentForm.txtlog.Text = ParentForm.txtlog.Text + StringDecoder.Decode(-549623992 << 4 ^ -204046434) + billId + StringDecoder.Decode(-570659787 ^ -570661115) + savedNumber + StringDecoder.Decode(unchecked(47627905 + -1307333367) ^ -1259705980);
                         // When SessionState.IsPosted is set, it also scrolls to the newest log
                         // entry and shows the log tab. Otherwise the entry is written without
