@@ -534,7 +534,7 @@ namespace BillSync
                             }
                             reader.Close();
                             OwnerForm.Refresh();
-                            sql = ("select salesNo,createOrgId,ID from " + App.Records.SessionState.ClientVersion + "");
+                            sql = ("select whNumber,createOrgId,ID from " + App.Records.SessionState.ClientVersion + "");
                             cmd.CommandText = Convert.ToString(sql);
                             reader = cmd.ExecuteReader();
                             OwnerForm.Lb.Text = ("正在转换仓库代码是否存在编码列表。");
@@ -542,8 +542,8 @@ namespace BillSync
                             while (reader.Read())
                             {
                                 System.Windows.Forms.Application.DoEvents();
-                                // The value looked up as the warehouse is salesNo, not whNumber.
-                                found = K3Cloud.Integration.ErpGateway.TryLoadBill2("仓库", Convert.ToString(reader["salesNo"]), Convert.ToString(reader["createOrgId"]), App.IntSettings.IntSettings2.PollIntervalMs);
+                                // The value looked up as the warehouse is whNumber.
+                                found = K3Cloud.Integration.ErpGateway.TryLoadBill2("仓库", Convert.ToString(reader["whNumber"]), Convert.ToString(reader["createOrgId"]), App.IntSettings.IntSettings2.PollIntervalMs);
                                 if (!found)
                                 {
                                     OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + ("正在转换客户编码是否存在编码列表。" + "\r\n" + "ID：" + Convert.ToString(reader["ID"]) + "仓库代码使用未审核状态的编码" + "\r\n");
