@@ -7,6 +7,7 @@ using Microsoft.VisualBasic.ApplicationServices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.OleDb;
 using System.Windows.Forms;
@@ -523,6 +524,7 @@ namespace BillSync3
 						num3 = dataTable.Rows.Count;
 						dataTable.Dispose();
 						oleDbDataReader = oleDbCommand.ExecuteReader();
+						HashSet<string> doneKeys = new HashSet<string>();
 						// With zero rows, the progress bar is not configured and the loop below
 						// does not run.
 						if (num3 > 0)
@@ -551,7 +553,13 @@ namespace BillSync3
 							new WindowsFormsApplicationBase().DoEvents();
 							// Each source row calls SaveBill. SaveBill then reloads every row
 							// sharing the same FBaseUnitID, Fdetailid and FMATERIALID into one
-							// document. Rows repeating that key are submitted again.
+							// document. Rows repeating that key in this run are skipped.
+							string rowKey = System.Convert.ToString(oleDbDataReader["FBaseUnitID"]) + "|" + System.Convert.ToString(oleDbDataReader["Fdetailid"]) + "|" + System.Convert.ToString(oleDbDataReader["FMATERIALID"]);
+							if (!doneKeys.Add(rowKey))
+							{
+								num++;
+								continue;
+							}
 							if (!this.SaveBill(System.Convert.ToString(oleDbDataReader["FBaseUnitID"]), System.Convert.ToString(oleDbDataReader["BillNO"]), System.Convert.ToString(oleDbDataReader["Fdetailid"]), System.Convert.ToString(oleDbDataReader["FMATERIALID"]), System.Convert.ToString(oleDbDataReader["F_BRILAREX_Operator"])))
 							{
 								this.OwnerForm.Txterr.Text = this.OwnerForm.Txterr.Text + "单据-" + System.Convert.ToString(oleDbDataReader["Fdetailid"]) + "\r\n";
@@ -634,9 +642,7 @@ namespace BillSync3
 					
 					// Asks Save to return FBillNo. It is read from NeedReturnData[0] to submit and
 					// audit.
-					JObject childitem = new JObject();
-					childitem.Add("FID", "0");
-					NCGoodIDs_list.Add(childitem);
+					NCGoodIDs_list.Add("FBillNo");
 					var Need_delete_object = "";
 					string newback = "";
 					string ViGoodV = "";
