@@ -947,11 +947,18 @@ namespace BillSync4
                         // bill for one table is therefore expected to come back as one entity.
                         JArray entities = JArray.Parse(result[StringDecoder.Decode(-891464673 ^ -891464719)][StringDecoder.Decode(-1401177042 ^ -1401183342)].ToString());
                         string number = entities[0][StringDecoder.Decode(1508635977 ^ 1508606565)].ToString();
-                        // Submit must come before Audit. The return values of both calls are not
-                        // checked, so the log records the save result even if submit or audit
-                        // fails.
-                        client.Submit(formId, StringDecoder.Decode(1651179206 ^ 1651177090) + number + StringDecoder.Decode(-1537909915 ^ -979340434 ^ 1643454601));
-                        client.Audit(formId, StringDecoder.Decode(unchecked(922480922 - -296287536) ^ 1218766350) + number + StringDecoder.Decode(unchecked(1057489755 - -204641045) ^ 1262127532));
+                        // Submit must come before Audit. If either call reports failure, the
+                        // table is reported as failed.
+                        JObject submitResult = JObject.Parse(client.Submit(formId, StringDecoder.Decode(1651179206 ^ 1651177090) + number + StringDecoder.Decode(-1537909915 ^ -979340434 ^ 1643454601)));
+                        if (submitResult[StringDecoder.Decode(378943817 ^ 378945191)][StringDecoder.Decode(149741408 ^ 149739678)][StringDecoder.Decode(1321775076 ^ 1321773050)].Value<bool>() == false)
+                        {
+                            return false;
+                        }
+                        JObject auditResult = JObject.Parse(client.Audit(formId, StringDecoder.Decode(unchecked(922480922 - -296287536) ^ 1218766350) + number + StringDecoder.Decode(unchecked(1057489755 - -204641045) ^ 1262127532)));
+                        if (auditResult[StringDecoder.Decode(378943817 ^ 378945191)][StringDecoder.Decode(149741408 ^ 149739678)][StringDecoder.Decode(1321775076 ^ 1321773050)].Value<bool>() == false)
+                        {
+                            return false;
+                        }
 
                         TextBox logBox = this.ParentForm.txtlog;
                         string logText = logBox.Text;
