@@ -469,8 +469,12 @@ namespace BillSync5
                     int BillId = BillResult[StringDecoder.urBtFrITOD(~1518635174 ^ -1518636873)][StringDecoder.urBtFrITOD(1651179206 ^ 1651178652)].Value<int>();
                     JArray SuccessEntities = JArray.Parse(BillResult[StringDecoder.urBtFrITOD(-(-222785620) ^ 222787514)][StringDecoder.urBtFrITOD(1456900792 ^ 1456903428)].ToString());
                     string BillNumber = SuccessEntities[0][StringDecoder.urBtFrITOD(unchecked(-877505358 - 1572050924) ^ 1845414890)].ToString();
-                    client.Submit(formId, StringDecoder.urBtFrITOD(unchecked(1642778868 - -1699258887) ^ -952927553) + BillNumber + StringDecoder.urBtFrITOD(-810081490 ^ -810079316));
+                    string SubmitResult = client.Submit(formId, StringDecoder.urBtFrITOD(unchecked(1642778868 - -1699258887) ^ -952927553) + BillNumber + StringDecoder.urBtFrITOD(-810081490 ^ -810079316));
                     string OpResult = client.Audit(formId, StringDecoder.urBtFrITOD(-1066751833 ^ -1066753821) + BillNumber + StringDecoder.urBtFrITOD(564799343 ^ 564801141));
+                    if (!JObject.Parse(SubmitResult)[StringDecoder.urBtFrITOD(-1025690180 ^ -1025691054)][StringDecoder.urBtFrITOD(672908641 ^ 672907935)][StringDecoder.urBtFrITOD(-(-222785620) ^ 222787658)].Value<bool>() || !JObject.Parse(OpResult)[StringDecoder.urBtFrITOD(-1025690180 ^ -1025691054)][StringDecoder.urBtFrITOD(672908641 ^ 672907935)][StringDecoder.urBtFrITOD(-(-222785620) ^ 222787658)].Value<bool>())
+                    {
+                        return false;
+                    }
                     SubmitRelatedBills(BillNumber);
                     OpResult = client.ExcuteOperation(formId, StringDecoder.urBtFrITOD(-1833269755 ^ -1832978585), StringDecoder.urBtFrITOD(-908130927 ^ -908128811) + BillNumber + StringDecoder.urBtFrITOD(1164646136 << 4 ^ 1454710520));
                     OpResult = client.ExcuteOperation(formId, StringDecoder.urBtFrITOD(1822474088 ^ 219201099 ^ 1639215913), StringDecoder.urBtFrITOD(-(-551428635) ^ 551430751) + BillNumber + StringDecoder.urBtFrITOD(-1770644296 ^ -1770885696));
