@@ -1218,10 +1218,9 @@ namespace BillSync6
 
 								JObject link = new JObject();
 
-								// This passes the second-kind ids (secondSourceId,
-								// secondSourceEntryId) even on this first-kind branch. Those
-								// fields may still hold values from an earlier line.
-								LoadFirstSourceRates(this.secondSourceId, this.secondSourceEntryId);
+								// This passes the first-kind ids (firstSourceId,
+								// sourceEntryId) set by the lookup above for this line.
+								LoadFirstSourceRates(this.firstSourceId, this.sourceEntryId);
 
 								// The rates come from SessionState and are overwritten by each
 								// Load...Rates call. A login failure there leaves the previous
