@@ -806,6 +806,25 @@ namespace BillSyncTool
         }
 
         /// <summary>
+        /// Reads the success flag of a submit or audit response. When it is false, the first error
+        /// message is shown the same way as for a failed save.
+        /// </summary>
+        private bool ResponseOk(string response, string orgCode)
+        {
+            JObject res = JObject.Parse(response);
+            if (res[StringDecoder.Decode(446273902 ^ 446275200)][StringDecoder.Decode(-1410744610 ^ -735728021 ^ 2144081739)][StringDecoder.Decode(-140707255 ^ -140709289)].Value<bool>())
+            {
+                return true;
+            }
+            Form.TxtAbort.Text = Form.TxtAbort.Text + orgCode + StringDecoder.Decode(2141654226 << 4 ^ -93270226);
+            JArray errcolumns = JArray.Parse(res[StringDecoder.Decode(-1482642865 ^ -1482642015)][StringDecoder.Decode(-1967494588 ^ -1967493702)][StringDecoder.Decode(-958320926 ^ -958323482)].ToString());
+            string errMsg = errcolumns[0][StringDecoder.Decode(unchecked(-(-222785620)) ^ 222788160)].ToString();
+            Form.Txterr.Text = Form.Txterr.Text + StringDecoder.Decode(unchecked(-(-222785620)) ^ 222777476) + errMsg + StringDecoder.Decode(539804118 ^ 539804632);
+            Form.TabControl2.SelectedIndex = 2;
+            return false;
+        }
+
+        /// <summary>
         /// Posts one bill. It reads the bill's rows, logs in, builds the save payload with the
         /// header taken from the first row and one entry per row, then saves, submits and audits.
         /// It returns false on failed login or failed save. A failed login writes no error message.
@@ -1148,11 +1167,18 @@ namespace BillSyncTool
                         // list and used to build the submit and audit requests.
                         string heji_no = (FNumberscolumns[0][StringDecoder.Decode(unchecked(-666112423 - -1298223318) ^ 632113155)]).ToString();
 
-                        // Submit must come before audit. Their results are not checked, so the
-                        // method returns true once the save succeeds, even if either of these
-                        // calls fails.
-                        client.Submit(FormId, unchecked(StringDecoder.Decode(-678514653 - -1189823497 ^ 511310952) + heji_no + StringDecoder.Decode(47627905 + -1307333367 ^ -1259707640)));
-                        client.Audit(FormId, StringDecoder.Decode(751647727 ^ 751645611) + heji_no + StringDecoder.Decode(unchecked(1877634282 - -681587196) ^ -1735753414));
+                        // Submit must come before audit. If either call fails, its error is shown
+                        // and the method returns false.
+                        string submit_result = client.Submit(FormId, unchecked(StringDecoder.Decode(-678514653 - -1189823497 ^ 511310952) + heji_no + StringDecoder.Decode(47627905 + -1307333367 ^ -1259707640)));
+                        if (!ResponseOk(submit_result, orgCode))
+                        {
+                            return false;
+                        }
+                        string audit_result = client.Audit(FormId, StringDecoder.Decode(751647727 ^ 751645611) + heji_no + StringDecoder.Decode(unchecked(1877634282 - -681587196) ^ -1735753414));
+                        if (!ResponseOk(audit_result, orgCode))
+                        {
+                            return false;
+                        }
 
                         Form.txtlog.Text = Form.txtlog.Text + StringDecoder.Decode(-140707255 ^ -140709545) + id + StringDecoder.Decode(unchecked(-(224897777)) ^ -224895425) + heji_no + StringDecoder.Decode(1897733698 << 4 ^ 298968622);
                         if (SessionState.ExportEnabled)
