@@ -17,8 +17,8 @@ namespace CloudSync
 	
 	/// <summary>
 	/// Pushes pending local purchase documents into the cloud ERP. The supplier, material and
-	/// base-unit fields are per-document scratch state: SaveBill fills them from the first source
-	/// row and reads them for every entry of the same document, so one instance must never run two
+	/// base-unit fields are scratch state: SaveBill fills the supplier from the first source row
+	/// and the material and base unit from each row, so one instance must never run two
 	/// SaveBill calls at once.
 	/// </summary>
 	internal sealed class CloudSyncWorker
@@ -406,14 +406,16 @@ namespace CloudSync
 		private void QuerySupplier(string supplierNumber, Int16 orgId)
 		{
            
-            // This logs in again on every call. If the login result is not 1, the fields are left
-            // untouched and keep whatever values the previous document set.
+            // This logs in again on every call. If the login result is not 1, the fields stay
+            // reset to 0 and an empty string.
             K3CloudApiClient client = new K3CloudApiClient(SessionState.ServerAddress);
 
             //登陆自建账套
             string Loginresult = client.ValidateLogin(SessionState.DatabaseAlias, SessionState.TemplateName, SessionState.LanguageCode, SessionState.DefaultPort);
 
             int iLoginResult = JObject.Parse(Loginresult)[StringDecoder.Decode(unchecked(-(1136617759)) ^ -1136618249)].Value<int>();
+            FSupplierID = 0;
+            FSupplierNo = "";
             if (iLoginResult == 1)
             {
                 string strFormId = StringDecoder.Decode(unchecked(-2039083828 + 1938528375) ^ -100606123);
@@ -471,6 +473,8 @@ namespace CloudSync
             string Loginresult = client.ValidateLogin(SessionState.DatabaseAlias, SessionState.TemplateName, SessionState.LanguageCode, SessionState.DefaultPort);
 
             int iLoginResult = JObject.Parse(Loginresult)[StringDecoder.Decode(1889502137 ^ 1889501615)].Value<int>();
+            FMATERIALID = 0;
+            FBASEUNITID = 0;
             if (iLoginResult == 1)
             {
                 string strFormId = StringDecoder.Decode(-1401177042 ^ -1401276962);
@@ -594,15 +598,14 @@ namespace CloudSync
                 {
                     intRow++;
                     JObject POOrderEntry = new JObject();
-                    // The supplier and material are looked up only from the first row. Every later
-                    // entry reuses FMATERIALID and FBASEUNITID from that row, even if it names a
-                    // different material.
+                    // The supplier is looked up only from the first row. The material is looked
+                    // up again for every row, so each entry gets its own FMATERIALID and FBASEUNITID.
                     if (intRow == 1)
                     {
                         QuerySupplier(Convert.ToString(dr[StringDecoder.Decode(unchecked(2006814897 - -619221261) ^ -1669045762)]), Convert.ToInt16(dr[StringDecoder.Decode(-27575765 + -8800791 ^ -36261798)]));
                         head.Add(StringDecoder.Decode(-891464673 ^ -891461877), FSupplierID);
-                        QueryMaterial(Convert.ToString(dr[StringDecoder.Decode(539804118 ^ 539918742)]), Convert.ToInt16(dr[StringDecoder.Decode(-1549443950 ^ -1549329188)]));
                     }
+                    QueryMaterial(Convert.ToString(dr[StringDecoder.Decode(539804118 ^ 539918742)]), Convert.ToInt16(dr[StringDecoder.Decode(-1549443950 ^ -1549329188)]));
 
                     string value = Convert.ToString(dr[StringDecoder.Decode(463176879 ^ 463062257)]);
                     JObject Materialid = new JObject() { { StringDecoder.Decode(1822474088 ^ 219201099 ^ 1638925615), value } };
