@@ -61,7 +61,7 @@ internal sealed class ImportForm
 			text = "";
 			// The result is used only for its column names, so the check depends on the table's
 			// schema rather than on any row data.
-			text = text + "select * from " + SessionState.ClientVersion + " max(0)";
+			text = text + "select * from " + SessionState.ClientVersion + " where 1=0";
 			oleDbCommand = new OleDbCommand(text, oleDbConnection);
 			oleDbCommand.CommandTimeout = 0;
 			oleDbDataReader = oleDbCommand.ExecuteReader();
@@ -443,7 +443,7 @@ internal sealed class ImportForm
 		try
 		{
 			oleDbConnection.Open();
-			text = "select max(ID) from " + SessionState.ClientVersion + " where ";
+			text = "select * from " + SessionState.ClientVersion + " where ";
 			text += "(调入记录表头是否已导 is null or 调入记录表头是否已导='')";
 			text += " and ";
 			text += "(调入业务单号 is not null and 调入业务单号<>'')";
@@ -451,8 +451,8 @@ internal sealed class ImportForm
 			oleDbDataReader = oleDbCommand.ExecuteReader();
 			DataTable dataTable2 = new DataTable();
 			dataTable2.Load(oleDbDataReader);
-			// A max() query returns exactly one row. This means num2, and with it the progress
-			// maximum, come from that single row's count rather than from the number of bills.
+			// The query returns one row per pending bill, so num2, and with it the progress
+			// maximum, come from the number of bills.
 			num2 = dataTable2.Rows.Count;
 			dataTable2.Dispose();
 			// The first reader was consumed by Load, so the same command is run again to get a
@@ -731,8 +731,8 @@ internal sealed class ImportForm
 				jObject2.Add("Model", jObject3);
 				string JsonStr = jObject2.ToString(Formatting.None);
 				// This is a plain text replacement on the serialized JSON. Every string value that
-				// is exactly "0", including its quotes, becomes a comma before the text is sent.
-				JsonStr = JsonStr.Replace("\"0\"", ",");
+				// is exactly "0", including its quotes, becomes a bare number 0 before the text is sent.
+				JsonStr = JsonStr.Replace("\"0\"", "0");
 				string text23 = k3CloudApiClient.Save(formId, JsonStr);
 				JObject jObject34 = JObject.Parse(text23);
 				// Save's response is read in a fixed shape: Result.ResponseStatus.IsSuccess, then
@@ -743,10 +743,10 @@ internal sealed class ImportForm
 					int num9 = jObject34["Result"]["Id"].Value<int>();
 					JArray jArray4 = JArray.Parse(jObject34["Result"]["NeedReturnData"].ToString());
 					string text24 = jArray4[0]["Number"].ToString();
-					// Submit and Audit are passed the Number field as the Id. Their responses are
+					// Submit and Audit are passed the saved bill's Id. Their responses are
 					// not read, so returning true reflects only the result of Save.
-					k3CloudApiClient.Submit(formId, "[{\"Id\":" + text24 + "}]");
-					k3CloudApiClient.Audit(formId, "[{\"Id\":" + text24 + "}]");
+					k3CloudApiClient.Submit(formId, "[{\"Id\":" + num9 + "}]");
+					k3CloudApiClient.Audit(formId, "[{\"Id\":" + num9 + "}]");
 					TextBox txtlog9 = HostForm.txtlog;
 					object text25 = txtlog9.Text;
 					object[] array = new object[6]

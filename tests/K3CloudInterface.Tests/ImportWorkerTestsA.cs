@@ -92,10 +92,10 @@ namespace K3CloudInterface.Tests
 
             Pick("报销", 1);
             var run = Click("ImportSecondaryClick");
-            // Its structure query "select * from <table> max(0)" is not valid SQL (reported), so only the
-            // start of the check is asserted.
+            // Its structure query reads the table's columns, so the check lists each missing column and stops.
             Assert.EndsWith(":检测表结构是否符合要求.....\r\n", run.Log);
-            Assert.EndsWith(":检测表结构是否符合要求.....\r\n", run.Err);
+            Assert.EndsWith("\r\n报销表格式不正确,没有[BX转出人员业务类型]列，依要求创建在表末尾，\r\n", run.Err);
+            Assert.DoesNotContain("[BX预提日期]", run.Err);
             Assert.False(File.Exists(Store));
         }
 
