@@ -683,7 +683,7 @@ namespace DataImport11
 							JObject link = new JObject();
 							// Rates are fetched into SessionState and read back right away. Both
 							// rates become 0 when the query does not return exactly one row.
-							LoadPriceRates(SessionState.StartTicks, SessionState.EndTicks);
+							LoadPriceRates(sourceHeadId, sourceEntryId);
 							entry.Add(StringDecoder.urBtFrITOD(-908130927 ^ -908092291), new JValue(SessionState.DiscountRate));
 							entry.Add(StringDecoder.urBtFrITOD(1612404971 ^ 1612432107), new JValue(SessionState.TaxRate));
 							link.Add(StringDecoder.urBtFrITOD(unchecked(-(224897777)) ^ -224907321), new JValue(StringDecoder.urBtFrITOD(-908130927 ^ -908361921)));
