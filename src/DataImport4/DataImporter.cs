@@ -441,7 +441,7 @@ namespace DataImport4
             using (System.Data.OleDb.OleDbConnection connection = new System.Data.OleDb.OleDbConnection(App.Records.SessionState.ConnectionString))
             {
                 connection.Open();
-                string sql = Resources.StringDecoder.urBtFrITOD((922480922 - -296287536) ^ 1218770828) + Resources.StringDecoder.urBtFrITOD(1879443545 ^ 1879445895) + App.Records.SessionState.DataSourceName + Resources.StringDecoder.urBtFrITOD(-1537909915 ^ -979340434 ^ 1643459067) + Resources.StringDecoder.urBtFrITOD(-(1644715538) ^ -1644701734) + orgNumber + Resources.StringDecoder.urBtFrITOD(unchecked(-(718374578)) ^ -718401770) + billNo + Resources.StringDecoder.urBtFrITOD(-1529850518 >> 1 ^ -764911423);
+                string sql = Resources.StringDecoder.urBtFrITOD((922480922 - -296287536) ^ 1218770828) + Resources.StringDecoder.urBtFrITOD(1879443545 ^ 1879445895) + App.Records.SessionState.DataSourceName + Resources.StringDecoder.urBtFrITOD(-1537909915 ^ -979340434 ^ 1643459067) + Resources.StringDecoder.urBtFrITOD(-(1644715538) ^ -1644701734) + orgNumber.Replace("'", "''") + Resources.StringDecoder.urBtFrITOD(unchecked(-(718374578)) ^ -718401770) + billNo.Replace("'", "''") + Resources.StringDecoder.urBtFrITOD(-1529850518 >> 1 ^ -764911423);
                 sql = sql + Resources.StringDecoder.urBtFrITOD(-1461891257 ^ -1461896909);
                 System.Data.OleDb.OleDbCommand command = new System.Data.OleDb.OleDbCommand(sql, connection);
                 System.Data.OleDb.OleDbDataReader reader = command.ExecuteReader();
