@@ -934,8 +934,12 @@ if (success)
 int newBillId = response[StringDecoder.Decode(1897733698 << 4 ^ 298968014)][StringDecoder.Decode(1295153676 ^ 1295153238)].Value<int>() ;
 JArray successEntities = JArray.Parse(response[StringDecoder.Decode(1560397665 ^ 1560395919) ][StringDecoder.Decode(-1932141800 ^ -1443146268 ^ 623808832)].ToString());
 string billNumber = successEntities[0][StringDecoder.Decode(936446317 << 2 ^ -549170536)].ToString();
-client.Submit(formId, StringDecoder.Decode(2141654226 << 4 ^ -93272732) + billNumber + StringDecoder.Decode(unchecked(-2039083828 + 1938528375) ^ -100553279));
-client.Audit(formId, StringDecoder.Decode(425400566 ^ 425398450) + billNumber + StringDecoder.Decode(-976626665 ^ -976628467));
+if (!IsResultSuccess(client.Submit(formId, StringDecoder.Decode(2141654226 << 4 ^ -93272732) + billNumber + StringDecoder.Decode(unchecked(-2039083828 + 1938528375) ^ -100553279))) || !IsResultSuccess(client.Audit(formId, StringDecoder.Decode(425400566 ^ 425398450) + billNumber + StringDecoder.Decode(-976626665 ^ -976628467))))
+{
+ParentForm.TxtAbort.Text = ParentForm.TxtAbort.Text + billNo + StringDecoder.Decode(1557292096 ^ 1557292622);
+ParentForm.TabControl2.SelectedIndex = 2;
+return false;
+}
 log.Text = log.Text + StringDecoder.Decode(1164646136 << 4 ^ 1454466206) + newBillId + StringDecoder.Decode(1241922757 ^ 1241921525) + billNumber + StringDecoder.Decode(-1461891257 ^ -1461891767);
 if (SessionState.IsPosted)
 {
@@ -961,6 +965,11 @@ else
 return false;
 }
 }
+}
+private static bool IsResultSuccess(string result)
+{
+JObject response = JObject.Parse(result);
+return response[StringDecoder.Decode(~-1508531829 ^ 1508530586)][StringDecoder.Decode(unchecked(-678514653 - -1189823497) ^ 511308754)][StringDecoder.Decode(1241922757 ^ 1241920731)].Value<bool>();
 }
 private void QueryLinkedEntry(long headId, long entryId)
 {
