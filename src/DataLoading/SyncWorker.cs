@@ -1438,7 +1438,7 @@ namespace DataLoading
                 {
                     List<object> BrandList = dataList[0];
                     SessionState.DiscountRate = Convert.ToDouble(BrandList[0]);
-                    SessionState.TaxRate = Convert.ToDouble(BrandList[0]);
+                    SessionState.TaxRate = Convert.ToDouble(BrandList[1]);
                 }
                 else
                 {
