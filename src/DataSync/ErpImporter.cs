@@ -1035,9 +1035,8 @@ namespace DataSync
 				{
 					List<object> row = rows[0];
 					SessionState.DiscountRate = Convert.ToDouble(row[0]);
-					// Convert.ToInt64 rounds to the nearest whole number, with halves going to the
-					// even neighbor: 12.5 becomes 12 and 13.5 becomes 14.
-					SessionState.TaxRate = Convert.ToInt64(row[1]);
+					// The rate keeps its fractional part, so 12.5 stays 12.5.
+					SessionState.TaxRate = Convert.ToDouble(row[1]);
 				}
 				else
 				{
@@ -1076,9 +1075,9 @@ namespace DataSync
 				{
 					List<object> row = rows[0];
 					SessionState.DiscountRate = Convert.ToDouble(row[0]);
-					SessionState.TaxRate = Convert.ToInt64(row[1]);
-					// FreightCharge is also rounded to a whole number by Convert.ToInt64.
-					SessionState.FreightCharge = Convert.ToInt64(row[2]);
+					SessionState.TaxRate = Convert.ToDouble(row[1]);
+					// FreightCharge also keeps its fractional part.
+					SessionState.FreightCharge = Convert.ToDouble(row[2]);
 				}
 				else
 				{
