@@ -6,6 +6,7 @@ using Kingdee.BOS.WebApi.Client;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.OleDb;
 using System.Windows.Forms;
@@ -981,10 +982,10 @@ namespace DataSync2
 						// in this method.
 						SessionState.IsDirty = false;
 						int num3 = 1;
-						// SaveBill is called once per staging row, not once per bill. A bill with
-						// N lines is therefore posted N times, each time carrying every line that
-						// shares its keys. The value SaveBill returns is ignored, so a failed save
-						// does not stop the loop.
+						// SaveBill is called once per distinct set of bill keys, and each call
+						// carries every line that shares those keys. The value SaveBill returns is
+						// ignored, so a failed save does not stop the loop.
+						HashSet<string> postedBills = new HashSet<string>();
 						while (oleDbDataReader.Read())
 						{
 							this.ParentForm.Lb.Text = "正在转换数据" + Convert.ToString(num3) + "/" + Convert.ToString(this.RowCount) + " ...";
@@ -994,7 +995,11 @@ namespace DataSync2
 							Application.DoEvents();
 							// FBILLTYPE and FBILLTYPEDETAIL must fit in a short, and ID and FID in
 							// an int. A NULL or out-of-range value throws here and ends the run.
-							this.SaveBill(Convert.ToString(oleDbDataReader["FBILLTYPEID_NUMBER"]), Convert.ToInt16(oleDbDataReader["FBILLTYPE"]), Convert.ToInt16(oleDbDataReader["FBILLTYPEDETAIL"]), Convert.ToString(oleDbDataReader["FDATE"]), Convert.ToString(oleDbDataReader["FRECEIVEORGNUMBER"]), Convert.ToInt32(oleDbDataReader["ID"]), Convert.ToInt32(oleDbDataReader["FID"]), Convert.ToString(oleDbDataReader["FRECEIVEORGNAME"]));
+							string billKey = Convert.ToString(oleDbDataReader["FBILLTYPEID_NUMBER"]) + "|" + Convert.ToString(oleDbDataReader["FRECEIVEORGNUMBER"]) + "|" + Convert.ToString(oleDbDataReader["FDATE"]) + "|" + Convert.ToString(oleDbDataReader["FID"]);
+							if (postedBills.Add(billKey))
+							{
+								this.SaveBill(Convert.ToString(oleDbDataReader["FBILLTYPEID_NUMBER"]), Convert.ToInt16(oleDbDataReader["FBILLTYPE"]), Convert.ToInt16(oleDbDataReader["FBILLTYPEDETAIL"]), Convert.ToString(oleDbDataReader["FDATE"]), Convert.ToString(oleDbDataReader["FRECEIVEORGNUMBER"]), Convert.ToInt32(oleDbDataReader["ID"]), Convert.ToInt32(oleDbDataReader["FID"]), Convert.ToString(oleDbDataReader["FRECEIVEORGNAME"]));
+							}
 							this.ParentForm.Refresh();
 							num3++;
 						}
@@ -1031,7 +1036,7 @@ namespace DataSync2
 				string text = "SELECT * FROM [" + SessionState.ClientVersion + "]";
 				// OleDb binds parameters by position, not by name, so the four AddWithValue calls
 				// must stay in the same order as the "?" marks. The fourth marker is compared
-				// against FID but is bound to the id argument, not fid.
+				// against FID and is bound to the fid argument.
 				text = text + " WHERE FBILLTYPEID_NUMBER=?" + " AND FRECEIVEORGNUMBER=?" + " AND FDATE=?" + " AND FID=?";
 				OleDbCommand oleDbCommand = new OleDbCommand(text, oleDbConnection);
 				// Null is replaced with an empty string because AddWithValue cannot take a null
@@ -1040,15 +1045,15 @@ namespace DataSync2
 				oleDbCommand.Parameters.AddWithValue("@FBILLTYPEID_NUMBER", billTypeNumber ?? "");
 				oleDbCommand.Parameters.AddWithValue("@FRECEIVEORGNUMBER", orgNumber ?? "");
 				oleDbCommand.Parameters.AddWithValue("@FDATE", billDate ?? "");
-				oleDbCommand.Parameters.AddWithValue("@FID", id);
+				oleDbCommand.Parameters.AddWithValue("@FID", fid);
 				OleDbDataReader oleDbDataReader = oleDbCommand.ExecuteReader();
 				// A new client is created and logs in again for every row, so each row costs one
 				// extra round trip.
 				K3CloudApiClient cloudApiClient = new K3CloudApiClient(SessionState.ServerAddress);
 				string loginResult = cloudApiClient.ValidateLogin(SessionState.DatabaseAlias, SessionState.TemplateName, SessionState.LanguageCode, SessionState.DefaultPort);
 				int loginResultType = JObject.Parse(loginResult)["LoginResultType"].Value<int>();
-				// 1 is the only login result accepted here. Any other value returns false without
-				// logging anything.
+				// 1 is the only login result accepted here. Any other value writes an error line
+				// and returns false.
 				if (loginResultType == 1)
 				{
 					// In the save request, "Model" holds the bill header fields and
@@ -1135,9 +1140,8 @@ namespace DataSync2
 						string value16 = Convert.ToString(oleDbDataReader["FBILLNO"]).Replace("'", "");
 						jobject3.Add("FBILLNO", value16);
 						JObject jobject4 = new JObject();
-						// The FMATERIALID number is taken from the FDATE column, not from
-						// FMATERIALID_NUMBER.
-						value10 = Convert.ToString(oleDbDataReader["FDATE"]);
+						// The FMATERIALID number is taken from the FMATERIALID_NUMBER column.
+						value10 = Convert.ToString(oleDbDataReader["FMATERIALID_NUMBER"]);
 						jobject4.Add("FNumber", value10);
 						jobject3.Add("FMATERIALID", jobject4);
 						// This block is built only when at least one of these optional columns is
@@ -1538,6 +1542,8 @@ namespace DataSync2
 				}
 				// This is reached only when the login was not accepted. The reader opened above is
 				// not closed here; it goes away when the connection is disposed.
+				this.ParentForm.Txterr.Text = this.ParentForm.Txterr.Text + "ID:" + Convert.ToString(id) + " 登录失败" + Environment.NewLine;
+				this.ParentForm.TabControl2.SelectedIndex = 2;
 				result = false;
 			}
 			finally
