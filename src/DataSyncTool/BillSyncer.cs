@@ -637,10 +637,13 @@ namespace DataSyncTool
 							value9 = Convert.ToString(oleDbDataReader[StringDecoder.urBtFrITOD(unchecked(-27575765 + -8800791) ^ -36391562)]);
 							jObject9.Add(StringDecoder.urBtFrITOD(1557292096 ^ 1557291084), value9);
 							jObject3.Add(StringDecoder.urBtFrITOD(-936252426 ^ -936251216), jObject9);
-							// The return value of the lookup is not checked. The EndpointUrl read
-							// next is whatever the most recent lookup with exactly one match
-							// stored, which may belong to an earlier record.
+							// A lookup without exactly one match stops this bill before it is
+							// sent, so EndpointUrl is read only after a successful lookup.
 							bool flag = QueryBaseData(StringDecoder.urBtFrITOD(1557292096 ^ 1557295712), Convert.ToString(oleDbDataReader[StringDecoder.urBtFrITOD(-908130927 ^ -908115725)]));
+							if (!flag)
+							{
+								return false;
+							}
 							value9 = StringSettings.EndpointUrl;
 							JObject jObject10 = new JObject();
 							jObject10.Add(StringDecoder.urBtFrITOD(unchecked(-(-1035356050)) ^ 1035355038), value9);
@@ -657,8 +660,12 @@ namespace DataSyncTool
 						jObject6.Add(StringDecoder.urBtFrITOD(1261092703 ^ -1175760163 ^ -222169532), jObject11);
 						jObject6.Add(StringDecoder.urBtFrITOD(unchecked(2006814897 - -619221261) ^ -1668924844), StringDecoder.urBtFrITOD(-1025690180 ^ -1025694518));
 						// Each line's lookup goes through the same shared StringSettings, so a
-						// lookup without a unique match leaves the previous line's value in place.
+						// lookup without a unique match stops this bill before it is sent.
 						bool flag2 = QueryBaseData(StringDecoder.urBtFrITOD(308656770 ^ 308653218), Convert.ToString(oleDbDataReader[StringDecoder.urBtFrITOD(300211582 >> 5 ^ 9397137)]));
+						if (!flag2)
+						{
+							return false;
+						}
 						value9 = StringSettings.EndpointUrl;
 						JObject jObject12 = new JObject();
 						jObject12.Add(StringDecoder.urBtFrITOD(unchecked(-27575765 + -8800791) ^ -36375528), value9);
