@@ -103,7 +103,7 @@ namespace ErpDataImport
 					oleDbConnection.Open();
 					// Grouping by 单据类型 yields one row per distinct document type, so RowCount and
 					// the progress bar count types, not document rows.
-					string queryText = "select 1 from " + SessionState.ClientVersion + " ";
+					string queryText = "select 单据类型, min(单据编号) as 单据编号, min(表名) as 表名 from " + SessionState.ClientVersion + " ";
 					queryText += "group by 单据类型";
 					queryText += " order by 单据类型";
 					oleDbCommand = new OleDbCommand(queryText, oleDbConnection);
