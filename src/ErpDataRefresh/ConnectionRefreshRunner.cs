@@ -72,8 +72,14 @@ namespace ErpDataRefresh
                     K3Cloud.Integration.ErpGateway.SubmitDocument(System.Convert.ToString(reader["单据编码"]), System.Convert.ToString(reader["单据收款日期"]), System.Convert.ToInt16(reader["收款状态"]));
                     // Doubling single quotes keeps the date text inside the SQL string literal.
                     // For example, O'B becomes O''B.
-                    string cmdText = "update 应收汇总表_SalOutStock set 本次提交时间='" + System.Convert.ToString(reader["单据收款日期"]).Replace("'", "''") + "'";
-                    short result = K3Cloud.Integration.ErpGateway.ExecuteSql(connectionString, cmdText);
+                    string cmdText = "update 应收汇总表_SalOutStock set 本次提交时间='" + System.Convert.ToString(reader["单据收款日期"]).Replace("'", "''") + "' where 单据编码=@code";
+                    using (SqlConnection updateConnection = new SqlConnection(connectionString))
+                    {
+                        updateConnection.Open();
+                        SqlCommand update = new SqlCommand(cmdText, updateConnection);
+                        update.Parameters.AddWithValue("@code", System.Convert.ToString(reader["单据编码"]));
+                        update.ExecuteNonQuery();
+                    }
                     // Minute-boundary count, divided by 60 before formatting, for example 30 gives
                     // "0.500".
                     double num2 = DateAndTime.DateDiff("n", e, DateTime.Now, FirstDayOfWeek.Sunday, FirstWeekOfYear.Jan1);
