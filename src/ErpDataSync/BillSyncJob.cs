@@ -385,8 +385,8 @@ namespace ErpDataSync
                         rsD.Close();
 
                         //校验订单数据库中是否存在
-                        strSQL = "select * from " + SessionState.ClientVersion + " where 单据编码=";
-                        strSQL = strSQL + "null or 单据编码=' '  ";
+                        strSQL = "select * from " + SessionState.ClientVersion + " where 源单编码=";
+                        strSQL = strSQL + "null or 源单编码=' '  ";
                         cmD.CommandText = Convert.ToString(strSQL);
                         rsD = cmD.ExecuteReader();
                         MainForm.Lb.Text = "正在执行编码核对...";
@@ -508,8 +508,12 @@ namespace ErpDataSync
                         MainForm.Lb.Refresh();
                         while (rsD.Read())
                         {
+                            //刷新窗体
+                            Application.DoEvents();
+                            //校验编码是否存在
+                            codeFound = ErpGateway.TryLoadBill2("供应商编码", Convert.ToString(rsD["供应商编码"]), Convert.ToString(rsD["验证签名"]), IntSettings2.aurp2kQuyg);
                             //收集错误信息
-                            if (linkBillId == 0)
+                            if (codeFound == false)
                             {
                                 MainForm.Txterr.Text = MainForm.Txterr.Text + "供应商编码 " + Convert.ToString(rsD["供应商编码"]) + StringDecoder.urBtFrITOD(~-1508531829 ^ 1508780630) + Convert.ToString(rsD[StringDecoder.urBtFrITOD(446273902 ^ 446414548)]) + " 编码核对失败：不存在编码对应的名称！" + Environment.NewLine;
                                 MainForm.Txterr.Refresh();
