@@ -83,7 +83,7 @@ namespace ErpDataSync2
                     SaveBill(Convert.ToString(sqlda["POID"]));
                     // The procedure runs for every row, whether or not SaveBill succeeded. Its
                     // return value is not checked.
-                    string sidss = "run  [dbo].[ServerZXPur_OrderSource]   " + QuoteSqlString(Convert.ToString(sqlda["POID"])) + "," + "'" + "N" + "'";
+                    string sidss = "exec  [dbo].[ServerZXPur_OrderSource]   " + QuoteSqlString(Convert.ToString(sqlda["POID"])) + "," + "'" + "N" + "'";
                     var ss1 = K3Cloud.Integration.ErpGateway.ExecuteSql(strcON, sidss);
                     // DateDiff with "n" counts minute boundaries crossed. The value is divided by
                     // 60 for display, so 90 becomes "1.50".
