@@ -364,8 +364,8 @@ namespace ErpSync
               K3CloudApiClient k3CloudApiClient = new K3CloudApiClient(SessionState.ServerAddress);
               string loginResult = ((ApiClient) k3CloudApiClient).ValidateLogin(SessionState.DatabaseAlias, SessionState.TemplateName, SessionState.LanguageCode, SessionState.DefaultPort);
               int loginType = JObject.Parse(loginResult)[StringDecoder.Decode(unchecked(-(718374578)) ^ -718374056)].Value<int>();
-              // Only login result type 1 goes on to save. Any other result skips the row with no
-              // message, but rowNumber still advances.
+              // Only login result type 1 goes on to save. Any other result skips the row and
+              // reports the login result, but rowNumber still advances.
               if (loginType == 1)
               {
                 string formId = StringDecoder.Decode(2131130859 << 2 ^ -65408628);
@@ -668,13 +668,20 @@ namespace ErpSync
                   JArray savedEntities = JArray.Parse(saveResponse[StringDecoder.Decode(1889502137 ^ 1889502295)][StringDecoder.Decode(1261092703 ^ -1175760163 ^ -222170562)].ToString());
                   string billNumber = savedEntities[0][StringDecoder.Decode(1889502137 ^ 1889507583)].ToString();
                   // Submit runs before Audit, because audit needs a submitted document. The
-                  // results of both calls are not read, so a failed submit or audit is not
-                  // reported.
-                  k3CloudApiClient.Submit(formId, StringDecoder.Decode(564799343 ^ 564801323) + billNumber + StringDecoder.Decode(1506986634 ^ 1506984456));
-                  k3CloudApiClient.Audit(formId, StringDecoder.Decode(unchecked(-140405765 - 410958854) ^ -551362639) + billNumber + StringDecoder.Decode(271989741 << 2 ^ 1087956654));
+                  // results of both calls are read, and a failed submit or audit is reported.
+                  string submitResult = k3CloudApiClient.Submit(formId, StringDecoder.Decode(564799343 ^ 564801323) + billNumber + StringDecoder.Decode(1506986634 ^ 1506984456));
+                  string auditResult = k3CloudApiClient.Audit(formId, StringDecoder.Decode(unchecked(-140405765 - 410958854) ^ -551362639) + billNumber + StringDecoder.Decode(271989741 << 2 ^ 1087956654));
+                  bool submitted = JObject.Parse(submitResult)[StringDecoder.Decode(951930285 ^ 951929411)][StringDecoder.Decode(149741408 ^ 149739678)][StringDecoder.Decode(1277692173 << 3 ^ 1631600758)].Value<bool>();
+                  bool audited = submitted && JObject.Parse(auditResult)[StringDecoder.Decode(951930285 ^ 951929411)][StringDecoder.Decode(149741408 ^ 149739678)][StringDecoder.Decode(1277692173 << 3 ^ 1631600758)].Value<bool>();
                   // Tab 1 is shown after a successful save and tab 2 after a failure, so the tab
                   // shows the outcome of the last row.
-                  this.hostForm.TabControl2.SelectedIndex = 1;
+                  if (audited)
+                    this.hostForm.TabControl2.SelectedIndex = 1;
+                  else
+                  {
+                    this.hostForm.Txterr.Text = this.hostForm.Txterr.Text + StringDecoder.Decode(245029868 ^ 245027274) + billNumber + " " + (submitted ? auditResult : submitResult) + StringDecoder.Decode(1612404971 ^ 1612405477);
+                    this.hostForm.TabControl2.SelectedIndex = 2;
+                  }
                 }
                 else
                 {
@@ -685,6 +692,11 @@ namespace ErpSync
                   this.hostForm.Txterr.Text = this.hostForm.Txterr.Text + StringDecoder.Decode(245029868 ^ 245027274) + errorText + StringDecoder.Decode(1612404971 ^ 1612405477);
                   this.hostForm.TabControl2.SelectedIndex = 2;
                 }
+              }
+              else
+              {
+                this.hostForm.Txterr.Text = this.hostForm.Txterr.Text + StringDecoder.Decode(245029868 ^ 245027274) + loginResult + StringDecoder.Decode(1612404971 ^ 1612405477);
+                this.hostForm.TabControl2.SelectedIndex = 2;
               }
               // Runs for every row, including rows skipped because login failed.
               this.hostForm.Refresh();
