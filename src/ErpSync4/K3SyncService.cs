@@ -1768,7 +1768,7 @@ namespace ErpSync4
 
 								JObject jObject5 = new JObject();
 
-								this.QueryRates(this.orderBillId, this.orderEntryId);
+								this.QueryRates(this.sourceBillId, this.sourceEntryId);
 
 								jObject4.Add(Resources.StringDecoder.urBtFrITOD(-1537909915 ^ -979340434 ^ 1643402633), (double)App.Records.SessionState.DiscountRate);
 
@@ -1948,9 +1948,23 @@ namespace ErpSync4
 
 						string text4 = jArray6[0][Resources.StringDecoder.urBtFrITOD(1506986634 ^ 1506983334)].ToString();
 
-						k3CloudApiClient.Submit(formId, Resources.StringDecoder.urBtFrITOD(unchecked(-678514653 - -1189823497) ^ 511310952) + text4 + Resources.StringDecoder.urBtFrITOD(unchecked(-27575765 + -8800791) ^ -36374378));
+						JObject submitObj = JObject.Parse(k3CloudApiClient.Submit(formId, Resources.StringDecoder.urBtFrITOD(unchecked(-678514653 - -1189823497) ^ 511310952) + text4 + Resources.StringDecoder.urBtFrITOD(unchecked(-27575765 + -8800791) ^ -36374378)));
 
-						k3CloudApiClient.Audit(formId, Resources.StringDecoder.urBtFrITOD(990159936 >> 6 ^ 15473365) + text4 + Resources.StringDecoder.urBtFrITOD(672908641 ^ 672914109));
+						if (!submitObj[Resources.StringDecoder.urBtFrITOD(-1384095688 ^ -1384093738)][Resources.StringDecoder.urBtFrITOD(751647727 ^ 751647761)][Resources.StringDecoder.urBtFrITOD(-1401177042 ^ -1401179088)].Value<bool>())
+						{
+
+							return false;
+
+						}
+
+						JObject auditObj = JObject.Parse(k3CloudApiClient.Audit(formId, Resources.StringDecoder.urBtFrITOD(990159936 >> 6 ^ 15473365) + text4 + Resources.StringDecoder.urBtFrITOD(672908641 ^ 672914109)));
+
+						if (!auditObj[Resources.StringDecoder.urBtFrITOD(-1384095688 ^ -1384093738)][Resources.StringDecoder.urBtFrITOD(751647727 ^ 751647761)][Resources.StringDecoder.urBtFrITOD(-1401177042 ^ -1401179088)].Value<bool>())
+						{
+
+							return false;
+
+						}
 
 						Window.txtlog.Text = string.Concat(new object[]
 						{
