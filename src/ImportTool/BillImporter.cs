@@ -1131,16 +1131,25 @@ namespace ImportTool
                         string savedNumber =
                             savedEntities[0][Resources.StringDecoder.Decode(-1967494588 ^ -1967514264)]
                                 .ToString();
-                        // The replies from Submit and Audit are not parsed. A bill whose save
-                        // succeeded returns true even if either later step is refused.
-                        client.Submit(
+                        // The replies from Submit and Audit are checked like the save reply. A
+                        // refused step returns false, and audit is not sent after a refused submit.
+                        string submitResult = client.Submit(
                             formId,
                             Resources.StringDecoder.Decode(1164646136 << 4 ^ 1454467012) + savedNumber +
                             Resources.StringDecoder.Decode(463176879 ^ 463178797));
-                        client.Audit(
+                        if (!ReplySucceeded(submitResult))
+                        {
+                            return false;
+                        }
+
+                        string auditResult = client.Audit(
                             formId,
                             Resources.StringDecoder.Decode(~-836359424 ^ 836361403) + savedNumber +
                             Resources.StringDecoder.Decode(unchecked(-(-222785620)) ^ 222785416));
+                        if (!ReplySucceeded(auditResult))
+                        {
+                            return false;
+                        }
                         TextBox resultLog = HostForm.txtlog;
                         object previousText = resultLog.Text;
                         resultLog.Text = string.Concat(previousText,
@@ -1261,6 +1270,17 @@ namespace ImportTool
         private static string EscapeSqlValue(string value)
         {
             return value == null ? null : value.Replace("'", "''");
+        }
+
+        /// <summary>
+        /// Reads the success flag from an ERP reply, using the same path as the save reply.
+        /// </summary>
+        private static bool ReplySucceeded(string reply)
+        {
+            JObject parsed = JObject.Parse(reply);
+            return parsed[Resources.StringDecoder.Decode(unchecked(-2039083828 + 1938528375) ^ -100556115)][
+                    Resources.StringDecoder.Decode(-1375058067 ^ -1375059821)][
+                    Resources.StringDecoder.Decode(1897733698 << 4 ^ 298970174)].Value<bool>();
         }
     }
 }
