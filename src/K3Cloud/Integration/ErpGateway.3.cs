@@ -80,7 +80,7 @@ namespace K3Cloud.Integration
             {
                 string formId = "BD_STOCK";
                 string fieldKeys = "FName";
-                string filter = "FNumber='" + number;
+                string filter = "FNumber='" + number + "'";
                 string orderString = "";
                 int topRowCount = 0;
                 int startRow = 0;
@@ -101,7 +101,7 @@ namespace K3Cloud.Integration
                 if (count == 1)
                 {
                     List<object> row = rows[0];
-                    return Convert.ToString(row[1]);
+                    return Convert.ToString(row[0]);
                 }
                 return "";
             }
@@ -138,7 +138,7 @@ namespace K3Cloud.Integration
                     return name;
                 }
                 JArray entities = JArray.Parse(result["Result"]["ResponseStatus"]["SuccessEntitys"].ToString());
-                string id = entities[0]["Id"].ToString();
+                string id = entities.Count > 0 ? entities[0]["Id"].ToString() : "";
                 return "";
             }
             return "";
@@ -237,12 +237,12 @@ namespace K3Cloud.Integration
                 {
                     // The cast throws if the success response carries no Result.Id.
                     int id = (int)result["Result"]["Id"];
-                    client.Submit("STK_InStock", "[\"" + stockerId + "\"]");
-                    client.Audit("STK_InStock", "[\"" + stockerId + "\"]");
+                    client.Submit("STK_InStock", "{\"Ids\":\"" + id + "\"}");
+                    client.Audit("STK_InStock", "{\"Ids\":\"" + id + "\"}");
                     return stockerId;
                 }
                 JArray entities = JArray.Parse(result["Result"]["ResponseStatus"]["SuccessEntitys"].ToString());
-                string entityId = entities[0]["Id"].ToString();
+                string entityId = entities.Count > 0 ? entities[0]["Id"].ToString() : "";
                 return "";
             }
             return "";
