@@ -57,7 +57,7 @@ namespace K3Cloud.Integration
                 var FBillTypeID = new JObject() { { "FNumber", App.Records.SessionState.FilterExpression } };
                 Model.Add("FBillTypeID", FBillTypeID);
                 var FBillNo0 = FBillNo;
-                Model.Add("FNumber", FBillNo0);
+                Model.Add("FBillNo", FBillNo0);
                 var FSupplierId = new JObject() { { "FNumber", App.Records.SessionState.FilterExpression } };
                 Model.Add("FSupplierId", FSupplierId);
                 var FDate = FDateYear;
