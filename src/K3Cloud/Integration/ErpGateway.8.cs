@@ -83,8 +83,12 @@ namespace K3Cloud.Integration
                 {
                     int fid = resultInfo[Resources.StringDecoder.Decode(unchecked(399096865 + -990121865) ^ -591025290)][(object)Resources.StringDecoder.Decode(479456805 ^ -2061691597 ^ -1718683316)].Value<int>();
                     var resultArry = JArray.Parse(resultInfo[Resources.StringDecoder.Decode(1437600474 ^ -1894121271 ^ -626389507)][(object)Resources.StringDecoder.Decode(-983556502 ^ -1990073587 ^ 1275192027)].ToString());
-                    client.Submit(Resources.StringDecoder.Decode(-982309192 ^ -982327226), Resources.StringDecoder.Decode(unchecked(-2094072618 - 505633302) ^ 1695255192) + billNo + Resources.StringDecoder.Decode(1251109136 >> 6 ^ 19554622));
-                    client.Audit(Resources.StringDecoder.Decode(unchecked(-666112423 - -1298223318) ^ 632093137), Resources.StringDecoder.Decode(-1833269755 ^ -1833259427) + billNo + Resources.StringDecoder.Decode(1513663460 ^ 1513653074));
+                    string submitResult = client.Submit(Resources.StringDecoder.Decode(-982309192 ^ -982327226), Resources.StringDecoder.Decode(unchecked(-2094072618 - 505633302) ^ 1695255192) + billNo + Resources.StringDecoder.Decode(1251109136 >> 6 ^ 19554622));
+                    if (!JObject.Parse(submitResult)[Resources.StringDecoder.Decode(-1944616155 ^ -1944615733)][(object)Resources.StringDecoder.Decode(1560397665 ^ 1560395935)][(object)Resources.StringDecoder.Decode(-122797193 ^ -122795159)].Value<bool>())
+                        return 0;
+                    string auditResult = client.Audit(Resources.StringDecoder.Decode(unchecked(-666112423 - -1298223318) ^ 632093137), Resources.StringDecoder.Decode(-1833269755 ^ -1833259427) + billNo + Resources.StringDecoder.Decode(1513663460 ^ 1513653074));
+                    if (!JObject.Parse(auditResult)[Resources.StringDecoder.Decode(-1944616155 ^ -1944615733)][(object)Resources.StringDecoder.Decode(1560397665 ^ 1560395935)][(object)Resources.StringDecoder.Decode(-122797193 ^ -122795159)].Value<bool>())
+                        return 0;
                     return fid;
                 }
                 else
