@@ -89,8 +89,8 @@ namespace K3Cloud.Integration
                     // Submit and then audit run only after a successful save. Their responses are
                     // not checked, so the save's number is returned even if either step is
                     // rejected.
-                    string text13 = K3CloudApiClient.Submit("SAL_DELIVERYNOTICE", "{\"CreateOrgId\":0,\"Numbers\":[\"" + e + "\"]}");
-                    string text14 = K3CloudApiClient.Audit("SAL_DELIVERYNOTICE", "{\"CreateOrgId\":0,\"Numbers\":[\"" + e + "\"]}");
+                    string text13 = K3CloudApiClient.Submit("SAL_DELIVERYNOTICE", "{\"CreateOrgId\":0,\"Numbers\":[\"" + result3 + "\"]}");
+                    string text14 = K3CloudApiClient.Audit("SAL_DELIVERYNOTICE", "{\"CreateOrgId\":0,\"Numbers\":[\"" + result3 + "\"]}");
                     result = result3;
                 }
                 else
