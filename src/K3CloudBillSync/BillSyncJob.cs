@@ -747,8 +747,14 @@ namespace K3CloudBillSync
                     int savedId = response[StringDecoder.Decode(1314915865 ^ 1314914807)][StringDecoder.Decode(1604961519 ^ 1604961973)].Value<int>();
                     JArray savedEntities = JArray.Parse(response[StringDecoder.Decode(-599119846 ^ -148132951 ^ 727811165)][StringDecoder.Decode(1321775076 ^ 1321775192)].ToString());
                     string savedNumber = savedEntities[0][StringDecoder.Decode(-891464673 ^ -891477197)].ToString();
-                    client.Submit(formId, StringDecoder.Decode(-1076029917 ^ -1076027801) + savedNumber + StringDecoder.Decode(1411227564 ^ 1411225390));
-                    client.Audit(formId, StringDecoder.Decode(1506986634 ^ 1506984654) + savedNumber + StringDecoder.Decode(1164646136 << 4 ^ 1454466714));
+                    if (!ResultSucceeded(client.Submit(formId, StringDecoder.Decode(-1076029917 ^ -1076027801) + savedNumber + StringDecoder.Decode(1411227564 ^ 1411225390))))
+                    {
+                        return false;
+                    }
+                    if (!ResultSucceeded(client.Audit(formId, StringDecoder.Decode(1506986634 ^ 1506984654) + savedNumber + StringDecoder.Decode(1164646136 << 4 ^ 1454466714))))
+                    {
+                        return false;
+                    }
                     OwnerForm.txtlog.Text = OwnerForm.txtlog.Text
                         + StringDecoder.Decode(1456900792 ^ 1456898470) + savedId
                         + StringDecoder.Decode(~1518635174 ^ -1518633879) + savedNumber
@@ -769,6 +775,12 @@ namespace K3CloudBillSync
                 OwnerForm.TabControl2.SelectedIndex = 2;
                 return false;
             }
+        }
+
+        private static bool ResultSucceeded(string result)
+        {
+            JObject response = JObject.Parse(result);
+            return response[StringDecoder.Decode(~-2086189176 ^ 2086191001)][StringDecoder.Decode(unchecked(-(-788213537)) ^ 788211935)][StringDecoder.Decode(unchecked(399096865 + -990121865) ^ -591027066)].Value<bool>();
         }
 
         private static void AddPrefixedFields(JObject target, OleDbDataReader reader, string textPrefix, string numberPrefix, string numberKey)
