@@ -37,7 +37,7 @@ namespace K3CloudBridge
                 string iBillString = "";
                 // Single quotes in the bill number are doubled so it stays inside the SQL literal,
                 // and a null number becomes an empty one. TableName is inserted as given.
-                iBillString = "/*dialect*/SELECT max(FInterID) FInterID,max(FBillNo) FBillNo,max(FID) FID,max(FEntryID) FEntryID,max(FEntrySelfA0244) FEntrySelfA0244 FROM " + TableName + "where FBillno='" + (FormID ?? "").Replace("'", "''") + "'";
+                iBillString = "/*dialect*/SELECT max(FInterID) FInterID,max(FBillNo) FBillNo,max(FID) FID,max(FEntryID) FEntryID,max(FEntrySelfA0244) FEntrySelfA0244 FROM " + TableName + " where FBillno='" + (FormID ?? "").Replace("'", "''") + "'";
                 List<List<object>> lstBillNo = client.ExecuteBillQuery(iBillString);
                 int iCount = lstBillNo.Count;
                 // Each column is wrapped in max() with no GROUP BY, so a match is expected to come
