@@ -687,8 +687,8 @@ namespace K3CloudDataImport
         /// <summary>
         /// Builds one sales-return bill from the local rows that match this row's keys and saves it
         /// in the ERP. When the save succeeds, the bill is also submitted and audited. Returns true
-        /// only when the save reports success; returns false when the login fails or the save is
-        /// rejected.
+        /// only when the save, submit and audit all report success; returns false when the login
+        /// fails or any of them is rejected.
         /// </summary>
         private bool UploadReturnBill(string orgNumber, string billNo, string rowNo, string partnerNumber, string typeName)
         {
@@ -1016,10 +1016,22 @@ namespace K3CloudDataImport
                         int id = Extensions.Value<int>(result[StringDecoder.Decode(-1223389719 ^ -1223390713)][StringDecoder.Decode(-1076029917 ^ -1076030343)]);
                         JArray savedEntities = JArray.Parse(result[StringDecoder.Decode(463176879 ^ 463176513)][StringDecoder.Decode(unchecked(-1386725872 + -1758807913) ^ 1149430043)].ToString());
                         string number = savedEntities[0][StringDecoder.Decode(672908641 ^ 672903757)].ToString();
-                        // The results of Submit and Audit are not checked. The log line below
-                        // reports success as soon as the save succeeded.
-                        client.Submit(formId, StringDecoder.Decode(unchecked(1642778868 - -1699258887) ^ -952927553) + number + StringDecoder.Decode(-1066751833 ^ -1066754011));
-                        client.Audit(formId, StringDecoder.Decode(unchecked(-27575765 + -8800791) ^ -36374448) + number + StringDecoder.Decode(-1833269755 ^ -1833264679));
+                        // Submit and Audit are each checked; a rejection is shown in Txterr and
+                        // false is returned, while the saved bill stays in the ERP.
+                        JObject submitResult = JObject.Parse(client.Submit(formId, StringDecoder.Decode(unchecked(1642778868 - -1699258887) ^ -952927553) + number + StringDecoder.Decode(-1066751833 ^ -1066754011)));
+                        if (!Extensions.Value<bool>(submitResult[StringDecoder.Decode(-1549443950 ^ -1549444228)][StringDecoder.Decode(-1770644296 ^ -1770644666)][StringDecoder.Decode(1340944928 ^ 1340947006)]))
+                        {
+                            Form.Txterr.Text = Form.Txterr.Text + "销退单已保存,提交失败,单据号:" + number + "\n";
+                            Form.TabControl2.SelectedIndex = 2;
+                            return false;
+                        }
+                        JObject auditResult = JObject.Parse(client.Audit(formId, StringDecoder.Decode(unchecked(-27575765 + -8800791) ^ -36374448) + number + StringDecoder.Decode(-1833269755 ^ -1833264679)));
+                        if (!Extensions.Value<bool>(auditResult[StringDecoder.Decode(-1549443950 ^ -1549444228)][StringDecoder.Decode(-1770644296 ^ -1770644666)][StringDecoder.Decode(1340944928 ^ 1340947006)]))
+                        {
+                            Form.Txterr.Text = Form.Txterr.Text + "销退单已保存并提交,审核失败,单据号:" + number + "\n";
+                            Form.TabControl2.SelectedIndex = 2;
+                            return false;
+                        }
                         TextBox log = Form.txtlog;
                         log.Text = string.Concat(new object[]
                         {
