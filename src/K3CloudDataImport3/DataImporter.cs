@@ -877,7 +877,7 @@ namespace K3CloudDataImport3
                                 linkRow.Add(StringDecoder.Decode(-1967494588 ^ -1967517296),
                                             SessionState.EndTicks);
                                 linkRow.Add(StringDecoder.Decode(1164412270 ^ 1164443284),
-                                            SessionState.DiscountRate);
+                                            SessionState.TaxRate);
                                 linkRow.Add(StringDecoder.Decode(-976626665 ^ -976642015), baseQuantity);
                                 linkRows.Add(linkRow);
                                 entry.Add(StringDecoder.Decode(unchecked(629256133 + -1749863140)
