@@ -329,7 +329,7 @@ namespace K3CloudDataSync3
 						// The reader is closed before the command is executed again, because an
 						// OleDb connection allows only one open reader at a time.
 						OleDbDR1.Close();
-						cmdText = text + " " + SessionState.ClientVersion + " ";
+						cmdText = "SELECT distinct FUNIT FROM " + " " + SessionState.ClientVersion + " ";
 						OleDbcmd1.CommandText = Convert.ToString(cmdText);
 						OleDbDR1 = OleDbcmd1.ExecuteReader();
 						ownerForm.Lb.Text = "正在验证单位，请稍候...";
@@ -351,7 +351,7 @@ namespace K3CloudDataSync3
 							}
 						}
 						OleDbDR1.Close();
-						string cmdText2 = text + " " + SessionState.ClientVersion + " ";
+						string cmdText2 = "SELECT distinct FENTRYID, FDEPT FROM " + " " + SessionState.ClientVersion + " ";
 						OleDbcmd1.CommandText = Convert.ToString(cmdText2);
 						OleDbDR1 = OleDbcmd1.ExecuteReader();
 						ownerForm.Lb.Text = "正在验证部门，请稍候...";
@@ -374,7 +374,7 @@ namespace K3CloudDataSync3
 							}
 						}
 						OleDbDR1.Close();
-						string cmdText3 = text + " " + SessionState.ClientVersion + " ";
+						string cmdText3 = "SELECT distinct FDETAILID, FCOMPANY FROM " + " " + SessionState.ClientVersion + " ";
 						OleDbcmd1.CommandText = Convert.ToString(cmdText3);
 						OleDbDR1 = OleDbcmd1.ExecuteReader();
 						ownerForm.Lb.Text = "正在验证组织，请稍候...";
@@ -713,8 +713,13 @@ namespace K3CloudDataSync3
 						// The order matters: submit, then audit, then audit the receipts linked to
 						// the new bill number, then close, then create stock-in. Each step expects
 						// the state left by the one before.
-						K3CloudApiClient_client.Submit(strFormId, "{\"Numbers\": [\"" + billNo + "\"]}");
+						string submitResult = K3CloudApiClient_client.Submit(strFormId, "{\"Numbers\": [\"" + billNo + "\"]}");
 						Save = K3CloudApiClient_client.Audit(strFormId, "{\"Numbers\": [\"" + billNo + "\"]}");
+						if (!Extensions.Value<bool>((IEnumerable<JToken>)JObject.Parse(submitResult)["Result"]["ResponseStatus"]["IsSuccess"]) || !Extensions.Value<bool>((IEnumerable<JToken>)JObject.Parse(Save)["Result"]["ResponseStatus"]["IsSuccess"]))
+						{
+							ownerForm.Txterr.Text = ownerForm.Txterr.Text + "提交错误:" + billNo + Environment.NewLine;
+							return false;
+						}
 						AuditReceiptBills(billNo);
 						Save = K3CloudApiClient_client.ExcuteOperation(strFormId, "BaseCloseReqOrder", "{\"Numbers\": [\"" + billNo + "\"]}");
 						// The stock-in is given the saved bill's internal Id and the second
