@@ -83,7 +83,7 @@ namespace K3CloudDataSync4
                     // Only the result schema is needed here, not the rows. DataTable.Load still
                     // creates the columns when the query returns no rows, so an empty source table
                     // passes the column check.
-                    str = "select 字段名 from " + SessionState.ClientVersion + " order by 执行";
+                    str = "select * from " + SessionState.ClientVersion + " order by 执行";
                     str += " ";
                     command = new OleDbCommand(Convert.ToString(str), connection);
                     reader = command.ExecuteReader();
@@ -549,7 +549,7 @@ namespace K3CloudDataSync4
                         // Picks only the order types whose 订单 value does not already appear in the
                         // feed-report join. Orders already recorded there are left out of this
                         // run.
-                        string str = "select distinct 订单类型 as F_01  From " + SessionState.ClientVersion + " where 订单 not in ";
+                        string str = "select distinct 微信客户编码, 订单类型 From " + SessionState.ClientVersion + " where 订单 not in ";
                         str += "(select FMAXAMTOREMIND From T_PRD_FEEDREPORT a";
                         str += " inner join t_prd_feedreportentry b on a.fid = b.fid";
                         str += ") ";
@@ -635,7 +635,7 @@ namespace K3CloudDataSync4
                 connection.Open();
                 // The positional ? parameters are bound in the order they are added below. OLE DB
                 // ignores the parameter names.
-                string sqlText = "select distinct 组织 as F_1 From " + SessionState.ClientVersion + " where 微信客户编码=? and 订单类型=?";
+                string sqlText = "select * From " + SessionState.ClientVersion + " where 微信客户编码=? and 订单类型=?";
                 sqlText += " ";
                 OleDbCommand dbCommand = new OleDbCommand(sqlText, connection);
                 dbCommand.Parameters.AddWithValue("@customerCode", customerCode);
@@ -822,7 +822,7 @@ namespace K3CloudDataSync4
                     // a.FPTgain&0 gives a gain column that is always 0, while the raw FPTgain is
                     // sent as the amount.
                     sqlText = "select distinct \r\n                    a.SXWG_type as FENTRYID, \r\n                    '' as FPTOID,\r\n                    '' as FPTRULEID,\r\n                    '' as FPTFlowNo,\r\n                    '' as FPTDETAILID,\r\n                    FPTCustomerID,\r\n                    FPTplanname,\r\n                    FPTproductID,\r\n                    FPTbackgoodsmode,\r\n                    a.FPTgain&0 as FPTgain,\r\n                    a.FPTgain as FPTamount,\r\n                    数量";
-                    sqlText = sqlText + " From " + SessionState.ClientVersion + " where 微信客户编码=? and 订单类型=?";
+                    sqlText = sqlText + " From " + SessionState.ClientVersion + " a where 微信客户编码=? and 订单类型=?";
                     // Reuses the command and so keeps both bound parameters. The new SQL must keep
                     // the same two ? in the same order.
                     dbCommand.CommandText = sqlText;
@@ -915,6 +915,7 @@ namespace K3CloudDataSync4
             {
                 str = "BD_MATERIAL";
                 str2 = "CreateOrgId,Number,BaseUnitId,BaseUnitId.Name";
+                this.trackingCode = "";
                 // The ID is put directly into the filter text, so it must be numeric for the
                 // filter to parse.
                 str3 = string.Concat(new object[] { "FMaterialId=", materialId, " and UseOrgId=", orgId });
