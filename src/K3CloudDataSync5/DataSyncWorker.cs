@@ -1078,9 +1078,8 @@ namespace K3CloudDataSync5
                                 oleDbDataReader[StringDecoder.urBtFrITOD(1164412270 ^ 1164422246)].ToString());
                             // LoadBillHeader resets StartTicks to 0 when its query finds no row,
                             // so a zero here means no match was found. The extra entry fields are
-                            // then left out. If its login check fails, it returns without
-                            // resetting anything, and the values from the previous row stay in
-                            // SessionState.
+                            // then left out. If its login check fails, it also resets these
+                            // values, so the extra entry fields are left out as well.
                             if (SessionState.StartTicks != 0L)
                             {
                                 jobject9.Add(StringDecoder.urBtFrITOD(unchecked(-1743631504 + -263379106) ^ -2007037858),
@@ -1295,8 +1294,14 @@ namespace K3CloudDataSync5
                 return false;
             }
 
-            // A failed login returns false but leaves SessionState untouched, unlike the no-row
+            // A failed login returns false and clears the same six shared values as the no-row
             // path above.
+            SessionState.StartTicks = 0L;
+            SessionState.EndTicks = 0L;
+            SessionState.ContactPhone = "";
+            SessionState.ElapsedTicks = 0L;
+            SessionState.TaxRate = 0.0;
+            SessionState.DiscountRate = 0.0;
             return false;
         }
 
