@@ -887,6 +887,9 @@ namespace K3CloudDataSync6
             Kingdee.BOS.WebApi.Client.K3CloudApiClient client = new Kingdee.BOS.WebApi.Client.K3CloudApiClient(App.Records.SessionState.ServerAddress);
             string loginResult = client.ValidateLogin(App.Records.SessionState.DatabaseAlias, App.Records.SessionState.TemplateName, App.Records.SessionState.LanguageCode, App.Records.SessionState.DefaultPort);
             int resultType = Newtonsoft.Json.Linq.Extensions.Value<int>(Newtonsoft.Json.Linq.JObject.Parse(loginResult)[Resources.StringDecoder.urBtFrITOD(unchecked(-(-788213537)) ^ 788213047)]);
+            App.Records.SessionState.UnitPrice = 0d;
+            App.Records.SessionState.DiscountRate = 0d;
+            App.Records.SessionState.TaxRate = 0d;
             if (resultType == 1)
             {
                 string formId = Resources.StringDecoder.urBtFrITOD(unchecked(780298172 - -225344164) ^ 1005605996);
