@@ -179,14 +179,13 @@ namespace K3CloudImport
                     OwnerForm.txtlog.Text = OwnerForm.txtlog.Text + System.Convert.ToString(System.DateTime.Now) + Resources.StringDecoder.urBtFrITOD(1321775076 ^ 1321774650) + System.Convert.ToString(odr[Resources.StringDecoder.urBtFrITOD(-1932141800 ^ -1443146268 ^ 623817630)]) + Resources.StringDecoder.urBtFrITOD(539804118 ^ 539804632);
                     OwnerForm.txtlog.Refresh();
                     // A new client and a new login are made for every row, so a login failure
-                    // affects only that row and is skipped silently, with no error text and no
-                    // progress on the result.
+                    // affects only that row, which is skipped and reported in the error box.
                     K3CloudApiClient client = new K3CloudApiClient(App.Records.SessionState.ServerAddress);
                     var result = client.ValidateLogin(App.Records.SessionState.DatabaseAlias, App.Records.SessionState.TemplateName, App.Records.SessionState.LanguageCode, App.Records.SessionState.DefaultPort);
                     var resultObj = JObject.Parse(result);
                     int n = resultObj[Resources.StringDecoder.urBtFrITOD(unchecked(2006814897 - -619221261) ^ -1668930648)].Value<int>();
-                    // Any login result other than 1 skips the row without a message; the counter
-                    // still advances.
+                    // Any login result other than 1 skips the row with an error message; the
+                    // counter still advances.
                     if (n == 1)
                     {
                         String formId = Resources.StringDecoder.urBtFrITOD(1604961519 ^ 1604967639);
@@ -273,11 +272,17 @@ namespace K3CloudImport
                             // Takes only the first returned entry, so a save result listing
                             // several entries submits and audits just the first.
                             String sEntryNumber1 = jj2[0][Resources.StringDecoder.urBtFrITOD(-58953222 ^ 1222188845 ^ -1264234327)].ToString();
-                            // Submit must come before Audit. Neither result is parsed, so a failed
-                            // submit or audit leaves the saved bill in place with no message.
-                            client.Submit(formId, Resources.StringDecoder.urBtFrITOD(-1644715538 ^ -1644713558) + sEntryNumber1 + Resources.StringDecoder.urBtFrITOD(-983556502 ^ -1990073587 ^ 1275196901));
-                            client.Audit(formId, Resources.StringDecoder.urBtFrITOD(1508635977 ^ 1508637965) + sEntryNumber1 + Resources.StringDecoder.urBtFrITOD(1879443545 ^ 1879441731));
+                            // Submit must come before Audit. A failed submit or audit leaves the
+                            // saved bill in place and is reported in the error box.
+                            String submitResult = client.Submit(formId, Resources.StringDecoder.urBtFrITOD(-1644715538 ^ -1644713558) + sEntryNumber1 + Resources.StringDecoder.urBtFrITOD(-983556502 ^ -1990073587 ^ 1275196901));
+                            bool submitted = JObject.Parse(submitResult)[Resources.StringDecoder.urBtFrITOD(-122797193 ^ -122796903)][Resources.StringDecoder.urBtFrITOD(unchecked(-2039083828 + 1938528375) ^ -100556099)][Resources.StringDecoder.urBtFrITOD(unchecked(-1743631504 + -263379106) ^ -2007008560)].Value<bool>();
+                            String auditResult = submitted ? client.Audit(formId, Resources.StringDecoder.urBtFrITOD(1508635977 ^ 1508637965) + sEntryNumber1 + Resources.StringDecoder.urBtFrITOD(1879443545 ^ 1879441731)) : null;
                             OwnerForm.TabControl2.SelectedIndex = 1;
+                            if (!submitted || !JObject.Parse(auditResult)[Resources.StringDecoder.urBtFrITOD(-122797193 ^ -122796903)][Resources.StringDecoder.urBtFrITOD(unchecked(-2039083828 + 1938528375) ^ -100556099)][Resources.StringDecoder.urBtFrITOD(unchecked(-1743631504 + -263379106) ^ -2007008560)].Value<bool>())
+                            {
+                                OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + "提交或审核失败：" + sEntryNumber1 + "\r\n";
+                                OwnerForm.TabControl2.SelectedIndex = 2;
+                            }
                         }
                         else
                         {
@@ -288,6 +293,11 @@ namespace K3CloudImport
                             OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + Resources.StringDecoder.urBtFrITOD(1604961519 ^ 1604964041) + sEntryNumber1 + Resources.StringDecoder.urBtFrITOD(-1066751833 ^ -1066751319);
                             OwnerForm.TabControl2.SelectedIndex = 2;
                         }
+                    }
+                    else
+                    {
+                        OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + "登录失败：" + System.Convert.ToString(odr[Resources.StringDecoder.urBtFrITOD(-1932141800 ^ -1443146268 ^ 623817630)]) + "\r\n";
+                        OwnerForm.TabControl2.SelectedIndex = 2;
                     }
 
                     OwnerForm.Refresh();
