@@ -33,7 +33,7 @@ namespace K3CloudSync
             // There is one slot per expected column of the account table. Only slots 0 to 24 are
             // ever set or reported, so slots 25 to 29 stay false and produce no message.
             bool[] TempF = new bool[30];
-            short TempH = 0;
+            int TempH = 0;
             // This loop body runs once. Each "break" jumps past the whole job to its end, while
             // "return" leaves at once, without the closing refresh or elapsed-time display.
             do
@@ -480,7 +480,7 @@ namespace K3CloudSync
                         while (rest.Read())
                         {
                             TempH += 1;
-                            // TempH is a short, and its value is fed straight into
+                            // TempH is an int, and its value is fed straight into
                             // ProgressIndicator.Value. It must stay within the maximum set above,
                             // which holds because the same query supplies both the count and the
                             // rows.
