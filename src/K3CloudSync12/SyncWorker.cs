@@ -521,28 +521,41 @@ namespace K3CloudSync12
                             // identifies the saved record to Submit and Audit.
                             string actionResultFID = saveActon[Resources.StringDecoder.urBtFrITOD(~1518635174 ^ -1518636873)][Resources.StringDecoder.urBtFrITOD(-1076029917 ^ -1076030343)].Value<string>();
                             string actionResultNumber = saveActon[Resources.StringDecoder.urBtFrITOD(unchecked(-(-222785620)) ^ 222787514)][Resources.StringDecoder.urBtFrITOD(unchecked(-1386725872 + -1758807913) ^ 1149435539)].Value<string>();
-                            // Submit and Audit are sent in this order, right after Save. Their
-                            // results are kept but not inspected, so a row is logged as a success
-                            // once Save succeeds.
+                            // Submit and Audit are sent in this order, right after Save. A row is
+                            // logged as a success only when both of them succeed as well.
                             string submitResult = client.Submit(formId,
                                 Resources.StringDecoder.urBtFrITOD(-1458983880 ^ -1983958851 ^ 548836545) + actionResultNumber +
                                 Resources.StringDecoder.urBtFrITOD(1164412270 ^ 1164414444));
                             string auditResult = client.Audit(formId,
                                 Resources.StringDecoder.urBtFrITOD(1897733698 << 4 ^ 298970212) + actionResultNumber +
                                 Resources.StringDecoder.urBtFrITOD(-1401177042 ^ -1401178828));
-                            // A success line is appended with the returned id and number. The log
-                            // keeps growing across rows within one run.
-                            var log = OwnerForm.txtlog;
-                            log.Text = log.Text +
-                                       Resources.StringDecoder.urBtFrITOD(-853083340 ^ -853085482) + actionResultFID +
-                                       Resources.StringDecoder.urBtFrITOD(-976626665 ^ -976628253) + actionResultNumber +
-                                       Resources.StringDecoder.urBtFrITOD(-810081490 ^ -810082016);
-                            // Switches to the success tab and scrolls to the end, so the newest
-                            // line stays visible as rows are processed.
-                            OwnerForm.TabControl2.SelectedIndex = 1;
-                            OwnerForm.txtlog.Focus();
-                            OwnerForm.txtlog.Select(OwnerForm.txtlog.TextLength, 0);
-                            OwnerForm.txtlog.ScrollToCaret();
+                            bool submitOk = JObject.Parse(submitResult)[Resources.StringDecoder.urBtFrITOD(-12474357 ^ -12472347)][Resources.StringDecoder.urBtFrITOD(-1967494588 ^ -1967493702)][Resources.StringDecoder.urBtFrITOD(unchecked(-2094072618 - 505633302) ^ 1695263454)].Value<bool>();
+                            bool auditOk = JObject.Parse(auditResult)[Resources.StringDecoder.urBtFrITOD(-12474357 ^ -12472347)][Resources.StringDecoder.urBtFrITOD(-1967494588 ^ -1967493702)][Resources.StringDecoder.urBtFrITOD(unchecked(-2094072618 - 505633302) ^ 1695263454)].Value<bool>();
+                            if (submitOk && auditOk)
+                            {
+                                // A success line is appended with the returned id and number. The log
+                                // keeps growing across rows within one run.
+                                var log = OwnerForm.txtlog;
+                                log.Text = log.Text +
+                                           Resources.StringDecoder.urBtFrITOD(-853083340 ^ -853085482) + actionResultFID +
+                                           Resources.StringDecoder.urBtFrITOD(-976626665 ^ -976628253) + actionResultNumber +
+                                           Resources.StringDecoder.urBtFrITOD(-810081490 ^ -810082016);
+                                // Switches to the success tab and scrolls to the end, so the newest
+                                // line stays visible as rows are processed.
+                                OwnerForm.TabControl2.SelectedIndex = 1;
+                                OwnerForm.txtlog.Focus();
+                                OwnerForm.txtlog.Select(OwnerForm.txtlog.TextLength, 0);
+                                OwnerForm.txtlog.ScrollToCaret();
+                            }
+                            else
+                            {
+                                OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + Resources.StringDecoder.urBtFrITOD(~-1186437358 ^ 1186435787) +
+                                                        (submitOk ? auditResult : submitResult) + Resources.StringDecoder.urBtFrITOD(-1576200930 >> 6 ^ -24627622);
+                                OwnerForm.TabControl2.SelectedIndex = 2;
+                                OwnerForm.Txterr.Focus();
+                                OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
+                                OwnerForm.Txterr.ScrollToCaret();
+                            }
                         }
                         else
                         {
