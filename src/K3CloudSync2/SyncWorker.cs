@@ -691,14 +691,14 @@ namespace K3CloudSync2
                     cmdText += "( isnull(t2.uflag,0) + isnull(t1.addmaterial,0) ) as uflag , ";
                     cmdText += "dbo.m2tgstand2K3MSCode(t2.BxMarkCode, t4.materialBm) as TgMaterialCode, ";
                     cmdText += "dbo.m2bgstand2K3MSCode(dbo.ufnMaterialIsSizeTg(t4.org_number, t4.materialBm), 2) as BgMaterialCode ";
-                    cmdText += "d from ";
+                    cmdText += "from ";
                     cmdText += "( ";
                     cmdText += "	select * from MS_GXSJK.dbo.t_EEB_GRInfo_Temp";
                     cmdText += "	where (Treat = '0' or Treat = '1') and revce_iswms = 1 and revce_qty > 0";
                     cmdText += "	and Ext_7 = ?";
                     cmdText += ") as t4 ";
                     cmdText += "left join MS_GXSJK.dbo.tb_DPCategory t2 on(t2.cateBm = t4.materialBm and t2.org_number = t4.org_number) ";
-                    cmdText += "LEFT JOIN(select materialbm, org_number, addmaterial from MS_GXSJK.dbo.tb_Supplier_material_map AS t3 where t3.org_number = t4.org_number and t3.addmaterial = t4.materialBm) as t1 on t1.org_number = t4.org_number and t1.materialbm = t4.materialBm";
+                    cmdText += "LEFT JOIN(select materialbm, org_number, addmaterial from MS_GXSJK.dbo.tb_Supplier_material_map AS t3) as t1 on t1.org_number = t4.org_number and t1.materialbm = t4.materialBm and t1.addmaterial = t4.materialBm";
                     // The ascending order by pih and orderEntry keeps the processing order stable,
                     // so that unit-price edits do not produce different results between runs.
                     cmdText += " ORDER BY pih,orderEntry asc";//升序，防止修改单价导致的差异
