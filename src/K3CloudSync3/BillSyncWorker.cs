@@ -352,7 +352,7 @@ namespace K3CloudSync3
 				OleDbDataReader reader = command.ExecuteReader();
 				DataTable dataTable = new DataTable();
 				dataTable.Load(reader);
-				rowTotal = dataTable.Rows.Count;
+				rowTotal = Convert.ToInt32(dataTable.Rows[0][0]);
 				dataTable.Dispose();
 				reader = command.ExecuteReader();
 				if (rowTotal > 0)
@@ -620,7 +620,7 @@ namespace K3CloudSync3
 			{
 				string formId = "SOURCE_SYSTEM_BILLTYPE";
 				string fieldKeys = "FID";
-				string filter = "F_TBR_ATTRIBUTE=" + attribute + "FDETAILID=" + detailId;
+				string filter = "F_TBR_ATTRIBUTE='" + attribute + "' AND FDETAILID=" + detailId;
 				string orderString = "";
 				int topRowCount = 0;
 				int startRow = 0;
@@ -663,7 +663,7 @@ namespace K3CloudSync3
 				{
 					List<object> row = rows[0];
 					billTypeId = Convert.ToInt64(row[0]);
-					billTypeName = Convert.ToString(row[1]);
+					billTypeName = row.Count > 1 ? Convert.ToString(row[1]) : "";
 				}
 				else
 				{
@@ -682,7 +682,7 @@ namespace K3CloudSync3
 			{
 				string formId = "HBD_BD_MKTORG";
 				string fieldKeys = "FMKTORGIDS";
-				string filter = "FNUMBER=" + number + "FMPOID=" + parentId;
+				string filter = "FNUMBER='" + number + "' AND FMPOID=" + parentId;
 				string orderString = "";
 				int topRowCount = 0;
 				int startRow = 0;
