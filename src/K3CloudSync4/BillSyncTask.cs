@@ -1158,10 +1158,18 @@ namespace K3CloudSync4
                         // audit.
                         JArray savedBills = JArray.Parse(result[StringDecoder.Decode(1264330365 ^ 1264329107)][StringDecoder.Decode(1822474088 ^ 219201099 ^ 1638932127)].ToString());
                         string savedNumber = savedBills[0][StringDecoder.Decode(1437600474 ^ -1894121271 ^ -626361025)].ToString();
-                        // Submit must run before Audit. Neither result is checked, so the bill is
-                        // logged as done once the save succeeds.
-                        client.Submit(formId, StringDecoder.Decode(936446317 << 2 ^ -549179920) + savedNumber + StringDecoder.Decode(2141654226 << 4 ^ -93272670));
-                        client.Audit(formId, StringDecoder.Decode(1164412270 ^ 1164414250) + savedNumber + StringDecoder.Decode(unchecked(-381761763 - -242876505) ^ -138883476));
+                        // Submit must run before Audit. The bill is logged as done only when both
+                        // report success.
+                        JObject submitResult = JObject.Parse(client.Submit(formId, StringDecoder.Decode(936446317 << 2 ^ -549179920) + savedNumber + StringDecoder.Decode(2141654226 << 4 ^ -93272670)));
+                        if (!unchecked(submitResult[StringDecoder.Decode(-1833269755 ^ -1833270805)][StringDecoder.Decode(-(643147530) ^ -643145976)][StringDecoder.Decode(-(-1035356050) ^ 1035358092)].Value<bool>()))
+                        {
+                            return false;
+                        }
+                        JObject auditResult = JObject.Parse(client.Audit(formId, StringDecoder.Decode(1164412270 ^ 1164414250) + savedNumber + StringDecoder.Decode(unchecked(-381761763 - -242876505) ^ -138883476)));
+                        if (!unchecked(auditResult[StringDecoder.Decode(-1833269755 ^ -1833270805)][StringDecoder.Decode(-(643147530) ^ -643145976)][StringDecoder.Decode(-(-1035356050) ^ 1035358092)].Value<bool>()))
+                        {
+                            return false;
+                        }
                         TextBox logTarget = MainWindow.txtlog;
                         object previousLog = logTarget.Text;
                         object[] parts = new object[6];
