@@ -1142,10 +1142,18 @@ namespace K3CloudSync5 {
                         JArray jarray4 = JArray.Parse(jobject28[StringDecoder.Decode(unchecked(-(-1035356050)) ^ 1035354236)][StringDecoder.Decode(
                                                           -810081490 ^ -810074990)].ToString());
                         string value43 = jarray4[0][StringDecoder.Decode(unchecked(550157192 - 516962601) ^ 33224051)].ToString();
-                        k3CloudApiClient.Submit(formId, StringDecoder.Decode(1264330365 ^ 1264332345) + value43 + StringDecoder.Decode(
+                        string value44 = k3CloudApiClient.Submit(formId, StringDecoder.Decode(1264330365 ^ 1264332345) + value43 + StringDecoder.Decode(
                                                     unchecked(-(718374578)) ^ -718376500));
-                        k3CloudApiClient.Audit(formId, StringDecoder.Decode(629784192 >> 5 ^ 19678640) + value43 + StringDecoder.Decode(
+                        if (!JObject.Parse(value44)[StringDecoder.Decode(-1375058067 ^ -1375059837)][StringDecoder.Decode(~-1307809919 ^ 1307811712)][StringDecoder.Decode(
+                                951930285 ^ 951928243)].Value<bool>()) {
+                            return false;
+                        }
+                        string value45 = k3CloudApiClient.Audit(formId, StringDecoder.Decode(629784192 >> 5 ^ 19678640) + value43 + StringDecoder.Decode(
                                                    2141654226 << 4 ^ -93269252));
+                        if (!JObject.Parse(value45)[StringDecoder.Decode(-1375058067 ^ -1375059837)][StringDecoder.Decode(~-1307809919 ^ 1307811712)][StringDecoder.Decode(
+                                951930285 ^ 951928243)].Value<bool>()) {
+                            return false;
+                        }
                         OwnerForm.txtlog.Text = OwnerForm.txtlog.Text + StringDecoder.Decode(539804118 ^ 539806408) + value42 + StringDecoder.Decode(
                                                      unchecked(-1743631504 + -263379106) ^ -2007008770) + value43 + StringDecoder.Decode(unchecked(550157192 - 516962601) ^ 33194065);
                         bool value46 = SessionState.IsPosted;
