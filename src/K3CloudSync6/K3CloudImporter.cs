@@ -246,7 +246,7 @@ namespace K3CloudSync6
 
                     // A new client is created and logged in for every record, so each save, submit
                     // and approve runs in its own session. A failed login (result type other than
-                    // 1) skips that record without writing anything to the error box, and the loop
+                    // 1) skips that record and writes the login reply to the error box, and the loop
                     // moves on to the next row.
                     K3CloudApiClient client = new K3CloudApiClient(SessionState.ServerAddress);
                     string loginresult = client.ValidateLogin(SessionState.DatabaseAlias, SessionState.TemplateName, SessionState.LanguageCode, SessionState.DefaultPort);
@@ -355,12 +355,16 @@ namespace K3CloudSync6
                             int w_Id = joResult[Resources.StringDecoder.Decode(1269474787 ^ 1269473805)][Resources.StringDecoder.Decode(271989741 << 2 ^ 1087958510)].Value<int>();
                             string w_q = joResult[Resources.StringDecoder.Decode(-853083340 ^ -853082918)][Resources.StringDecoder.Decode(1883824131 ^ 1883826231)].Value<string>();
                             // Submit and Audit are called in this order on the number returned by
-                            // Save, because approval needs a submitted document. Their return
-                            // values are not checked, so a rejected submit or approve still gets
-                            // logged as a success.
-                            client.Submit(FormId, Resources.StringDecoder.Decode(-936252426 ^ -936254542) + w_q + Resources.StringDecoder.Decode(~1518635174 ^ -1518632997));
-                            client.Audit(FormId, Resources.StringDecoder.Decode(1824279551 ^ 1824277435) + w_q + Resources.StringDecoder.Decode(564799343 ^ 564801141));
-                            ImportForm.txtlog.Text = ImportForm.txtlog.Text + Resources.StringDecoder.Decode(-1066751833 ^ -1066753095) + Convert.ToString(w_Id) + Resources.StringDecoder.Decode(-1136617759 ^ -1136615983) + w_q + Resources.StringDecoder.Decode(1824279551 ^ 1824279025);
+                            // Save, because approval needs a submitted document. Approve runs only
+                            // after a successful submit, and a rejected submit or approve is written
+                            // to the error box instead of the log.
+                            JObject joCheck = JObject.Parse(client.Submit(FormId, Resources.StringDecoder.Decode(-936252426 ^ -936254542) + w_q + Resources.StringDecoder.Decode(~1518635174 ^ -1518632997)));
+                            if (joCheck[Resources.StringDecoder.Decode(~971459849 ^ -971459304)][Resources.StringDecoder.Decode(unchecked(-381761763 - -242876505) ^ -138887032)][Resources.StringDecoder.Decode(420268606 << 5 ^ 563695582)].Value<bool>())
+                                joCheck = JObject.Parse(client.Audit(FormId, Resources.StringDecoder.Decode(1824279551 ^ 1824277435) + w_q + Resources.StringDecoder.Decode(564799343 ^ 564801141)));
+                            if (joCheck[Resources.StringDecoder.Decode(~971459849 ^ -971459304)][Resources.StringDecoder.Decode(unchecked(-381761763 - -242876505) ^ -138887032)][Resources.StringDecoder.Decode(420268606 << 5 ^ 563695582)].Value<bool>())
+                                ImportForm.txtlog.Text = ImportForm.txtlog.Text + Resources.StringDecoder.Decode(-1066751833 ^ -1066753095) + Convert.ToString(w_Id) + Resources.StringDecoder.Decode(-1136617759 ^ -1136615983) + w_q + Resources.StringDecoder.Decode(1824279551 ^ 1824279025);
+                            else
+                                ImportForm.Txterr.Text = ImportForm.Txterr.Text + Resources.StringDecoder.Decode(1560397665 ^ 1560399175) + w_q + " " + joCheck[Resources.StringDecoder.Decode(~-836359424 ^ 836358929)][Resources.StringDecoder.Decode(437428798 ^ 437429696)][Resources.StringDecoder.Decode(~-1307809919 ^ 1307808378)].ToString(Formatting.None) + Resources.StringDecoder.Decode(-1967494588 ^ -1967495094);
                             // Scrolling to the log and switching to tab 1 happen only when this
                             // session flag is set, and only after a successful save.
                             if (SessionState.IsPosted)
@@ -385,6 +389,11 @@ namespace K3CloudSync6
                             ImportForm.Txterr.Select(ImportForm.Txterr.TextLength, 0);
                             ImportForm.Txterr.ScrollToCaret();
                         }
+                    }
+                    else
+                    {
+                        ImportForm.Txterr.Text = ImportForm.Txterr.Text + Resources.StringDecoder.Decode(1560397665 ^ 1560399175) + loginresult + Resources.StringDecoder.Decode(-1967494588 ^ -1967495094);
+                        ImportForm.TabControl2.SelectedIndex = 2;
                     }
                     ImportForm.Refresh();
                     i = i + 1;
