@@ -194,7 +194,7 @@ namespace K3CloudSync8
 					OwnerForm.txtlog.Text = OwnerForm.txtlog.Text + Convert.ToString(DateTime.Now) + StringDecoder.urBtFrITOD(478) + Convert.ToString(oleDbDataReader3[StringDecoder.urBtFrITOD(8772)]) + StringDecoder.urBtFrITOD(526);
 					OwnerForm.Txterr.Refresh();
 					// A new client is created and logs in for every row. The row is sent only when
-					// the login result equals 1. Otherwise it is skipped with no error text, and
+					// the login result equals 1. Otherwise it is skipped with an error line, and
 					// the counter still advances.
 					K3CloudApiClient k3CloudApiClient = new K3CloudApiClient(SessionState.ServerUrl);
 					string text3 = k3CloudApiClient.ValidateLogin(SessionState.AccountId, SessionState.UserName, SessionState.Password, SessionState.LanguageId);
@@ -266,12 +266,23 @@ namespace K3CloudSync8
 						if (flag2)
 						{
 							// Takes the id from the first entry of the save result. Submit must
-							// come before Audit because both use this id. Neither call's result is
-							// checked.
+							// come before Audit because both use this id. Audit runs only after a
+							// successful submit, and a failure of either is reported.
 							string text15 = JArray.Parse(jObject[StringDecoder.urBtFrITOD(2030)][StringDecoder.urBtFrITOD(8124)].ToString())[0][StringDecoder.urBtFrITOD(9086)].ToString();
-							k3CloudApiClient.Submit(nurlf, StringDecoder.urBtFrITOD(2116) + text15 + StringDecoder.urBtFrITOD(2178));
-							k3CloudApiClient.Audit(nurlf, StringDecoder.urBtFrITOD(2116) + text15 + StringDecoder.urBtFrITOD(2330));
-							OwnerForm.TabControl2.SelectedIndex = 1;
+							JObject jObject2 = JObject.Parse(k3CloudApiClient.Submit(nurlf, StringDecoder.urBtFrITOD(2116) + text15 + StringDecoder.urBtFrITOD(2178)));
+							if (jObject2[StringDecoder.urBtFrITOD(2030)][StringDecoder.urBtFrITOD(2046)][StringDecoder.urBtFrITOD(2078)].Value<bool>())
+							{
+								jObject2 = JObject.Parse(k3CloudApiClient.Audit(nurlf, StringDecoder.urBtFrITOD(2116) + text15 + StringDecoder.urBtFrITOD(2330)));
+							}
+							if (jObject2[StringDecoder.urBtFrITOD(2030)][StringDecoder.urBtFrITOD(2046)][StringDecoder.urBtFrITOD(2078)].Value<bool>())
+							{
+								OwnerForm.TabControl2.SelectedIndex = 1;
+							}
+							else
+							{
+								OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + StringDecoder.urBtFrITOD(2598) + JArray.Parse(jObject2[StringDecoder.urBtFrITOD(2030)][StringDecoder.urBtFrITOD(2046)][StringDecoder.urBtFrITOD(2564)].ToString())[0][StringDecoder.urBtFrITOD(2580)].ToString() + StringDecoder.urBtFrITOD(526);
+								OwnerForm.TabControl2.SelectedIndex = 2;
+							}
 						}
 						else
 						{
@@ -279,6 +290,11 @@ namespace K3CloudSync8
 							OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + StringDecoder.urBtFrITOD(2598) + JArray.Parse(jObject[StringDecoder.urBtFrITOD(2030)][StringDecoder.urBtFrITOD(2046)][StringDecoder.urBtFrITOD(2564)].ToString())[0][StringDecoder.urBtFrITOD(2580)].ToString() + StringDecoder.urBtFrITOD(526);
 							OwnerForm.TabControl2.SelectedIndex = 2;
 						}
+					}
+					else
+					{
+						OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + StringDecoder.urBtFrITOD(2598) + text3 + StringDecoder.urBtFrITOD(526);
+						OwnerForm.TabControl2.SelectedIndex = 2;
 					}
 					OwnerForm.Refresh();
 					// Advances for every row, whether it was saved, failed or skipped.
