@@ -842,7 +842,7 @@ namespace K3Cloud数据接口
                     string text3 = k3CloudApiClient.Save(mFormId, param);
                     JObject jobject2 = JObject.Parse(text3);
                     // This chained lookup throws if the response does not have the expected
-                    // nesting. That exception is not caught here and leaves through finally.
+                    // nesting. That exception is caught below and the bill counts as not saved.
                     bool flag2 = jobject2[Resources.StringDecoder.Decode(936446317 << 2 ^ -549182886)][Resources.StringDecoder.Decode(unchecked(629256133 + -1749863140) ^ -1120607457)][Resources.StringDecoder.Decode(-1410744610 ^ -735728021 ^ 2144082091)].Value<bool>();
                     if (flag2)
                     {
@@ -878,6 +878,10 @@ namespace K3Cloud数据接口
                 }
                 // A failed login adds nothing to the error box here; the caller's failure line is
                 // the only trace.
+                return false;
+            }
+            catch (Exception)
+            {
                 return false;
             }
             finally
