@@ -33,9 +33,9 @@ namespace K3Cloud数据接口
                 // stays inside its quoted literal in the filter.
                 if (IntSettings2.PollIntervalMs != 1)
                 {
-                    // The clause starts with " and " even though FilterString is empty before it,
-                    // so the filter sent to the server begins with that connective.
-                    FilterString = FilterString + " and FCreateDate>'" + Convert.ToString(SessionState.CompanyName).Replace("'", "''") + "'";
+                    // FilterString is empty before this clause, so the clause starts with no
+                    // connective.
+                    FilterString = FilterString + "FCreateDate>'" + Convert.ToString(SessionState.CompanyName).Replace("'", "''") + "'";
                 }
 
                 string OrderString = "";
@@ -124,7 +124,7 @@ namespace K3Cloud数据接口
                 string FilterString = "";
                 if (App.IntSettings.IntSettings2.TimeoutSeconds != 1)
                 {
-                    FilterString = FilterString + " and FModifyDate>'" + Convert.ToString(SessionState.CompanyName).Replace("'", "''") + "'";
+                    FilterString = FilterString + "FModifyDate>'" + Convert.ToString(SessionState.CompanyName).Replace("'", "''") + "'";
                 }
 
                 string OrderString = "";
@@ -164,7 +164,7 @@ namespace K3Cloud数据接口
         }
 
         /// <summary>
-        /// Shows work centres. Only FNumber is requested, so every row has a single value.
+        /// Shows work centres. FNumber and FName are requested, so every row has two values.
         /// </summary>
         private void ExportBillDetail(object sender, System.EventArgs e)
         {
@@ -175,11 +175,11 @@ namespace K3Cloud数据接口
             {
                 // 单据查询
                 string FormId = "ENG_WORKCENTER";
-                string FieldKeys = "FNumber";
+                string FieldKeys = "FNumber,FName";
                 string FilterString = "";
                 if (IntSettings2.PageSize != 1)
                 {
-                    FilterString = FilterString + " and FModifyDate>'" + Convert.ToString(SessionState.CompanyName).Replace("'", "''") + "'";
+                    FilterString = FilterString + "FModifyDate>'" + Convert.ToString(SessionState.CompanyName).Replace("'", "''") + "'";
                 }
 
                 string OrderString = "";
@@ -201,9 +201,7 @@ namespace K3Cloud数据接口
                 for (int i = 0; i <= data.Count - 1; i++)
                 {
                     List<object> rowValue = data[i];
-                    // rowValue has one element because FieldKeys lists one field. The read of
-                    // rowValue[1] on the next line has no element to read on any row that is
-                    // returned.
+                    // rowValue has two elements because FieldKeys lists two fields.
                     resultGrid.Cell(i + 1, 1).Text = Conversions.ToString(rowValue[0]);
                     resultGrid.Cell(i + 1, 2).Text = Conversions.ToString(rowValue[1]);
                 }
@@ -236,7 +234,7 @@ namespace K3Cloud数据接口
                 string FilterString = "";
                 if (IntSettings2.CustomerSyncMode != 1)
                 {
-                    FilterString = FilterString + " and FModifyDate>'" + Convert.ToString(SessionState.CompanyName).Replace("'", "''") + "'";
+                    FilterString = FilterString + "FModifyDate>'" + Convert.ToString(SessionState.CompanyName).Replace("'", "''") + "'";
                 }
 
                 string OrderString = "";
