@@ -65,7 +65,7 @@ namespace K3Cloud数据接口
                 // lands in column n + 1.
                 resultGrid.Cols = 19;
                 int i;
-                if (lsSource.Count > 1)
+                if (lsSource.Count > 0)
                 {
 
                     for (i = 0; i < lsSource.Count; i++)
@@ -214,7 +214,7 @@ namespace K3Cloud数据接口
                 resultGrid.Rows = lsSource.Count + 1;
                 resultGrid.Cols = 22;
                 int i;
-                if (lsSource.Count > 1)
+                if (lsSource.Count > 0)
                 {
 
                     for (i = 0; i < lsSource.Count; i++)
