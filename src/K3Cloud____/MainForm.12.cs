@@ -77,7 +77,7 @@ namespace K3Cloud数据接口
                         resultGrid.Cell(i + 1, 7).Text = Convert.ToString(dd[6]);
                         resultGrid.Cell(i + 1, 8).Text = Convert.ToString(dd[7]);
                         resultGrid.Cell(i + 1, 9).Text = Convert.ToString(dd[8]);
-                        resultGrid.Cell(i + 1, 10).Text = (string)dd[9];
+                        resultGrid.Cell(i + 1, 10).Text = Convert.ToString(dd[9]);
                         // ToString is called on the value directly, so a null in this position
                         // throws.
                         resultGrid.Cell(i + 1, 11).Text = dd[10].ToString();
@@ -89,9 +89,9 @@ namespace K3Cloud数据接口
                         resultGrid.Cell(i + 1, 17).Text = Convert.ToString(dd[16]);
                         resultGrid.Cell(i + 1, 18).Text = Convert.ToString(dd[17]);
                         resultGrid.Cell(i + 1, 19).Text = Convert.ToString(dd[18]);
-                        resultGrid.Cell(i + 1, 20).Text = Convert.ToDateTime(dd[19]).ToShortDateString();
-                        resultGrid.Cell(i + 1, 21).Text = Convert.ToString(dd[20]);
-                        resultGrid.Cell(i + 1, 22).Text = Convert.ToString(dd[21]);
+                        resultGrid.Cell(i + 1, 20).Text = dd.Count > 19 ? Convert.ToDateTime(dd[19]).ToShortDateString() : "";
+                        resultGrid.Cell(i + 1, 21).Text = dd.Count > 20 ? Convert.ToString(dd[20]) : "";
+                        resultGrid.Cell(i + 1, 22).Text = dd.Count > 21 ? Convert.ToString(dd[21]) : "";
                     }
                 }
                 // Headers are written after the data rows; the number masks set below also apply
