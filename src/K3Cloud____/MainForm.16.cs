@@ -60,7 +60,7 @@ namespace K3Cloud数据接口
 				// Data and titles use columns 1 to 24. Column 0 is left for the row numbers
 				// switched on below.
 				resultGrid.Cols = 25;
-				if (list.Count > 1)
+				if (list.Count > 0)
 				{
 					for (int i = 0; i < list.Count; i++)
 					{
@@ -93,6 +93,7 @@ namespace K3Cloud数据接口
 						resultGrid.Cell(i + 1, 18).Text = (string)list2[17];
 						resultGrid.Cell(i + 1, 19).Text = (string)list2[18];
 						resultGrid.Cell(i + 1, 20).Text = (string)list2[19];
+						resultGrid.Cell(i + 1, 21).Text = Convert.ToString(list2[20]);
 						resultGrid.Cell(i + 1, 22).Text = (string)list2[21];
 						resultGrid.Cell(i + 1, 23).Text = (string)list2[22];
 						resultGrid.Cell(i + 1, 24).Text = (string)list2[23];
@@ -224,7 +225,7 @@ namespace K3Cloud数据接口
 				resultGrid.Rows = list.Count + 1;
 				// This layout uses columns 1 to 22 plus the row-number column 0.
 				resultGrid.Cols = 23;
-				if (list.Count > 1)
+				if (list.Count > 0)
 				{
 					for (int i = 0; i < list.Count; i++)
 					{
