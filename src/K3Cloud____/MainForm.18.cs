@@ -238,7 +238,7 @@ namespace K3Cloud数据接口
 				resultGrid.Cols = 24;
 
 				//将List集合对象转换为表格对象；
-				if (jarray.Count > 1)
+				if (jarray.Count > 0)
 				{
 					for (int i = 0; i < jarray.Count; i++)
 					{
@@ -253,9 +253,9 @@ namespace K3Cloud数据接口
 						resultGrid.Cell(i + 1, 8).Text = Convert.ToString(listline[7]);
 						resultGrid.Cell(i + 1, 9).Text = Convert.ToString(listline[8]);
 						resultGrid.Cell(i + 1, 10).Text = (string)listline[9];
-						// Unlike Convert.ToString, calling ToString directly throws if this value
-						// is null.
-						resultGrid.Cell(i + 1, 11).Text = listline[10].ToString();
+						// Convert.ToString turns a null value into an empty string rather than
+						// throwing.
+						resultGrid.Cell(i + 1, 11).Text = Convert.ToString(listline[10]);
 						resultGrid.Cell(i + 1, 12).Text = Convert.ToString(listline[11]);
 						resultGrid.Cell(i + 1, 13).Text = "";
 						resultGrid.Cell(i + 1, 14).Text = (string)listline[13];
