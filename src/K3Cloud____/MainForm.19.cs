@@ -255,6 +255,10 @@ namespace K3Cloud数据接口
 				// fields 0 to 19.
 				this.resultGrid.Rows = list.Count + 1;
 				this.resultGrid.Cols = 21;
+				for (int c = 10; c <= 13; c++)
+				{
+					this.resultGrid.Column(c).Mask = MaskEnum.General;
+				}
 				if (list.Count > 0)
 				{
 					for (int i = 0; i < list.Count; i++)
