@@ -37,7 +37,7 @@ namespace K3Cloud数据接口
                 var result = apiClient.ExecuteBillQuery(para);
                 resultGrid.Rows = result.Count + 1;
                 resultGrid.Cols = 25;
-                if (result.Count > 1)
+                if (result.Count > 0)
                 {
                     for (int i = 0; i < result.Count; i++)
                     {
@@ -159,7 +159,7 @@ namespace K3Cloud数据接口
                 var result = apiClient.ExecuteBillQuery(para);
                 resultGrid.Rows = result.Count + 1;
                 resultGrid.Cols = 26;
-                if (result.Count > 1)
+                if (result.Count > 0)
                 {
                     for (int i = 0; i < result.Count; i++)
                     {
