@@ -77,7 +77,7 @@ namespace K3Cloud数据接口
                 resultGrid.Rows = payRefundList.Count() + 1;
                 // Column 0 is left for the row numbers turned on before export.
                 resultGrid.Cols = 24;
-                if (payRefundList.Count > 1)
+                if (payRefundList.Count > 0)
                 {
                     // Grid row i + 1 gets record i, so record 0 lands below the header row.
                     for (int i = 0; i < payRefundList.Count; i++)
@@ -99,6 +99,7 @@ namespace K3Cloud数据接口
                         resultGrid.Cell(i + 1, 12).Text = System.Convert.ToString(list[11]);
                         resultGrid.Cell(i + 1, 13).Text = (string)list[12];
                         resultGrid.Cell(i + 1, 14).Text = (string)list[13];                     
+                        if (list.Count <= 22) continue;
                         resultGrid.Cell(i + 1, 15).Text = System.Convert.ToString(list[14]);
                         resultGrid.Cell(i + 1, 16).Text = System.Convert.ToString(list[15]);
                         resultGrid.Cell(i + 1, 17).Text = System.Convert.ToString(list[16]);
@@ -253,11 +254,11 @@ namespace K3Cloud数据接口
                 // Only the date parts are kept, and they are written in the current culture's
                 // short date format into the filter text.
                 string StartDate = StartDatePicker.Value.Date.ToShortDateString();
-                string EndDate = EndDatePicker.Value.Date.ToShortDateString();
+                string EndDate = EndDatePicker.Value.Date.AddDays(1).ToShortDateString();
                 string sfgg = "SAL_OUTSTOCK";
-                // Both ends use inclusive comparisons against FCREATEDATE, with the end date taken
-                // at its date part.
-                string Filter = "FSALEORGID.FNumber = '" + SessionState.CompanyId + "' and FCREATEDATE >= '" + StartDate + "' and FCREATEDATE <= '" + EndDate + "' and CF_SMALLTEXT_yaob is not null and FStockflag= 3";
+                // The start is inclusive; the end is the day after the picked end date, exclusive,
+                // so the whole end date is covered.
+                string Filter = "FSALEORGID.FNumber = '" + SessionState.CompanyId + "' and FCREATEDATE >= '" + StartDate + "' and FCREATEDATE < '" + EndDate + "' and CF_SMALLTEXT_yaob is not null and FStockflag= 3";
                 string orderby = "";
                 int StartRow = 0;
                 int Rows = 0;
@@ -296,7 +297,7 @@ namespace K3Cloud数据接口
                 resultGrid.Rows = payRefundList.Count() + 1;
                 // Eighteen columns give column 0 for row numbers plus seventeen data columns.
                 resultGrid.Cols = 18;
-                if (payRefundList.Count > 1)
+                if (payRefundList.Count > 0)
                 {
                     for (int i = 0; i < payRefundList.Count; i++)
                     {
@@ -313,11 +314,12 @@ namespace K3Cloud数据接口
                         resultGrid.Cell(i + 1, 8).Text = System.Convert.ToString(list[7]);
                         resultGrid.Cell(i + 1, 9).Text = System.Convert.ToString(list[8]);
                         resultGrid.Cell(i + 1, 10).Text = System.Convert.ToDateTime(list[9]).ToShortDateString();
-                        resultGrid.Cell(i + 1, 11).Text = System.Convert.ToDateTime(list[10]).ToShortDateString();
+                        resultGrid.Cell(i + 1, 11).Text = System.Convert.ToString(list[10]);
                         resultGrid.Cell(i + 1, 12).Text = System.Convert.ToString(list[11]);
                         resultGrid.Cell(i + 1, 13).Text = System.Convert.ToString(list[12]);
                         resultGrid.Cell(i + 1, 14).Text = System.Convert.ToString(list[13]);
                         resultGrid.Cell(i + 1, 15).Text = System.Convert.ToString(list[14]);
+                        if (list.Count <= 16) continue;
                         resultGrid.Cell(i + 1, 16).Text = System.Convert.ToString(list[15]);
                         resultGrid.Cell(i + 1, 17).Text = System.Convert.ToString(list[16]);
                     }
