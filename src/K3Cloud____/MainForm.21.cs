@@ -220,16 +220,17 @@ namespace K3Cloud数据接口
                         resultGrid.Cell(i + 1, 7).Text = (string)row[6];
                         resultGrid.Cell(i + 1, 8).Text = Convert.ToString(row[7]);
                         resultGrid.Cell(i + 1, 9).Text = Convert.ToString(row[8]);
-                        // Calling .ToString() on the value throws NullReferenceException when the
-                        // field is null. Convert.ToString would give an empty string instead.
-                        resultGrid.Cell(i + 1, 10).Text = (string)row[9].ToString();
-                        resultGrid.Cell(i + 1, 11).Text = (string)row[10].ToString();
-                        resultGrid.Cell(i + 1, 12).Text = (string)row[11].ToString();
+                        // Convert.ToString gives an empty string when the field is null, where
+                        // calling .ToString() on the value would throw NullReferenceException.
+                        resultGrid.Cell(i + 1, 10).Text = Convert.ToString(row[9]);
+                        resultGrid.Cell(i + 1, 11).Text = Convert.ToString(row[10]);
+                        resultGrid.Cell(i + 1, 12).Text = Convert.ToString(row[11]);
                         resultGrid.Cell(i + 1, 13).Text = Convert.ToString(row[12]);
                         resultGrid.Cell(i + 1, 14).Text = Convert.ToDateTime(row[13]).ToShortDateString();
-                        resultGrid.Cell(i + 1, 15).Text = (string)row[14].ToString();
+                        resultGrid.Cell(i + 1, 15).Text = Convert.ToString(row[14]);
                         resultGrid.Cell(i + 1, 16).Text = (string)row[15];
                         resultGrid.Cell(i + 1, 17).Text = (string)row[16];
+                        resultGrid.Cell(i + 1, 18).Text = Convert.ToString(row[17]);
                         resultGrid.Cell(i + 1, 19).Text = (string)row[18];
                         resultGrid.Cell(i + 1, 20).Text = (string)row[19];
                         resultGrid.Cell(i + 1, 21).Text = (string)row[20];
