@@ -36,8 +36,8 @@ namespace K3Cloud数据接口
 				QueryPara.Add("FormId", FBillTypeID);
 
 				QueryPara.Add("FilterString", FBillNo);
-				QueryPara.Add("FieldKeys", FFormIds);
-				QueryPara.Add("OrderString", FSelect);
+				QueryPara.Add("FieldKeys", FSelect);
+				QueryPara.Add("OrderString", FFormIds);
 				QueryPara.Add("TopRowCount", FStartRow);
 				QueryPara.Add("Limit", FLimit);
 				QueryPara.Add("StartRow", FTopRowCount);
@@ -70,7 +70,7 @@ namespace K3Cloud数据接口
 						resultGrid.Cell(i + 1, 6).Text = Convert.ToString(model[5]);
 						resultGrid.Cell(i + 1, 7).Text = Convert.ToString(model[6]);
 						resultGrid.Cell(i + 1, 8).Text = Convert.ToString(model[7]);
-						resultGrid.Cell(i + 1, 9).Text = Convert.ToDateTime(model[8]).ToShortDateString();
+						resultGrid.Cell(i + 1, 9).Text = Convert.ToString(model[8]);
 						resultGrid.Cell(i + 1, 10).Text = Convert.ToString(model[9]);
 						resultGrid.Cell(i + 1, 11).Text = Convert.ToString(model[10]);
 						resultGrid.Cell(i + 1, 12).Text = (String)(model[11]);
@@ -196,9 +196,9 @@ namespace K3Cloud数据接口
 				JObject QueryPara = new JObject();
 				QueryPara.Add("FormId", FBillTypeID);
 
-				QueryPara.Add("FilterString", FBillNo);
-				QueryPara.Add("FieldKeys", FFilter);
-				QueryPara.Add("OrderString", FSelect);
+				QueryPara.Add("FilterString", FFilter);
+				QueryPara.Add("FieldKeys", FSelect);
+				QueryPara.Add("OrderString", FBillNo);
 				QueryPara.Add("TopRowCount", FStartRow);
 				QueryPara.Add("Limit", FLimit);
 				QueryPara.Add("StartRow", FTopRowCount);
@@ -233,11 +233,11 @@ namespace K3Cloud数据接口
 						resultGrid.Cell(i + 1, 13).Text = ("");
 						resultGrid.Cell(i + 1, 14).Text = (String)(model[13]);
 						resultGrid.Cell(i + 1, 15).Text = (String)(model[14]);
-						resultGrid.Cell(i + 1, 16).Text = (String)(model[15]);
-						resultGrid.Cell(i + 1, 17).Text = Convert.ToString(model[16]);
-						resultGrid.Cell(i + 1, 18).Text = Convert.ToString(model[17]);
-						resultGrid.Cell(i + 1, 19).Text = Convert.ToString(model[18]);
-						resultGrid.Cell(i + 1, 20).Text = Convert.ToString(model[19]);
+						resultGrid.Cell(i + 1, 16).Text = model.Count > 15 ? (String)(model[15]) : ("");
+						resultGrid.Cell(i + 1, 17).Text = model.Count > 16 ? Convert.ToString(model[16]) : ("");
+						resultGrid.Cell(i + 1, 18).Text = model.Count > 17 ? Convert.ToString(model[17]) : ("");
+						resultGrid.Cell(i + 1, 19).Text = model.Count > 18 ? Convert.ToString(model[18]) : ("");
+						resultGrid.Cell(i + 1, 20).Text = model.Count > 19 ? Convert.ToString(model[19]) : ("");
 					}
 				}
 				resultGrid.Cell(0, 1).Text = ("发货通知单编号");
