@@ -55,9 +55,8 @@ namespace K3Cloud数据接口
                 // 26 columns: column 0 is the row number column and columns 1 to 25 take the 24
                 // mapped fields plus column 19, which gets a header and format but no data.
                 this.resultGrid.Cols = 0x1A;
-                // Rows are filled only when more than one record came back, so a single record
-                // leaves its row blank under the headers.
-                if (list.Count > 1)
+                // Rows are filled only when at least one record came back.
+                if (list.Count > 0)
                 {
                     for (int i = 0; i < list.Count; i++)
                     {
