@@ -54,8 +54,8 @@ namespace K3Cloud数据接口
                 // Row 0 is the header, so the grid needs one row more than the result count. With
                 // no results it keeps only the header row.
                 resultGrid.Rows = resultData.Count + 1;
-                // Columns 1 to 30 hold data. FieldKeys lists more fields than the 30 positions
-                // read below, so the trailing ones are fetched but never shown.
+                // Columns 1 to 30 hold data. FieldKeys lists only 27 fields, so columns 28 to 30
+                // stay empty.
                 resultGrid.Cols = 31;
                 if (resultData.Count > 0)
                 {
@@ -67,12 +67,11 @@ namespace K3Cloud数据接口
                         // Convert.ToString turns null into an empty string.
                         resultGrid.Cell(i + 1, 1).Text = pageData1[0];
                         resultGrid.Cell(i + 1, 2).Text = Convert.ToString(pageData1[1]);
-                        // Both date columns go through Convert.ToDateTime. Index 4 is read as a
-                        // date here even though FieldKeys puts FDocumentStatus in that position,
-                        // so a non-date value there throws.
+                        // The date column at index 2 goes through Convert.ToDateTime. Index 4
+                        // holds FDocumentStatus, so it is shown as text.
                         resultGrid.Cell(i + 1, 3).Text = Convert.ToDateTime(pageData1[2]).ToShortDateString();
                         resultGrid.Cell(i + 1, 4).Text = pageData1[3];
-                        resultGrid.Cell(i + 1, 5).Text = Convert.ToDateTime(pageData1[4]).ToShortDateString();
+                        resultGrid.Cell(i + 1, 5).Text = Convert.ToString(pageData1[4]);
                         resultGrid.Cell(i + 1, 6).Text = Convert.ToString(pageData1[5]);
                         resultGrid.Cell(i + 1, 7).Text = (string)pageData1[6];
                         resultGrid.Cell(i + 1, 8).Text = (string)pageData1[7];
@@ -98,9 +97,9 @@ namespace K3Cloud数据接口
                         resultGrid.Cell(i + 1, 25).Text = Convert.ToString(pageData1[24]);
                         resultGrid.Cell(i + 1, 26).Text = Convert.ToString(pageData1[25]);
                         resultGrid.Cell(i + 1, 27).Text = Convert.ToString(pageData1[26]);
-                        resultGrid.Cell(i + 1, 28).Text = Convert.ToString(pageData1[27]);
-                        resultGrid.Cell(i + 1, 29).Text = Convert.ToString(pageData1[28]);
-                        resultGrid.Cell(i + 1, 30).Text = Convert.ToString(pageData1[29]);
+                        resultGrid.Cell(i + 1, 28).Text = pageData1.Count > 27 ? Convert.ToString(pageData1[27]) : "";
+                        resultGrid.Cell(i + 1, 29).Text = pageData1.Count > 28 ? Convert.ToString(pageData1[28]) : "";
+                        resultGrid.Cell(i + 1, 30).Text = pageData1.Count > 29 ? Convert.ToString(pageData1[29]) : "";
                     }
                 }
 
