@@ -55,18 +55,16 @@ public partial class MainForm : Form
             // empty result still leaves the header row for export.
             resultGrid.Rows = response.Count + 1;
             resultGrid.Cols = 28;
-            // The grid is only filled when more than one row comes back, so a result with exactly
-            // one row exports only headers.
-            if (response.Count > 1)
+            // The grid is filled whenever at least one row comes back.
+            if (response.Count > 0)
             {
                 for (var i = 0; i < response.Count; i++)
                 {
-                    // Each result row is a positional list, and its indexes are read up to 26, so
-                    // the row must hold at least 27 values or this throws; direct string casts
-                    // throw if a value is not a string.
+                    // Each result row is a positional list; indexes from 15 up are read only when
+                    // the row holds them; direct string casts throw if a value is not a string.
                     List<object> pal = response[i];
                     resultGrid.Cell(i + 1, 1).Text = (string)pal[0];
-                    resultGrid.Cell(i + 1, 2).Text = Convert.ToDateTime(pal[1]).ToShortDateString();
+                    resultGrid.Cell(i + 1, 2).Text = Convert.ToString(pal[1]);
                     resultGrid.Cell(i + 1, 3).Text = (string)pal[2];
                     resultGrid.Cell(i + 1, 4).Text = (string)pal[3];
                     resultGrid.Cell(i + 1, 5).Text = (string)pal[4];
@@ -81,17 +79,20 @@ public partial class MainForm : Form
                     resultGrid.Cell(i + 1, 14).Text = (string)pal[13];
                     // Indexes 14 and 21 are never read, so grid columns 15 and 22 keep only their
                     // header text.
-                    resultGrid.Cell(i + 1, 16).Text = (string)pal[15];
-                    resultGrid.Cell(i + 1, 17).Text = (string)pal[16];
-                    resultGrid.Cell(i + 1, 18).Text = (string)pal[17];
-                    resultGrid.Cell(i + 1, 19).Text = (string)pal[18];
-                    resultGrid.Cell(i + 1, 20).Text = (string)pal[19];
-                    resultGrid.Cell(i + 1, 21).Text = (string)pal[20];
-                    resultGrid.Cell(i + 1, 23).Text = (string)pal[22];
-                    resultGrid.Cell(i + 1, 24).Text = (string)pal[23];
-                    resultGrid.Cell(i + 1, 25).Text = Convert.ToString(pal[24]);
-                    resultGrid.Cell(i + 1, 26).Text = (string)pal[25];
-                    resultGrid.Cell(i + 1, 27).Text = Convert.ToString(pal[26]);
+                    if (pal.Count > 26)
+                    {
+                        resultGrid.Cell(i + 1, 16).Text = (string)pal[15];
+                        resultGrid.Cell(i + 1, 17).Text = (string)pal[16];
+                        resultGrid.Cell(i + 1, 18).Text = (string)pal[17];
+                        resultGrid.Cell(i + 1, 19).Text = (string)pal[18];
+                        resultGrid.Cell(i + 1, 20).Text = (string)pal[19];
+                        resultGrid.Cell(i + 1, 21).Text = (string)pal[20];
+                        resultGrid.Cell(i + 1, 23).Text = (string)pal[22];
+                        resultGrid.Cell(i + 1, 24).Text = (string)pal[23];
+                        resultGrid.Cell(i + 1, 25).Text = Convert.ToString(pal[24]);
+                        resultGrid.Cell(i + 1, 26).Text = (string)pal[25];
+                        resultGrid.Cell(i + 1, 27).Text = Convert.ToString(pal[26]);
+                    }
                 }
             }
             // Headers and column formats are set after the rows are filled, so they apply on every
