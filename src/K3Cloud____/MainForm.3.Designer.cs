@@ -49,11 +49,11 @@ namespace K3Cloud数据接口
                         formId
                     },
                     {
-                        "FilterString",
+                        "FieldKeys",
                         fieldKeys
                     },
                     {
-                        "IsSqlFilter",
+                        "FilterString",
                         filterString
                     },
                     {
@@ -83,9 +83,9 @@ namespace K3Cloud数据接口
                     {
                         List<object> list = rows[i];
                         resultGrid.Cell(i + 1, 1).Text = (string)list[0];
-                        resultGrid.Cell(i + 1, 2).Text = Convert.ToDateTime(list[1]).ToShortDateString();
+                        resultGrid.Cell(i + 1, 2).Text = Convert.ToString(list[1]);
                         resultGrid.Cell(i + 1, 3).Text = (string)list[2];
-                        resultGrid.Cell(i + 1, 4).Text = (string)list[3];
+                        resultGrid.Cell(i + 1, 4).Text = Convert.ToString(list[3]);
                         resultGrid.Cell(i + 1, 5).Text = (string)list[4];
                         resultGrid.Cell(i + 1, 6).Text = Convert.ToString(list[5]);
                         resultGrid.Cell(i + 1, 7).Text = (string)list[6];
@@ -191,11 +191,11 @@ namespace K3Cloud数据接口
                         formId
                     },
                     {
-                        "FilterString",
+                        "FieldKeys",
                         fieldKeys
                     },
                     {
-                        "IsSqlFilter",
+                        "FilterString",
                         filterString
                     },
                     {
@@ -243,8 +243,8 @@ namespace K3Cloud数据接口
                         resultGrid.Cell(i + 1, 17).Text = (string)list[16];
                         resultGrid.Cell(i + 1, 18).Text = (string)list[17];
                         resultGrid.Cell(i + 1, 19).Text = Convert.ToString(list[18]);
-                        resultGrid.Cell(i + 1, 20).Text = Convert.ToString(list[19]);
-                        resultGrid.Cell(i + 1, 21).Text = Convert.ToString(list[20]);
+                        resultGrid.Cell(i + 1, 20).Text = list.Count > 19 ? Convert.ToString(list[19]) : "";
+                        resultGrid.Cell(i + 1, 21).Text = list.Count > 20 ? Convert.ToString(list[20]) : "";
                     }
                 }
                 resultGrid.Cell(0, 1).Text = "物料名称";
