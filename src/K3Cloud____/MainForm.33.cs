@@ -282,7 +282,7 @@ namespace K3Cloud数据接口
             try
             {
                 oleDbConnection.Open();
-                string text2 = string.Concat(new string[] { StringDecoder.Decode(unchecked(-(1535323844)) ^ -1535223706), AccountFilterBox.Text.Replace("'", "''"), StringDecoder.Decode(1314915865 ^ 1315077983), CompanyFilterBox.Text.Replace("'", "''"), StringDecoder.Decode(~-1307809919 ^ 1307697442), ConditionBoxTwo.Text.Replace("'", "''"), StringDecoder.Decode(unchecked(-(718374578)) ^ -718536652), PasswordTextBox.Text.Replace("'", "''"), StringDecoder.Decode(-936252426 ^ -936271486) });
+                string text2 = string.Concat(new string[] { StringDecoder.Decode(unchecked(-(1535323844)) ^ -1535223706), ServerTextBox.Text.Replace("'", "''"), StringDecoder.Decode(1314915865 ^ 1315077983), DatabaseTextBox.Text.Replace("'", "''"), StringDecoder.Decode(~-1307809919 ^ 1307697442), UserTextBox.Text.Replace("'", "''"), StringDecoder.Decode(unchecked(-(718374578)) ^ -718536652), PasswordTextBox.Text.Replace("'", "''"), StringDecoder.Decode(-936252426 ^ -936271486) });
                 global::System.Data.OleDb.OleDbCommand oleDbCommand = new global::System.Data.OleDb.OleDbCommand(text2, oleDbConnection);
                 oleDbCommand.ExecuteNonQuery();
                 oleDbCommand.Dispose();
