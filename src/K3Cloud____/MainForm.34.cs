@@ -14,7 +14,7 @@ namespace K3Cloud数据接口
     {
         private void LoadGridFromSql(object e, EventArgs o)
         {
-            string mw = @"Provider=sqloledb;Data Source=" + ServerTextBox.Text + @";Initial Catalog=" + DatabaseTextBox.Text + @";User Id=" + UserTextBox.Text + @";Password=" + PasswordTextBox.Text;
+            string mw = @"Data Source=" + ServerTextBox.Text + @";Initial Catalog=" + DatabaseTextBox.Text + @";User Id=" + UserTextBox.Text + @";Password=" + PasswordTextBox.Text;
             string pc = "" + CustomerTextBox.Text + "" + ItemNameTextBox.Text + "";
             SqlConnection aps = new SqlConnection(Convert.ToString(mw));
             try
@@ -36,9 +36,9 @@ namespace K3Cloud数据接口
                 {
                     PeriodGrid.Cell(m + 1, 1).Text = Convert.ToString(myReader["编码"]);
                     PeriodGrid.Cell(m + 1, 2).Text = Convert.ToString(myReader["ID"]);
-                    PeriodGrid.Cell(m + 1, 3).Text = (string)myReader["编码"];
-                    PeriodGrid.Cell(m + 1, 4).Text = (string)myReader["名称"];
-                    PeriodGrid.Cell(m + 1, 5).Text = (string)myReader["邮编"];
+                    PeriodGrid.Cell(m + 1, 3).Text = Convert.ToString(myReader["编码"]);
+                    PeriodGrid.Cell(m + 1, 4).Text = Convert.ToString(myReader["名称"]);
+                    PeriodGrid.Cell(m + 1, 5).Text = Convert.ToString(myReader["邮编"]);
                     PeriodGrid.Cell(m + 1, 6).Text = Convert.ToString(myReader["邮编"]);
                     PeriodGrid.Cell(m + 1, 7).Text = Convert.ToString(myReader["系统"]);
                     PeriodGrid.Cell(m + 1, 8).Text = Convert.ToString(myReader["是否出运仓库"]);

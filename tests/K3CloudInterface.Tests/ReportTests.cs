@@ -121,8 +121,8 @@ namespace K3CloudInterface.Tests
                 {
                     // Server, catalog, user and password joined with "1|" and "2|": no key=value pairs.
                     Assert.Contains("initialization string", Click(form, "QueryAndExport2").Message); // ActionButtonFortyThree
-                    // A Provider key in a SqlConnection string.
-                    Assert.Contains("Keyword not supported: 'provider'", Click(form, "LoadGridFromSql").Message); // ActionButtonFiftyThree
+                    // The connection opens; the query is the customer and item boxes' text, as the start set them.
+                    Assert.Contains("near \"YOUR_SESSION_ID\": syntax error", Click(form, "LoadGridFromSql").Message); // ActionButtonFiftyThree
                     // A hidden connection string.
                     Assert.Contains("initialization string", Click(form, "ExportReport").Message); // ActionButtonFortyFive
                     Assert.Equal(1, Reflect.Get<Grid>(form, "resultGrid").Rows);
