@@ -73,6 +73,8 @@ namespace K3Cloud数据接口
 						resultGrid.Cell(i + 1, 9).Text = Convert.ToString(dataRow[8]);
 						resultGrid.Cell(i + 1, 10).Text = Convert.ToString(dataRow[9]);
 						resultGrid.Cell(i + 1, 11).Text = Convert.ToString(dataRow[10]);
+						if (dataRow.Count > 28)
+						{
 						resultGrid.Cell(i + 1, 12).Text = Convert.ToString(dataRow[11]);
 						resultGrid.Cell(i + 1, 13).Text = Convert.ToString(dataRow[12]);
 						resultGrid.Cell(i + 1, 14).Text = Convert.ToString(dataRow[13]);
@@ -91,6 +93,7 @@ namespace K3Cloud数据接口
 						resultGrid.Cell(i + 1, 27).Text = Convert.ToString(dataRow[26]);
 						resultGrid.Cell(i + 1, 28).Text = Convert.ToString(dataRow[27]);
 						resultGrid.Cell(i + 1, 29).Text = Convert.ToString(dataRow[28]);
+						}
 					}
 				}
 				//定义表头
