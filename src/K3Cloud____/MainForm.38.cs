@@ -133,7 +133,7 @@ namespace K3Cloud数据接口
 						
 						resultGrid.Cell (i + 1, 1).Text = Convert.ToString(row[0]);
 						resultGrid.Cell (i + 1, 2).Text = Convert.ToString(row[1]);
-						resultGrid.Cell (i + 1, 3).Text = Convert.ToDateTime(row[2]).ToShortDateString();
+						resultGrid.Cell (i + 1, 3).Text = Convert.ToString(row[2]);
 						resultGrid.Cell (i + 1, 4).Text = Convert.ToString(row[3]);
 						resultGrid.Cell (i + 1, 5).Text = Convert.ToString(row[4]);
 						resultGrid.Cell (i + 1, 6).Text = Convert.ToString(row[5]);
@@ -141,16 +141,16 @@ namespace K3Cloud数据接口
 						resultGrid.Cell (i + 1, 8).Text = Convert.ToString(row[7]);
 						resultGrid.Cell (i + 1, 9).Text = Convert.ToString(row[8]);
 						resultGrid.Cell (i + 1, 10).Text = Convert.ToString(row[9]);
-						resultGrid.Cell (i + 1, 11).Text = Convert.ToString(row[10]);
-						resultGrid.Cell (i + 1, 12).Text = Convert.ToString(row[11]);
-						resultGrid.Cell (i + 1, 13).Text = Convert.ToString(row[12]);
-						resultGrid.Cell (i + 1, 14).Text = Convert.ToString(row[13]);
-						resultGrid.Cell (i + 1, 15).Text = Convert.ToString(row[14]);
-						resultGrid.Cell (i + 1, 16).Text = Convert.ToString(row[15]);
-						resultGrid.Cell (i + 1, 17).Text = Convert.ToString(row[16]);
-						resultGrid.Cell (i + 1, 18).Text = Convert.ToString(row[17]);
-						resultGrid.Cell (i + 1, 19).Text = Convert.ToString(row[18]);
-						resultGrid.Cell (i + 1, 20).Text = Convert.ToString(row[19]);
+						resultGrid.Cell (i + 1, 11).Text = row.Count > 10 ? Convert.ToString(row[10]) : "";
+						resultGrid.Cell (i + 1, 12).Text = row.Count > 11 ? Convert.ToString(row[11]) : "";
+						resultGrid.Cell (i + 1, 13).Text = row.Count > 12 ? Convert.ToString(row[12]) : "";
+						resultGrid.Cell (i + 1, 14).Text = row.Count > 13 ? Convert.ToString(row[13]) : "";
+						resultGrid.Cell (i + 1, 15).Text = row.Count > 14 ? Convert.ToString(row[14]) : "";
+						resultGrid.Cell (i + 1, 16).Text = row.Count > 15 ? Convert.ToString(row[15]) : "";
+						resultGrid.Cell (i + 1, 17).Text = row.Count > 16 ? Convert.ToString(row[16]) : "";
+						resultGrid.Cell (i + 1, 18).Text = row.Count > 17 ? Convert.ToString(row[17]) : "";
+						resultGrid.Cell (i + 1, 19).Text = row.Count > 18 ? Convert.ToString(row[18]) : "";
+						resultGrid.Cell (i + 1, 20).Text = row.Count > 19 ? Convert.ToString(row[19]) : "";
 					}
 				}
 				
