@@ -10,7 +10,7 @@ namespace K3Cloud数据接口
     {
         private void QueryAndExport2(object e, EventArgs o)
         {
-            string connectionString = ServerTextBox.Text + "1|" + DatabaseTextBox.Text + "2|" + UserTextBox.Text + "1|" + PasswordTextBox.Text;
+            string connectionString = new SqlConnectionStringBuilder { DataSource = ServerTextBox.Text, InitialCatalog = DatabaseTextBox.Text, UserID = UserTextBox.Text, Password = PasswordTextBox.Text }.ConnectionString;
             string CommandText = "EXEC GASPJ " + "@Filter," + "@EndDate," + "@StartDate," + "@Customer," + "@ItemName";
             SqlConnection txProc = new SqlConnection(Convert.ToString(connectionString));
             try

@@ -119,8 +119,8 @@ namespace K3CloudInterface.Tests
             {
                 using (var form = new MainForm())
                 {
-                    // Server, catalog, user and password joined with "1|" and "2|": no key=value pairs.
-                    Assert.Contains("initialization string", Click(form, "QueryAndExport2").Message); // ActionButtonFortyThree
+                    // The connection opens; SQLite knows no EXEC of a stored procedure.
+                    Assert.Contains("near \"EXEC\": syntax error", Click(form, "QueryAndExport2").Message); // ActionButtonFortyThree
                     // The connection opens; the query is the customer and item boxes' text, as the start set them.
                     Assert.Contains("near \"YOUR_SESSION_ID\": syntax error", Click(form, "LoadGridFromSql").Message); // ActionButtonFiftyThree
                     // A hidden connection string.
