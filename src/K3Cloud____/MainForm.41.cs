@@ -38,9 +38,9 @@ namespace K3Cloud数据接口
 				{
 					resultGrid.Cell(i + 1, 1).Text = Convert.ToString(dr["产品名称"]);
 					resultGrid.Cell(i + 1, 2).Text = Convert.ToDateTime(dr["日期"]).ToShortDateString();
-					resultGrid.Cell(i + 1, 3).Text = (string)dr["合同号"];
-					resultGrid.Cell(i + 1, 4).Text = (string)dr["货主"];
-					resultGrid.Cell(i + 1, 5).Text = (string)dr["物料编码"];
+					resultGrid.Cell(i + 1, 3).Text = Convert.ToString(dr["合同号"]);
+					resultGrid.Cell(i + 1, 4).Text = Convert.ToString(dr["货主"]);
+					resultGrid.Cell(i + 1, 5).Text = Convert.ToString(dr["物料编码"]);
 					resultGrid.Cell(i + 1, 6).Text = Convert.ToString(dr["数量"]);
 					resultGrid.Cell(i + 1, 7).Text = Convert.ToString(dr["规格型号"]);
 					resultGrid.Cell(i + 1, 8).Text = Convert.ToString(dr["仓位"]);
