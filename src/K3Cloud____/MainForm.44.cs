@@ -40,7 +40,7 @@ namespace K3Cloud数据接口
                  +" join T_BD_MATERIAL_L spec on spec.FMatnr=BA.FhalfSecInv  and ba.forgid = org.frownumber  "
                  +" join T_HR_EMPINFO_L hr on hr.FEmpId=BA.FApplier and spec.FOrgID = org.frownumber "
                  +" join t_bd_purchaser gy on gy.fpurchaseid = hr.fpurchaseid and gy.FOrgID = org.frownumber and  gy.FOrgID = org.frownumber "
-                 +" join T_ORG_ORGANIZATIONS_L scorg on BA.Fprdorgid=scorg.forgid where TA.FCreateDate between @StartDate and @EndDate";
+                 +" join T_ORG_ORGANIZATIONS_L scorg on BA.Fprdorgid=scorg.forgid where TA.FCreateDate >= @StartDate and TA.FCreateDate < @EndDate";
 
                SqlConnection dcn;
                dcn=new SqlConnection(Convert.ToString(connstr));
@@ -50,10 +50,10 @@ namespace K3Cloud数据接口
                    SqlCommand dcdm;
 
                    dcdm=new SqlCommand(Convert.ToString(ssql),dcn);
-                   // BETWEEN includes both ends. The pickers' values carry their time of day, so
-                   // rows created later on the end date are excluded.
-                   dcdm.Parameters.AddWithValue("@StartDate",StartDatePicker2.Value);
-                   dcdm.Parameters.AddWithValue("@EndDate",EndDatePicker3.Value);
+                   // The range runs from the start of the start date up to, but not including, the
+                   // day after the end date, so the pickers' time of day does not matter.
+                   dcdm.Parameters.AddWithValue("@StartDate",StartDatePicker2.Value.Date);
+                   dcdm.Parameters.AddWithValue("@EndDate",EndDatePicker3.Value.Date.AddDays(1));
                    // The two text values are only echoed back as constant result columns. They do
                    // not filter the rows.
                    dcdm.Parameters.AddWithValue("@Customer",CustomerTextBox.Text);
@@ -215,13 +215,13 @@ namespace K3Cloud数据接口
                    col22.DecimalLength=0;
                    col22.Alignment=FlexCell.AlignmentEnum.RightCenter;
 
-                   resultGrid.Cell(0,23).Text="供应商立项时的物料ID";
-                   resultGrid.Cell(0,24).Text="供应商名称";
+                   resultGrid.Cell(0,23).Text="代用";
+                   resultGrid.Cell(0,24).Text="固定研发物料";
 
-                   resultGrid.Cell(0,25).Text="利润中心";
+                   resultGrid.Cell(0,25).Text="供应商立项时的物料ID";
 
 
-                   resultGrid.Cell(0,26).Text="库存数量";
+                   resultGrid.Cell(0,26).Text="供应商名称";
 
                    FlexCell.Column col26;
                    col26=resultGrid.Column(26);
