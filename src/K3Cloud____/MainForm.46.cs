@@ -144,14 +144,14 @@ namespace K3Cloud数据接口
 				{
 					resultGrid.Cell((j + 1), 1).Text = System.Convert.ToString(reader["物料编码(全局)"]);
 
-					resultGrid.Cell((j + 1), 2).Text = System.Convert.ToDateTime(reader["物料组物料编码"]).ToShortDateString();
+					resultGrid.Cell((j + 1), 2).Text = System.Convert.ToString(reader["物料组物料编码"]);
 
 					// A direct (string) cast throws when the column is DBNull, while
 					// Convert.ToString returns an empty string. Any NULL in a cast column stops
 					// the whole fill.
 					resultGrid.Cell((j + 1), 3).Text = (string)reader["物料组物料名称"];
 
-					resultGrid.Cell((j + 1), 4).Text = (string)reader["创建组织"];
+					resultGrid.Cell((j + 1), 4).Text = System.Convert.ToString(reader["创建组织"]);
 					
 					resultGrid.Cell((j + 1), 5).Text = (string)reader["生产组织"];
 
