@@ -15,6 +15,8 @@ namespace K3Cloud数据接口
 			conn.ConnectionString = strcon;
 			conn.ConnectionTimeout = 0;
 			conn.Open("", "", "", -1);
+			try
+			{
 			Recordset rs = new Recordset();
 			Recordset rs2 = new Recordset();
 			string strgd = Resources.StringDecoder.urBtFrITOD(-1401177042 ^ -1400928508);
@@ -48,6 +50,12 @@ namespace K3Cloud数据接口
 				k++;
 			}
 			rs.Close();
+			}
+			finally
+			{
+				// Closing the connection also closes any recordsets still open on it.
+				conn.Close();
+			}
 			MessageBox.Show(Resources.StringDecoder.urBtFrITOD(unchecked(1642778868 - -1699258887) ^ -952676433), Resources.StringDecoder.urBtFrITOD(437428798 ^ 437428762), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			ProgressIndicator.Maximum = 100;
 			ProgressIndicator.Visible = false;
