@@ -186,8 +186,8 @@ namespace K3Cloud数据接口
 			column12.Alignment = AlignmentEnum.RightCenter;
 			resultGrid.Cell(0, 35).Text = "客户物料名称";
 			Column column13 = resultGrid.Column(35);
-			column13.Mask = MaskEnum.Numeric;
-			column13.DecimalLength = 6;
+			column13.Mask = MaskEnum.General;
+			column13.DecimalLength = 0;
 			resultGrid.DisplayRowNumber = true;
 			// The message appears only when ExportToExcel returns true; a false result is ignored
 			// without notice.
