@@ -49,7 +49,7 @@ namespace K3Cloud数据接口
 				List<List<object>> list = k3CloudApiClient.ExecuteBillQuery(jsonData);
 				resultGrid.Rows = list.Count + 1;
 				resultGrid.Cols = 32;
-				if (list.Count > 1)
+				if (list.Count > 0)
 				{
 					int num5 = 0;
 					while (num5 < list.Count)
