@@ -154,17 +154,17 @@ namespace K3Cloud数据接口
                         resultGrid.Cell(i + 1, 24).Text = Convert.ToString(data[23]);
                         resultGrid.Cell(i + 1, 25).Text = Convert.ToString(data[24]);
 
-                        // j - 1 is the next unread position in data, starting at data[25]. Each
+                        // j - 1 is the next unread position in data, starting at data[48]. Each
                         // optional field that is on consumes one position. The grid column for
                         // each flag is fixed, so a flag that is off leaves its column blank
                         // instead of shifting later ones.
-                        int j = 26;
+                        int j = 49;
 
                         if (FlagSettings2.EnableAudit)
                         {
-                            // With only EnableAudit and VerifySsl on, column 26 reads data[25],
-                            // column 31 reads data[26], and columns 36 to 38 read data[27] to
-                            // data[29].
+                            // With only EnableAudit and VerifySsl on, column 26 reads data[48],
+                            // column 31 reads data[49], and columns 36 to 38 read data[50] to
+                            // data[52].
                             resultGrid.Cell(i + 1, 26).Text = Convert.ToString(data[j - 1]);
                             j++;
                         }
