@@ -48,7 +48,7 @@ namespace K3Cloud数据接口
                 List<List<object>> list = client.ExecuteBillQuery(text2);
                 resultGrid.Rows = list.Count + 1;
                 resultGrid.Cols = 32;
-                if (list.Count > 1)
+                if (list.Count > 0)
                 {
                     for (int rowIndex = 0; rowIndex < list.Count; rowIndex++)
                     {
