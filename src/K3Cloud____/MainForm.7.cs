@@ -29,10 +29,10 @@ namespace K3Cloud数据接口
                 string FieldKeys = "FTYPE,FDATE,FBILLNO,FTaskUnitID.FName,FTaskUnitID.FNumber,FMoBillNO,FMOENTRYSEQ,FMaterialId.FNumber,FMaterialId.FName,FMaterialId.FSPECIFICATION,FQTY,FREMAINQTY,FBASEUNITQTY,FMUSTQTY,FPLANSTARTTIME,FPLANFINISHTIME,FUNITID,FBASEUNITID,FAUXQTY,FBASEAUXUNITQTY";
                 string FilterString = "";
                 // Single quotes in the organisation number are doubled so the value stays inside
-                // its quoted literal. The dates are spliced unquoted in the machine's short date
+                // its quoted literal. The dates are spliced quoted in the machine's short date
                 // format, so the filter text depends on the current culture. Status F and G rows
                 // are excluded, and only close status A is kept.
-                FilterString = "FPrdOrgId.FNumber='" + Convert.ToString(App.Records.SessionState.CompanyName).Replace("'", "''") + "' and FDATE>=" + StartDatePicker.Value.Date.ToShortDateString() + " and FDATE<=" + EndDatePicker.Value.Date.ToShortDateString() + " and FSTATUS<>'F' and FSTATUS<>'G' and  FCLOSESTATUS='A'";
+                FilterString = "FPrdOrgId.FNumber='" + Convert.ToString(App.Records.SessionState.CompanyName).Replace("'", "''") + "' and FDATE>='" + StartDatePicker.Value.Date.ToShortDateString() + "' and FDATE<='" + EndDatePicker.Value.Date.ToShortDateString() + "' and FSTATUS<>'F' and FSTATUS<>'G' and  FCLOSESTATUS='A'";
                 if ((FilterTextBox2.Text.ToString() != ""))
                 {
                     // No wildcard is added, so the typed text is used as given. It matches exactly
@@ -60,8 +60,8 @@ namespace K3Cloud数据接口
                 // before filling so every Cell(i + 1, ...) write lands inside the grid.
                 resultGrid.Rows = res.Count + 1;
                 resultGrid.Cols = 26;
-                // Rows are filled only when more than one record came back.
-                if ((res.Count > 1))
+                // Rows are filled only when at least one record came back.
+                if ((res.Count > 0))
                 {
                     int i = 0;
                     for (; i < res.Count; i++)
@@ -78,14 +78,14 @@ namespace K3Cloud数据接口
                         resultGrid.Cell(i + 1, 4).Text = (string)r[3];
                         resultGrid.Cell(i + 1, 5).Text = (string)r[4];
                         resultGrid.Cell(i + 1, 6).Text =Convert.ToString( r[5]);
-                        resultGrid.Cell(i + 1, 7).Text = (string)r[6];
+                        resultGrid.Cell(i + 1, 7).Text = Convert.ToString(r[6]);
                         resultGrid.Cell(i + 1, 8).Text = Convert.ToString(r[7]);
                         resultGrid.Cell(i + 1, 9).Text =Convert.ToString( r[8]);
                         resultGrid.Cell(i + 1, 10).Text = r[9].ToString();
                         resultGrid.Cell(i + 1, 11).Text = r[10].ToString();
                         resultGrid.Cell(i + 1, 12).Text = r[11].ToString();
                         resultGrid.Cell(i + 1, 13).Text = Convert.ToString(r[12]);
-                        resultGrid.Cell(i + 1, 14).Text = Convert.ToDateTime( r[13]).ToShortDateString();
+                        resultGrid.Cell(i + 1, 14).Text = Convert.ToString(r[13]);
                         resultGrid.Cell(i + 1, 15).Text = r[14].ToString();
                         resultGrid.Cell(i + 1, 16).Text = (string)r[15];
                         resultGrid.Cell(i + 1, 17).Text = (string)r[16];
@@ -93,10 +93,10 @@ namespace K3Cloud数据接口
                         resultGrid.Cell(i + 1, 19).Text = (string)r[17];
                         resultGrid.Cell(i + 1, 20).Text = (string)r[18];
                         resultGrid.Cell(i + 1, 21).Text = Convert.ToString(r[19]);
-                        resultGrid.Cell(i + 1, 22).Text = Convert.ToString(r[20]);
-                        resultGrid.Cell(i + 1, 23).Text = (string)r[21];
-                        resultGrid.Cell(i + 1, 24).Text = (string)r[22];
-                        resultGrid.Cell(i + 1, 25).Text = Convert.ToString( r[23]);
+                        resultGrid.Cell(i + 1, 22).Text = r.Count > 20 ? Convert.ToString(r[20]) : "";
+                        resultGrid.Cell(i + 1, 23).Text = r.Count > 21 ? (string)r[21] : "";
+                        resultGrid.Cell(i + 1, 24).Text = r.Count > 22 ? (string)r[22] : "";
+                        resultGrid.Cell(i + 1, 25).Text = r.Count > 23 ? Convert.ToString( r[23]) : "";
                     }
                 }
                 // Headers are written after the data, so they are set even when no rows were
