@@ -79,7 +79,7 @@ namespace K3Cloud数据接口
 						// The (string) casts throw if the service returns a non-string value
 						// there. Convert.ToString turns null into an empty string.
 						resultGrid.Cell(i + 1, 1).Text = (string)list2[0];
-						resultGrid.Cell(i + 1, 2).Text = Convert.ToDateTime(list2[1]).ToShortDateString();
+						resultGrid.Cell(i + 1, 2).Text = Convert.ToString(list2[1]);
 						resultGrid.Cell(i + 1, 3).Text = (string)list2[2];
 						resultGrid.Cell(i + 1, 4).Text = (string)list2[3];
 						resultGrid.Cell(i + 1, 5).Text = (string)list2[4];
