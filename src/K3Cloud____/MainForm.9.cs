@@ -37,7 +37,7 @@ namespace K3Cloud数据接口
 				// Single quotes in the company id are doubled so the value stays inside one quoted
 				// string literal in the filter. The dates use the current culture's short date
 				// format, so the text sent depends on the machine's regional settings.
-				string filterString = "FDataSetID = '" + (SessionState.CompanyId ?? "").Replace("'", "''") + "' AND FModifyDate >= '" + StartDatePicker.Value.Date.ToShortDateString() + "' AND FModifyDate <= '" + EndDatePicker.Value.Date.ToShortDateString() + "'";
+				string filterString = "FDataSetID = '" + (SessionState.CompanyId ?? "").Replace("'", "''") + "' AND FModifyDate >= '" + StartDatePicker.Value.Date.ToShortDateString() + "' AND FModifyDate < '" + EndDatePicker.Value.Date.AddDays(1).ToShortDateString() + "'";
 
 				//设置查询的字段名，不可留空;业务对象表单标识字符串，区分大小写（必填项）
 
@@ -89,6 +89,7 @@ namespace K3Cloud数据接口
 						resultGrid.Cell(i + 1, 11).Text = rowdata[10].ToString();
 						resultGrid.Cell(i + 1, 12).Text = rowdata[11].ToString();
 						resultGrid.Cell(i + 1, 13).Text = rowdata[12].ToString();
+						if (rowdata.Count <= 13) continue;
 						resultGrid.Cell(i + 1, 14).Text = (string)rowdata[13];
 						resultGrid.Cell(i + 1, 15).Text = (string)rowdata[14];
 						resultGrid.Cell(i + 1, 16).Text = (string)rowdata[15];
