@@ -51,12 +51,12 @@ namespace K3Cloud数据接口
                             resultGrid.Cell(i + 1, 2).Text = Convert.ToDateTime(objList[1]).ToShortDateString();
                             resultGrid.Cell(i + 1, 3).Text = (string)objList[2];
                             resultGrid.Cell(i + 1, 4).Text = (string)objList[3];
-                            resultGrid.Cell(i + 1, 5).Text = (string)objList[4];
+                            resultGrid.Cell(i + 1, 5).Text = Convert.ToString(objList[4]);
 
                             resultGrid.Cell(i + 1, 6).Text = Convert.ToString(objList[5]);
                             resultGrid.Cell(i + 1, 7).Text = (string)objList[6];
                             resultGrid.Cell(i + 1, 8).Text = (string)objList[7]; ;
-                            resultGrid.Cell(i + 1, 9).Text = (string)objList[8]; ;
+                            resultGrid.Cell(i + 1, 9).Text = Convert.ToString(objList[8]); ;
                             resultGrid.Cell(i + 1, 10).Text = objList[9].ToString();
                             resultGrid.Cell(i + 1, 11).Text = objList[10].ToString();
                             resultGrid.Cell(i + 1, 12).Text = objList[11].ToString();
@@ -68,6 +68,8 @@ namespace K3Cloud数据接口
                             resultGrid.Cell(i + 1, 18).Text = (string)objList[17];
                             resultGrid.Cell(i + 1, 19).Text = (string)objList[18];
                             resultGrid.Cell(i + 1, 20).Text = (string)objList[19];
+                            if (objList.Count > 26)
+                            {
                             resultGrid.Cell(i + 1, 21).Text = (string)objList[20];
 
                             resultGrid.Cell(i + 1, 23).Text = (string)objList[21];
@@ -76,6 +78,7 @@ namespace K3Cloud数据接口
                             resultGrid.Cell(i + 1, 26).Text = Convert.ToString(objList[24]);
                             resultGrid.Cell(i + 1, 27).Text = (string)objList[25];
                             resultGrid.Cell(i + 1, 28).Text = Convert.ToString(objList[26]);
+                            }
                         }
                     }
                 }
@@ -233,9 +236,9 @@ namespace K3Cloud数据接口
                             resultGrid.Cell(i + 1, 11).Text = objList[10].ToString();
                             resultGrid.Cell(i + 1, 12).Text = Convert.ToString(objList[11]);
                             resultGrid.Cell(i + 1, 13).Text = Convert.ToString(objList[12]);
-                            resultGrid.Cell(i + 1, 14).Text = (string)objList[13];
-                            resultGrid.Cell(i + 1, 15).Text = (string)objList[14];
-                            resultGrid.Cell(i + 1, 16).Text = (string)objList[15];
+                            resultGrid.Cell(i + 1, 14).Text = Convert.ToString(objList[13]);
+                            resultGrid.Cell(i + 1, 15).Text = Convert.ToString(objList[14]);
+                            resultGrid.Cell(i + 1, 16).Text = Convert.ToString(objList[15]);
                             resultGrid.Cell(i + 1, 17).Text = Convert.ToString(objList[16]);
                             resultGrid.Cell(i + 1, 18).Text = Convert.ToString(objList[17]);
                             resultGrid.Cell(i + 1, 19).Text = Convert.ToString(objList[18]);
