@@ -35,11 +35,10 @@ namespace K3Cloud数据接口
                 // headers.
                 dj = 0;
                 while (dh.Read()) { resultGrid.Cell(dj + 1, 1).Text = System.Convert.ToString(dh["fitemid"]); resultGrid.Cell(dj + 1, 2).Text = (System.Convert.ToDateTime(dh["FDate"])).ToShortDateString();
-                                                                    // These three columns use a direct string cast, so a
-                                                                    // DBNull value throws here; the columns that go
-                                                                    // through Convert.ToString turn DBNull into an empty
+                                                                    // These three columns, like the others, go through
+                                                                    // Convert.ToString, which turns DBNull into an empty
                                                                     // string.
-                                                                    resultGrid.Cell(dj + 1, 3).Text = (System.String)dh["fbillno"]; resultGrid.Cell(dj + 1, 4).Text = (System.String)dh["fnumber"]; resultGrid.Cell(dj + 1, 5).Text = (System.String)dh["fname"];
+                                                                    resultGrid.Cell(dj + 1, 3).Text = System.Convert.ToString(dh["fbillno"]); resultGrid.Cell(dj + 1, 4).Text = System.Convert.ToString(dh["fnumber"]); resultGrid.Cell(dj + 1, 5).Text = System.Convert.ToString(dh["fname"]);
                                                                     resultGrid.Cell(dj + 1, 6).Text = System.Convert.ToString(dh["FRealQty"]); resultGrid.Cell(dj + 1, 7).Text = System.Convert.ToString(dh["fmodel"]); resultGrid.Cell(dj + 1, 8).Text = System.Convert.ToString(dh["fqty"]);
                                                                     resultGrid.Cell(dj + 1, 9).Text = System.Convert.ToString(dh["fstdallamount"]); resultGrid.Cell(dj + 1, 10).Text = System.Convert.ToString(dh["funitid"]); resultGrid.Cell(dj + 1, 11).Text = System.Convert.ToString(dh["FUnitConvertRate"]);
                                                                     resultGrid.Cell(dj + 1, 12).Text = System.Convert.ToString(dh["fauxqty"]); resultGrid.Cell(dj + 1, 13).Text = System.Convert.ToString(dh["fallamount"]); resultGrid.Cell(dj + 1, 14).Text = System.Convert.ToString(dh["fauxprice"]);
