@@ -753,8 +753,19 @@ namespace K3DataImport
 						int id = Newtonsoft.Json.Linq.Extensions.Value<int>(result["Result"][Resources.StringDecoder.Decode(-2018711621 ^ -145001115 ^ 1895272580)]);
 						Newtonsoft.Json.Linq.JArray entities = Newtonsoft.Json.Linq.JArray.Parse(result["Result"][Resources.StringDecoder.Decode(-15295715 ^ -15301471)].ToString());
 						string number = entities[0][Resources.StringDecoder.Decode(unchecked(-2039083828 + 1938528375) ^ -100543889)].ToString();
-						client.Submit(formId, Resources.StringDecoder.Decode(-1537909915 ^ -979340434 ^ 1643454543) + number + Resources.StringDecoder.Decode(951930285 ^ 951928111));
-						client.Audit(formId, Resources.StringDecoder.Decode(1456900792 ^ 1456898812) + number + Resources.StringDecoder.Decode(unchecked(-(247494372)) ^ -247496698));
+						string submitResult = client.Submit(formId, Resources.StringDecoder.Decode(-1537909915 ^ -979340434 ^ 1643454543) + number + Resources.StringDecoder.Decode(951930285 ^ 951928111));
+						bool processed = Newtonsoft.Json.Linq.Extensions.Value<bool>(Newtonsoft.Json.Linq.JObject.Parse(submitResult)["Result"]["ResponseStatus"]["IsSuccess"]);
+						if (processed)
+						{
+							string auditResult = client.Audit(formId, Resources.StringDecoder.Decode(1456900792 ^ 1456898812) + number + Resources.StringDecoder.Decode(unchecked(-(247494372)) ^ -247496698));
+							processed = Newtonsoft.Json.Linq.Extensions.Value<bool>(Newtonsoft.Json.Linq.JObject.Parse(auditResult)["Result"]["ResponseStatus"]["IsSuccess"]);
+						}
+						if (!processed)
+						{
+							OwnerForm.TxtAbort.Text += tableName + "\r\n";
+							OwnerForm.Txterr.Text += "提交或审核失败 [内码]：" + id + " [单号]：" + number + "\r\n";
+							return false;
+						}
 						OwnerForm.txtlog.Text += "成功 [内码]：" + id + " [单号]：" + number + "\r\n";
 						if (App.Records.SessionState.IsPosted)
 						{
