@@ -93,12 +93,11 @@ namespace SalesOrderSync
                 {
                     conn.Open();
                     string sql = null;
-                    // Groups rows by bill number and type, joined to the bill-type names for
-                    // language 2052, and takes the top 3 by row count; only the bill type of each
-                    // returned row is then checked against the ERP service.
-                    sql = "SELECT  TOP 3  i.[单据类型],i.[单据编号]   ,count(*) n FROM  [" + App.Records.SessionState.ClientVersion + "]  I";
-                    sql = sql + " with(nolock) ,t_BAS_BillTypeLan a,t_BAS_BillType  B WHERE 1=1 and I.单据类型=a.FNAME and A.FBILLTYPEID=B.FBILLTYPEID ";
-                    sql = sql + " AND A.FLANGUAGEID=2052 group by i.[单据编号],i.[单据类型] having count(*)>=1 ";
+                    // Groups rows by bill type, so every distinct bill type in the data file is
+                    // then checked against the ERP service.
+                    sql = "SELECT  i.[单据类型]   ,count(*) n FROM  [" + App.Records.SessionState.ClientVersion + "]  I";
+                    sql = sql + " with(nolock) WHERE 1=1 ";
+                    sql = sql + " group by i.[单据类型] having count(*)>=1 ";
                     sql = sql + " ORDER BY count(*) DESC ";
                     OleDbCommand cmd = new OleDbCommand(System.Convert.ToString(sql), conn);
                     OleDbDataReader reader = cmd.ExecuteReader();
@@ -139,8 +138,8 @@ namespace SalesOrderSync
                 using (OleDbConnection conn = new OleDbConnection(App.Records.SessionState.ServerVersion))
                 {
                     conn.Open();
-                    // Same join as the check above but without grouping or TOP, so one row per
-                    // imported line whose bill type has a language-2052 name; lines with an
+                    // Joins the bill-type names for language 2052 without grouping or TOP, so one
+                    // row per imported line whose bill type has a language-2052 name; lines with an
                     // unmatched type are not imported.
                     string sql = "select  i.[单据类型],i.[单据编号] FROM  [" + App.Records.SessionState.ClientVersion + "]";
                     sql = sql + " I with(nolock) ,t_BAS_BillTypeLan a,t_BAS_BillType  B WHERE 1=1 and I.单据类型=a.FNAME and A.FBILLTYPEID=B.FBILLTYPEID ";
@@ -181,7 +180,7 @@ namespace SalesOrderSync
                         HostForm.Txterr.Refresh();
 
                         // A new client and login for every row, so each save runs in its own
-                        // session; a failed login skips the row without any message.
+                        // session; a failed login skips the row and reports it.
                         K3CloudApiClient client = new K3CloudApiClient(App.Records.SessionState.ServerAddress);
                         var loginResult = client.ValidateLogin(App.Records.SessionState.DatabaseAlias, App.Records.SessionState.TemplateName, App.Records.SessionState.LanguageCode, App.Records.SessionState.DefaultPort);
                         var loginJson = Newtonsoft.Json.Linq.JObject.Parse(loginResult);
@@ -283,6 +282,11 @@ namespace SalesOrderSync
                             }
 
 
+                        }
+                        else
+                        {
+                            HostForm.Txterr.Text = HostForm.Txterr.Text + "\r\n\r\n错误信息:登录失败,单据" + System.Convert.ToString(reader["单据编号"]) + "未导入\r\n\r\n";
+                            HostForm.TabControl2.SelectedIndex = 2;
                         }
 
                         HostForm.Refresh();
