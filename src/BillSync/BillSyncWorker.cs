@@ -641,8 +641,8 @@ namespace BillSync
 
         /// <summary>
         /// Builds and saves one delivery notice from every table row that matches all four keys. On
-        /// success it submits and audits the notice. It returns true only when the save succeeds. A
-        /// failed login or a failed save returns false.
+        /// success it submits and audits the notice. It returns true only when the save, submit and
+        /// audit succeed. A failed login, save, submit or audit returns false.
         /// </summary>
         private bool UploadBill(string rowId, string salesNo, string materialNo, string orgId, string submitter)
         {
@@ -1038,10 +1038,18 @@ namespace BillSync
                         // Only the first success entity is used. Its number is wrapped in fixed
                         // text for the Submit and Audit calls.
                         string billNumber = successEntities[0][Resources.StringDecoder.urBtFrITOD(-570659787 ^ -570680551)].ToString();
-                        // The results of Submit and Audit are not checked. True is returned once
-                        // Save succeeds, even if those two calls fail.
-                        client.Submit(formId, Resources.StringDecoder.urBtFrITOD(1456900792 ^ 1456898812) + billNumber + Resources.StringDecoder.urBtFrITOD(-217439239 ^ -217437317));
-                        client.Audit(formId, Resources.StringDecoder.urBtFrITOD(1824279551 ^ 1824277435) + billNumber + Resources.StringDecoder.urBtFrITOD(565976776 ^ 565974994));
+                        // Submit must come before Audit. False is returned when either of them
+                        // fails.
+                        JObject submitResult = JObject.Parse(client.Submit(formId, Resources.StringDecoder.urBtFrITOD(1456900792 ^ 1456898812) + billNumber + Resources.StringDecoder.urBtFrITOD(-217439239 ^ -217437317)));
+                        if (Convert.ToBoolean(submitResult[Resources.StringDecoder.urBtFrITOD(unchecked(399096865 + -990121865) ^ -591025290)][Resources.StringDecoder.urBtFrITOD(-1076029917 ^ -1076031011)][Resources.StringDecoder.urBtFrITOD(-(1535323844) ^ -1535321822)]) == false)
+                        {
+                            return false;
+                        }
+                        JObject auditResult = JObject.Parse(client.Audit(formId, Resources.StringDecoder.urBtFrITOD(1824279551 ^ 1824277435) + billNumber + Resources.StringDecoder.urBtFrITOD(565976776 ^ 565974994)));
+                        if (Convert.ToBoolean(auditResult[Resources.StringDecoder.urBtFrITOD(unchecked(399096865 + -990121865) ^ -591025290)][Resources.StringDecoder.urBtFrITOD(-1076029917 ^ -1076031011)][Resources.StringDecoder.urBtFrITOD(-(1535323844) ^ -1535321822)]) == false)
+                        {
+                            return false;
+                        }
 
                         var resultLog = OwnerForm.txtlog;
                         resultLog.Text = resultLog.Text + "生成销售发货通知" + billId + ",编码：" + billNumber + Resources.StringDecoder.urBtFrITOD(unchecked(-877505358 - 1572050924) ^ 1845411528);
