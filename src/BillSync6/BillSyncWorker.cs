@@ -850,8 +850,8 @@ namespace BillSync6
 
 		/// <summary>
 		/// Builds one ERP document from all local lines that share keyNumber and billNo, then
-		/// saves, submits and audits it. Returns true only when the save succeeds. It returns false
-		/// when the save is rejected or the ERP login is not type 1.
+		/// saves, submits and audits it. Returns true only when all three succeed. It returns false
+		/// when one of them is rejected or the ERP login is not type 1.
 		/// </summary>
 		private bool SaveBill(string keyNumber, string docType, string billNo, string orgText)
 		{
@@ -1378,11 +1378,19 @@ namespace BillSync6
 						// document is saved per call.
 						string number = numbers[0][StringDecoder.urBtFrITOD(1889502137 ^ 1889531029)].ToString();
 
-						// Submit runs before Audit. The return values of both are not checked, so
-						// the method reports success as soon as the save succeeds.
-						client.Submit(formId, StringDecoder.urBtFrITOD(-1644715538 ^ -1644713558) + number + StringDecoder.urBtFrITOD(unchecked(-(247494372)) ^ -247496290));
+						// Submit runs before Audit. If either of them fails, the method returns
+						// false.
+						JObject submitResult = JObject.Parse(client.Submit(formId, StringDecoder.urBtFrITOD(-1644715538 ^ -1644713558) + number + StringDecoder.urBtFrITOD(unchecked(-(247494372)) ^ -247496290)));
+						if (!submitResult[StringDecoder.urBtFrITOD(unchecked(-(-1883824131)) ^ 1883826157)][StringDecoder.urBtFrITOD(-1644715538 ^ -1644714480)][StringDecoder.urBtFrITOD(~-1307809919 ^ 1307807840)].Value<bool>())
+						{
+							return false;
+						}
 
-						client.Audit(formId, StringDecoder.urBtFrITOD(420268606 << 5 ^ 563695492) + number + StringDecoder.urBtFrITOD(-1482642865 ^ -1482639981));
+						JObject auditResult = JObject.Parse(client.Audit(formId, StringDecoder.urBtFrITOD(420268606 << 5 ^ 563695492) + number + StringDecoder.urBtFrITOD(-1482642865 ^ -1482639981)));
+						if (!auditResult[StringDecoder.urBtFrITOD(unchecked(-(-1883824131)) ^ 1883826157)][StringDecoder.urBtFrITOD(-1644715538 ^ -1644714480)][StringDecoder.urBtFrITOD(~-1307809919 ^ 1307807840)].Value<bool>())
+						{
+							return false;
+						}
 
 						log.Text = string.Concat(new object[]
 						{
