@@ -637,8 +637,8 @@ namespace BillImport2
 
         /// <summary>
         /// Builds one STK_InStock bill from the sheet rows matching the group key, then saves,
-        /// submits and audits it. It returns true only when the save succeeds. It returns false if
-        /// the login fails or the save is rejected.
+        /// submits and audits it. It returns true only when all three succeed. It returns false if
+        /// the login fails or the save, submit or audit is rejected.
         /// </summary>
         private bool SaveBill(string serialNo, string billNo, string billType, string giftFlag, string materialCode)
         {
@@ -944,12 +944,19 @@ namespace BillImport2
                         // without escaping.
                         JArray Number = JArray.Parse(jsonResult["Result"]["NumberSearch"].ToString());
                         string savedBillNo = Number[0]["FAssociateBillNo"].ToString();
-                        // Submit and Audit results are not read. A bill that saves but fails to
-                        // submit or audit still returns true.
-                        client.Submit(formId, "{\"CreateOrgId\":0,\"Numbers\":[\"" + 
-                            savedBillNo + "\"],\"Ids\":\"\"}");
-                        client.Audit(formId, "{\"CreateOrgId\":0,\"Numbers\":[\"" + 
-                            savedBillNo + "\"],\"Ids\":\"\"}");
+                        // A bill that saves but fails to submit or audit returns false.
+                        JObject submitResult = JObject.Parse(client.Submit(formId, "{\"CreateOrgId\":0,\"Numbers\":[\"" + 
+                            savedBillNo + "\"],\"Ids\":\"\"}"));
+                        if (!(submitResult["Result"]["ResponseStatus"]["IsSuccess"]).Value<bool>())
+                        {
+                            return false;
+                        }
+                        JObject auditResult = JObject.Parse(client.Audit(formId, "{\"CreateOrgId\":0,\"Numbers\":[\"" + 
+                            savedBillNo + "\"],\"Ids\":\"\"}"));
+                        if (!(auditResult["Result"]["ResponseStatus"]["IsSuccess"]).Value<bool>())
+                        {
+                            return false;
+                        }
                         ParentForm.txtlog.Text = ParentForm.txtlog.Text + 
                             "入库单号为：" + savedId + "  ；单据编号为：" + savedBillNo + Environment.NewLine;
                         // The log only scrolls into view when SessionState.IsPosted is set.
