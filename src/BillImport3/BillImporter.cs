@@ -475,7 +475,7 @@ namespace BillImport3
 
         /// <summary>
         /// Builds one bill from the detail rows that match num, bzl and tssj, saves it, then
-        /// submits and audits it. Returns true only when the save reports success.
+        /// submits and audits it. Returns true only when the save, submit and audit report success.
         /// </summary>
         private bool ImportBill(string num, string xm, string bzl, string tssj, string hm)
         {
@@ -761,10 +761,17 @@ namespace BillImport3
                     // submit and audit calls.
                     JArray array4 = JArray.Parse(obj16Result[StringDecoder.urBtFrITOD(2131130859 << 2 ^ -65413054)][StringDecoder.urBtFrITOD(-1025690180 ^ -1025693184)].ToString());
                     string text27 = array4[0][StringDecoder.urBtFrITOD(308656770 ^ 308661678)].ToString();
-                    // The responses of Submit and Audit are ignored. A bill whose save succeeded
-                    // returns true even if either step is refused.
-                    client1.Submit(text4, StringDecoder.urBtFrITOD(-1804364295 ^ -1804362307) + text27 + StringDecoder.urBtFrITOD(unchecked(-2039083828 + 1938528375) ^ -100553279));
-                    client1.Audit(text4, StringDecoder.urBtFrITOD(1506986634 ^ 1506984654) + text27 + StringDecoder.urBtFrITOD(-1014904730 ^ -1014906500));
+                    // A bill whose submit or audit is refused returns false.
+                    JObject submitResult = JObject.Parse(client1.Submit(text4, StringDecoder.urBtFrITOD(-1804364295 ^ -1804362307) + text27 + StringDecoder.urBtFrITOD(unchecked(-2039083828 + 1938528375) ^ -100553279)));
+                    if (!submitResult[StringDecoder.urBtFrITOD(-983556502 ^ -1990073587 ^ 1275198089)][StringDecoder.urBtFrITOD(unchecked(-2039083828 + 1938528375) ^ -100556099)][StringDecoder.urBtFrITOD(unchecked(-1743631504 + -263379106) ^ -2007008560)].Value<bool>())
+                    {
+                        return false;
+                    }
+                    JObject auditResult = JObject.Parse(client1.Audit(text4, StringDecoder.urBtFrITOD(1506986634 ^ 1506984654) + text27 + StringDecoder.urBtFrITOD(-1014904730 ^ -1014906500)));
+                    if (!auditResult[StringDecoder.urBtFrITOD(-983556502 ^ -1990073587 ^ 1275198089)][StringDecoder.urBtFrITOD(unchecked(-2039083828 + 1938528375) ^ -100556099)][StringDecoder.urBtFrITOD(unchecked(-1743631504 + -263379106) ^ -2007008560)].Value<bool>())
+                    {
+                        return false;
+                    }
                     this.ParentForm.txtlog.Text = this.ParentForm.txtlog.Text + StringDecoder.urBtFrITOD(~-2086189176 ^ 2086187881) + num8 + StringDecoder.urBtFrITOD(936446317 << 2 ^ -549179772) + text27 + StringDecoder.urBtFrITOD(unchecked(-(643147530)) ^ -643147016);
                     // The log tab is shown after a save only when IsPosted is set.
                     if (SessionState.IsPosted)
