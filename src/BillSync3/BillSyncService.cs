@@ -599,8 +599,8 @@ namespace BillSync3
 		}
 		/// <summary>
 		/// Builds one ERP document from all staging rows matching the key, then saves, submits and
-		/// audits it. Returns true only when Save reports success. Returns false on a save error or
-		/// a failed login.
+		/// audits it. Returns true only when Save, Submit and Audit report success. Returns false on
+		/// an error of one of them or a failed login.
 		/// </summary>
 		private bool SaveBill(string orgNumber, string billNo, string detailId, string materialNumber, string operatorCode)
 		{
@@ -843,10 +843,17 @@ namespace BillSync3
 						int num2 = Extensions.Value<int>(jsonStringtoMap["Result"]["Id"]);
 						JArray NCGoodIDs = JArray.Parse(jsonStringtoMap["Result"]["NeedReturnData"].ToString());
 						string num3 = NCGoodIDs[0]["FBillNo"].ToString();
-						// The results of Submit and Audit are not read. Once Save succeeds, the
-						// method returns true.
-						kingdee.Submit(op, "[{\"Number\":\"" + num3 + "\"}]");
-						kingdee.Audit(op, "[{\"Number\":\"" + num3 + "\"}]");
+						// If Submit or Audit fails, the method returns false.
+						JObject submitResult = JObject.Parse(kingdee.Submit(op, "[{\"Number\":\"" + num3 + "\"}]"));
+						if (!Extensions.Value<bool>(submitResult["Result"]["ResponseStatus"]["IsSuccess"]))
+						{
+							return false;
+						}
+						JObject auditResult = JObject.Parse(kingdee.Audit(op, "[{\"Number\":\"" + num3 + "\"}]"));
+						if (!Extensions.Value<bool>(auditResult["Result"]["ResponseStatus"]["IsSuccess"]))
+						{
+							return false;
+						}
 						TextBox logBox = this.OwnerForm.txtlog;
 						object text2 = logBox.Text;
 						object[] array3 = new object[6];
