@@ -1005,7 +1005,7 @@ if (rowCount == 1)
 {
 System.Collections.Generic.List<object> row = rows[0];
 SessionState.DiscountRate = System.Convert.ToDouble(row[0]);
-SessionState.TaxRate = System.Convert.ToInt64(row[1]);
+SessionState.TaxRate = System.Convert.ToDouble(row[1]);
 }
 else
 {
@@ -1049,8 +1049,8 @@ if (rowCount == 1)
 {
 System.Collections.Generic.List<object> row = rows[0];
 SessionState.DiscountRate = System.Convert.ToDouble(row[0]);
-SessionState.TaxRate = System.Convert.ToInt64(row[1]);
-SessionState.FreightCharge = System.Convert.ToInt64(row[2]);
+SessionState.TaxRate = System.Convert.ToDouble(row[1]);
+SessionState.FreightCharge = System.Convert.ToDouble(row[2]);
 }
 else
 {
