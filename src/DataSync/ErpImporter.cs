@@ -600,8 +600,8 @@ namespace DataSync
 
 		/// <summary>
 		/// Builds one bill from every local line that shares the group key, bill number and org
-		/// code. It then saves, submits and audits the bill. Returns true only when the save
-		/// reports success.
+		/// code. It then saves, submits and audits the bill. Returns true only when the save,
+		/// the submit and the audit report success.
 		/// </summary>
 		private bool UploadBill(string groupKey, string ownerCode, string billNo, string orgCode, string lookupCode)
 		{
@@ -961,8 +961,8 @@ namespace DataSync
 					json = json.Replace(StringDecoder.Decode(unchecked(-(643147530)) ^ -643160580), StringDecoder.Decode(unchecked(-(-1883824131)) ^ 1883807027));
 					string saveResult = client.Save(formId, json);
 					JObject response = JObject.Parse(saveResult);
-					// Only this nested success flag is checked. The results of Submit and Audit
-					// are not read.
+					// The save, and then Submit and Audit, must each report this nested success
+					// flag, or the bill is reported as failed.
 					if (response[StringDecoder.Decode(-74199989 ^ -74200155)][StringDecoder.Decode(unchecked(-1743631504 + -263379106) ^ -2007010000)][StringDecoder.Decode(unchecked(-666112423 - -1298223318) ^ 632108849)].Value<bool>())
 					{
 						int savedId = response[StringDecoder.Decode(-1384095688 ^ -1384093738)][StringDecoder.Decode(-1076029917 ^ -1076030343)].Value<int>();
@@ -970,8 +970,13 @@ namespace DataSync
 						// Submit and Audit use the number the server returned for the first saved
 						// entity, not the local bill number.
 						string savedNumber = savedEntities[0][StringDecoder.Decode(586015962 ^ 585995254)].ToString();
-						client.Submit(formId, StringDecoder.Decode(-1025690180 ^ -1025688072) + savedNumber + StringDecoder.Decode(990159936 >> 6 ^ 15473171));
-						client.Audit(formId, StringDecoder.Decode(-217439239 ^ -217437251) + savedNumber + StringDecoder.Decode(~-2086189176 ^ 2086187373));
+						if (!IsResultSuccess(client.Submit(formId, StringDecoder.Decode(-1025690180 ^ -1025688072) + savedNumber + StringDecoder.Decode(990159936 >> 6 ^ 15473171))) || !IsResultSuccess(client.Audit(formId, StringDecoder.Decode(-217439239 ^ -217437251) + savedNumber + StringDecoder.Decode(~-2086189176 ^ 2086187373))))
+						{
+							TextBox failedAbort = MainForm.TxtAbort;
+							failedAbort.Text = failedAbort.Text + billNo + StringDecoder.Decode(1787225619 ^ 1787225117);
+							MainForm.TabControl2.SelectedIndex = 2;
+							return false;
+						}
 						TextBox txtlog = MainForm.txtlog;
 						txtlog.Text = txtlog.Text + StringDecoder.Decode(unchecked(47627905 + -1307333367) ^ -1259708268) + Convert.ToString(savedId) + StringDecoder.Decode(-983556502 ^ -1990073587 ^ 1275197015) + savedNumber + StringDecoder.Decode(unchecked(-(-788213537)) ^ 788213039);
 						// The view scrolls to the log only when IsPosted is set.
@@ -1161,6 +1166,15 @@ namespace DataSync
 		private static string EscapeSql(string value)
 		{
 			return value == null ? null : value.Replace("'", "''");
+		}
+
+		/// <summary>
+		/// Reads the nested success flag of a Submit or Audit response, in the same way as the save's.
+		/// </summary>
+		private static bool IsResultSuccess(string result)
+		{
+			JObject response = JObject.Parse(result);
+			return response[StringDecoder.Decode(-74199989 ^ -74200155)][StringDecoder.Decode(unchecked(-1743631504 + -263379106) ^ -2007010000)][StringDecoder.Decode(unchecked(-666112423 - -1298223318) ^ 632108849)].Value<bool>();
 		}
 	}
 }
