@@ -659,7 +659,7 @@ namespace App.DataSync
                 // The counter starts at 1 so the label and the progress bar show "current of
                 // total". For example, with 40 rows the label runs from 1 to 40 and the bar ends
                 // full.
-                short current = 1;
+                int current = 1;
                 while (reader.Read())
                 {
                     Form.Lb.Text = StringDecoder.Decode(unchecked(780298172 - -225344164) ^ 1005642716) + Convert.ToString(current) + StringDecoder.Decode(378943817 ^ 378948781) + Convert.ToString(rowCount) + StringDecoder.Decode(-1537909915 ^ -979340434 ^ 1643470333);
