@@ -489,7 +489,7 @@ internal sealed class BillSynchronizer
 				Owner.Lb.Visible = true;
 			}
 			SessionState.IsDirty = false;
-			short row = 1;
+			int row = 1;
 			while (reader.Read())
 			{
 				Owner.Lb.Text = StringDecoder.Decode(unchecked(-666112423 - -1298223318) ^ 632110739) + Convert.ToString(row) + StringDecoder.Decode(425400566 ^ 425422098) + Convert.ToString(rowCount) + StringDecoder.Decode(unchecked(-(224897777)) ^ -224911111);
