@@ -649,9 +649,7 @@ namespace DataImport9
             }
             // The dirty flag is cleared before the save loop starts, not after each bill.
             SessionState.IsDirty = false;
-            // A short holds this counter, so it wraps past 32767 bills, and the progress value and
-            // label would then go wrong.
-            short num2 = 1;
+            int num2 = 1;
             while (oleDbDataReader1.Read())
             {
               TextBox textBox1 = this.ParentForm.Lb;
