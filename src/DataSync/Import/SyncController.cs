@@ -55,7 +55,7 @@ namespace DataSync.Import
             OleDbCommand SQLCmd2;
             OleDbDataReader SQLReader2;
             DataTable TableData;
-            short ProcessCounter;
+            int ProcessCounter;
             bool fieldOk;
             string fieldValue;
             try
