@@ -457,9 +457,9 @@ namespace DataSync4
                         }
                         // IsDirty is cleared before posting starts.
                         SessionState.IsDirty = false;
-                        // j is a short starting at 1, so it matches the 1-based "n/total" label
-                        // and the bar value. Being a short, it can only count up to 32767.
-                        for (short j = 1; reader.Read(); j = (short) (j + 1))
+                        // j starts at 1, so it matches the 1-based "n/total" label and the bar
+                        // value.
+                        for (int j = 1; reader.Read(); j = j + 1)
                         {
                             form.Lb.Text = "正在抛转单据......" + Convert.ToString(j) + "/" + Convert.ToString(num2) + "@1";
                             form.Lb.Refresh();
