@@ -328,7 +328,7 @@ namespace ErpSync3
 				SessionState.IsBusy = false;
 				// Starts at 1 so the progress value equals the ordinal of the current row and
 				// reaches Maximum on the last row.
-				short index = 1;
+				int index = 1;
 				while (reader.Read())
 				{
 					string[] progressText = new string[5]
