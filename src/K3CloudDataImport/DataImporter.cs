@@ -55,9 +55,8 @@ namespace K3CloudDataImport
                 OleDbCommand command;
                 OleDbDataReader reader;
                 DataTable table;
-                // rowIndex is a short, so one pass can count at most 32767 rows. The counter feeds
-                // ProgressIndicator.Value directly.
-                short rowIndex;
+                // The counter feeds ProgressIndicator.Value directly.
+                int rowIndex;
                 try
                 {
                     connection.Open();
