@@ -34,7 +34,7 @@ namespace K3CloudDataImport2
             OleDbCommand command;
             OleDbDataReader reader;
             DataTable table;
-            short rowIndex;
+            int rowIndex;
             int columnIndex;
             bool found;
             string value;
