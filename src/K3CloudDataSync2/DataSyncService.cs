@@ -433,7 +433,7 @@ namespace K3CloudDataSync2
                 SessionState.IsDirty = false;
                 // This is a one-based bill counter shared by the status text and the progress bar
                 // value. Bill 1 sets Value to 1 out of Maximum billCount.
-                short intloopx = 1;
+                int intloopx = 1;
                 while (dReader.Read())
                 {
                     MainForm.Lb.Text = "正在生成第" + intloopx + " 号单据，总数" + billCount + "...";
