@@ -60,7 +60,7 @@ namespace K3CloudDataSync3
 			OleDbCommand OleDbCommand1;
 			OleDbDataReader OleDbDataReader1;
 			DataTable dataTable;
-			short rowIndex;
+			int rowIndex;
 			int num4;
 
 			try
