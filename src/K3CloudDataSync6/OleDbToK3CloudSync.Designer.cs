@@ -533,7 +533,7 @@ namespace K3CloudDataSync6
                         }
 
                         App.Records.SessionState.IsDirty = false;
-                        short index = 1;
+                        int index = 1;
                         while (reader.Read())
                         {
                             Host.Lb.Text = "数据传输中..." + System.Convert.ToString(index) + "/" + System.Convert.ToString(total) + "条";
