@@ -725,7 +725,7 @@ namespace K3CloudSync3
 				{
 					List<object> row = rows[0];
 					orgId = Convert.ToInt64(row[0]);
-					orgRelatedId = Convert.ToInt64(row[1]);
+					orgRelatedId = row.Count > 1 ? Convert.ToInt64(row[1]) : 0L;
 				}
 				else
 				{
