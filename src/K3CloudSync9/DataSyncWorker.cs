@@ -488,332 +488,339 @@ namespace K3CloudSync9
             logText = ownerForm.txtlog.Text;
             ownerForm.txtlog.Text = logText + System.Convert.ToString(DateAndTime.Now) + StringDecoder.Decode(unchecked(-27575765 + -8800791) ^ -36378204) + billDate + StringDecoder.Decode(1824279551 ^ 1824279025);
 
-            using (OleDbConnection connection = new OleDbConnection(SessionState.ServerVersion))
+            try
             {
-                connection.Open();
-                string sql;
-                sql = StringDecoder.Decode(-1025690180 ^ -1025692550);
-                sql += StringDecoder.Decode(unchecked(-27575765 + -8800791) ^ -36378166) + SessionState.ClientVersion + StringDecoder.Decode(-217439239 ^ -217433591);
-                // All three filter values go through SqlQuote before they are placed into the SQL
-                // text.
-                sql = sql + StringDecoder.Decode(unchecked(-27575765 + -8800791) ^ -36415762) + SqlQuote(customerNumber) + StringDecoder.Decode(unchecked(-(-1232592190)) ^ 1232526802) + SqlQuote(orgNumber) + StringDecoder.Decode(unchecked(399096865 + -990121865) ^ -591013184) + SqlQuote(billDate) + StringDecoder.Decode(-1932141800 ^ -1443146268 ^ 623821960);
-                sql += StringDecoder.Decode(-1549443950 ^ -1549416160);
-
-                OleDbCommand command = new OleDbCommand(sql, connection);
-                OleDbDataReader reader;
-                reader = command.ExecuteReader();
-
-                K3CloudApiClient client;
-                client = new K3CloudApiClient(SessionState.ServerAddress);
-
-                string loginResult;
-                loginResult = client.ValidateLogin(SessionState.DatabaseAlias, SessionState.TemplateName, SessionState.LanguageCode, SessionState.DefaultPort);
-
-                int loginStatus;
-                // A login status of 1 counts as success. Any other value returns false without
-                // writing anything to Txterr.
-                loginStatus = JObject.Parse(loginResult)[StringDecoder.Decode(unchecked(550157192 - 516962601) ^ 33194057)].Value<int>();
-
-                if (loginStatus == 1)
+                using (OleDbConnection connection = new OleDbConnection(SessionState.ServerVersion))
                 {
-                    string formId;
-                    formId = StringDecoder.Decode(~-836359424 ^ 836294135);
+                    connection.Open();
+                    string sql;
+                    sql = StringDecoder.Decode(-1025690180 ^ -1025692550);
+                    sql += StringDecoder.Decode(unchecked(-27575765 + -8800791) ^ -36378166) + SessionState.ClientVersion + StringDecoder.Decode(-217439239 ^ -217433591);
+                    // All three filter values go through SqlQuote before they are placed into the SQL
+                    // text.
+                    sql = sql + StringDecoder.Decode(unchecked(-27575765 + -8800791) ^ -36415762) + SqlQuote(customerNumber) + StringDecoder.Decode(unchecked(-(-1232592190)) ^ 1232526802) + SqlQuote(orgNumber) + StringDecoder.Decode(unchecked(399096865 + -990121865) ^ -591013184) + SqlQuote(billDate) + StringDecoder.Decode(-1932141800 ^ -1443146268 ^ 623821960);
+                    sql += StringDecoder.Decode(-1549443950 ^ -1549416160);
 
-                    JArray updateFields = new JArray();
-                    JArray returnFields = new JArray();
+                    OleDbCommand command = new OleDbCommand(sql, connection);
+                    OleDbDataReader reader;
+                    reader = command.ExecuteReader();
 
-                    JObject returnField = new JObject();
-                    returnField.Add(StringDecoder.Decode(1164412270 ^ 1164412734), StringDecoder.Decode(1651179206 ^ 1651148916));
-                    returnFields.Add(returnField);
+                    K3CloudApiClient client;
+                    client = new K3CloudApiClient(SessionState.ServerAddress);
 
-                    string option1;
-                    option1 = StringDecoder.Decode(425400566 ^ 425400980);
-                    string option2;
-                    option2 = "";
-                    string option3 = StringDecoder.Decode(1251109136 >> 6 ^ 19549130);
-                    string option4 = StringDecoder.Decode(unchecked(1642778868 - -1699258887) ^ -952930151);
-                    string option5 = StringDecoder.Decode(1557292096 ^ 1557292578);
-                    string option6 = StringDecoder.Decode(1241922757 ^ 1241923239);
-                    string option7 = StringDecoder.Decode(-1833269755 ^ -1833270169);
-                    string option8 = "";
-                    string option9 = "";
+                    string loginResult;
+                    loginResult = client.ValidateLogin(SessionState.DatabaseAlias, SessionState.TemplateName, SessionState.LanguageCode, SessionState.DefaultPort);
 
-                    JObject request = new JObject();
-                    request.Add(StringDecoder.Decode(1557292096 ^ 1557292604), updateFields);
-                    request.Add(StringDecoder.Decode(-1833269755 ^ -1833270107), returnFields);
-                    request.Add(StringDecoder.Decode(-982309192 ^ -982309764), option1);
-                    request.Add(StringDecoder.Decode(-1014904730 ^ -1014904188), option2);
-                    request.Add(StringDecoder.Decode(1264330365 ^ 1264329857), option3);
-                    request.Add(StringDecoder.Decode(586015962 ^ 586016752), option4);
-                    request.Add(StringDecoder.Decode(-549623992 << 4 ^ -204048434), option5);
-                    request.Add(StringDecoder.Decode(-853083340 ^ -853084066), option6);
-                    request.Add(StringDecoder.Decode(unchecked(-(-1035356050)) ^ 1035355156), option7);
-                    request.Add(StringDecoder.Decode(751647727 ^ 751646787), option8);
-                    request.Add(StringDecoder.Decode(-15295715 ^ -15296301), option9);
+                    int loginStatus;
+                    // A login status of 1 counts as success. Any other value returns false without
+                    // writing anything to Txterr.
+                    loginStatus = JObject.Parse(loginResult)[StringDecoder.Decode(unchecked(550157192 - 516962601) ^ 33194057)].Value<int>();
 
-                    JObject model = new JObject();
-                    int billId;
-                    // The document id is always 0 here, so every call asks the ERP to create a new
-                    // document.
-                    billId = 0;
-                    model.Add(StringDecoder.Decode(-1529850518 >> 1 ^ -764927583), billId);
-
-                    // The bill date is sent only when Priority is 0. Otherwise the field is left
-                    // out of the model.
-                    if (SessionState.Priority == 0)
+                    if (loginStatus == 1)
                     {
-                        model.Add(StringDecoder.Decode(-982309192 ^ -982298220), billDate);
-                    }
+                        string formId;
+                        formId = StringDecoder.Decode(~-836359424 ^ 836294135);
 
-                    string customer;
-                    customer = customerNumber;
-                    model.Add(StringDecoder.Decode(unchecked(-1386725872 + -1758807913) ^ 1149403577), customer);
-                    JObject orgRef = new JObject();
+                        JArray updateFields = new JArray();
+                        JArray returnFields = new JArray();
 
-                    string text;
-                    text = orgNumber;
-                    orgRef.Add(StringDecoder.Decode(unchecked(-(1591876197)) ^ -1591877225), text);
-                    model.Add(StringDecoder.Decode(1050486580 ^ 1050497496), orgRef);
-                    model.Add(StringDecoder.Decode(1506986634 ^ 1506961496), StringDecoder.Decode(-9192908 >> 6 ^ -142910));
-                    model.Add(StringDecoder.Decode(1612404971 ^ 1612446235), orgRef);
+                        JObject returnField = new JObject();
+                        returnField.Add(StringDecoder.Decode(1164412270 ^ 1164412734), StringDecoder.Decode(1651179206 ^ 1651148916));
+                        returnFields.Add(returnField);
 
-                    JObject saleOrgRef = new JObject();
-                    saleOrgRef.Add(StringDecoder.Decode(1879443545 ^ 1879444565), saleOrgNumber);
-                    model.Add(StringDecoder.Decode(unchecked(-(-1232592190)) ^ 1232579182), saleOrgRef);
+                        string option1;
+                        option1 = StringDecoder.Decode(425400566 ^ 425400980);
+                        string option2;
+                        option2 = "";
+                        string option3 = StringDecoder.Decode(1251109136 >> 6 ^ 19549130);
+                        string option4 = StringDecoder.Decode(unchecked(1642778868 - -1699258887) ^ -952930151);
+                        string option5 = StringDecoder.Decode(1557292096 ^ 1557292578);
+                        string option6 = StringDecoder.Decode(1241922757 ^ 1241923239);
+                        string option7 = StringDecoder.Decode(-1833269755 ^ -1833270169);
+                        string option8 = "";
+                        string option9 = "";
 
-                    JArray entries = new JArray();
-                    short entryIndex;
-                    entryIndex = 0;
+                        JObject request = new JObject();
+                        request.Add(StringDecoder.Decode(1557292096 ^ 1557292604), updateFields);
+                        request.Add(StringDecoder.Decode(-1833269755 ^ -1833270107), returnFields);
+                        request.Add(StringDecoder.Decode(-982309192 ^ -982309764), option1);
+                        request.Add(StringDecoder.Decode(-1014904730 ^ -1014904188), option2);
+                        request.Add(StringDecoder.Decode(1264330365 ^ 1264329857), option3);
+                        request.Add(StringDecoder.Decode(586015962 ^ 586016752), option4);
+                        request.Add(StringDecoder.Decode(-549623992 << 4 ^ -204048434), option5);
+                        request.Add(StringDecoder.Decode(-853083340 ^ -853084066), option6);
+                        request.Add(StringDecoder.Decode(unchecked(-(-1035356050)) ^ 1035355156), option7);
+                        request.Add(StringDecoder.Decode(751647727 ^ 751646787), option8);
+                        request.Add(StringDecoder.Decode(-15295715 ^ -15296301), option9);
 
-                    while (reader.Read())
-                    {
-                        entryIndex++;
-                        JObject entry = new JObject();
+                        JObject model = new JObject();
+                        int billId;
+                        // The document id is always 0 here, so every call asks the ERP to create a new
+                        // document.
+                        billId = 0;
+                        model.Add(StringDecoder.Decode(-1529850518 >> 1 ^ -764927583), billId);
 
-                        // Header fields come only from the first detail row. The same columns in
-                        // later rows are ignored.
-                        if (entryIndex == 1)
+                        // The bill date is sent only when Priority is 0. Otherwise the field is left
+                        // out of the model.
+                        if (SessionState.Priority == 0)
                         {
-                            JObject headOrgRef = new JObject();
-                            text = System.Convert.ToString(reader[StringDecoder.Decode(-1549443950 ^ -1549454464)]);
-                            headOrgRef.Add(StringDecoder.Decode(629784192 >> 5 ^ 19679736), text);
-                            model.Add(StringDecoder.Decode(1251109136 >> 6 ^ 19545624), headOrgRef);
+                            model.Add(StringDecoder.Decode(-982309192 ^ -982298220), billDate);
+                        }
 
-                            model.Add(StringDecoder.Decode(~-2086189176 ^ 2086254919), Convert.ToString(reader[StringDecoder.Decode(586015962 ^ 585992818)]));
+                        string customer;
+                        customer = customerNumber;
+                        model.Add(StringDecoder.Decode(unchecked(-1386725872 + -1758807913) ^ 1149403577), customer);
+                        JObject orgRef = new JObject();
 
-                            JObject currencyRef = new JObject();
-                            text = ErpGateway.QueryFirstValue(Convert.ToString(reader[StringDecoder.Decode(-1482642865 ^ -1482636033)]), StringDecoder.Decode(unchecked(-(1535323844)) ^ -1535335776), orgNumber);
-                            currencyRef.Add(StringDecoder.Decode(-1401177042 ^ -1401178078), text);
-                            model.Add(StringDecoder.Decode(936446317 << 2 ^ -549170608), currencyRef);
+                        string text;
+                        text = orgNumber;
+                        orgRef.Add(StringDecoder.Decode(unchecked(-(1591876197)) ^ -1591877225), text);
+                        model.Add(StringDecoder.Decode(1050486580 ^ 1050497496), orgRef);
+                        model.Add(StringDecoder.Decode(1506986634 ^ 1506961496), StringDecoder.Decode(-9192908 >> 6 ^ -142910));
+                        model.Add(StringDecoder.Decode(1612404971 ^ 1612446235), orgRef);
 
-                            JObject decimalRef = new JObject();
-                            int decimals;
-                            // The same decimalRef object is added under two keys, so both keys
-                            // serialize with the same content.
-                            decimals = ErpGateway.QueryFirstInt(invoiceKey);
-                            decimalRef.Add(StringDecoder.Decode(1277692173 << 3 ^ 1631605388), decimals);
-                            model.Add(StringDecoder.Decode(751647727 ^ 751640857), decimalRef);
-                            model.Add(StringDecoder.Decode(unchecked(1877634282 - -681587196) ^ -1735752204), decimalRef);
-                            // Columns whose first two characters match one prefix are copied into
-                            // the header as plain values under the rest of the name. Columns with
-                            // the other prefix are wrapped in a reference object. Every column
-                            // name must be at least 2 characters long or Substring throws. A
-                            // stripped name that matches a key already in the model makes
-                            // JObject.Add throw.
+                        JObject saleOrgRef = new JObject();
+                        saleOrgRef.Add(StringDecoder.Decode(1879443545 ^ 1879444565), saleOrgNumber);
+                        model.Add(StringDecoder.Decode(unchecked(-(-1232592190)) ^ 1232579182), saleOrgRef);
+
+                        JArray entries = new JArray();
+                        short entryIndex;
+                        entryIndex = 0;
+
+                        while (reader.Read())
+                        {
+                            entryIndex++;
+                            JObject entry = new JObject();
+
+                            // Header fields come only from the first detail row. The same columns in
+                            // later rows are ignored.
+                            if (entryIndex == 1)
+                            {
+                                JObject headOrgRef = new JObject();
+                                text = System.Convert.ToString(reader[StringDecoder.Decode(-1549443950 ^ -1549454464)]);
+                                headOrgRef.Add(StringDecoder.Decode(629784192 >> 5 ^ 19679736), text);
+                                model.Add(StringDecoder.Decode(1251109136 >> 6 ^ 19545624), headOrgRef);
+
+                                model.Add(StringDecoder.Decode(~-2086189176 ^ 2086254919), Convert.ToString(reader[StringDecoder.Decode(586015962 ^ 585992818)]));
+
+                                JObject currencyRef = new JObject();
+                                text = ErpGateway.QueryFirstValue(Convert.ToString(reader[StringDecoder.Decode(-1482642865 ^ -1482636033)]), StringDecoder.Decode(unchecked(-(1535323844)) ^ -1535335776), orgNumber);
+                                currencyRef.Add(StringDecoder.Decode(-1401177042 ^ -1401178078), text);
+                                model.Add(StringDecoder.Decode(936446317 << 2 ^ -549170608), currencyRef);
+
+                                JObject decimalRef = new JObject();
+                                int decimals;
+                                // The same decimalRef object is added under two keys, so both keys
+                                // serialize with the same content.
+                                decimals = ErpGateway.QueryFirstInt(invoiceKey);
+                                decimalRef.Add(StringDecoder.Decode(1277692173 << 3 ^ 1631605388), decimals);
+                                model.Add(StringDecoder.Decode(751647727 ^ 751640857), decimalRef);
+                                model.Add(StringDecoder.Decode(unchecked(1877634282 - -681587196) ^ -1735752204), decimalRef);
+                                // Columns whose first two characters match one prefix are copied into
+                                // the header as plain values under the rest of the name. Columns with
+                                // the other prefix are wrapped in a reference object. Every column
+                                // name must be at least 2 characters long or Substring throws. A
+                                // stripped name that matches a key already in the model makes
+                                // JObject.Add throw.
+                                for (int i = 0; i <= reader.FieldCount - 1; i++)
+                                {
+                                    string fieldName = reader.GetName(i);
+                                    if (fieldName.Substring(0, 2) == StringDecoder.Decode(751647727 ^ 751649717))
+                                    {
+                                        model.Add(fieldName.Substring(2, fieldName.Length - 2), Convert.ToString(reader[fieldName]));
+                                    }
+                                    if (fieldName.Substring(0, 2) == StringDecoder.Decode(1241922757 ^ 1241924775))
+                                    {
+                                        JObject fieldRef = new JObject();
+
+                                        string refKey = StringDecoder.Decode(479456805 ^ -2061691597 ^ -1718681830);
+                                        string refValue;
+                                        refValue = System.Convert.ToString(reader[fieldName]);
+                                        fieldRef[refKey] = refValue;
+                                        model.Add(fieldName.Substring(2, fieldName.Length - 2), fieldRef);
+                                    }
+                                }
+                            }
+
+                            text = System.Convert.ToString(reader[StringDecoder.Decode(unchecked(-27575765 + -8800791) ^ -36382436)]);
+                            JObject materialRef = new JObject();
+                            materialRef.Add(StringDecoder.Decode(1889502137 ^ 1889503157), text);
+                            entry.Add(StringDecoder.Decode(-1833269755 ^ -1833238925), materialRef);
+
+                            // The result of this lookup is not used. It does not decide whether the
+                            // row is added.
+                            ErpGateway.TryLoadBill2(StringDecoder.Decode(-459297281 ^ -459293729), System.Convert.ToString(reader[StringDecoder.Decode(-516919413 ^ -516929917)]), System.Convert.ToString(reader[StringDecoder.Decode(unchecked(-(643147530)) ^ -643155984)]), IntSettings2.PollIntervalMs);
+                            text = StringSettings.RegionCode;
+                            JObject unitRef = new JObject();
+                            unitRef.Add(StringDecoder.Decode(unchecked(-(-222785620)) ^ 222786648), text);
+                            entry.Add(StringDecoder.Decode(unchecked(-35452886 - -1769654514) ^ 1734191500), unitRef);
+
+                            long basePrice;
+                            basePrice = ErpGateway.QueryFirstBillId(orgNumber, System.Convert.ToString(reader[StringDecoder.Decode(1251109136 >> 6 ^ 19559666)]), System.Convert.ToString(reader[StringDecoder.Decode(unchecked(-(1535323844)) ^ -1535313868)]), System.Convert.ToString(reader[StringDecoder.Decode(425400566 ^ 425424416)]), "", 0);
+                            double taxPrice;
+                            // The price sent is the looked-up value minus the staging column. For
+                            // example, 100 - 15 gives 85. The same number is written under two entry
+                            // keys.
+                            taxPrice = basePrice - System.Convert.ToDouble(reader[StringDecoder.Decode(1506986634 ^ 1507052174)]);
+
+                            entry.Add(StringDecoder.Decode(1264330365 ^ 1264396091), taxPrice);
+
+                            double quantity;
+                            quantity = Convert.ToDouble(reader[StringDecoder.Decode(1314915865 ^ 1314941147)]);
+                            entry.Add(StringDecoder.Decode(672908641 ^ 672906703), quantity);
+                            entry.Add(StringDecoder.Decode(1740485071 ^ 1740491121), Convert.ToDouble(reader[StringDecoder.Decode(420268606 << 5 ^ 563685644)]));
+
+                            text = System.Convert.ToString(reader[StringDecoder.Decode(unchecked(922480922 - -296287536) ^ 1218740408)]);
+
+                            // Both optional fields are added only when the first column is non-empty.
+                            // An empty value leaves both out of the entry.
+                            if (text != "")
+                            {
+                                entry.Add(StringDecoder.Decode(1411227564 ^ 1411245950), text);
+                                entry.Add(StringDecoder.Decode(-1458983880 ^ -1983958851 ^ 548856939), Convert.ToString(reader[StringDecoder.Decode(1897733698 << 4 ^ 298962256)]));
+                            }
+
+                            text = System.Convert.ToString(reader[StringDecoder.Decode(-1537909915 ^ -979340434 ^ 1643451741)]);
+
+                            JObject netPriceRef = new JObject();
+                            netPriceRef.Add(StringDecoder.Decode(437428798 ^ 437429810), text);
+                            entry.Add(StringDecoder.Decode(-2018711621 ^ -145001115 ^ 1895295958), netPriceRef);
+
+                            text = Convert.ToString(reader[StringDecoder.Decode(2131130859 << 2 ^ -65435318)]);
+                            JObject taxRateRef = new JObject();
+
+                            JObject taxRateNumber = new JObject();
+                            taxRateNumber.Add(StringDecoder.Decode(446273902 ^ 446274914), text);
+                            taxRateRef.Add(StringDecoder.Decode(-549623992 << 4 ^ -204075620), taxRateNumber);
+
+                            entry.Add(StringDecoder.Decode(-810081490 ^ -810067356), taxRateRef);
+                            text = System.Convert.ToString(reader[StringDecoder.Decode(unchecked(-666112423 - -1298223318) ^ 632115705)]);
+
+                            // The discount reference is left out entirely when its column is empty.
+                            if (text != "")
+                            {
+                                JObject discountRef = new JObject();
+                                discountRef.Add(StringDecoder.Decode(1557292096 ^ 1557291084), text);
+                                entry.Add(StringDecoder.Decode(1897733698 << 4 ^ 298949956), discountRef);
+                            }
+
+                            JObject stockUnitRef = new JObject();
+
+                            text = StringDecoder.Decode(1506986634 ^ 1506997684);
+                            stockUnitRef.Add(StringDecoder.Decode(1456900792 ^ 1456901812), text);
+                            entry.Add(StringDecoder.Decode(-1549443950 ^ -1549458126), stockUnitRef);
+                            entry.Add(StringDecoder.Decode(unchecked(-2094072618 - 505633302) ^ 1695233308), customer);
+                            entry.Add(StringDecoder.Decode(1824279551 ^ 1824273039), StringDecoder.Decode(420268606 << 5 ^ 563697898));
+
+                            JObject stockRef = new JObject();
+                            text = orgNumber;
+                            stockRef.Add(StringDecoder.Decode(-1014904730 ^ -1014903702), text);
+                            entry.Add(StringDecoder.Decode(951930285 ^ 951923745), stockRef);
+
+                            string remark;
+                            remark = System.Convert.ToString(reader[StringDecoder.Decode(-853083340 ^ -853088244)]);
+                            entry.Add(StringDecoder.Decode(unchecked(-27575765 + -8800791) ^ -36415546), remark);
+                            entry.Add(StringDecoder.Decode(unchecked(-(1535323844)) ^ -1535334172), StringDecoder.Decode(1340944928 ^ 1340951510));
+
+                            // Each entry reuses the header's orgRef object, so they all carry the same
+                            // organisation number.
+                            entry.Add(StringDecoder.Decode(760075001 >> 2 ^ 189992620), orgRef);
+                            entry.Add(StringDecoder.Decode(951930285 ^ 951864561), taxPrice);
+
+                            // Same prefix rule as the header, applied per entry. It has the same
+                            // precondition on name length and the same throw on a duplicate key.
                             for (int i = 0; i <= reader.FieldCount - 1; i++)
                             {
                                 string fieldName = reader.GetName(i);
-                                if (fieldName.Substring(0, 2) == StringDecoder.Decode(751647727 ^ 751649717))
+
+                                if (fieldName.Substring(0, 2) == StringDecoder.Decode(-58953222 ^ 1222188845 ^ -1264250323))
                                 {
-                                    model.Add(fieldName.Substring(2, fieldName.Length - 2), Convert.ToString(reader[fieldName]));
+                                    entry.Add(fieldName.Substring(2, fieldName.Length - 2), System.Convert.ToString(reader[fieldName]));
                                 }
-                                if (fieldName.Substring(0, 2) == StringDecoder.Decode(1241922757 ^ 1241924775))
+                                if (fieldName.Substring(0, 2) == StringDecoder.Decode(-958320926 ^ -958311456))
                                 {
                                     JObject fieldRef = new JObject();
 
-                                    string refKey = StringDecoder.Decode(479456805 ^ -2061691597 ^ -1718681830);
+                                    string refKey = StringDecoder.Decode(1604961519 ^ 1604960483);
                                     string refValue;
-                                    refValue = System.Convert.ToString(reader[fieldName]);
+                                    refValue = Convert.ToString(reader[fieldName]);
                                     fieldRef[refKey] = refValue;
-                                    model.Add(fieldName.Substring(2, fieldName.Length - 2), fieldRef);
+                                    entry.Add(fieldName.Substring(2, fieldName.Length - 2), fieldRef);
                                 }
                             }
+
+                            entries.Add(entry);
                         }
+                        model.Add(StringDecoder.Decode(~-1508531829 ^ 1508557330), entries);
+                        request.Add(StringDecoder.Decode(unchecked(-678514653 - -1189823497) ^ 511308676), model);
+                        string json;
+                        json = request.ToString(Newtonsoft.Json.Formatting.None);
 
-                        text = System.Convert.ToString(reader[StringDecoder.Decode(unchecked(-27575765 + -8800791) ^ -36382436)]);
-                        JObject materialRef = new JObject();
-                        materialRef.Add(StringDecoder.Decode(1889502137 ^ 1889503157), text);
-                        entry.Add(StringDecoder.Decode(-1833269755 ^ -1833238925), materialRef);
+                        // This Replace runs over the whole serialized request, so it also changes any
+                        // matching text inside field values.
+                        json = json.Replace(StringDecoder.Decode(unchecked(550157192 - 516962601) ^ 33226581), StringDecoder.Decode(1506986634 ^ 1506981818));
+                        string saveResult;
+                        saveResult = client.Save(formId, json);
+                        JObject result;
+                        result = JObject.Parse(saveResult);
 
-                        // The result of this lookup is not used. It does not decide whether the
-                        // row is added.
-                        ErpGateway.TryLoadBill2(StringDecoder.Decode(-459297281 ^ -459293729), System.Convert.ToString(reader[StringDecoder.Decode(-516919413 ^ -516929917)]), System.Convert.ToString(reader[StringDecoder.Decode(unchecked(-(643147530)) ^ -643155984)]), IntSettings2.PollIntervalMs);
-                        text = StringSettings.RegionCode;
-                        JObject unitRef = new JObject();
-                        unitRef.Add(StringDecoder.Decode(unchecked(-(-222785620)) ^ 222786648), text);
-                        entry.Add(StringDecoder.Decode(unchecked(-35452886 - -1769654514) ^ 1734191500), unitRef);
+                        bool isSuccess;
+                        isSuccess = result[StringDecoder.Decode(-516919413 ^ -516921243)][StringDecoder.Decode(unchecked(-381761763 - -242876505) ^ -138887032)][StringDecoder.Decode(unchecked(-(-222785620)) ^ 222787658)].Value<bool>();
 
-                        long basePrice;
-                        basePrice = ErpGateway.QueryFirstBillId(orgNumber, System.Convert.ToString(reader[StringDecoder.Decode(1251109136 >> 6 ^ 19559666)]), System.Convert.ToString(reader[StringDecoder.Decode(unchecked(-(1535323844)) ^ -1535313868)]), System.Convert.ToString(reader[StringDecoder.Decode(425400566 ^ 425424416)]), "", 0);
-                        double taxPrice;
-                        // The price sent is the looked-up value minus the staging column. For
-                        // example, 100 - 15 gives 85. The same number is written under two entry
-                        // keys.
-                        taxPrice = basePrice - System.Convert.ToDouble(reader[StringDecoder.Decode(1506986634 ^ 1507052174)]);
-
-                        entry.Add(StringDecoder.Decode(1264330365 ^ 1264396091), taxPrice);
-
-                        double quantity;
-                        quantity = Convert.ToDouble(reader[StringDecoder.Decode(1314915865 ^ 1314941147)]);
-                        entry.Add(StringDecoder.Decode(672908641 ^ 672906703), quantity);
-                        entry.Add(StringDecoder.Decode(1740485071 ^ 1740491121), Convert.ToDouble(reader[StringDecoder.Decode(420268606 << 5 ^ 563685644)]));
-
-                        text = System.Convert.ToString(reader[StringDecoder.Decode(unchecked(922480922 - -296287536) ^ 1218740408)]);
-
-                        // Both optional fields are added only when the first column is non-empty.
-                        // An empty value leaves both out of the entry.
-                        if (text != "")
+                        if (isSuccess)
                         {
-                            entry.Add(StringDecoder.Decode(1411227564 ^ 1411245950), text);
-                            entry.Add(StringDecoder.Decode(-1458983880 ^ -1983958851 ^ 548856939), Convert.ToString(reader[StringDecoder.Decode(1897733698 << 4 ^ 298962256)]));
-                        }
+                            int newId;
+                            newId = result[StringDecoder.Decode(565976776 ^ 565975334)][StringDecoder.Decode(unchecked(-(1136617759)) ^ -1136618309)].Value<int>();
 
-                        text = System.Convert.ToString(reader[StringDecoder.Decode(-1537909915 ^ -979340434 ^ 1643451741)]);
+                            JArray successEntities;
+                            // Only the first success entity is read. Its number is used to address
+                            // both calls below.
+                            successEntities = JArray.Parse(result[StringDecoder.Decode(-74199989 ^ -74200155)][StringDecoder.Decode(~-1307809919 ^ 1307805634)].ToString());
 
-                        JObject netPriceRef = new JObject();
-                        netPriceRef.Add(StringDecoder.Decode(437428798 ^ 437429810), text);
-                        entry.Add(StringDecoder.Decode(-2018711621 ^ -145001115 ^ 1895295958), netPriceRef);
+                            string billNumber;
+                            billNumber = successEntities[0][StringDecoder.Decode(unchecked(1642778868 - -1699258887) ^ -952957481)].ToString();
 
-                        text = Convert.ToString(reader[StringDecoder.Decode(2131130859 << 2 ^ -65435318)]);
-                        JObject taxRateRef = new JObject();
+                            // Submit runs before Audit because the ERP audits a submitted document.
+                            // Neither reply is inspected, so true is returned as long as the save
+                            // succeeded.
+                            client.Submit(formId, StringDecoder.Decode(unchecked(51857068 - 526615493) ^ -474756445) + billNumber + StringDecoder.Decode(1164412270 ^ 1164414444));
+                            client.Audit(formId, StringDecoder.Decode(-122797193 ^ -122795213) + billNumber + StringDecoder.Decode(-1401177042 ^ -1401178828));
+                            ownerForm.txtlog.Text = ownerForm.txtlog.Text + StringDecoder.Decode(unchecked(629256133 + -1749863140) ^ -1120604161) + newId + StringDecoder.Decode(unchecked(-(247494372)) ^ -247496148) + billNumber + StringDecoder.Decode(463176879 ^ 463177377);
 
-                        JObject taxRateNumber = new JObject();
-                        taxRateNumber.Add(StringDecoder.Decode(446273902 ^ 446274914), text);
-                        taxRateRef.Add(StringDecoder.Decode(-549623992 << 4 ^ -204075620), taxRateNumber);
-
-                        entry.Add(StringDecoder.Decode(-810081490 ^ -810067356), taxRateRef);
-                        text = System.Convert.ToString(reader[StringDecoder.Decode(unchecked(-666112423 - -1298223318) ^ 632115705)]);
-
-                        // The discount reference is left out entirely when its column is empty.
-                        if (text != "")
-                        {
-                            JObject discountRef = new JObject();
-                            discountRef.Add(StringDecoder.Decode(1557292096 ^ 1557291084), text);
-                            entry.Add(StringDecoder.Decode(1897733698 << 4 ^ 298949956), discountRef);
-                        }
-
-                        JObject stockUnitRef = new JObject();
-
-                        text = StringDecoder.Decode(1506986634 ^ 1506997684);
-                        stockUnitRef.Add(StringDecoder.Decode(1456900792 ^ 1456901812), text);
-                        entry.Add(StringDecoder.Decode(-1549443950 ^ -1549458126), stockUnitRef);
-                        entry.Add(StringDecoder.Decode(unchecked(-2094072618 - 505633302) ^ 1695233308), customer);
-                        entry.Add(StringDecoder.Decode(1824279551 ^ 1824273039), StringDecoder.Decode(420268606 << 5 ^ 563697898));
-
-                        JObject stockRef = new JObject();
-                        text = orgNumber;
-                        stockRef.Add(StringDecoder.Decode(-1014904730 ^ -1014903702), text);
-                        entry.Add(StringDecoder.Decode(951930285 ^ 951923745), stockRef);
-
-                        string remark;
-                        remark = System.Convert.ToString(reader[StringDecoder.Decode(-853083340 ^ -853088244)]);
-                        entry.Add(StringDecoder.Decode(unchecked(-27575765 + -8800791) ^ -36415546), remark);
-                        entry.Add(StringDecoder.Decode(unchecked(-(1535323844)) ^ -1535334172), StringDecoder.Decode(1340944928 ^ 1340951510));
-
-                        // Each entry reuses the header's orgRef object, so they all carry the same
-                        // organisation number.
-                        entry.Add(StringDecoder.Decode(760075001 >> 2 ^ 189992620), orgRef);
-                        entry.Add(StringDecoder.Decode(951930285 ^ 951864561), taxPrice);
-
-                        // Same prefix rule as the header, applied per entry. It has the same
-                        // precondition on name length and the same throw on a duplicate key.
-                        for (int i = 0; i <= reader.FieldCount - 1; i++)
-                        {
-                            string fieldName = reader.GetName(i);
-
-                            if (fieldName.Substring(0, 2) == StringDecoder.Decode(-58953222 ^ 1222188845 ^ -1264250323))
+                            // The log tab is brought forward and scrolled only when IsPosted is set.
+                            if (SessionState.IsPosted)
                             {
-                                entry.Add(fieldName.Substring(2, fieldName.Length - 2), System.Convert.ToString(reader[fieldName]));
+                                ownerForm.txtlog.Focus();
+                                ownerForm.txtlog.Select(ownerForm.txtlog.TextLength, 0);
+                                ownerForm.txtlog.ScrollToCaret();
+                                ownerForm.TabControl2.SelectedIndex = 1;
                             }
-                            if (fieldName.Substring(0, 2) == StringDecoder.Decode(-958320926 ^ -958311456))
-                            {
-                                JObject fieldRef = new JObject();
 
-                                string refKey = StringDecoder.Decode(1604961519 ^ 1604960483);
-                                string refValue;
-                                refValue = Convert.ToString(reader[fieldName]);
-                                fieldRef[refKey] = refValue;
-                                entry.Add(fieldName.Substring(2, fieldName.Length - 2), fieldRef);
-                            }
+                            return true;
                         }
-
-                        entries.Add(entry);
-                    }
-                    model.Add(StringDecoder.Decode(~-1508531829 ^ 1508557330), entries);
-                    request.Add(StringDecoder.Decode(unchecked(-678514653 - -1189823497) ^ 511308676), model);
-                    string json;
-                    json = request.ToString(Newtonsoft.Json.Formatting.None);
-
-                    // This Replace runs over the whole serialized request, so it also changes any
-                    // matching text inside field values.
-                    json = json.Replace(StringDecoder.Decode(unchecked(550157192 - 516962601) ^ 33226581), StringDecoder.Decode(1506986634 ^ 1506981818));
-                    string saveResult;
-                    saveResult = client.Save(formId, json);
-                    JObject result;
-                    result = JObject.Parse(saveResult);
-
-                    bool isSuccess;
-                    isSuccess = result[StringDecoder.Decode(-516919413 ^ -516921243)][StringDecoder.Decode(unchecked(-381761763 - -242876505) ^ -138887032)][StringDecoder.Decode(unchecked(-(-222785620)) ^ 222787658)].Value<bool>();
-
-                    if (isSuccess)
-                    {
-                        int newId;
-                        newId = result[StringDecoder.Decode(565976776 ^ 565975334)][StringDecoder.Decode(unchecked(-(1136617759)) ^ -1136618309)].Value<int>();
-
-                        JArray successEntities;
-                        // Only the first success entity is read. Its number is used to address
-                        // both calls below.
-                        successEntities = JArray.Parse(result[StringDecoder.Decode(-74199989 ^ -74200155)][StringDecoder.Decode(~-1307809919 ^ 1307805634)].ToString());
-
-                        string billNumber;
-                        billNumber = successEntities[0][StringDecoder.Decode(unchecked(1642778868 - -1699258887) ^ -952957481)].ToString();
-
-                        // Submit runs before Audit because the ERP audits a submitted document.
-                        // Neither reply is inspected, so true is returned as long as the save
-                        // succeeded.
-                        client.Submit(formId, StringDecoder.Decode(unchecked(51857068 - 526615493) ^ -474756445) + billNumber + StringDecoder.Decode(1164412270 ^ 1164414444));
-                        client.Audit(formId, StringDecoder.Decode(-122797193 ^ -122795213) + billNumber + StringDecoder.Decode(-1401177042 ^ -1401178828));
-                        ownerForm.txtlog.Text = ownerForm.txtlog.Text + StringDecoder.Decode(unchecked(629256133 + -1749863140) ^ -1120604161) + newId + StringDecoder.Decode(unchecked(-(247494372)) ^ -247496148) + billNumber + StringDecoder.Decode(463176879 ^ 463177377);
-
-                        // The log tab is brought forward and scrolled only when IsPosted is set.
-                        if (SessionState.IsPosted)
+                        else
                         {
-                            ownerForm.txtlog.Focus();
-                            ownerForm.txtlog.Select(ownerForm.txtlog.TextLength, 0);
-                            ownerForm.txtlog.ScrollToCaret();
-                            ownerForm.TabControl2.SelectedIndex = 1;
-                        }
+                            JArray errors = JArray.Parse(result[StringDecoder.Decode(unchecked(-381761763 - -242876505) ^ -138887016)][StringDecoder.Decode(-1932141800 ^ -1443146268 ^ 623806722)]
+                            [StringDecoder.Decode(-2018711621 ^ -145001115 ^ 1895274714)].ToString());
 
-                        return true;
+                            // Only the first error in the reply is shown, even when the ERP returns
+                            // several.
+                            string errorMessage = errors[0][StringDecoder.Decode(1411227564 ^ 1411225016)].ToString();
+
+                            ownerForm.Txterr.Text = ownerForm.Txterr.Text + StringDecoder.Decode(300211582 >> 5 ^ 9373243) + errorMessage + StringDecoder.Decode(-140707255 ^ -140707769);
+                            ownerForm.TabControl2.SelectedIndex = 2;
+                            return false;
+                        }
                     }
                     else
                     {
-                        JArray errors = JArray.Parse(result[StringDecoder.Decode(unchecked(-381761763 - -242876505) ^ -138887016)][StringDecoder.Decode(-1932141800 ^ -1443146268 ^ 623806722)]
-                        [StringDecoder.Decode(-2018711621 ^ -145001115 ^ 1895274714)].ToString());
-
-                        // Only the first error in the reply is shown, even when the ERP returns
-                        // several.
-                        string errorMessage = errors[0][StringDecoder.Decode(1411227564 ^ 1411225016)].ToString();
-
-                        ownerForm.Txterr.Text = ownerForm.Txterr.Text + StringDecoder.Decode(300211582 >> 5 ^ 9373243) + errorMessage + StringDecoder.Decode(-140707255 ^ -140707769);
-                        ownerForm.TabControl2.SelectedIndex = 2;
                         return false;
                     }
                 }
-                else
-                {
-                    return false;
-                }
+            }
+            catch (Exception)
+            {
+                return false;
             }
         }
     }
