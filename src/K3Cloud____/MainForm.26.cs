@@ -31,11 +31,11 @@ namespace K3Cloud数据接口
                 var FieldKeys = "FSupplierId.FNumber,FSupplierId.FName,FDate,FBillNo,FDocumentStatus,FTotalConvertQty,FMaterialId.FNumber,FMaterialId.FName,FMaterialId.FSpecification,FConvertNumerator,FDenominator,FBaseUnitId.FName,FPurchaseNumStr,FPurUnitId.FName,FAllowReturnNut,FStockInNutEntity.FStockId.FName,FStockInNutStr,FStockInNutEntity.FQty,FStockInNutEntity.FBaseQty,FStockInNutEntity.FUnitConvertRate,FStockInNutEntity.FStandHourBaseNum,FStockInNutEntity.FStandHourNum,FMustQty,FPOOrderDetailId.FITEMID,FPOOrderDateentity.FMtoNo,FPOOrderDate,FPOOrderDateentity.FProduceDate";
                 var Filterstring = "";
                 // Single quotes in the company id are doubled so the value stays inside its quoted
-                // literal. A null company id becomes an empty string. The end date is exclusive,
-                // so picking the same day for start and end returns no rows. The dates are
+                // literal. A null company id becomes an empty string. The end is the day after
+                // the picked end date, exclusive, so the whole end date is covered. The dates are
                 // formatted with ToShortDateString, so the filter text follows the machine's short
                 // date format.
-                Filterstring = "FDocumentStatus!='C' AND FStockOrgId.FNumber='" + (SessionState.CompanyId ?? "").Replace("'", "''") + "' AND FDate>='" + StartDatePicker.Value.Date.ToShortDateString() + "' AND FDate<'" + EndDatePicker.Value.Date.ToShortDateString() + "'";
+                Filterstring = "FDocumentStatus!='C' AND FStockOrgId.FNumber='" + (SessionState.CompanyId ?? "").Replace("'", "''") + "' AND FDate>='" + StartDatePicker.Value.Date.ToShortDateString() + "' AND FDate<'" + EndDatePicker.Value.Date.AddDays(1).ToShortDateString() + "'";
                 // 创建要执行操作的请求数据，并发起调用
                 JObject jsonInfo = new JObject() {
                     {"FormId",FormId},
