@@ -94,7 +94,7 @@ namespace K3Cloud数据接口
 
 			+ "WHERE BD_MATERIAL.FCREATEORGID=(SELECT FORGID FROM ORG_ORGANIZATIONS WHERE FNUMBER='333') AND BD_MATERIAL.FDOCUMENTSTATUS = 'C' AND BD_MATERIAL.FFORBIDSTATUS = 'A' AND BD_MATERIAL.FUSEORGID > FCREATEORGID"
 			+ " AND BD_MATERIAL.FNUMBER LIKE '%' + @Filter + '%'"
-			+ " AND BD_MATERIAL.FMODIFYDATE <= @EndDate"
+			+ " AND BD_MATERIAL.FMODIFYDATE < @EndDate"
 			+ " AND BD_MATERIAL.FMODIFYDATE >= @StartDate"
 			+ " AND ORG_ORGANIZATIONS.FNAME LIKE '%' + @Customer + '%'"
 			+ " AND BD_MATERIAL.FNAME LIKE '%' + @ItemName + '%'";
@@ -111,10 +111,10 @@ namespace K3Cloud数据接口
 				// non-NULL value. A NULL column never matches LIKE, though, so rows with no
 				// organization name are dropped by the customer filter.
 				cmd.Parameters.AddWithValue("@Filter", FilterTextBox.Text);
-				// DateTimePicker.Value carries the time of day as well as the date. The date range
-				// is therefore compared to the exact moment, not to whole days.
-				cmd.Parameters.AddWithValue("@EndDate", EndDatePicker3.Value);
-				cmd.Parameters.AddWithValue("@StartDate", StartDatePicker2.Value);
+				// The range runs from the start of the start date up to, but not including, the
+				// day after the end date, so the pickers' time of day does not matter.
+				cmd.Parameters.AddWithValue("@EndDate", EndDatePicker3.Value.Date.AddDays(1));
+				cmd.Parameters.AddWithValue("@StartDate", StartDatePicker2.Value.Date);
 				cmd.Parameters.AddWithValue("@Customer", CustomerTextBox.Text);
 				cmd.Parameters.AddWithValue("@ItemName", ItemNameTextBox.Text);
 
