@@ -36,7 +36,7 @@ namespace K3Cloud数据接口
                     resultGrid.Cell(k + 1, 1).Text = Convert.ToString(dr["FDATE"]);
                     resultGrid.Cell(k + 1, 2).Text = Convert.ToDateTime(dr["FDELIVERYDATE"]).ToShortDateString();
                     resultGrid.Cell(k + 1, 3).Text = (string)dr["FBILLNO"];
-                    resultGrid.Cell(k + 1, 4).Text = (string)dr["FSALEORDERENTRYSEQ"];
+                    resultGrid.Cell(k + 1, 4).Text = Convert.ToString(dr["FSALEORDERENTRYSEQ"]);
                     resultGrid.Cell(k + 1, 5).Text = (string)dr["FSALEORDERNO"];
                     resultGrid.Cell(k + 1, 6).Text = Convert.ToString(dr["FPRICE"]);
                     resultGrid.Cell(k + 1, 7).Text = Convert.ToString(dr["FQTY"]);
