@@ -2977,10 +2977,10 @@ namespace K3Cloud数据接口
             // StartDatePicker2
             // 
             this.StartDatePicker2.Format = System.Windows.Forms.DateTimePickerFormat.Short;
-            this.StartDatePicker2.Location = new System.Drawing.Point(74, 40);
+            this.StartDatePicker2.Location = new System.Drawing.Point(256, 40);
             this.StartDatePicker2.Name = "StartDatePicker2";
             this.StartDatePicker2.Size = new System.Drawing.Size(110, 23);
-            this.StartDatePicker2.TabIndex = 16;
+            this.StartDatePicker2.TabIndex = 19;
             // 
             // ActionButtonFiftyThree
             // 
@@ -3004,10 +3004,10 @@ namespace K3Cloud数据接口
             // EndDatePicker3
             // 
             this.EndDatePicker3.Format = System.Windows.Forms.DateTimePickerFormat.Short;
-            this.EndDatePicker3.Location = new System.Drawing.Point(256, 40);
+            this.EndDatePicker3.Location = new System.Drawing.Point(74, 40);
             this.EndDatePicker3.Name = "EndDatePicker3";
             this.EndDatePicker3.Size = new System.Drawing.Size(110, 23);
-            this.EndDatePicker3.TabIndex = 19;
+            this.EndDatePicker3.TabIndex = 16;
             // 
             // PeriodLabelFive
             // 
