@@ -551,10 +551,9 @@ namespace BillSync4
                 }
                 // IsDirty is cleared before the first upload, whatever the result of the upload.
                 SessionState.IsDirty = false;
-                // The row counter is a short, so it wraps past 32767. ProgressIndicator.Value must
-                // stay between 0 and Maximum, and it equals totalRows only while the second query
-                // returns no more rows than the first.
-                short row = 1;
+                // ProgressIndicator.Value must stay between 0 and Maximum, and it equals totalRows
+                // only while the second query returns no more rows than the first.
+                int row = 1;
                 while (reader.Read())
                 {
                     Application.DoEvents();
@@ -579,7 +578,7 @@ namespace BillSync4
                     elapsed = DateAndTime.DateDiff("s", startTime, DateTime.Now);
                     this.ParentForm.StatusLabel.Text = "共用时:" + Strings.Format(elapsed / 60.0, "0.00") + StringDecoder.Decode(951930285 ^ 951927799);
                     this.ParentForm.Refresh();
-                    row = (short)(row + 1);
+                    row = row + 1;
                 }
 
                 elapsed = DateAndTime.DateDiff("s", startTime, DateTime.Now);
