@@ -266,7 +266,7 @@ namespace BillSync5
                     {
                         ownerForm.ProgressIndicator.Maximum = MaxRow; ownerForm.ProgressIndicator.Visible = true; ownerForm.Lb.Visible = true;
                     }
-                    SessionState.IsDirty = false; short iCou = 1;
+                    SessionState.IsDirty = false; int iCou = 1;
                     while (myRd1.Read())
                     {
                         ownerForm.Lb.Text = StringDecoder.urBtFrITOD(-599119846 ^ -148132951 ^ 727810575) + Convert.ToString(iCou) + StringDecoder.urBtFrITOD(1557292096 ^ 1557270948) + Convert.ToString(MaxRow) + StringDecoder.urBtFrITOD(-810081490 ^ -810068264); ownerForm.Lb.Refresh(); ownerForm.ProgressIndicator.Value = iCou; ownerForm.ProgressIndicator.Refresh();
@@ -280,7 +280,7 @@ namespace BillSync5
                         S1 = DateAndTime.DateDiff(StringDecoder.urBtFrITOD(-1482642865 ^ -1482644355), TimeSpots, DateTime.Now, FirstDayOfWeek.Sunday, FirstWeekOfYear.Jan1);
                         ownerForm.StatusLabel.Text = StringDecoder.urBtFrITOD(-1578886959 ^ -1578887447) + Strings.Format(S1 / 60, StringDecoder.urBtFrITOD(1651179206 ^ 1651175556)) + StringDecoder.urBtFrITOD(1822474088 ^ 219201099 ^ 1638928249);
                         ownerForm.Refresh();
-                        iCou = Convert.ToInt16(iCou + 1);
+                        iCou = iCou + 1;
                     }
                     S1 = DateAndTime.DateDiff(StringDecoder.urBtFrITOD(1321775076 ^ 1321771478), TimeSpots, DateTime.Now, FirstDayOfWeek.Sunday, FirstWeekOfYear.Jan1);
                     ownerForm.StatusLabel.Text = StringDecoder.urBtFrITOD(~-836359424 ^ 836360903) + Strings.Format(S1 / 60, StringDecoder.urBtFrITOD(-12474357 ^ -12474807)) + StringDecoder.urBtFrITOD(-599119846 ^ -148132951 ^ 727813609);
