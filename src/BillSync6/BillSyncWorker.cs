@@ -771,9 +771,8 @@ namespace BillSync6
 				// a post later throws.
 				SessionState.IsDirty = false;
 
-				// This counter is a short, so it would overflow after 32767 documents. The
-				// progress value (1-based) must also stay within ProgressIndicator.Maximum.
-				short rowNumber = 1;
+				// The progress value (1-based) must stay within ProgressIndicator.Maximum.
+				int rowNumber = 1;
 
 				while (reader.Read())
 				{
