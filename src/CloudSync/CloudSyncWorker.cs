@@ -350,10 +350,7 @@ namespace CloudSync
 					mainForm.Lb.Visible = true;
 				}
 				SessionState.IsDirty = false;
-				// The counter is an Int16, so it overflows after 32767 rows. With more rows than
-				// that, setting ProgressIndicator.Value would throw because the value would be
-				// negative.
-				Int16 intCurrentRow = 1;
+				int intCurrentRow = 1;
 				while (reader.Read())
 				{
 					mainForm.Lb.Text = StringDecoder.Decode(-1537909915 ^ -979340434 ^ 1643456951) + Convert.ToString(intCurrentRow) + StringDecoder.Decode(-549623992 << 4 ^ -204078748) + Convert.ToString(intCount) + StringDecoder.Decode(1508635977 ^ 1508606143);
