@@ -468,7 +468,7 @@ internal sealed class ImportForm
 			// The counter starts at 1 and is written to ProgressIndicator.Value. A ProgressBar
 			// throws ArgumentOutOfRangeException if Value exceeds Maximum, so the count must stay
 			// within num2.
-			short num6 = 1;
+			int num6 = 1;
 			while (oleDbDataReader.Read())
 			{
 				TextBox lb = HostForm.Lb;
