@@ -378,7 +378,7 @@ namespace DataImport11
 				// Counting starts at 1, so the first row sets ProgressIndicator.Value to 1 and the
 				// last sets it to rowTotal. For example, 5 rows give the values 1 to 5 against a
 				// maximum of 5.
-				short rowNumber = 1;
+				int rowNumber = 1;
 				while (reader.Read())
 				{
 					TextBox progressText = OwnerForm.Lb;
