@@ -406,7 +406,7 @@ namespace DataImport4
                             HostForm.Lb.Visible = true;
                         }
                         App.Records.SessionState.IsBusy = false;
-                        short rowIndex = 1;
+                        int rowIndex = 1;
                         while (reader.Read())
                         {
                             HostForm.Lb.Text = Resources.StringDecoder.urBtFrITOD(-1066751833 ^ -1066751717) + System.Convert.ToString(rowIndex) + Resources.StringDecoder.urBtFrITOD(-1833269755 ^ -1833241631) + System.Convert.ToString(rowCount) + Resources.StringDecoder.urBtFrITOD(479456805 ^ -2061691597 ^ -1718710560);
