@@ -54,7 +54,7 @@ namespace ErpSync2
 				OleDbCommand oleDbCommand;
 				OleDbDataReader oleDbDataReader;
 				DataTable dataTable;
-				short rowNumber;
+				int rowNumber;
 				int index;
 				bool headerOk;
 				bool lineOk;
