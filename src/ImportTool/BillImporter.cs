@@ -727,10 +727,10 @@ namespace ImportTool
 
                     // Cleared before the first bill is sent. The shown code does not set it again.
                     SessionState.IsDirty = false;
-                    // The row index is a short, so it counts 1, 2, … up to the row being
-                    // processed. It is also written to ProgressIndicator.Value, which must not
-                    // exceed the Maximum set from the first run.
-                    short rowIndex = 1;
+                    // The row index counts 1, 2, … up to the row being processed. It is also
+                    // written to ProgressIndicator.Value, which must not exceed the Maximum set
+                    // from the first run.
+                    int rowIndex = 1;
                     while (reader.Read())
                     {
                         HostForm.Lb.Text = string.Concat(
@@ -765,7 +765,7 @@ namespace ImportTool
                         // Repainting the whole form once per bill keeps the banner and the bar
                         // current while the thread is busy with web calls.
                         HostForm.Refresh();
-                        rowIndex = (short)(rowIndex + 1);
+                        rowIndex = rowIndex + 1;
                     }
 
                     // The result is divided by 60 before it is shown. For example, a value of 150
