@@ -362,7 +362,7 @@ namespace K3CloudSync3
 					ParentForm.Lb.Visible = true;
 				}
 				SessionState.IsDirty = false;
-				short rowIndex = 1;
+				int rowIndex = 1;
 				while (reader.Read())
 				{
 					ParentForm.Lb.Text = "视ę" + Convert.ToString(rowIndex) + "加载数量" + Convert.ToString(rowTotal) + "取消 有添加及校验";
