@@ -493,7 +493,7 @@ namespace K3CloudSync5 {
                                 OwnerForm.ProgressIndicator.Visible = true;
                                 OwnerForm.Lb.Visible = true;
                             }
-                            short num3 = 0;
+                            int num3 = 0;
                             OwnerForm.Lb.Text = StringDecoder.Decode(539804118 ^ 539800448);
                             OwnerForm.Lb.Refresh();
                             while (oleDbDataReader.Read()) {
@@ -823,7 +823,7 @@ namespace K3CloudSync5 {
                             OwnerForm.Lb.Visible = true;
                         }
                         SessionState.IsDirty = false;
-                        short num3 = 1;
+                        int num3 = 1;
                         while (oleDbDataReader.Read()) {
                             OwnerForm.Lb.Text = StringDecoder.Decode(
                                                      unchecked(1642778868 - -1699258887) ^ -952929465) + Convert.ToString(num3) + StringDecoder.Decode(
