@@ -82,7 +82,7 @@ namespace K3Cloud数据接口
                 OleDbCommand oleDbCommand;
                 OleDbDataReader oleDbDataReader;
                 DataTable dataTable;
-                short num4;
+                int num4;
                 int num5;
                 bool flag4;
                 bool flag5;
