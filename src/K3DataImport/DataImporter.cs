@@ -454,12 +454,12 @@ namespace K3DataImport
 
 				App.Records.SessionState.IsDirty = false;
 
-				short step = 1;
+				int step = 1;
 				while (reader.Read())
 				{
 					OwnerForm.Lb.Text = "正在处理(" + System.Convert.ToString(step) + "/" + System.Convert.ToString(tableCount) + ")；";
 					OwnerForm.Lb.Refresh();
-					OwnerForm.ProgressIndicator.Value = (int)step;
+					OwnerForm.ProgressIndicator.Value = step;
 					OwnerForm.ProgressIndicator.Refresh();
 					if (!ImportTable(System.Convert.ToString(reader[Resources.StringDecoder.Decode(-1804364295 ^ -1804543827)]), System.Convert.ToString(reader[Resources.StringDecoder.Decode(-15295715 ^ -15272515)])))
 					{
