@@ -424,7 +424,7 @@ namespace K3CloudSync9
                     // IsDirty is cleared before the first save is tried, even if some saves later
                     // fail.
                     SessionState.IsDirty = false;
-                    short rowIndex;
+                    int rowIndex;
                     // Counting starts at 1, so on the last row ProgressIndicator.Value equals
                     // totalCount and never goes past Maximum.
                     rowIndex = 1;
@@ -433,7 +433,7 @@ namespace K3CloudSync9
                     {
                         ownerForm.Lb.Text = StringDecoder.Decode(unchecked(-35452886 - -1769654514) ^ 1734201504) + Convert.ToString(rowIndex) + StringDecoder.Decode(unchecked(-(247494372)) ^ -247464712) + Convert.ToString(totalCount) + StringDecoder.Decode(-1223389719 ^ -1223362529);
                         ownerForm.Lb.Refresh();
-                        ownerForm.ProgressIndicator.Value = Convert.ToInt32(rowIndex);
+                        ownerForm.ProgressIndicator.Value = rowIndex;
                         ownerForm.ProgressIndicator.Refresh();
 
                         // If a document fails, the reason is logged and the loop goes on, so later
