@@ -149,8 +149,8 @@ namespace ErpDataImport
 						if (!loaded)
 						{
 							string result = SaveAndAudit(Convert.ToString(oleDbDataReader["单据类型"]), Convert.ToString(oleDbDataReader["单据编号"]));
-							// SaveAndAudit returns "" for a failed login or a failed save, and a
-							// non-empty string only when the save succeeded.
+							// SaveAndAudit returns "" for a failed login, save, submit or audit, and a
+							// non-empty string only when all of them succeeded.
 							if (result == "")
 							{
 								TextBox txterr = MainForm.Txterr;
@@ -259,13 +259,21 @@ namespace ErpDataImport
 				string saveResult = k3CloudApiClient.Save(formId, requestJson);
 				JObject response = JObject.Parse(saveResult);
 				bool isSuccess = response["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>();
-				// Success is decided by the save response alone. The results of Submit and Audit
-				// are not read, so billNo is returned even if they fail.
+				// billNo is returned only when Save, Submit and Audit all succeed; a rejected
+				// Submit or Audit returns "".
 				if (isSuccess)
 				{
 					int id = response["Result"]["Id"].Value<int>();
-					k3CloudApiClient.Submit("PUR_PurchaseOrder", "{\"CreateOrgId\":\"\",\"Numbers\":[\"" + billNo + "\"],\"Ids\":\"\"}");
-					k3CloudApiClient.Audit("PUR_PurchaseOrder", "{\"CreateOrgId\":\"\",\"Numbers\":[\"" + billNo + "\"],\"Ids\":\"\"}");
+					string submitResult = k3CloudApiClient.Submit("PUR_PurchaseOrder", "{\"CreateOrgId\":\"\",\"Numbers\":[\"" + billNo + "\"],\"Ids\":\"\"}");
+					if (!JObject.Parse(submitResult)["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
+					{
+						return "";
+					}
+					string auditResult = k3CloudApiClient.Audit("PUR_PurchaseOrder", "{\"CreateOrgId\":\"\",\"Numbers\":[\"" + billNo + "\"],\"Ids\":\"\"}");
+					if (!JObject.Parse(auditResult)["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
+					{
+						return "";
+					}
 					return billNo;
 				}
 				// On failure only the first error message is read. It is not passed back, so the
