@@ -836,8 +836,14 @@ namespace ErpDataSync
                         JArray successEntities = JArray.Parse(saveResultObj[StringDecoder.urBtFrITOD(-1223389719 ^ -1223390713)][StringDecoder.urBtFrITOD(951930285 ^ 951931409)].ToString());
                         string savedNumber = successEntities[0][StringDecoder.urBtFrITOD(1897733698 << 4 ^ 298947340)].ToString();
                         //提交并审核单据
-                        client.Submit(formId, StringDecoder.urBtFrITOD(2141654226 << 4 ^ -93272732) + savedNumber + StringDecoder.urBtFrITOD(1164412270 ^ 1164414444));
-                        client.Audit(formId, StringDecoder.urBtFrITOD(-1944616155 ^ -1944614047) + savedNumber + StringDecoder.urBtFrITOD(unchecked(922480922 - -296287536) ^ 1218769302));
+                        //提交或审核失败时按投放失败处理
+                        if (!JObject.Parse(client.Submit(formId, StringDecoder.urBtFrITOD(2141654226 << 4 ^ -93272732) + savedNumber + StringDecoder.urBtFrITOD(1164412270 ^ 1164414444)))[StringDecoder.urBtFrITOD(-976626665 ^ -976626695)][StringDecoder.urBtFrITOD(-1576200930 >> 6 ^ -24628310)][StringDecoder.urBtFrITOD(1897733698 << 4 ^ 298970174)].Value<bool>()
+                            || !JObject.Parse(client.Audit(formId, StringDecoder.urBtFrITOD(-1944616155 ^ -1944614047) + savedNumber + StringDecoder.urBtFrITOD(unchecked(922480922 - -296287536) ^ 1218769302)))[StringDecoder.urBtFrITOD(-976626665 ^ -976626695)][StringDecoder.urBtFrITOD(-1576200930 >> 6 ^ -24628310)][StringDecoder.urBtFrITOD(1897733698 << 4 ^ 298970174)].Value<bool>())
+                        {
+                            MainForm.TxtAbort.Text = MainForm.TxtAbort.Text + billNo + StringDecoder.urBtFrITOD(245029868 ^ 245029346);
+                            MainForm.TabControl2.SelectedIndex = 2;
+                            return false;
+                        }
                         MainForm.txtlog.Text = MainForm.txtlog.Text + StringDecoder.urBtFrITOD(unchecked(-(1136617759)) ^ -1136615937) + savedId + StringDecoder.urBtFrITOD(1264330365 ^ 1264332109) + savedNumber + StringDecoder.urBtFrITOD(-976626665 ^ -976626151);
                         if (SessionState.IsPosted)
                         {
