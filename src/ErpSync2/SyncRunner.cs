@@ -777,8 +777,8 @@ namespace ErpSync2
 		/// <summary>
 		/// Builds one document from the source lines that match the given header, bill number, bill
 		/// key and partner. It saves the document through the ERP API and, if the save succeeds,
-		/// submits and approves it. Returns true only when the save response reports success. A
-		/// failed login returns false without writing anything to the error box.
+		/// submits and approves it. Returns true only when the save, submit and approve responses
+		/// report success. A failed login returns false without writing anything to the error box.
 		/// </summary>
 		private bool SyncBill(string headerCode, string billNo, string billKey, string partnerCode, string lookupKey)
 		{
@@ -1159,10 +1159,15 @@ namespace ErpSync2
 						int billId = Extensions.Value<int>(response[Resources.StringDecoder.Decode(~-1508531829 ^ 1508530586)][Resources.StringDecoder.Decode(1340944928 ^ 1340944506)]);
 						JArray successArray = JArray.Parse(response[Resources.StringDecoder.Decode(446273902 ^ 446275200)][Resources.StringDecoder.Decode(-9192908 >> 6 ^ -143020)].ToString());
 						string billNumber = successArray[0][Resources.StringDecoder.Decode(unchecked(-(1535323844)) ^ -1535334896)].ToString();
-						// Submit must come before Audit. The responses of both calls are not read,
-						// so a true return from this method reflects the save alone.
-						k3CloudApiClient.Submit(formId, Resources.StringDecoder.Decode(1340944928 ^ 1340947044) + billNumber + Resources.StringDecoder.Decode(1241922757 ^ 1241920583));
-						k3CloudApiClient.Audit(formId, Resources.StringDecoder.Decode(751647727 ^ 751645611) + billNumber + Resources.StringDecoder.Decode(308656770 ^ 308651358));
+						// Submit must come before Audit. A rejected submit or audit puts the bill key
+						// in the abort box and returns false, as a failed save does.
+						if (!Extensions.Value<bool>(JObject.Parse(k3CloudApiClient.Submit(formId, Resources.StringDecoder.Decode(1340944928 ^ 1340947044) + billNumber + Resources.StringDecoder.Decode(1241922757 ^ 1241920583)))[Resources.StringDecoder.Decode(-140707255 ^ -140706393)][Resources.StringDecoder.Decode(1295153676 ^ 1295154674)][Resources.StringDecoder.Decode(1560397665 ^ 1560399743)])
+							|| !Extensions.Value<bool>(JObject.Parse(k3CloudApiClient.Audit(formId, Resources.StringDecoder.Decode(751647727 ^ 751645611) + billNumber + Resources.StringDecoder.Decode(308656770 ^ 308651358)))[Resources.StringDecoder.Decode(-140707255 ^ -140706393)][Resources.StringDecoder.Decode(1295153676 ^ 1295154674)][Resources.StringDecoder.Decode(1560397665 ^ 1560399743)]))
+						{
+							MainForm.TxtAbort.Text = MainForm.TxtAbort.Text + billKey + Resources.StringDecoder.Decode(-936252426 ^ -936252936);
+							MainForm.TabControl2.SelectedIndex = 2;
+							return false;
+						}
 						TextBox txtlog2 = MainForm.txtlog;
 						txtlog2.Text = string.Concat(new object[6]
 						{
