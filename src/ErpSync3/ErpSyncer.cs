@@ -411,7 +411,7 @@ namespace ErpSync3
 		/// <summary>
 		/// Builds one return bill from every staging row for this bill, supplier, return number and
 		/// organisation, then saves, submits and audits it through the web API. Returns true only
-		/// when the save succeeds. A failed login returns false at once, and no error text is
+		/// when the save, submit and audit succeed. A failed login returns false at once, and no error text is
 		/// written here.
 		/// </summary>
 		private bool CreateReturnBill(string supplierCode, string billNo, string returnNo, string orgCode, string typeCode)
@@ -699,10 +699,15 @@ namespace ErpSync3
 					// Only the first saved entry is used, since a single bill is saved per call.
 					string savedNumber = savedBills[0][Decode(unchecked(-(247494372)) ^ -247464400)].ToString();
 					// Submit must come before audit, because the bill is audited only after it has
-					// been submitted. Neither result is checked, so the log reports the save even
-					// if these steps fail.
-					client.Submit(formId, Decode(1164412270 ^ 1164414250) + savedNumber + Decode(1506986634 ^ 1506984456));
-					client.Audit(formId, Decode(1787225619 ^ 1787227735) + savedNumber + Decode(2131130859 << 2 ^ -65409354));
+					// been submitted. If either is rejected, the return number goes to the abort
+					// box and false is returned, as for a failed save.
+					if (!JObject.Parse(client.Submit(formId, Decode(1164412270 ^ 1164414250) + savedNumber + Decode(1506986634 ^ 1506984456)))[Decode(1824279551 ^ 1824279569)][Decode(unchecked(51857068 - 526615493) ^ -474757863)][Decode(unchecked(-(224897777)) ^ -224895727)].Value<bool>()
+						|| !JObject.Parse(client.Audit(formId, Decode(1787225619 ^ 1787227735) + savedNumber + Decode(2131130859 << 2 ^ -65409354)))[Decode(1824279551 ^ 1824279569)][Decode(unchecked(51857068 - 526615493) ^ -474757863)][Decode(unchecked(-(224897777)) ^ -224895727)].Value<bool>())
+					{
+						Owner.TxtAbort.Text = Owner.TxtAbort.Text + returnNo + Decode(-810081490 ^ -810082016);
+						Owner.TabControl2.SelectedIndex = 2;
+						return false;
+					}
 					TextBox txtlog = Owner.txtlog;
 					txtlog.Text = txtlog.Text + Decode(unchecked(1877634282 - -681587196) ^ -1735748104) + savedId + Decode(~-1508531829 ^ 1508529476) + savedNumber + Decode(unchecked(-35452886 - -1769654514) ^ 1734202130);
 					// Moving the log tab and caret forward happens only when ExportEnabled is set.
