@@ -228,8 +228,8 @@ namespace K3Cloud.Integration
                 // above.
                 data.Add("Model", model);
                 string json = data.ToString(Formatting.None);
-                // Submit and Audit run only after the save succeeds, and in that order. Their
-                // responses are not checked, so a failed submit or audit still returns stockerId.
+                // Submit and Audit run only after the save succeeds, and in that order. A failed
+                // submit or audit returns "", as a failed save does.
                 string response = client.Save(formId, json);
                 JObject result = JObject.Parse(response);
                 bool isSuccess = (bool)result["Result"]["ResponseStatus"]["IsSuccess"];
@@ -237,8 +237,16 @@ namespace K3Cloud.Integration
                 {
                     // The cast throws if the success response carries no Result.Id.
                     int id = (int)result["Result"]["Id"];
-                    client.Submit("STK_InStock", "{\"Ids\":\"" + id + "\"}");
-                    client.Audit("STK_InStock", "{\"Ids\":\"" + id + "\"}");
+                    string submitResult = client.Submit("STK_InStock", "{\"Ids\":\"" + id + "\"}");
+                    if (!(bool)JObject.Parse(submitResult)["Result"]["ResponseStatus"]["IsSuccess"])
+                    {
+                        return "";
+                    }
+                    string auditResult = client.Audit("STK_InStock", "{\"Ids\":\"" + id + "\"}");
+                    if (!(bool)JObject.Parse(auditResult)["Result"]["ResponseStatus"]["IsSuccess"])
+                    {
+                        return "";
+                    }
                     return stockerId;
                 }
                 JArray entities = JArray.Parse(result["Result"]["ResponseStatus"]["SuccessEntitys"].ToString());
