@@ -120,7 +120,7 @@ namespace K3Cloud.Integration
 
         /// <summary>
         /// Logs in, saves a purchase order, then submits and audits it. Returns the new bill
-        /// number, or an empty string when the login or the save fails.
+        /// number, or an empty string when the login, the save, the submit or the audit fails.
         /// </summary>
         public static String SaveAndAuditBill(String strNO, String objectType, String woid)
         {
@@ -203,10 +203,17 @@ namespace K3Cloud.Integration
                 {
                     int Fid = ResultData["Result"]["Id"].Value<int>();
                     string FNO = ResultData["Result"]["Number"].Value<string>();
-                    // The results of Submit and Audit are not read, so the number is returned
-                    // whatever they report.
-                    client.Submit("PUR_PurchaseOrder", "{ \"Ids\": \"" + FNO + "\"}");
-                    client.Audit("PUR_PurchaseOrder", "{ \"Ids\": \"" + FNO + "\"}");
+                    // A rejected Submit or Audit returns "", as a failed save does.
+                    string submitResult = client.Submit("PUR_PurchaseOrder", "{ \"Ids\": \"" + FNO + "\"}");
+                    if (!JObject.Parse(submitResult)["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
+                    {
+                        return "";
+                    }
+                    string auditResult = client.Audit("PUR_PurchaseOrder", "{ \"Ids\": \"" + FNO + "\"}");
+                    if (!JObject.Parse(auditResult)["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
+                    {
+                        return "";
+                    }
                     return FNO;
                 }
                 else
