@@ -10,7 +10,8 @@ namespace K3Cloud.Integration
     partial class ErpGateway
     {
         /// <summary>
-        /// Returns the saved record's Id, or 0 when login fails or the save reports failure.
+        /// Returns the saved record's Id, or 0 when login fails or the save, submit or audit
+        /// reports failure.
         /// FDateYear becomes FDate and FDateMonth becomes the supply organisation number, whatever
         /// the parameter names suggest.
         /// </summary>
@@ -97,10 +98,17 @@ namespace K3Cloud.Integration
                     var fbillid = resultJsonSubmit["Result"]["Id"].Value<int>();
                     JArray BillNo = JArray.Parse(resultJsonSubmit["Result"]["SuccessEntitys"].ToString());
                     // Submit and Audit find the record by the FBillNo argument, not by the
-                    // returned Id. Their results are not read, so the Id is returned even if
-                    // either step does not go through.
-                    client.Submit(formId, "{\"Numbers\":[\"" + FBillNo + "\"]}");
-                    client.Audit(formId, "{\"Numbers\":[\"" + FBillNo + "\"]}");
+                    // returned Id. If either step does not go through, 0 is returned.
+                    var resultSubmitBill = client.Submit(formId, "{\"Numbers\":[\"" + FBillNo + "\"]}");
+                    if (!JObject.Parse(resultSubmitBill)["Result"]["ResponseStatus"]["IsSuccess"].Value<Boolean>())
+                    {
+                        return 0;
+                    }
+                    var resultAudit = client.Audit(formId, "{\"Numbers\":[\"" + FBillNo + "\"]}");
+                    if (!JObject.Parse(resultAudit)["Result"]["ResponseStatus"]["IsSuccess"].Value<Boolean>())
+                    {
+                        return 0;
+                    }
                     return fbillid;
                 }
                 else
