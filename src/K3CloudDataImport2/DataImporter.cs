@@ -824,19 +824,25 @@ namespace K3CloudDataImport2
                         int id = resultObject[Resources.StringDecoder.Decode(-459297281 ^ -459298287)][Resources.StringDecoder.Decode(1557292096 ^ 1557292570)].Value<int>();
                         JArray successEntities = JArray.Parse(resultObject[Resources.StringDecoder.Decode(-140707255 ^ -140706393)][Resources.StringDecoder.Decode(unchecked(51857068 - 526615493) ^ -474751653)].ToString());
                         string number = successEntities[0][Resources.StringDecoder.Decode(-853083340 ^ -853111784)].ToString();
-                        client.Submit(Resources.StringDecoder.Decode(990159936 >> 6 ^ 15533725), Resources.StringDecoder.Decode(-74199989 ^ -74202097) + number + Resources.StringDecoder.Decode(~-1508531829 ^ 1508529910));
-                        client.Audit(Resources.StringDecoder.Decode(420268606 << 5 ^ 563631052), Resources.StringDecoder.Decode(-1644715538 ^ -1644713558) + number + Resources.StringDecoder.Decode(-1066751833 ^ -1066753603));
-
-                        TextBox successLog = OwnerForm.txtlog;
-                        successLog.Text = successLog.Text + Resources.StringDecoder.Decode(-74199989 ^ -74201259) + id + Resources.StringDecoder.Decode(629784192 >> 5 ^ 19678916) + number + Resources.StringDecoder.Decode(-1375058067 ^ -1375058589);
-                        if (SessionState.IsPosted)
+                        // A rejected submit or audit goes on to the failure path below with its own reply.
+                        resultObject = JObject.Parse(client.Submit(Resources.StringDecoder.Decode(990159936 >> 6 ^ 15533725), Resources.StringDecoder.Decode(-74199989 ^ -74202097) + number + Resources.StringDecoder.Decode(~-1508531829 ^ 1508529910)));
+                        if (resultObject[Resources.StringDecoder.Decode(463176879 ^ 463176513)][Resources.StringDecoder.Decode(-845747266 ^ -845747136)][Resources.StringDecoder.Decode(1050486580 ^ 1050488618)].Value<bool>())
                         {
-                            OwnerForm.txtlog.Focus();
-                            OwnerForm.txtlog.Select(OwnerForm.txtlog.TextLength, 0);
-                            OwnerForm.txtlog.ScrollToCaret();
-                            OwnerForm.TabControl2.SelectedIndex = 1;
+                            resultObject = JObject.Parse(client.Audit(Resources.StringDecoder.Decode(420268606 << 5 ^ 563631052), Resources.StringDecoder.Decode(-1644715538 ^ -1644713558) + number + Resources.StringDecoder.Decode(-1066751833 ^ -1066753603)));
                         }
-                        return true;
+                        if (resultObject[Resources.StringDecoder.Decode(463176879 ^ 463176513)][Resources.StringDecoder.Decode(-845747266 ^ -845747136)][Resources.StringDecoder.Decode(1050486580 ^ 1050488618)].Value<bool>())
+                        {
+                            TextBox successLog = OwnerForm.txtlog;
+                            successLog.Text = successLog.Text + Resources.StringDecoder.Decode(-74199989 ^ -74201259) + id + Resources.StringDecoder.Decode(629784192 >> 5 ^ 19678916) + number + Resources.StringDecoder.Decode(-1375058067 ^ -1375058589);
+                            if (SessionState.IsPosted)
+                            {
+                                OwnerForm.txtlog.Focus();
+                                OwnerForm.txtlog.Select(OwnerForm.txtlog.TextLength, 0);
+                                OwnerForm.txtlog.ScrollToCaret();
+                                OwnerForm.TabControl2.SelectedIndex = 1;
+                            }
+                            return true;
+                        }
                     }
 
                     JArray errors = JArray.Parse(resultObject[Resources.StringDecoder.Decode(-976626665 ^ -976626695)][Resources.StringDecoder.Decode(1437600474 ^ -1894121271 ^ -626389523)][Resources.StringDecoder.Decode(-1537909915 ^ -979340434 ^ 1643454991)].ToString());
