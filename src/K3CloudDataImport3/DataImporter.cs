@@ -948,13 +948,28 @@ namespace K3CloudDataImport3
                         var successEntities = JArray.Parse(saveResult[StringDecoder.Decode(-853083340 ^ -853082918)][StringDecoder.Decode(1437600474 ^ -1894121271 ^ -626387537)].ToString());
                         var savedNumber = successEntities[0][StringDecoder.Decode(unchecked(629256133 + -1749863140) ^ -1120627763)]
                                           .ToString();
-                        client.Submit(formId,
+                        // A rejected submit or audit puts the bill number in the abort box and
+                        // returns false, as a failed save does.
+                        var submitResult = JObject.Parse(client.Submit(formId,
                                       StringDecoder.Decode(479456805 ^ -2061691597 ^ -1718684846) +
                                       savedNumber +
-                                      StringDecoder.Decode(-15295715 ^ -15297633));
-                        client.Audit(formId,
-                                     StringDecoder.Decode(1513663460 ^ 1513661344) + savedNumber +
-                                     StringDecoder.Decode(-1944616155 ^ -1944609543));
+                                      StringDecoder.Decode(-15295715 ^ -15297633)));
+                        var isDone = submitResult[StringDecoder.Decode(1822474088 ^ 219201099 ^ 1638926029)][StringDecoder.Decode(539804118 ^ 539805224)].Value<bool>(StringDecoder.Decode(~-1508531829 ^ 1508529770));
+                        if (isDone)
+                        {
+                            var auditResult = JObject.Parse(client.Audit(formId,
+                                         StringDecoder.Decode(1513663460 ^ 1513661344) + savedNumber +
+                                         StringDecoder.Decode(-1944616155 ^ -1944609543)));
+                            isDone = auditResult[StringDecoder.Decode(1822474088 ^ 219201099 ^ 1638926029)][StringDecoder.Decode(539804118 ^ 539805224)].Value<bool>(StringDecoder.Decode(~-1508531829 ^ 1508529770));
+                        }
+                        if (!isDone)
+                        {
+                            var abortBox = this.OwnerForm.TxtAbort;
+                            abortBox.Text = abortBox.Text + billNo +
+                                            StringDecoder.Decode(245029868 ^ 245029346);
+                            this.OwnerForm.TabControl2.SelectedIndex = 2;
+                            return false;
+                        }
                         var resultLogBox = this.OwnerForm.txtlog;
                         object[] logItems =
                         {
