@@ -520,8 +520,8 @@ namespace K3CloudDataSync
 
 		/// <summary>
 		/// Builds one ERP document from every detail row that matches billType and sourceNo, then
-		/// saves, submits and audits it. Returns true only when the save reports success. It
-		/// returns false when the login fails or the save is rejected.
+		/// saves, submits and audits it. Returns true only when all three report success. It
+		/// returns false when the login fails or the save, submit or audit is rejected.
 		/// </summary>
 		private bool SaveBill(string billType, string billNo, string sourceNo, string orgNo)
 		{
@@ -775,14 +775,20 @@ namespace K3CloudDataSync
 					JObject saveResult = JObject.Parse(saveText);
 					// On success, the id and the first returned number are used. Submit runs
 					// before Audit because a document must be submitted before it can be audited.
-					// The responses from these two calls are not read.
+					// If either of them is rejected, the source number goes to the abort list and
+					// false is returned.
 					if (saveResult[StringDecoder.Decode(2030)][StringDecoder.Decode(2046)][StringDecoder.Decode(2078)].Value<bool>())
 					{
 						int savedId = Convert.ToInt32(saveResult[StringDecoder.Decode(2030)][StringDecoder.Decode(602)].Value<int>());
 						JArray successList = JArray.Parse(saveResult[StringDecoder.Decode(2030)][StringDecoder.Decode(8124)].ToString());
 						string savedNumber = successList[0][StringDecoder.Decode(30508)].ToString();
-						k3CloudApiClient.Submit(formId, StringDecoder.Decode(2116) + savedNumber + StringDecoder.Decode(2178));
-						k3CloudApiClient.Audit(formId, StringDecoder.Decode(2116) + savedNumber + StringDecoder.Decode(2330));
+						if (!JObject.Parse(k3CloudApiClient.Submit(formId, StringDecoder.Decode(2116) + savedNumber + StringDecoder.Decode(2178)))[StringDecoder.Decode(2030)][StringDecoder.Decode(2046)][StringDecoder.Decode(2078)].Value<bool>()
+							|| !JObject.Parse(k3CloudApiClient.Audit(formId, StringDecoder.Decode(2116) + savedNumber + StringDecoder.Decode(2330)))[StringDecoder.Decode(2030)][StringDecoder.Decode(2046)][StringDecoder.Decode(2078)].Value<bool>())
+						{
+							mainForm.TxtAbort.Text = mainForm.TxtAbort.Text + sourceNo + StringDecoder.Decode(526);
+							mainForm.TabControl2.SelectedIndex = 2;
+							return false;
+						}
 						TextBox logBox = mainForm.txtlog;
 						logBox.Text = logBox.Text + StringDecoder.Decode(2846) + savedId + StringDecoder.Decode(2864) + savedNumber + StringDecoder.Decode(526);
 						// The log box is focused and scrolled only when SessionState.IsPosted is
