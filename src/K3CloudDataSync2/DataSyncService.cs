@@ -483,8 +483,7 @@ namespace K3CloudDataSync2
 
         /// <summary>
         /// Builds one bill from the staged rows, saves it, and on success submits and audits it. It
-        /// returns true only when the save reports success, and the results of submit and audit are
-        /// not examined.
+        /// returns true only when the save, submit and audit all report success.
         /// </summary>
         private bool WriteBill(string billNo, string checkValue, string billType, string orgSql)
         {
@@ -733,8 +732,15 @@ namespace K3CloudDataSync2
                     string number = successEntities[0][StringDecoder.Decode(-908130927 ^ -908102979)].ToString();
                     // The number is inserted directly into the JSON text. A quote or backslash in
                     // it would produce invalid JSON for submit and audit.
-                    client.Submit(StringDecoder.Decode(1879443545 ^ 1879477775), "{\"CreateOrgId\":0,\"Numbers\":[\"" + number + "\"],\"Ids\":\"\",\"SelectedPostId\":0,\"NetworkCtrl\":\"\",\"IgnoreInterationFlag\":\"\"}");
-                    client.Audit(StringDecoder.Decode(unchecked(-27575765 + -8800791) ^ -36407742), "{\"CreateOrgId\":0,\"Numbers\":[\"" + number + "\"],\"Ids\":\"\",\"InterationFlags\":\"\",\"NetworkCtrl\":\"\",\"IsVerifyProcInst\":\"\",\"NetworkCtrl\":\"\",\"IgnoreInterationFlag\":\"\"}");
+                    // A rejected submit or audit appends the bill type to the abort log and returns
+                    // false, as a rejected save does.
+                    if (!JObject.Parse(client.Submit(StringDecoder.Decode(1879443545 ^ 1879477775), "{\"CreateOrgId\":0,\"Numbers\":[\"" + number + "\"],\"Ids\":\"\",\"SelectedPostId\":0,\"NetworkCtrl\":\"\",\"IgnoreInterationFlag\":\"\"}"))[StringDecoder.Decode(unchecked(-(1136617759)) ^ -1136619249)][StringDecoder.Decode(1264330365 ^ 1264329091)][StringDecoder.Decode(unchecked(51857068 - 526615493) ^ -474756359)].Value<bool>()
+                        || !JObject.Parse(client.Audit(StringDecoder.Decode(unchecked(-27575765 + -8800791) ^ -36407742), "{\"CreateOrgId\":0,\"Numbers\":[\"" + number + "\"],\"Ids\":\"\",\"InterationFlags\":\"\",\"NetworkCtrl\":\"\",\"IsVerifyProcInst\":\"\",\"NetworkCtrl\":\"\",\"IgnoreInterationFlag\":\"\"}"))[StringDecoder.Decode(unchecked(-(1136617759)) ^ -1136619249)][StringDecoder.Decode(1264330365 ^ 1264329091)][StringDecoder.Decode(unchecked(51857068 - 526615493) ^ -474756359)].Value<bool>())
+                    {
+                        MainForm.TxtAbort.Text = MainForm.TxtAbort.Text + billType + StringDecoder.Decode(-1076029917 ^ -1076030419);
+                        MainForm.TabControl2.SelectedIndex = 2;
+                        return false;
+                    }
                     MainForm.txtlog.Text = MainForm.txtlog.Text + StringDecoder.Decode(1264330365 ^ 1264332131) + id + StringDecoder.Decode(446273902 ^ 446272094) + number + StringDecoder.Decode(-936252426 ^ -936252936);
                     // The view jumps to the log only when IsPosted is set. The log text is
                     // appended either way.
