@@ -655,8 +655,8 @@ namespace BillImport
 
 		/// <summary>
 		/// Builds one ERP save request from all staged rows of a single bill, then saves, submits
-		/// and audits it. Returns true only when the save reports success. A failed login returns
-		/// false with nothing written to the error box.
+		/// and audits it. Returns true only when the save, submit and audit report success. A failed
+		/// login returns false with nothing written to the error box.
 		/// </summary>
 		private bool SaveBill(string orgNumber, string billDate, string billNo, string partnerNumber, string lookupKey)
 		{
@@ -906,19 +906,27 @@ namespace BillImport
 					int billId = result[StringDecoder.Decode(1164646136 << 4 ^ 1454467182)][StringDecoder.Decode(479456805 ^ -2061691597 ^ -1718683316)].Value<int>();
 					JArray successEntities = JArray.Parse(result[StringDecoder.Decode(1879443545 ^ 1879445431)][StringDecoder.Decode(unchecked(-(247494372)) ^ -247490912)].ToString());
 					string number = successEntities[0][StringDecoder.Decode(539804118 ^ 539801338)].ToString();
-					client.Submit(formId, StringDecoder.Decode(951930285 ^ 951928297) + number + StringDecoder.Decode(425400566 ^ 425398388));
-					client.Audit(formId, StringDecoder.Decode(-983556502 ^ -1990073587 ^ 1275196707) + number + StringDecoder.Decode(1050486580 ^ 1050491112));
-					MainForm.txtlog.Text = MainForm.txtlog.Text + StringDecoder.Decode(unchecked(-(1487481694)) ^ -1487478852) + billId + StringDecoder.Decode(1321775076 ^ 1321772244) + number + StringDecoder.Decode(-936252426 ^ -936252936);
-					// Only jumps to the log tab and scrolls to the end when IsPosted is set.
-					// Otherwise the log is written but the view stays where it was.
-					if (SessionState.IsPosted)
+					// Audit is sent only after an accepted submit. A rejected submit or audit takes the
+					// failure path below with its own reply.
+					result = JObject.Parse(client.Submit(formId, StringDecoder.Decode(951930285 ^ 951928297) + number + StringDecoder.Decode(425400566 ^ 425398388)));
+					if (result[StringDecoder.Decode(149741408 ^ 149739662)][StringDecoder.Decode(1612404971 ^ 1612406549)][StringDecoder.Decode(539804118 ^ 539806152)].Value<bool>())
 					{
-						MainForm.txtlog.Focus();
-						MainForm.txtlog.Select(MainForm.txtlog.TextLength, 0);
-						MainForm.txtlog.ScrollToCaret();
-						MainForm.TabControl2.SelectedIndex = 1;
+						result = JObject.Parse(client.Audit(formId, StringDecoder.Decode(-983556502 ^ -1990073587 ^ 1275196707) + number + StringDecoder.Decode(1050486580 ^ 1050491112)));
 					}
-					return true;
+					if (result[StringDecoder.Decode(149741408 ^ 149739662)][StringDecoder.Decode(1612404971 ^ 1612406549)][StringDecoder.Decode(539804118 ^ 539806152)].Value<bool>())
+					{
+						MainForm.txtlog.Text = MainForm.txtlog.Text + StringDecoder.Decode(unchecked(-(1487481694)) ^ -1487478852) + billId + StringDecoder.Decode(1321775076 ^ 1321772244) + number + StringDecoder.Decode(-936252426 ^ -936252936);
+						// Only jumps to the log tab and scrolls to the end when IsPosted is set.
+						// Otherwise the log is written but the view stays where it was.
+						if (SessionState.IsPosted)
+						{
+							MainForm.txtlog.Focus();
+							MainForm.txtlog.Select(MainForm.txtlog.TextLength, 0);
+							MainForm.txtlog.ScrollToCaret();
+							MainForm.TabControl2.SelectedIndex = 1;
+						}
+						return true;
+					}
 				}
 				// Only the first error message is shown, even when the response lists several.
 				JArray errors = JArray.Parse(result[StringDecoder.Decode(-15295715 ^ -15295245)][StringDecoder.Decode(-1529850518 >> 1 ^ -764924597)][StringDecoder.Decode(unchecked(922480922 - -296287536) ^ 1218765902)].ToString());
