@@ -756,18 +756,26 @@ internal sealed class BillSynchronizer
 					result = JObject.Parse(saveResult);
 					JArray savedEntities = JArray.Parse(result[StringDecoder.Decode(1411227564 ^ 1411225666)][StringDecoder.Decode(2131130859 << 2 ^ -65406960)].ToString());
 					string savedNumber = savedEntities[0][StringDecoder.Decode(672908641 ^ 672903757)].ToString();
-					client.Submit(formId, StringDecoder.Decode(unchecked(-1386725872 + -1758807913) ^ 1149435619) + savedNumber + StringDecoder.Decode(-908130927 ^ -908129005));
-					client.Audit(formId, StringDecoder.Decode(1277692173 << 3 ^ 1631600684) + savedNumber + StringDecoder.Decode(1314915865 ^ 1314920901));
-					TextBox successLog = Owner.txtlog;
-					successLog.Text = successLog.Text + StringDecoder.Decode(245029868 ^ 245027058) + savedId + StringDecoder.Decode(unchecked(-(247494372)) ^ -247496148) + savedNumber + StringDecoder.Decode(-1576200930 >> 6 ^ -24627622);
-					if (SessionState.IsPosted)
+					// Audit is sent only after an accepted submit. A rejected submit or audit takes the
+					// failure path below with its own reply.
+					result = JObject.Parse(client.Submit(formId, StringDecoder.Decode(unchecked(-1386725872 + -1758807913) ^ 1149435619) + savedNumber + StringDecoder.Decode(-908130927 ^ -908129005)));
+					if (Extensions.Value<bool>(result[StringDecoder.Decode(1269474787 ^ 1269473805)][StringDecoder.Decode(unchecked(47627905 + -1307333367) ^ -1259705228)][StringDecoder.Decode(unchecked(-1386725872 + -1758807913) ^ 1149435577)]))
 					{
-						Owner.txtlog.Focus();
-						Owner.txtlog.Select(Owner.txtlog.TextLength, 0);
-						Owner.txtlog.ScrollToCaret();
-						Owner.TabControl2.SelectedIndex = 1;
+						result = JObject.Parse(client.Audit(formId, StringDecoder.Decode(1277692173 << 3 ^ 1631600684) + savedNumber + StringDecoder.Decode(1314915865 ^ 1314920901)));
 					}
-					return true;
+					if (Extensions.Value<bool>(result[StringDecoder.Decode(1269474787 ^ 1269473805)][StringDecoder.Decode(unchecked(47627905 + -1307333367) ^ -1259705228)][StringDecoder.Decode(unchecked(-1386725872 + -1758807913) ^ 1149435577)]))
+					{
+						TextBox successLog = Owner.txtlog;
+						successLog.Text = successLog.Text + StringDecoder.Decode(245029868 ^ 245027058) + savedId + StringDecoder.Decode(unchecked(-(247494372)) ^ -247496148) + savedNumber + StringDecoder.Decode(-1576200930 >> 6 ^ -24627622);
+						if (SessionState.IsPosted)
+						{
+							Owner.txtlog.Focus();
+							Owner.txtlog.Select(Owner.txtlog.TextLength, 0);
+							Owner.txtlog.ScrollToCaret();
+							Owner.TabControl2.SelectedIndex = 1;
+						}
+						return true;
+					}
 				}
 				TextBox abortBox = Owner.TxtAbort;
 				abortBox.Text = abortBox.Text + billNumber + StringDecoder.Decode(-1549443950 ^ -1549443428);
