@@ -516,9 +516,8 @@ namespace CloudSync
 		
 		/// <summary>
 		/// Builds one ERP document from every local row that has this code and bill number, then
-		/// saves, submits and audits it. It returns true only when the save succeeds. The results
-		/// of Submit and Audit are not checked, so a document can be saved but still unapproved and
-		/// still count as success.
+		/// saves, submits and audits it. It returns true only when the save, the submit and the
+		/// audit succeed. A rejected submit or audit is reported like a rejected save.
 		/// </summary>
 		private bool SaveBill(string code, string billNo)
 		{
@@ -687,21 +686,28 @@ namespace CloudSync
                     // Audit. It may differ from the local billNo passed in.
                     string BillNo = entities[0][StringDecoder.Decode(unchecked(-381761763 - -242876505) ^ -138891174)].ToString();
 
-                    client.Submit(strFormId, StringDecoder.Decode(-9192908 >> 6 ^ -145748) + BillNo + StringDecoder.Decode(-553220053 ^ -553221975));
-                    client.Audit(strFormId, StringDecoder.Decode(1879443545 ^ 1879441437) + BillNo + StringDecoder.Decode(unchecked(-(-1883824131)) ^ 1883826457));
-
-                    txtlog.Text = txtlog.Text + StringDecoder.Decode(unchecked(-(643147530)) ^ -643148824) + intsid + StringDecoder.Decode(-1578886959 ^ -1578888223) + BillNo + StringDecoder.Decode(-1482642865 ^ -1482643391);
-
-                    // The log is scrolled to the newest entry and its tab brought forward only
-                    // when this setting is on.
-                    if (SessionState.IsPosted)
+                    // Audit is sent only after an accepted submit. A rejected submit or audit takes the
+                    // failure path below with its own reply.
+                    resultJson = JObject.Parse(client.Submit(strFormId, StringDecoder.Decode(-9192908 >> 6 ^ -145748) + BillNo + StringDecoder.Decode(-553220053 ^ -553221975)));
+                    if (resultJson[StringDecoder.Decode(unchecked(1642778868 - -1699258887) ^ -952929003)][StringDecoder.Decode(-1529850518 >> 1 ^ -764924597)][StringDecoder.Decode(-12474357 ^ -12476395)].Value<bool>())
                     {
-                        txtlog.Focus();
-                        txtlog.Select(txtlog.TextLength, 0);
-                        txtlog.ScrollToCaret();
-                        mainForm.TabControl2.SelectedIndex = 1;
+                        resultJson = JObject.Parse(client.Audit(strFormId, StringDecoder.Decode(1879443545 ^ 1879441437) + BillNo + StringDecoder.Decode(unchecked(-(-1883824131)) ^ 1883826457)));
                     }
-                    return true;
+                    if (resultJson[StringDecoder.Decode(unchecked(1642778868 - -1699258887) ^ -952929003)][StringDecoder.Decode(-1529850518 >> 1 ^ -764924597)][StringDecoder.Decode(-12474357 ^ -12476395)].Value<bool>())
+                    {
+                        txtlog.Text = txtlog.Text + StringDecoder.Decode(unchecked(-(643147530)) ^ -643148824) + intsid + StringDecoder.Decode(-1578886959 ^ -1578888223) + BillNo + StringDecoder.Decode(-1482642865 ^ -1482643391);
+
+                        // The log is scrolled to the newest entry and its tab brought forward only
+                        // when this setting is on.
+                        if (SessionState.IsPosted)
+                        {
+                            txtlog.Focus();
+                            txtlog.Select(txtlog.TextLength, 0);
+                            txtlog.ScrollToCaret();
+                            mainForm.TabControl2.SelectedIndex = 1;
+                        }
+                        return true;
+                    }
                 }
 
                 JArray errors = JArray.Parse(resultJson[StringDecoder.Decode(-891464673 ^ -891464719)][StringDecoder.Decode(479456805 ^ -2061691597 ^ -1718682392)][StringDecoder.Decode(-9192908 >> 6 ^ -146196)].ToString());
