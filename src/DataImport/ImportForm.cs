@@ -512,7 +512,7 @@ internal sealed class ImportForm
 
 	/// <summary>
 	/// This builds one receivable bill from all rows matching billNo, billId and billDate, then
-	/// saves, submits and audits it. It returns true only when Save reports success.
+	/// saves, submits and audits it. It returns true only when Save, Submit and Audit report success.
 	/// </summary>
 	private bool ImportBill(string billId, string billNo, string billDate, string voucherNo)
 	{
@@ -743,32 +743,38 @@ internal sealed class ImportForm
 					int num9 = jObject34["Result"]["Id"].Value<int>();
 					JArray jArray4 = JArray.Parse(jObject34["Result"]["NeedReturnData"].ToString());
 					string text24 = jArray4[0]["Number"].ToString();
-					// Submit and Audit are passed the saved bill's Id. Their responses are
-					// not read, so returning true reflects only the result of Save.
-					k3CloudApiClient.Submit(formId, "[{\"Id\":" + num9 + "}]");
-					k3CloudApiClient.Audit(formId, "[{\"Id\":" + num9 + "}]");
-					TextBox txtlog9 = HostForm.txtlog;
-					object text25 = txtlog9.Text;
-					object[] array = new object[6]
+					// Submit and Audit are passed the saved bill's Id. Audit is sent only after an
+					// accepted submit; a rejected submit or audit takes the failure path below.
+					jObject34 = JObject.Parse(k3CloudApiClient.Submit(formId, "[{\"Id\":" + num9 + "}]"));
+					if (jObject34["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
 					{
-						text25,
-						" valuesID=",
-						num9,
-						", NumberStr=",
-						text24,
-						"!"
-					};
-					txtlog9.Text = string.Concat(array);
-					// The log tab is brought forward and scrolled to the end only when IsPosted is
-					// set.
-					if (SessionState.IsPosted)
-					{
-						HostForm.txtlog.Focus();
-						HostForm.txtlog.Select(HostForm.txtlog.TextLength, 0);
-						HostForm.txtlog.ScrollToCaret();
-						HostForm.TabControl2.SelectedIndex = 1;
+						jObject34 = JObject.Parse(k3CloudApiClient.Audit(formId, "[{\"Id\":" + num9 + "}]"));
 					}
-					return true;
+					if (jObject34["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
+					{
+						TextBox txtlog9 = HostForm.txtlog;
+						object text25 = txtlog9.Text;
+						object[] array = new object[6]
+						{
+							text25,
+							" valuesID=",
+							num9,
+							", NumberStr=",
+							text24,
+							"!"
+						};
+						txtlog9.Text = string.Concat(array);
+						// The log tab is brought forward and scrolled to the end only when IsPosted is
+						// set.
+						if (SessionState.IsPosted)
+						{
+							HostForm.txtlog.Focus();
+							HostForm.txtlog.Select(HostForm.txtlog.TextLength, 0);
+							HostForm.txtlog.ScrollToCaret();
+							HostForm.TabControl2.SelectedIndex = 1;
+						}
+						return true;
+					}
 				}
 				// Only the first error message is shown. If the Errors array is empty, the
 				// indexing throws.
