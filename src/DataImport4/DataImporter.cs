@@ -671,32 +671,37 @@ namespace DataImport4
                         int savedId = Newtonsoft.Json.Linq.Extensions.Value<int>(result[Resources.StringDecoder.urBtFrITOD(-1384095688 ^ -1384093738)][Resources.StringDecoder.urBtFrITOD(-1223389719 ^ -1223389261)]);
                         Newtonsoft.Json.Linq.JArray numbers = Newtonsoft.Json.Linq.JArray.Parse(result[Resources.StringDecoder.urBtFrITOD(1164646136 << 4 ^ 1454467182)][Resources.StringDecoder.urBtFrITOD((-140405765 - 410958854) ^ -551368631)].ToString());
                         string billNumber = numbers[0][Resources.StringDecoder.urBtFrITOD(unchecked((-877505358) - 1572050924) ^ 1845414890)].ToString();
-                        client.Submit(Resources.StringDecoder.urBtFrITOD((-1461891257 ^ -1461896745)), Resources.StringDecoder.urBtFrITOD(unchecked(51857068 - 526615493) ^ -474748225) + billNumber + Resources.StringDecoder.urBtFrITOD((-1384095688 ^ -1384101726)));
-                        client.Audit(Resources.StringDecoder.urBtFrITOD((-599119846 ^ -148132951) ^ 727840035), Resources.StringDecoder.urBtFrITOD(463176879 ^ 463187191) + billNumber + Resources.StringDecoder.urBtFrITOD((1264330365 ^ 1264324299)));
-                        System.Windows.Forms.TextBox resultLogBox = HostForm.txtlog;
-                        resultLogBox.Text = resultLogBox.Text + Resources.StringDecoder.urBtFrITOD((-1932141800 ^ -1443146268) ^ 623805922) + savedId + Resources.StringDecoder.urBtFrITOD((-810081490 ^ -810080226)) + billNumber + Resources.StringDecoder.urBtFrITOD((-976626665 ^ -976626151));
-                        if (App.Records.SessionState.ExportEnabled)
+                        // Audit is sent only after an accepted submit. A rejected submit or audit takes the
+                        // failure path below with its own reply.
+                        result = Newtonsoft.Json.Linq.JObject.Parse(client.Submit(Resources.StringDecoder.urBtFrITOD((-1461891257 ^ -1461896745)), Resources.StringDecoder.urBtFrITOD(unchecked(51857068 - 526615493) ^ -474748225) + billNumber + Resources.StringDecoder.urBtFrITOD((-1384095688 ^ -1384101726))));
+                        if (Newtonsoft.Json.Linq.Extensions.Value<bool>(result[Resources.StringDecoder.urBtFrITOD(1264330365 ^ 1264329107)][Resources.StringDecoder.urBtFrITOD(-1967494588 ^ -1967493702)][Resources.StringDecoder.urBtFrITOD(-976626665 ^ -976628727)]))
                         {
-                            HostForm.txtlog.Focus();
-                            HostForm.txtlog.Select(HostForm.txtlog.TextLength, 0);
-                            HostForm.txtlog.ScrollToCaret();
-                            HostForm.TabControl2.SelectedIndex = 1;
+                            result = Newtonsoft.Json.Linq.JObject.Parse(client.Audit(Resources.StringDecoder.urBtFrITOD((-599119846 ^ -148132951) ^ 727840035), Resources.StringDecoder.urBtFrITOD(463176879 ^ 463187191) + billNumber + Resources.StringDecoder.urBtFrITOD((1264330365 ^ 1264324299))));
                         }
-                        return true;
+                        if (Newtonsoft.Json.Linq.Extensions.Value<bool>(result[Resources.StringDecoder.urBtFrITOD(1264330365 ^ 1264329107)][Resources.StringDecoder.urBtFrITOD(-1967494588 ^ -1967493702)][Resources.StringDecoder.urBtFrITOD(-976626665 ^ -976628727)]))
+                        {
+                            System.Windows.Forms.TextBox resultLogBox = HostForm.txtlog;
+                            resultLogBox.Text = resultLogBox.Text + Resources.StringDecoder.urBtFrITOD((-1932141800 ^ -1443146268) ^ 623805922) + savedId + Resources.StringDecoder.urBtFrITOD((-810081490 ^ -810080226)) + billNumber + Resources.StringDecoder.urBtFrITOD((-976626665 ^ -976626151));
+                            if (App.Records.SessionState.ExportEnabled)
+                            {
+                                HostForm.txtlog.Focus();
+                                HostForm.txtlog.Select(HostForm.txtlog.TextLength, 0);
+                                HostForm.txtlog.ScrollToCaret();
+                                HostForm.TabControl2.SelectedIndex = 1;
+                            }
+                            return true;
+                        }
                     }
-                    else
-                    {
-                        System.Windows.Forms.TextBox abortBox = HostForm.TxtAbort;
-                        abortBox.Text = abortBox.Text + billNo + Resources.StringDecoder.urBtFrITOD((-1025690180 ^ -1025689678));
-                        Newtonsoft.Json.Linq.JArray errors = Newtonsoft.Json.Linq.JArray.Parse(result[Resources.StringDecoder.urBtFrITOD(unchecked((1877634282 - -681587196) ^ -1735747320))][Resources.StringDecoder.urBtFrITOD((-1482642865 ^ -1482641999))][Resources.StringDecoder.urBtFrITOD(unchecked(629256133 + -1749863140 ^ -1120604443))].ToString());
-                        string errorMessage = errors[0][Resources.StringDecoder.urBtFrITOD(672908641 ^ 672911221)].ToString();
-                        HostForm.Txterr.Text = HostForm.Txterr.Text + Resources.StringDecoder.urBtFrITOD(425400566 ^ 425408550) + errorMessage + Resources.StringDecoder.urBtFrITOD((unchecked(51857068 - 526615493) ^ -474758935));
-                        HostForm.Txterr.Focus();
-                        HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
-                        HostForm.Txterr.ScrollToCaret();
-                        HostForm.TabControl2.SelectedIndex = 2;
-                        return false;
-                    }
+                    System.Windows.Forms.TextBox abortBox = HostForm.TxtAbort;
+                    abortBox.Text = abortBox.Text + billNo + Resources.StringDecoder.urBtFrITOD((-1025690180 ^ -1025689678));
+                    Newtonsoft.Json.Linq.JArray errors = Newtonsoft.Json.Linq.JArray.Parse(result[Resources.StringDecoder.urBtFrITOD(unchecked((1877634282 - -681587196) ^ -1735747320))][Resources.StringDecoder.urBtFrITOD((-1482642865 ^ -1482641999))][Resources.StringDecoder.urBtFrITOD(unchecked(629256133 + -1749863140 ^ -1120604443))].ToString());
+                    string errorMessage = errors[0][Resources.StringDecoder.urBtFrITOD(672908641 ^ 672911221)].ToString();
+                    HostForm.Txterr.Text = HostForm.Txterr.Text + Resources.StringDecoder.urBtFrITOD(425400566 ^ 425408550) + errorMessage + Resources.StringDecoder.urBtFrITOD((unchecked(51857068 - 526615493) ^ -474758935));
+                    HostForm.Txterr.Focus();
+                    HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
+                    HostForm.Txterr.ScrollToCaret();
+                    HostForm.TabControl2.SelectedIndex = 2;
+                    return false;
                 }
                 else
                 {
