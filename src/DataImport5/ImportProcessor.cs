@@ -347,7 +347,7 @@ namespace DataImport5
 
 		/// <summary>
 		/// Builds one bill from all source rows matching the category and number, then saves,
-		/// submits and approves it. It returns true only when the save succeeds.
+		/// submits and approves it. It returns true only when the save, submit and approval succeed.
 		/// </summary>
 		private bool ImportBill(string category, string billNumber)
 		{
@@ -526,26 +526,33 @@ namespace DataImport5
 					int billId = response[StringDecoder.Decode(-936252426 ^ -936252392)][StringDecoder.Decode(unchecked(-35452886 - -1769654514) ^ 1734202182)].Value<int>();
 					JArray results = JArray.Parse(response[StringDecoder.Decode(1437600474 ^ -1894121271 ^ -626389507)][StringDecoder.Decode(-908130927 ^ -908125651)].ToString());
 					// Submit and Audit both use the number from the first save result, and they
-					// run in that order: a bill is submitted before it is approved. Their
-					// responses are not checked, so only the save decides the return value.
+					// run in that order: a bill is submitted before it is approved. Audit is sent
+					// only after an accepted submit; a rejected submit or audit takes the failure
+					// path below with its own reply.
 					string number = results[0][StringDecoder.Decode(~1518635174 ^ -1518636203)].ToString();
-					client.Submit(formId, StringDecoder.Decode(565976776 ^ 565974668) + number + StringDecoder.Decode(-891464673 ^ -891462499));
-					client.Audit(formId, StringDecoder.Decode(760075001 >> 2 ^ 190020858) + number + StringDecoder.Decode(1277692173 << 3 ^ 1631606708));
-					TextBox resultLog = HostForm.txtlog;
-					resultLog.Text = string.Concat(resultLog.Text, StringDecoder.Decode(-12474357 ^ -12475627), billId, StringDecoder.Decode(-845747266 ^ -845750130), number, StringDecoder.Decode(1612404971 ^ 1612405477));
-					// Scrolling to the newest log line happens only when export is enabled.
-					if (SessionState.ExportEnabled)
+					response = JObject.Parse(client.Submit(formId, StringDecoder.Decode(565976776 ^ 565974668) + number + StringDecoder.Decode(-891464673 ^ -891462499)));
+					if (response[StringDecoder.Decode(990159936 >> 6 ^ 15471999)][StringDecoder.Decode(-(1487481694) ^ -1487482020)][StringDecoder.Decode(~-1307809919 ^ 1307807840)].Value<bool>())
 					{
-						HostForm.txtlog.Focus();
-						HostForm.txtlog.Select(HostForm.txtlog.TextLength, 0);
-						HostForm.txtlog.ScrollToCaret();
-						HostForm.TabControl2.SelectedIndex = 1;
+						response = JObject.Parse(client.Audit(formId, StringDecoder.Decode(760075001 >> 2 ^ 190020858) + number + StringDecoder.Decode(1277692173 << 3 ^ 1631606708)));
 					}
-					return true;
+					if (response[StringDecoder.Decode(990159936 >> 6 ^ 15471999)][StringDecoder.Decode(-(1487481694) ^ -1487482020)][StringDecoder.Decode(~-1307809919 ^ 1307807840)].Value<bool>())
+					{
+						TextBox resultLog = HostForm.txtlog;
+						resultLog.Text = string.Concat(resultLog.Text, StringDecoder.Decode(-12474357 ^ -12475627), billId, StringDecoder.Decode(-845747266 ^ -845750130), number, StringDecoder.Decode(1612404971 ^ 1612405477));
+						// Scrolling to the newest log line happens only when export is enabled.
+						if (SessionState.ExportEnabled)
+						{
+							HostForm.txtlog.Focus();
+							HostForm.txtlog.Select(HostForm.txtlog.TextLength, 0);
+							HostForm.txtlog.ScrollToCaret();
+							HostForm.TabControl2.SelectedIndex = 1;
+						}
+						return true;
+					}
 				}
 
-				// On a failed save the bill number is added to the abort list, and only the first
-				// error message from the response is shown.
+				// On a failed save, submit or audit the bill number is added to the abort list, and
+				// only the first error message from the response is shown.
 				TextBox aborted = HostForm.TxtAbort;
 				aborted.Text = aborted.Text + billNumber + StringDecoder.Decode(-1014904730 ^ -1014904216);
 				JArray errors = JArray.Parse(response[StringDecoder.Decode(unchecked(-2039083828 + 1938528375) ^ -100556115)][StringDecoder.Decode(951930285 ^ 951929427)][StringDecoder.Decode(1897733698 << 4 ^ 298970660)].ToString());
