@@ -706,8 +706,8 @@ namespace DataImport9
 
     /// <summary>
     /// Builds one bill from every source line that shares s_num, then saves, submits and audits it
-    /// in the ERP. Returns true only when the save reports success. Login failure or a rejected
-    /// save returns false.
+    /// in the ERP. Returns true only when the save, submit and audit report success. Login failure
+    /// or a rejected save, submit or audit returns false.
     /// </summary>
     private bool SaveBill(string s_num, string shbsj, string shirq, string guid)
     {
@@ -981,20 +981,27 @@ namespace DataImport9
             // The first returned entry supplies the number used by Submit and Audit. Only that one
             // bill is acted on.
             string s1 = jarray5[0][StringDecoder.urBtFrITOD(unchecked (-2094072618 - 505633302) ^ 1695274476)].ToString();
-            // The Submit and Audit replies are not read, so a true return reflects only the save.
-            k3CloudApiClient.Submit(str4, StringDecoder.urBtFrITOD(unchecked (-(-788213537)) ^ 788211557) + s1 + StringDecoder.urBtFrITOD(586015962 ^ 586017880));
-            k3CloudApiClient.Audit(str4, StringDecoder.urBtFrITOD(-1932141800 ^ -1443146268 ^ 623806136) + s1 + StringDecoder.urBtFrITOD(1557292096 ^ 1557298076));
-            TextBox textBox1 = this.ParentForm.txtlog;
-            textBox1.Text = textBox1.Text + StringDecoder.urBtFrITOD(unchecked (-(1535323844)) ^ -1535321566) + int32 + StringDecoder.urBtFrITOD(unchecked (1642778868 - -1699258887) ^ -952927797) + s1 + StringDecoder.urBtFrITOD(-516919413 ^ -516919931);
-            // The log tab and scroll position are brought forward only when IsPosted is set.
-            if (SessionState.IsPosted)
+            // Audit is sent only after an accepted submit. A rejected submit or audit takes the
+            // failure path below with its own reply.
+            jobject22 = JObject.Parse(k3CloudApiClient.Submit(str4, StringDecoder.urBtFrITOD(unchecked (-(-788213537)) ^ 788211557) + s1 + StringDecoder.urBtFrITOD(586015962 ^ 586017880)));
+            if (jobject22[StringDecoder.urBtFrITOD(-853083340 ^ -853082918)][StringDecoder.urBtFrITOD(1889502137 ^ 1889502279)][StringDecoder.urBtFrITOD(1050486580 ^ 1050488618)].Value<bool>())
             {
-              this.ParentForm.txtlog.Focus();
-              this.ParentForm.txtlog.Select(this.ParentForm.txtlog.TextLength, 0);
-              this.ParentForm.txtlog.ScrollToCaret();
-              this.ParentForm.TabControl2.SelectedIndex = 1;
+              jobject22 = JObject.Parse(k3CloudApiClient.Audit(str4, StringDecoder.urBtFrITOD(-1932141800 ^ -1443146268 ^ 623806136) + s1 + StringDecoder.urBtFrITOD(1557292096 ^ 1557298076)));
             }
-            return true;
+            if (jobject22[StringDecoder.urBtFrITOD(-853083340 ^ -853082918)][StringDecoder.urBtFrITOD(1889502137 ^ 1889502279)][StringDecoder.urBtFrITOD(1050486580 ^ 1050488618)].Value<bool>())
+            {
+              TextBox textBox1 = this.ParentForm.txtlog;
+              textBox1.Text = textBox1.Text + StringDecoder.urBtFrITOD(unchecked (-(1535323844)) ^ -1535321566) + int32 + StringDecoder.urBtFrITOD(unchecked (1642778868 - -1699258887) ^ -952927797) + s1 + StringDecoder.urBtFrITOD(-516919413 ^ -516919931);
+              // The log tab and scroll position are brought forward only when IsPosted is set.
+              if (SessionState.IsPosted)
+              {
+                this.ParentForm.txtlog.Focus();
+                this.ParentForm.txtlog.Select(this.ParentForm.txtlog.TextLength, 0);
+                this.ParentForm.txtlog.ScrollToCaret();
+                this.ParentForm.TabControl2.SelectedIndex = 1;
+              }
+              return true;
+            }
           }
           TextBox textBox2 = this.ParentForm.TxtAbort;
           textBox2.Text = textBox2.Text + shirq + StringDecoder.urBtFrITOD(1506986634 ^ 1506986116);
