@@ -715,8 +715,8 @@ namespace DataLoading
 
         /// <summary>
         /// Builds one ERP document from every staged row of a group, saves it, then submits and
-        /// audits it. Returns false on login failure or a failed save, and true only when the save
-        /// succeeded.
+        /// audits it. Returns false on login failure or a failed save, submit or audit, and true only
+        /// when all three succeeded.
         /// </summary>
         private bool SaveBill(string f_OrgNum, string fBillNo, string fDate, string fType, string fSupplier)
         {
@@ -1162,39 +1162,42 @@ namespace DataLoading
 
 
                         // Submit must come before Audit, because the ERP audits only submitted
-                        // documents. Neither result is read, so a failed submit or audit still
-                        // returns true.
-                        client.Submit(FormId, "[\"" + zNo + "\"]");
-                        client.Audit(FormId, "[\"" + zNo + "\"]");
-                        HostForm.txtlog.Text = HostForm.txtlog.Text + "保存成功，Index=" + receiptid + " 编号= " + zNo + Environment.NewLine;
-
-                        // The log tab is brought forward only when IsPosted is set. Otherwise the
-                        // saved order is only appended to the log text.
-                        if (SessionState.IsPosted == true)
+                        // documents. Audit is sent only after an accepted submit; a rejected submit
+                        // or audit takes the failure path below with its own reply.
+                        a = JObject.Parse(client.Submit(FormId, "[\"" + zNo + "\"]"));
+                        if (Convert.ToBoolean(a["Result"]["ResponseStatus"]["IsSuccess"]) == true)
                         {
-                            HostForm.txtlog.Focus();
-                            HostForm.txtlog.Select(HostForm.txtlog.TextLength, 0);
-                            HostForm.txtlog.ScrollToCaret();
-                            HostForm.TabControl2.SelectedIndex = 1;
+                            a = JObject.Parse(client.Audit(FormId, "[\"" + zNo + "\"]"));
+                        }
+                        if (Convert.ToBoolean(a["Result"]["ResponseStatus"]["IsSuccess"]) == true)
+                        {
+                            HostForm.txtlog.Text = HostForm.txtlog.Text + "保存成功，Index=" + receiptid + " 编号= " + zNo + Environment.NewLine;
+
+                            // The log tab is brought forward only when IsPosted is set. Otherwise the
+                            // saved order is only appended to the log text.
+                            if (SessionState.IsPosted == true)
+                            {
+                                HostForm.txtlog.Focus();
+                                HostForm.txtlog.Select(HostForm.txtlog.TextLength, 0);
+                                HostForm.txtlog.ScrollToCaret();
+                                HostForm.TabControl2.SelectedIndex = 1;
+                            }
+
+                            return true;
                         }
 
-                        return true;
-
                     }
-                    else
-                    {
 
-                        // fDate is added to the abort list, and only the field name of the first
-                        // returned error goes to the error text.
-                        HostForm.TxtAbort.Text = HostForm.TxtAbort.Text + fDate + Environment.NewLine;
-                        JArray c = JArray.Parse(((JToken)a["Result"]["ResponseStatus"]["Errors"]).ToString());
-                        string ch = c[0]["FieldName"].ToString();
+                    // fDate is added to the abort list, and only the field name of the first
+                    // returned error goes to the error text.
+                    HostForm.TxtAbort.Text = HostForm.TxtAbort.Text + fDate + Environment.NewLine;
+                    JArray c = JArray.Parse(((JToken)a["Result"]["ResponseStatus"]["Errors"]).ToString());
+                    string ch = c[0]["FieldName"].ToString();
 
-                        HostForm.Txterr.Text = HostForm.Txterr.Text + "保存失败，发生错误.错误字段：" + ch + Environment.NewLine;
-                        HostForm.TabControl2.SelectedIndex = 2;
+                    HostForm.Txterr.Text = HostForm.Txterr.Text + "保存失败，发生错误.错误字段：" + ch + Environment.NewLine;
+                    HostForm.TabControl2.SelectedIndex = 2;
 
-                        return false;
-                    }
+                    return false;
 
 
                 }
