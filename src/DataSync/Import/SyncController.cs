@@ -851,17 +851,23 @@ namespace DataSync.Import
                         int savedId = saveresult[StringDecoder.Decode(1879443545 ^ 1879445431)][StringDecoder.Decode(-908130927 ^ -908130357)].Value<int>();
                         JArray SuccessEntitys = JArray.Parse(saveresult[StringDecoder.Decode(unchecked(-(247494372)) ^ -247492878)][StringDecoder.Decode(1251109136 >> 6 ^ 19551768)].ToString());
                         string UniqCode = SuccessEntitys[0][StringDecoder.Decode(unchecked(1642778868 - -1699258887) ^ -952957481)].ToString();
-                        MainWindow.txtlog.Text = string.Concat(MainWindow.txtlog.Text, StringDecoder.Decode(1651179206 ^ 1651176920), savedId, StringDecoder.Decode(565976776 ^ 565974520), UniqCode, StringDecoder.Decode(unchecked(-(-222785620)) ^ 222786138));
-                        client.Submit(formId, StringDecoder.Decode(760075001 >> 2 ^ 190020858) + UniqCode + StringDecoder.Decode(1889502137 ^ 1889504059));
-                        client.Audit(formId, StringDecoder.Decode(1508635977 ^ 1508637965) + UniqCode + StringDecoder.Decode(unchecked(-(-788213537)) ^ 788214013));
-                        if (SessionState.IsPosted)
+                        saveresult = JObject.Parse(client.Submit(formId, StringDecoder.Decode(760075001 >> 2 ^ 190020858) + UniqCode + StringDecoder.Decode(1889502137 ^ 1889504059)));
+                        if (saveresult[StringDecoder.Decode(1560397665 ^ 1560395919)][StringDecoder.Decode(unchecked(-(-1232592190)) ^ 1232591552)][StringDecoder.Decode(1164412270 ^ 1164414320)].Value<bool>())
                         {
-                            MainWindow.txtlog.Focus();
-                            MainWindow.txtlog.Select(MainWindow.txtlog.TextLength, 0);
-                            MainWindow.txtlog.ScrollToCaret();
-                            MainWindow.TabControl2.SelectedIndex = 1;
+                            saveresult = JObject.Parse(client.Audit(formId, StringDecoder.Decode(1508635977 ^ 1508637965) + UniqCode + StringDecoder.Decode(unchecked(-(-788213537)) ^ 788214013)));
                         }
-                        return true;
+                        if (saveresult[StringDecoder.Decode(1560397665 ^ 1560395919)][StringDecoder.Decode(unchecked(-(-1232592190)) ^ 1232591552)][StringDecoder.Decode(1164412270 ^ 1164414320)].Value<bool>())
+                        {
+                            MainWindow.txtlog.Text = string.Concat(MainWindow.txtlog.Text, StringDecoder.Decode(1651179206 ^ 1651176920), savedId, StringDecoder.Decode(565976776 ^ 565974520), UniqCode, StringDecoder.Decode(unchecked(-(-222785620)) ^ 222786138));
+                            if (SessionState.IsPosted)
+                            {
+                                MainWindow.txtlog.Focus();
+                                MainWindow.txtlog.Select(MainWindow.txtlog.TextLength, 0);
+                                MainWindow.txtlog.ScrollToCaret();
+                                MainWindow.TabControl2.SelectedIndex = 1;
+                            }
+                            return true;
+                        }
                     }
                     MainWindow.TxtAbort.Text = MainWindow.TxtAbort.Text + billNo + StringDecoder.Decode(-516919413 ^ -516919931);
                     JArray Errors = JArray.Parse(saveresult[StringDecoder.Decode(-983556502 ^ -1990073587 ^ 1275198089)][StringDecoder.Decode(-983556502 ^ -1990073587 ^ 1275198105)][StringDecoder.Decode(425400566 ^ 425399026)].ToString());
