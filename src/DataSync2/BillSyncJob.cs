@@ -1020,8 +1020,8 @@ namespace DataSync2
 
 		/// <summary>
 		/// Sends one save request for the bill identified by type, receiving org, date and id, then
-		/// submits and audits it if the save succeeds. Returns true only when the save succeeds. It
-		/// returns false when the login fails or the save is rejected.
+		/// submits and audits it if the save succeeds. Returns true only when the save, submit and
+		/// audit succeed. It returns false when the login fails or any of them is rejected.
 		/// </summary>
 		private bool SaveBill(string billTypeNumber, short billType, short billTypeDetail, string billDate, string orgNumber, int id, int fid, string orgName)
 		{
@@ -1475,31 +1475,37 @@ namespace DataSync2
 						string value53 = jarray2[0]["Id"].ToString();
 						string value54 = jobject14["Result"]["FBillNo"].Value<string>();
 						// Submit and Audit are called by bill number quoted as a JSON string.
-						// Their results are not checked, so a successful save is logged even if
-						// submit or audit fails.
-						cloudApiClient.Submit(formid, "\"" + value54 + "\"");
-						cloudApiClient.Audit(formid, "\"" + value54 + "\"");
-						TextBox textBox = this.ParentForm.txtlog;
-						textBox.Text = string.Concat(new object[]
+						// Audit is sent only after an accepted submit; a rejected submit or audit
+						// takes the failure path below with its own reply.
+						jobject14 = JObject.Parse(cloudApiClient.Submit(formid, "\"" + value54 + "\""));
+						if (jobject14["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
 						{
-							textBox.Text,
-							billDate,
-							"   ",
-							orgNumber,
-							"   ",
-							id,
-							"   ",
-							value52,
-							"   ",
-							value53,
-							Environment.NewLine
-						});
-						this.ParentForm.TabControl2.SelectedIndex = 1;
-						this.ParentForm.txtlog.Focus();
-						this.ParentForm.txtlog.Select(this.ParentForm.txtlog.TextLength, 0);
-						this.ParentForm.txtlog.ScrollToCaret();
-						result = true;
-						return result;
+							jobject14 = JObject.Parse(cloudApiClient.Audit(formid, "\"" + value54 + "\""));
+						}
+						if (jobject14["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
+						{
+							TextBox textBox = this.ParentForm.txtlog;
+							textBox.Text = string.Concat(new object[]
+							{
+								textBox.Text,
+								billDate,
+								"   ",
+								orgNumber,
+								"   ",
+								id,
+								"   ",
+								value52,
+								"   ",
+								value53,
+								Environment.NewLine
+							});
+							this.ParentForm.TabControl2.SelectedIndex = 1;
+							this.ParentForm.txtlog.Focus();
+							this.ParentForm.txtlog.Select(this.ParentForm.txtlog.TextLength, 0);
+							this.ParentForm.txtlog.ScrollToCaret();
+							result = true;
+							return result;
+						}
 					}
 					TextBox textBox2 = this.ParentForm.TxtAbort;
 					textBox2.Text = string.Concat(new object[]
