@@ -147,23 +147,30 @@ namespace DataSync3
 						{
 							string value10 = jobject5[StringDecoder.Decode(-1384095688 ^ -1384093738)][StringDecoder.Decode(-1014904730 ^ -1014904260)].Value<string>();
 							string value11 = jobject5[StringDecoder.Decode(-58953222 ^ 1222188845 ^ -1264228039)][StringDecoder.Decode(~1518635174 ^ -1518633107)].Value<string>();
-							// Submit and audit both reuse the number returned by the save. Their
-							// responses are not inspected, so only the save outcome reaches the
-							// log.
-							k3CloudApiClient.Submit(formId, StringDecoder.Decode(1035356050 ^ 1035358166) + value11 + StringDecoder.Decode(1232592190 ^ 1232590268));
-							k3CloudApiClient.Audit(formId, StringDecoder.Decode((-2039083828 + 1938528375) ^ -100553465) + value11 + StringDecoder.Decode(672908641 ^ 672910459));
-							this.MainWindow.txtlog.Text = this.MainWindow.txtlog.Text + StringDecoder.Decode((399096865 - 990121865) ^ -591026298) + value10 + StringDecoder.Decode((-9192908 >> 6) ^ -145960) + value11 + StringDecoder.Decode((760075001 >> 2) ^ 190019248);
-							// When IsPosted is set, the log tab is brought forward and scrolled to
-							// the newest entry after each success.
-							if (SessionState.IsPosted)
+							// Submit and audit both reuse the number returned by the save. Audit is
+							// sent only after an accepted submit; a rejected submit or audit is
+							// reported below like a rejected save, from its own reply.
+							jobject5 = JObject.Parse(k3CloudApiClient.Submit(formId, StringDecoder.Decode(1035356050 ^ 1035358166) + value11 + StringDecoder.Decode(1232592190 ^ 1232590268)));
+							if (jobject5[StringDecoder.Decode(1340944928 ^ 1340945870)][StringDecoder.Decode(586015962 ^ 586015524)][StringDecoder.Decode(463176879 ^ 463178929)].Value<bool>())
 							{
-								this.MainWindow.txtlog.Focus();
-								this.MainWindow.txtlog.Select(this.MainWindow.txtlog.TextLength, 0);
-								this.MainWindow.txtlog.ScrollToCaret();
-								this.MainWindow.TabControl2.SelectedIndex = 1;
+								jobject5 = JObject.Parse(k3CloudApiClient.Audit(formId, StringDecoder.Decode((-2039083828 + 1938528375) ^ -100553465) + value11 + StringDecoder.Decode(672908641 ^ 672910459)));
+							}
+							flag2 = jobject5[StringDecoder.Decode(1340944928 ^ 1340945870)][StringDecoder.Decode(586015962 ^ 586015524)][StringDecoder.Decode(463176879 ^ 463178929)].Value<bool>();
+							if (flag2)
+							{
+								this.MainWindow.txtlog.Text = this.MainWindow.txtlog.Text + StringDecoder.Decode((399096865 - 990121865) ^ -591026298) + value10 + StringDecoder.Decode((-9192908 >> 6) ^ -145960) + value11 + StringDecoder.Decode((760075001 >> 2) ^ 190019248);
+								// When IsPosted is set, the log tab is brought forward and scrolled to
+								// the newest entry after each success.
+								if (SessionState.IsPosted)
+								{
+									this.MainWindow.txtlog.Focus();
+									this.MainWindow.txtlog.Select(this.MainWindow.txtlog.TextLength, 0);
+									this.MainWindow.txtlog.ScrollToCaret();
+									this.MainWindow.TabControl2.SelectedIndex = 1;
+								}
 							}
 						}
-						else
+						if (!flag2)
 						{
 							// Only the first entry of the error list is shown. An empty list would
 							// throw at line 140.
