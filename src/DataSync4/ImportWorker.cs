@@ -553,7 +553,7 @@ namespace DataSync4
         /// <summary>
         /// Posts one bill. It reads its lines from staging, logs in to the web API, then builds and
         /// saves the bill. After a successful save it submits and audits it. It returns true only
-        /// when Save reports success.
+        /// when Save, Submit and Audit report success.
         /// </summary>
         private bool PushBill(string orgNumber, string billType, string stockNumber, string billNo, string deptKey)
         {
@@ -806,24 +806,30 @@ namespace DataSync4
                         int num = obj8["Result"][StringDecoder.urBtFrITOD(2141654226 << 4 ^ -93270150)].Value<int>();
                         JArray successArray = JArray.Parse(obj8["Result"][StringDecoder.urBtFrITOD(unchecked(-666112423 - -1298223318) ^ 632103059)].ToString());
                         string billId = successArray[0][StringDecoder.urBtFrITOD(1314915865 ^ 1314943285)].ToString();
-                        // The responses of Submit and Audit are not read. Once Save succeeds, the
-                        // bill counts as posted even if either later step fails.
-                        client.Submit(formId, StringDecoder.urBtFrITOD(-1025690180 ^ -1025688072) + billId + StringDecoder.urBtFrITOD(~1518635174 ^ -1518632997));
-                        client.Audit(formId, StringDecoder.urBtFrITOD(1612404971 ^ 1612402863) + billId + StringDecoder.urBtFrITOD(300211582 >> 5 ^ 9383921));
-                        this.MainWindow.txtlog.Text = this.MainWindow.txtlog.Text + StringDecoder.urBtFrITOD(1560397665 ^ 1560398975) + num + StringDecoder.urBtFrITOD(1740485071 ^ 1740487423) + billId + StringDecoder.urBtFrITOD(-1384095688 ^ -1384095178);
-                        // The log is scrolled to the end and its tab shown only when IsPosted is
-                        // set.
-                        if (SessionState.IsPosted)
+                        // Audit is sent only after an accepted submit. A rejected submit or audit
+                        // takes the failure path below with its own reply.
+                        obj8 = JObject.Parse(client.Submit(formId, StringDecoder.urBtFrITOD(-1025690180 ^ -1025688072) + billId + StringDecoder.urBtFrITOD(~1518635174 ^ -1518632997)));
+                        if (obj8["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
                         {
-                            this.MainWindow.txtlog.Focus();
-                            this.MainWindow.txtlog.Select(this.MainWindow.txtlog.TextLength, 0);
-                            this.MainWindow.txtlog.ScrollToCaret();
-                            this.MainWindow.TabControl2.SelectedIndex = 1;
+                            obj8 = JObject.Parse(client.Audit(formId, StringDecoder.urBtFrITOD(1612404971 ^ 1612402863) + billId + StringDecoder.urBtFrITOD(300211582 >> 5 ^ 9383921)));
                         }
-                        return true;
+                        if (obj8["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
+                        {
+                            this.MainWindow.txtlog.Text = this.MainWindow.txtlog.Text + StringDecoder.urBtFrITOD(1560397665 ^ 1560398975) + num + StringDecoder.urBtFrITOD(1740485071 ^ 1740487423) + billId + StringDecoder.urBtFrITOD(-1384095688 ^ -1384095178);
+                            // The log is scrolled to the end and its tab shown only when IsPosted is
+                            // set.
+                            if (SessionState.IsPosted)
+                            {
+                                this.MainWindow.txtlog.Focus();
+                                this.MainWindow.txtlog.Select(this.MainWindow.txtlog.TextLength, 0);
+                                this.MainWindow.txtlog.ScrollToCaret();
+                                this.MainWindow.TabControl2.SelectedIndex = 1;
+                            }
+                            return true;
+                        }
                     }
-                    // On a failed save the bill number goes to the abort list. Only the first
-                    // error message returned by the service is shown.
+                    // On a failed save, submit or audit the bill number goes to the abort list.
+                    // Only the first error message returned by the service is shown.
                     TextBox box3 = this.MainWindow.TxtAbort;
                     box3.Text = box3.Text + billNo + "\r\n";
                     JArray array3 = JArray.Parse(obj8["Result"]["ResponseStatus"]["Errors"].ToString());
