@@ -673,18 +673,24 @@ namespace DataSyncBridge
 					int savedId = Extensions.Value<int>((IEnumerable<JToken>)result[Resources.StringDecoder.urBtFrITOD(-2039083828 + 1938528375 ^ -100556115)][Resources.StringDecoder.urBtFrITOD(-(1591876197) ^ -1591875647)]);
 					JArray savedEntities = JArray.Parse(result[Resources.StringDecoder.urBtFrITOD(463176879 ^ 463176513)][Resources.StringDecoder.urBtFrITOD(1822474088 ^ 219201099 ^ 1638932127)].ToString());
 					string savedNumber = savedEntities[0][Resources.StringDecoder.urBtFrITOD(-1401177042 ^ -1401173246)].ToString();
-					TextBox txtlog = OwnerForm.txtlog;
-					txtlog.Text = txtlog.Text + Resources.StringDecoder.urBtFrITOD(-958320926 ^ -958323204) + savedId + Resources.StringDecoder.urBtFrITOD(unchecked(629256133 + -1749863140) ^ -1120604207) + savedNumber + Resources.StringDecoder.urBtFrITOD(1164412270 ^ 1164412768);
-					client.Submit(formId, Resources.StringDecoder.urBtFrITOD(-58953222 ^ 1222188845 ^ -1264228717) + savedNumber + Resources.StringDecoder.urBtFrITOD(437428798 ^ 437430972));
-					client.Audit(formId, Resources.StringDecoder.urBtFrITOD(unchecked(2006814897 - -619221261) ^ -1668929030) + savedNumber + Resources.StringDecoder.urBtFrITOD(-(718374578) ^ -718379374));
-					if (SessionState.IsPosted)
+					result = JObject.Parse(client.Submit(formId, Resources.StringDecoder.urBtFrITOD(-58953222 ^ 1222188845 ^ -1264228717) + savedNumber + Resources.StringDecoder.urBtFrITOD(437428798 ^ 437430972)));
+					if (Extensions.Value<bool>((IEnumerable<JToken>)result[Resources.StringDecoder.urBtFrITOD(47627905 + -1307333367 ^ -1259705244)][Resources.StringDecoder.urBtFrITOD(-2039083828 + 1938528375 ^ -100556099)][Resources.StringDecoder.urBtFrITOD(378943817 ^ 378941783)]))
 					{
-						OwnerForm.txtlog.Focus();
-						OwnerForm.txtlog.Select(OwnerForm.txtlog.TextLength, 0);
-						OwnerForm.txtlog.ScrollToCaret();
-						OwnerForm.TabControl2.SelectedIndex = 1;
+						result = JObject.Parse(client.Audit(formId, Resources.StringDecoder.urBtFrITOD(unchecked(2006814897 - -619221261) ^ -1668929030) + savedNumber + Resources.StringDecoder.urBtFrITOD(-(718374578) ^ -718379374)));
 					}
-					return true;
+					if (Extensions.Value<bool>((IEnumerable<JToken>)result[Resources.StringDecoder.urBtFrITOD(47627905 + -1307333367 ^ -1259705244)][Resources.StringDecoder.urBtFrITOD(-2039083828 + 1938528375 ^ -100556099)][Resources.StringDecoder.urBtFrITOD(378943817 ^ 378941783)]))
+					{
+						TextBox txtlog = OwnerForm.txtlog;
+						txtlog.Text = txtlog.Text + Resources.StringDecoder.urBtFrITOD(-958320926 ^ -958323204) + savedId + Resources.StringDecoder.urBtFrITOD(unchecked(629256133 + -1749863140) ^ -1120604207) + savedNumber + Resources.StringDecoder.urBtFrITOD(1164412270 ^ 1164412768);
+						if (SessionState.IsPosted)
+						{
+							OwnerForm.txtlog.Focus();
+							OwnerForm.txtlog.Select(OwnerForm.txtlog.TextLength, 0);
+							OwnerForm.txtlog.ScrollToCaret();
+							OwnerForm.TabControl2.SelectedIndex = 1;
+						}
+						return true;
+					}
 				}
 				TextBox txtAbort = OwnerForm.TxtAbort;
 				txtAbort.Text = txtAbort.Text + billNo + Resources.StringDecoder.urBtFrITOD(unchecked(-(-1035356050)) ^ 1035355548);
