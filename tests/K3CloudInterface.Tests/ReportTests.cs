@@ -84,6 +84,31 @@ namespace K3CloudInterface.Tests
         }
 
         [Fact]
+        public void ErpReportsShowTheOnlyMatchingBill()
+        {
+            // A single record in the date range fills grid row 1: a PUR_MRB bill (BCgtl), an IV_INVENTORY record whose 13 fields
+            // fill columns 1-13 (bcustgroup).
+            Ui.NewFolder();
+            string day = new DateTime(2024, 6, 14).ToShortDateString();
+            Save("PUR_MRB", "{\"FID\":\"5001\",\"FDATE\":\"" + day + "\",\"FBILLTYPEID\":\"TLD01_SYS\",\"FBUSINESSTYPE\":\"CG\",\"FBILLNO\":\"TL001\","
+                + "\"FBILLSTATUS\":\"A\",\"FDOCUMENTSTATUS\":\"C\",\"FSMALLTYPE\":\"1\",\"FRETURNTYPE\":\"1\",\"FSUPPLIERID\":\"S1\",\"FPURCHASEDEPTID\":\"D1\","
+                + "\"FPURCHASERID\":\"P1\",\"FDESCRIPTION\":\"\",\"FBILLCREATORID\":\"U1\",\"FDEMANDORGID\":\"100\",\"FPURORGID\":\"100\",\"FPURORGID.FNumber\":\"100\","
+                + "\"FAPPROVEDATE\":\"" + day + "\",\"FAPPROVERID\":\"7\"}");
+            Save("IV_INVENTORY", "{\"FDataSetID\":\"100\",\"FMATERIALID\":\"101\",\"FModifyDate\":\"" + day + "\",\"FNumber\":\"M-01\",\"FName\":\"Bolt\","
+                + "\"FSpecification\":\"M6\",\"FBaseUnitId.FNumber\":\"pcs\",\"FInventoryQty\":\"5\",\"FSCCJNumber\":\"W1\",\"FSCCJName\":\"Shop 1\","
+                + "\"FBRANDIDNumber\":\"BR1\",\"FBRANDID\":\"2.5\",\"FShopNumber\":\"3\",\"FShopName\":\"4\"}");
+            Action<MainForm> range = form =>
+            {
+                Reflect.Get<DateTimePicker>(form, "StartDatePicker").Value = new DateTime(2024, 6, 14);
+                Reflect.Get<DateTimePicker>(form, "EndDatePicker").Value = new DateTime(2024, 6, 14);
+            };
+            var bills = Ui.Run(() => Report("QueryAndExportBills19Columns", range));
+            Assert.Equal(new[] { "5001", day, "TLD01_SYS", "CG", "TL001" }, bills[1].Skip(1).Take(5));
+            var stock = Ui.Run(() => Report("ExportDetailReport", range));
+            Assert.Equal(new[] { "101", day, "M-01", "Bolt", "M6", "pcs", "5", "", "Shop 1", "", "2.5", "3", "4" }, stock[1].Skip(1).Take(13));
+        }
+
+        [Fact]
         public void SqlServerReportShowsTheMatchingCatalogRowsAndExportsThem()
         {
             string folder = Ui.NewFolder();
@@ -112,6 +137,22 @@ namespace K3CloudInterface.Tests
         }
 
         [Fact]
+        public void SqlServerMaterialQueryFillsItsGrid()
+        {
+            // ActionButtonFiftyThree runs the customer and item boxes' text on the catalog the login boxes name.
+            string folder = Ui.NewFolder();
+            Ui.Sql(Path.Combine(folder, "k3data.db"), "create table T_MATERIAL (编码, ID, 名称, 邮编, 系统, 是否出运仓库, 标准价, 金额, 是否启用SN, 是否启用批号,"
+                + " 是否启用保质期, 保质期, 是否系统仓库, 是否启用); insert into T_MATERIAL values ('M-01', 101, 'Bolt', 'ST1', 'K3', 0, 1.5, 3, 0, 1, 0, 0, 0, 1);");
+            var grid = Ui.Run(() => Report("LoadGridFromSql", form =>
+            {
+                Reflect.Get<TextBox>(form, "CustomerTextBox").Text = "select * from ";
+                Reflect.Get<TextBox>(form, "ItemNameTextBox").Text = "T_MATERIAL";
+            }, "PeriodGrid"));
+            Assert.Equal(2, grid.Count);
+            Assert.Equal(new[] { "M-01", "101", "M-01", "Bolt", "ST1" }, grid[1].Skip(1).Take(5));
+        }
+
+        [Fact]
         public void SqlServerReportsWithABadConnectionStringStopAtTheDriversError()
         {
             File.Create(Path.Combine(Ui.NewFolder(), "k3data.db")).Dispose();
@@ -131,6 +172,12 @@ namespace K3CloudInterface.Tests
             Assert.Empty(Ui.Dialogs);
         }
 
+        /// <summary>Saves a document with the model's fields into the ERP stand-in.</summary>
+        private static void Save(string formId, string model)
+        {
+            new Kingdee.BOS.WebApi.Client.K3CloudApiClient("http://127.0.0.1/k3cloud/").Save(formId, "{\"Model\":" + model + "}");
+        }
+
         /// <summary>Saves a material into the ERP stand-in as a caller of the ERP client would.</summary>
         private static void SaveMaterial(string id, string number, string name)
         {
@@ -140,14 +187,14 @@ namespace K3CloudInterface.Tests
                 + "\",\"FMaterialGroup\":{\"FNumber\":\"G-1\",\"FName\":\"Fasteners\",\"FID\":\"11\",\"FStandard\":\"M6\",\"FUnit\":\"pcs\"}}}");
         }
 
-        /// <summary>Runs the report handler on a started main window; the texts of resultGrid, row by row.</summary>
-        private static List<string[]> Report(string handler, Action<MainForm> setUp = null)
+        /// <summary>Runs the report handler on a started main window; the texts of its grid (resultGrid unless named), row by row.</summary>
+        private static List<string[]> Report(string handler, Action<MainForm> setUp = null, string gridName = "resultGrid")
         {
             using (var form = new MainForm())
             {
                 setUp?.Invoke(form);
                 Reflect.Click(form, handler);
-                var grid = Reflect.Get<Grid>(form, "resultGrid");
+                var grid = Reflect.Get<Grid>(form, gridName);
                 return Enumerable.Range(0, grid.Rows).Select(r => Enumerable.Range(0, grid.Cols).Select(c => grid.Cell(r, c).Text ?? "").ToArray()).ToList();
             }
         }
