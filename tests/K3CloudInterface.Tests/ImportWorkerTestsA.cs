@@ -111,10 +111,10 @@ namespace K3CloudInterface.Tests
 
             Pick("订单", 1, picker);
             var run = Click(handler);
-            // The check reads the column names of "select 字段名 ...", which has one column (reported), so only
-            // that the file was opened and the check began is asserted.
+            // The check reads the column names of "select * ...": every required column is there, so none is reported.
             Assert.Equal("转换事件开始...\r\n文件已经连接成功！\r\n", run.Log);
             Assert.StartsWith("转换过程中的报错信息如下：正在检查报错条件...\r\n", run.Err);
+            Assert.DoesNotContain("名称有误", run.Err);
             Assert.False(File.Exists(Store));
         }
 
@@ -143,6 +143,13 @@ namespace K3CloudInterface.Tests
             Assert.Equal(1L, Ui.Scalar(Store, "select count(*) from PUR_RequisitionBill"));
             Assert.Equal("CGSQD01_SYS|100|B1|2.0", Ui.Scalar(Store,
                 "select \"FBILLTYPEID.FNumber\" || '|' || \"FPAYORGID.FNumber\" || '|' || FBILLNO || '|' || printf('%.1f', FZBQTY) from PUR_RequisitionBill"));
+            // Two lines of one bill (FID 7, materials M1 and M2): one bill carrying both materials.
+            Ui.Sql(Path.Combine(Ui.Folder, "Data.mdb"), "insert into 申请 select * from 申请;"
+                + "update 申请 set ID = rowid, FENTRYSEQ = rowid, FID = 7, FBILLNO = 'B2', FMATERIALID_NUMBER = 'M' || rowid;");
+            Pick("申请", 2);
+            Click("OnFirstSyncClick");
+            Assert.Equal("M1,M2", Ui.Scalar(Store,
+                "select group_concat(m) from (select \"FMATERIALID.FNumber\" m from PUR_RequisitionBill where FBILLNO = 'B2' order by m)"));
         }
 
         [Fact]

@@ -233,6 +233,18 @@ namespace K3CloudInterface.Tests
         }
 
         [Fact]
+        public void PurchaseOrderImportLogsEachBillTypeAndStopsInTheGateway()
+        {
+            // ErpDataImport.DataImporter: both columns there, it reads one row per bill type and looks up its table name.
+            Ui.NewFolder();
+            Table(Mdb, "Orders", "单据类型,单据编号,表名", "values ('T1', 'B1', 'X')");
+            Outcome run = Pick("HandleOpenClick", Ui.Jet("Data.mdb"), "Orders", 1);
+            Assert.Equal("单据类型:", run.Err); // no missing column listed
+            Assert.EndsWith("T1==>正在处理B1=====", run.Log);
+            AssertStoppedIn("TryLoadBill2", run);
+        }
+
+        [Fact]
         public void VoucherSyncFindsItsColumnsAndStopsAtTheMappingCheck()
         {
             // SyncTasks.VoucherSyncer reads the picked parameter table ordered by cs_id.
@@ -248,8 +260,9 @@ namespace K3CloudInterface.Tests
         public void ExcelStockImportPassesItsChecksAndStartsOnTheRepeatedLine()
         {
             // BillImport2.BillImporter reads the sheet "<name>$": its columns pass, every row has an accepted bill type,
-            // and it imports the lines that occur more than once. Its bill query then binds parameters named "?", which
-            // the OleDb stand-in does not take (a real OleDb binds them by position), so this is the furthest point.
+            // and it imports each distinct line (序号, 单号, 单据类型, 物料编码, 赠品Y或N) once, also a line that occurs only
+            // once. Its bill query then binds parameters named "?", which the OleDb stand-in does not take (a real OleDb
+            // binds them by position), so this is the furthest point.
             Ui.NewFolder();
             Table(Mdb, "Bills$", "序号,单号,单据类型,赠品Y或N,物料编码,物料名称,名称,助记码,物料来源,ERP物料属性,物料属性,生产日期,物料整单类型,业务类型,上级编码,计量单位,计价单位,直接调拨单  复核,仓库,账本,账簿,账套编码,供应商（Y或N）,导入状态,源单位",
                 "(单据类型, 导入状态) values ('采购入库', null)", "(单据类型, 导入状态) values ('采购入库', null)");
@@ -259,6 +272,10 @@ namespace K3CloudInterface.Tests
             Assert.EndsWith("正在导入：采购入库" + Environment.NewLine, run.Log);
             Assert.NotNull(run.Error);
             Assert.False(File.Exists(Store));
+            // A line that occurs once is imported too.
+            Ui.Sql(Mdb, "delete from \"Bills$\" where rowid = 2");
+            run = Pick("OnOpenClick2", Ui.Jet("Data.mdb"), "Bills", 1);
+            Assert.EndsWith("正在导入：采购入库" + Environment.NewLine, run.Log);
         }
 
         [Fact]
