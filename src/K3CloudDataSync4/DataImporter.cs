@@ -617,8 +617,8 @@ namespace K3CloudDataSync4
 
         /// <summary>
         /// Builds, saves, submits and audits one SAL_OUTSTOCK document from all source rows that
-        /// match the customer code and order type. It returns true only when the save succeeds. A
-        /// failed login or a failed save both return false.
+        /// match the customer code and order type. It returns true only when the save, submit and
+        /// audit succeed. A failed login, save, submit or audit returns false.
         /// </summary>
         private bool SaveOrder(string customerCode, string orderType)
         {
@@ -858,16 +858,24 @@ namespace K3CloudDataSync4
                     JObject obj27 = JObject.Parse(str19);
                     if (Convert.ToBoolean(obj27["Result"]["ResponseStatus"]["IsSuccess"]))
                     {
-                        // Only the first saved entity is used for submit and audit. The results of
-                        // those two calls are not checked, so a document can end up saved but not
-                        // audited.
+                        // Only the first saved entity is used for submit and audit. A rejected
+                        // submit or audit lists the order type on the abort tab and returns false.
                         int num6 = Convert.ToInt32(obj27["Result"]["Id"]);
                         JArray array8 = JArray.Parse(obj27["Result"]["SuccessEntitys"].ToString());
                         str4 = array8[0]["Number"].ToString();
                         // Submit has to come before Audit, because the ERP audits only submitted
                         // documents.
-                        client.Submit(formId, "{\"Numbers\":[\"" + str4 + "\"]}");
-                        client.Audit(formId, "{\"Numbers\":[\"" + str4 + "\"]}");
+                        JObject obj28 = JObject.Parse(client.Submit(formId, "{\"Numbers\":[\"" + str4 + "\"]}"));
+                        if (Convert.ToBoolean(obj28["Result"]["ResponseStatus"]["IsSuccess"]))
+                        {
+                            obj28 = JObject.Parse(client.Audit(formId, "{\"Numbers\":[\"" + str4 + "\"]}"));
+                        }
+                        if (!Convert.ToBoolean(obj28["Result"]["ResponseStatus"]["IsSuccess"]))
+                        {
+                            mainForm.TxtAbort.Text = mainForm.TxtAbort.Text + orderType + "\r\n";
+                            mainForm.TabControl2.SelectedIndex = 2;
+                            return false;
+                        }
                         TextBox textBox = mainForm.txtlog;
                         object text = textBox.Text;
                         object[] objArray = new object[] { text, "转换事件内部ID ", num6, " 订单编号 ", str4, "\r\n" };
