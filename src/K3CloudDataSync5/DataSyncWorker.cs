@@ -746,8 +746,8 @@ namespace K3CloudDataSync5
 
         /// <summary>
         /// This posts one bill. It reads the bill's detail rows, logs in, builds the save request,
-        /// then submits and approves. It returns true only when Save reports success. It returns
-        /// false when the login check or the save fails.
+        /// then submits and approves. It returns true only when Save, Submit and Audit report
+        /// success. It returns false when the login check, the save, the submit or the audit fails.
         /// </summary>
         private bool SaveBill(string partnerCode, string billDate, string billNo, string typeCode)
         {
@@ -1172,14 +1172,30 @@ namespace K3CloudDataSync5
                         // Only the first entry in the returned list is used. Its value is the key
                         // for Submit and Audit.
                         var text14 = jarray7[0][StringDecoder.urBtFrITOD(unchecked(-1743631504 + -263379106) ^ -2007038494)].ToString();
-                        // The results of Submit and Audit are not read. The method returns true
-                        // once Save reports success, whatever these two calls return.
-                        k3CloudApiClient.Submit(text3,
+                        // A rejected Submit or Audit puts the bill number in the abort box and
+                        // returns false.
+                        var jobject30 = JObject.Parse(k3CloudApiClient.Submit(text3,
                             StringDecoder.urBtFrITOD(1879443545 ^ 1879441437) + text14 +
-                            StringDecoder.urBtFrITOD(300211582 >> 5 ^ 9383529));
-                        k3CloudApiClient.Audit(text3,
-                            StringDecoder.urBtFrITOD(unchecked(399096865 + -990121865) ^ -591026980) + text14 +
-                            StringDecoder.urBtFrITOD(-1025690180 ^ -1025688410));
+                            StringDecoder.urBtFrITOD(300211582 >> 5 ^ 9383529)));
+                        if (jobject30[StringDecoder.urBtFrITOD(-2018711621 ^ -145001115 ^ 1895273776)][
+                                StringDecoder.urBtFrITOD(1604961519 ^ 1604961041)][
+                                StringDecoder.urBtFrITOD(1340944928 ^ 1340947006)].Value<bool>())
+                        {
+                            jobject30 = JObject.Parse(k3CloudApiClient.Audit(text3,
+                                StringDecoder.urBtFrITOD(unchecked(399096865 + -990121865) ^ -591026980) + text14 +
+                                StringDecoder.urBtFrITOD(-1025690180 ^ -1025688410)));
+                        }
+
+                        if (!jobject30[StringDecoder.urBtFrITOD(-2018711621 ^ -145001115 ^ 1895273776)][
+                                StringDecoder.urBtFrITOD(1604961519 ^ 1604961041)][
+                                StringDecoder.urBtFrITOD(1340944928 ^ 1340947006)].Value<bool>())
+                        {
+                            var txtAbort2 = ParentForm.TxtAbort;
+                            txtAbort2.Text = txtAbort2.Text + billNo + StringDecoder.urBtFrITOD(-12474357 ^ -12473851);
+                            ParentForm.TabControl2.SelectedIndex = 2;
+                            return false;
+                        }
+
                         var txtlog21 = ParentForm.txtlog;
                         txtlog21.Text = txtlog21.Text + StringDecoder.urBtFrITOD(-1535323844 ^ -1535321566) + i2 +
                                         StringDecoder.urBtFrITOD(463176879 ^ 463179679) + text14 +
