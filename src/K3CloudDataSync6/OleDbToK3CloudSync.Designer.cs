@@ -859,8 +859,17 @@ namespace K3CloudDataSync6
                         int savedId = Newtonsoft.Json.Linq.Extensions.Value<int>(saveResponse[Resources.StringDecoder.urBtFrITOD(unchecked(399096865 + -990121865) ^ -591025290)][Resources.StringDecoder.urBtFrITOD(-553220053 ^ -553219471)]);
                         Newtonsoft.Json.Linq.JArray savedEntities = Newtonsoft.Json.Linq.JArray.Parse(saveResponse[Resources.StringDecoder.urBtFrITOD(-1549443950 ^ -1549444228)][Resources.StringDecoder.urBtFrITOD(-12474357 ^ -12470345)].ToString());
                         string billNumber = savedEntities[0][Resources.StringDecoder.urBtFrITOD(951930285 ^ 951925377)].ToString();
-                        client.Submit(formId, Resources.StringDecoder.urBtFrITOD(300211582 >> 5 ^ 9383599) + billNumber + Resources.StringDecoder.urBtFrITOD(unchecked(-(1535323844)) ^ -1535321666));
-                        client.Audit(formId, Resources.StringDecoder.urBtFrITOD(1340944928 ^ 1340947044) + billNumber + Resources.StringDecoder.urBtFrITOD(unchecked(1057489755 - -204641045) ^ 1262127532));
+                        Newtonsoft.Json.Linq.JObject stepResponse = Newtonsoft.Json.Linq.JObject.Parse(client.Submit(formId, Resources.StringDecoder.urBtFrITOD(300211582 >> 5 ^ 9383599) + billNumber + Resources.StringDecoder.urBtFrITOD(unchecked(-(1535323844)) ^ -1535321666)));
+                        if (Newtonsoft.Json.Linq.Extensions.Value<bool>(stepResponse[Resources.StringDecoder.urBtFrITOD(1241922757 ^ 1241922347)][Resources.StringDecoder.urBtFrITOD(unchecked(1057489755 - -204641045) ^ 1262129550)][Resources.StringDecoder.urBtFrITOD(539804118 ^ 539806152)]))
+                        {
+                            stepResponse = Newtonsoft.Json.Linq.JObject.Parse(client.Audit(formId, Resources.StringDecoder.urBtFrITOD(1340944928 ^ 1340947044) + billNumber + Resources.StringDecoder.urBtFrITOD(unchecked(1057489755 - -204641045) ^ 1262127532)));
+                        }
+                        if (!Newtonsoft.Json.Linq.Extensions.Value<bool>(stepResponse[Resources.StringDecoder.urBtFrITOD(1241922757 ^ 1241922347)][Resources.StringDecoder.urBtFrITOD(unchecked(1057489755 - -204641045) ^ 1262129550)][Resources.StringDecoder.urBtFrITOD(539804118 ^ 539806152)]))
+                        {
+                            Host.TxtAbort.Text = Host.TxtAbort.Text + batch + Resources.StringDecoder.urBtFrITOD(1513663460 ^ 1513662954);
+                            Host.TabControl2.SelectedIndex = 2;
+                            return false;
+                        }
                         Host.txtlog.Text = Host.txtlog.Text + Resources.StringDecoder.urBtFrITOD(420268606 << 5 ^ 563694814) + savedId + Resources.StringDecoder.urBtFrITOD(~-1186437358 ^ 1186436061) + billNumber + Resources.StringDecoder.urBtFrITOD(unchecked(-666112423 - -1298223318) ^ 632110369);
                         if (App.Records.SessionState.IsPosted)
                         {
