@@ -533,8 +533,8 @@ namespace K3CloudSync11
 
         /// <summary>
         /// Builds and saves one ERP document from every source row that matches the given bill. It
-        /// then submits and approves the document. It returns true only when the save succeeded. A
-        /// failed login or a failed save returns false.
+        /// then submits and approves the document. It returns true only when the save, submit and
+        /// audit succeeded. A failed login, save, submit or audit returns false.
         /// </summary>
         private bool SaveBill(string orgNumber, string billDate, string accountNumber, string billNo, string lookupKey)
         {
@@ -795,10 +795,19 @@ namespace K3CloudSync11
                         // Only the first saved entity's number is used for submitting and
                         // approving.
                         string savedNumber = savedEntities[0][StringDecoder.Decode(-1770644296 ^ -1770624108)].ToString();
-                        // Submit and Audit results are not checked. The method returns true once
-                        // the save succeeds, whatever those two calls do.
-                        k3CloudApiClient.Submit(formId, StringDecoder.Decode(-1932141800 ^ -1443146268 ^ 623806136) + savedNumber + StringDecoder.Decode(760075001 >> 2 ^ 190020668));
-                        k3CloudApiClient.Audit(formId, StringDecoder.Decode(unchecked(-(-1922514242)) ^ 1922512134) + savedNumber + StringDecoder.Decode(1889502137 ^ 1889503907));
+                        // A rejected Submit or Audit puts the bill number in the abort box and
+                        // returns false.
+                        JObject stepResult = JObject.Parse(k3CloudApiClient.Submit(formId, StringDecoder.Decode(-1932141800 ^ -1443146268 ^ 623806136) + savedNumber + StringDecoder.Decode(760075001 >> 2 ^ 190020668)));
+                        if (stepResult[StringDecoder.Decode(unchecked(51857068 - 526615493) ^ -474757879)][StringDecoder.Decode(unchecked(-(1591876197)) ^ -1591877019)][StringDecoder.Decode(~-836359424 ^ 836361441)].Value<bool>())
+                        {
+                            stepResult = JObject.Parse(k3CloudApiClient.Audit(formId, StringDecoder.Decode(unchecked(-(-1922514242)) ^ 1922512134) + savedNumber + StringDecoder.Decode(1889502137 ^ 1889503907)));
+                        }
+                        if (!stepResult[StringDecoder.Decode(unchecked(51857068 - 526615493) ^ -474757879)][StringDecoder.Decode(unchecked(-(1591876197)) ^ -1591877019)][StringDecoder.Decode(~-836359424 ^ 836361441)].Value<bool>())
+                        {
+                            this.Owner.TxtAbort.Text = this.Owner.TxtAbort.Text + billNo + StringDecoder.Decode(unchecked(-666112423 - -1298223318) ^ 632110369);
+                            this.Owner.TabControl2.SelectedIndex = 2;
+                            return false;
+                        }
                         TextBox txtlog = this.Owner.txtlog;
                         txtlog.Text = string.Concat(new string[]
                         {
