@@ -579,8 +579,17 @@ namespace K3CloudSync3
 						int billId = saveResponse["Result"]["Id"].Value<int>();
 						JArray successEntities = JArray.Parse(saveResponse["Result"]["SuccessEntitys"].ToString());
 						string number = successEntities[0]["Number"].ToString();
-						client.Submit(formId, "[\"" + number + "\"]");
-						client.Audit(formId, "ump" + number + "\"]");
+						JObject stepResponse = JObject.Parse(client.Submit(formId, "[\"" + number + "\"]"));
+						if (stepResponse["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
+						{
+							stepResponse = JObject.Parse(client.Audit(formId, "ump" + number + "\"]"));
+						}
+						if (!stepResponse["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
+						{
+							ParentForm.TxtAbort.Text = ParentForm.TxtAbort.Text + detailId + "";
+							ParentForm.TabControl2.SelectedIndex = 2;
+							return false;
+						}
 						TextBox resultLogBox = ParentForm.txtlog;
 						resultLogBox.Text = resultLogBox.Text + "" + Convert.ToString(billId) + "：" + number + "保存完成！";
 						if (SessionState.IsPosted)
