@@ -336,8 +336,8 @@ namespace K3CloudSync7
         }
         /// <summary>
         /// Loads the sheet rows that match one bill, logs in, and saves the bill to the purchase
-        /// order form. Returns true only when Save reports success; a failed login or a failed save
-        /// returns false.
+        /// order form. Returns true only when Save, Submit and Audit report success; a failed login,
+        /// save, submit or audit returns false.
         /// </summary>
         private bool ImportBill(string billType, string billDate, string orgNumber)
         {
@@ -544,10 +544,19 @@ namespace K3CloudSync7
                         // number used for Submit and Audit comes from Result.Number.
                         string billNumber = returnData[0]["FNumber"].ToString();
                         string number = result["Result"].Value<string>("Number");
-                        // Submit runs before Audit, and neither response is read, so only the Save
-                        // result decides whether this bill counts as done.
-                        k3CloudApiClient.Submit(formId, "{\"Numbers\": [\"" + number + "\"]}");
-                        k3CloudApiClient.Audit(formId, "{\"Numbers\": [\"" + number + "\"]}");
+                        // Submit runs before Audit. A rejected Submit or Audit puts the bill in the
+                        // abort box and returns false.
+                        JObject stepResult = JObject.Parse(k3CloudApiClient.Submit(formId, "{\"Numbers\": [\"" + number + "\"]}"));
+                        if (stepResult["Result"]["ResponseStatus"].Value<bool>("IsSuccess"))
+                        {
+                            stepResult = JObject.Parse(k3CloudApiClient.Audit(formId, "{\"Numbers\": [\"" + number + "\"]}"));
+                        }
+                        if (!stepResult["Result"]["ResponseStatus"].Value<bool>("IsSuccess"))
+                        {
+                            Form.TxtAbort.Text = Form.TxtAbort.Text + billType + " " + billDate + " " + orgNumber + "]同步中止";
+                            Form.TabControl2.SelectedIndex = 2;
+                            return false;
+                        }
                         TextBox textBox = Form.txtlog;
                         textBox.Text = textBox.Text + Environment.NewLine + " 第" + billId + "张订单[订单编号:" + billNumber + "]同步完成";
                         Form.TabControl2.SelectedIndex = 1;
