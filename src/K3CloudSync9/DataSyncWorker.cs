@@ -478,7 +478,7 @@ namespace K3CloudSync9
         /// <summary>
         /// Builds one ERP sales document from the staging detail rows that share the same customer,
         /// organisation and date, then saves, submits and audits it. Returns false if the login
-        /// fails or the save reports failure. Returns true once the save succeeds.
+        /// fails or the save, submit or audit reports failure. Returns true once all three succeed.
         /// </summary>
         private bool SaveBill(string orgNumber, string customerNumber, string saleOrgNumber, string billDate, string invoiceKey)
         {
@@ -781,10 +781,21 @@ namespace K3CloudSync9
                             billNumber = successEntities[0][StringDecoder.Decode(unchecked(1642778868 - -1699258887) ^ -952957481)].ToString();
 
                             // Submit runs before Audit because the ERP audits a submitted document.
-                            // Neither reply is inspected, so true is returned as long as the save
-                            // succeeded.
-                            client.Submit(formId, StringDecoder.Decode(unchecked(51857068 - 526615493) ^ -474756445) + billNumber + StringDecoder.Decode(1164412270 ^ 1164414444));
-                            client.Audit(formId, StringDecoder.Decode(-122797193 ^ -122795213) + billNumber + StringDecoder.Decode(-1401177042 ^ -1401178828));
+                            // A rejected Submit or Audit shows its first error and returns false.
+                            JObject stepResult;
+                            stepResult = JObject.Parse(client.Submit(formId, StringDecoder.Decode(unchecked(51857068 - 526615493) ^ -474756445) + billNumber + StringDecoder.Decode(1164412270 ^ 1164414444)));
+                            if (stepResult[StringDecoder.Decode(-516919413 ^ -516921243)][StringDecoder.Decode(unchecked(-381761763 - -242876505) ^ -138887032)][StringDecoder.Decode(unchecked(-(-222785620)) ^ 222787658)].Value<bool>())
+                            {
+                                stepResult = JObject.Parse(client.Audit(formId, StringDecoder.Decode(-122797193 ^ -122795213) + billNumber + StringDecoder.Decode(-1401177042 ^ -1401178828)));
+                            }
+                            if (!stepResult[StringDecoder.Decode(-516919413 ^ -516921243)][StringDecoder.Decode(unchecked(-381761763 - -242876505) ^ -138887032)][StringDecoder.Decode(unchecked(-(-222785620)) ^ 222787658)].Value<bool>())
+                            {
+                                JArray stepErrors = JArray.Parse(stepResult[StringDecoder.Decode(unchecked(-381761763 - -242876505) ^ -138887016)][StringDecoder.Decode(-1932141800 ^ -1443146268 ^ 623806722)]
+                                [StringDecoder.Decode(-2018711621 ^ -145001115 ^ 1895274714)].ToString());
+                                ownerForm.Txterr.Text = ownerForm.Txterr.Text + StringDecoder.Decode(300211582 >> 5 ^ 9373243) + stepErrors[0][StringDecoder.Decode(1411227564 ^ 1411225016)].ToString() + StringDecoder.Decode(-140707255 ^ -140707769);
+                                ownerForm.TabControl2.SelectedIndex = 2;
+                                return false;
+                            }
                             ownerForm.txtlog.Text = ownerForm.txtlog.Text + StringDecoder.Decode(unchecked(629256133 + -1749863140) ^ -1120604161) + newId + StringDecoder.Decode(unchecked(-(247494372)) ^ -247496148) + billNumber + StringDecoder.Decode(463176879 ^ 463177377);
 
                             // The log tab is brought forward and scrolled only when IsPosted is set.
