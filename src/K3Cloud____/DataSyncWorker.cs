@@ -616,8 +616,8 @@ namespace K3Cloud数据接口
 
         /// <summary>
         /// Builds one bill from the detail rows for billNo and saves it through the ERP API. On
-        /// success it also submits and approves the bill. It returns true only when the save
-        /// reports success; a failed login returns false with no message.
+        /// success it also submits and approves the bill. It returns true only when the save,
+        /// submit and audit report success; a failed login returns false with no message.
         /// </summary>
         private bool SaveBill(string orgNumber, string billDate, string typeNumber, string billNo, string lookupText)
         {
@@ -851,10 +851,20 @@ namespace K3Cloud数据接口
                         // Audit.
                         JArray jArray = JArray.Parse(jobject2[Resources.StringDecoder.Decode(-936252426 ^ -936252392)][Resources.StringDecoder.Decode(629784192 >> 5 ^ 19681864)].ToString());
                         string text4 = jArray[0][Resources.StringDecoder.Decode(unchecked(-1386725872 + -1758807913) ^ 1149403531)].ToString();
-                        // The results of Submit and Audit are not examined. The method reports
-                        // success once the save succeeds.
-                        k3CloudApiClient.Submit(mFormId, Resources.StringDecoder.Decode(-1967494588 ^ -1967496704) + text4 + Resources.StringDecoder.Decode(1604961519 ^ 1604963437));
-                        k3CloudApiClient.Audit(mFormId, Resources.StringDecoder.Decode(-1384095688 ^ -1384093572) + text4 + Resources.StringDecoder.Decode(629784192 >> 5 ^ 19678446));
+                        // A rejected Submit or Audit shows its first error and the method reports
+                        // failure.
+                        JObject jobject3 = JObject.Parse(k3CloudApiClient.Submit(mFormId, Resources.StringDecoder.Decode(-1967494588 ^ -1967496704) + text4 + Resources.StringDecoder.Decode(1604961519 ^ 1604963437)));
+                        if (jobject3[Resources.StringDecoder.Decode(936446317 << 2 ^ -549182886)][Resources.StringDecoder.Decode(unchecked(629256133 + -1749863140) ^ -1120607457)][Resources.StringDecoder.Decode(-1410744610 ^ -735728021 ^ 2144082091)].Value<bool>())
+                        {
+                            jobject3 = JObject.Parse(k3CloudApiClient.Audit(mFormId, Resources.StringDecoder.Decode(-1384095688 ^ -1384093572) + text4 + Resources.StringDecoder.Decode(629784192 >> 5 ^ 19678446)));
+                        }
+                        if (!jobject3[Resources.StringDecoder.Decode(936446317 << 2 ^ -549182886)][Resources.StringDecoder.Decode(unchecked(629256133 + -1749863140) ^ -1120607457)][Resources.StringDecoder.Decode(-1410744610 ^ -735728021 ^ 2144082091)].Value<bool>())
+                        {
+                            JArray jArray3 = JArray.Parse(jobject3[Resources.StringDecoder.Decode(-1537909915 ^ -979340434 ^ 1643458533)][Resources.StringDecoder.Decode(-58953222 ^ 1222188845 ^ -1264228055)][Resources.StringDecoder.Decode(378943817 ^ 378942285)].ToString());
+                            HostForm.Txterr.Text = HostForm.Txterr.Text + Resources.StringDecoder.Decode(-1549443950 ^ -1549435838) + jArray3[0][Resources.StringDecoder.Decode(1411227564 ^ 1411225016)].ToString() + Resources.StringDecoder.Decode(1897733698 << 4 ^ 298968622);
+                            HostForm.TabControl2.SelectedIndex = 2;
+                            return false;
+                        }
                         HostForm.txtlog.Text = HostForm.txtlog.Text + Resources.StringDecoder.Decode(~971459849 ^ -971458072) + value7 + Resources.StringDecoder.Decode(-1967494588 ^ -1967496844) + text4;
                         HostForm.txtlog.Text = HostForm.txtlog.Text + Resources.StringDecoder.Decode(~1518635174 ^ -1518635689);
                         // The log tab (index 1) is brought forward and scrolled to the end only
