@@ -373,7 +373,8 @@ namespace K3DataSync {
 
         /// <summary>
         /// Builds one save request from all staging rows of a single bill, saves it through the web
-        /// API, then submits and audits it. Returns true only when the save reports success.
+        /// API, then submits and audits it. Returns true only when the save, submit and audit report
+        /// success.
         /// </summary>
         private bool SaveBill(string organization, string reference, string billNo, string lookupKey) {
             TextBox log = MainForm.txtlog;
@@ -541,11 +542,18 @@ namespace K3DataSync {
                     int id = result[Str(-1461891257 ^ -1461892951)][Str(unchecked(629256133 + -1749863140) ^ -1120606533)].Value<int>();
                     JArray numbers = JArray.Parse(result[Str(936446317 << 2 ^ -549182886)][Str(-1384095688 ^ -1384087676)].ToString());
                     // Only the first returned number is used, and submit and audit are both
-                    // addressed by it. Their results are not checked, so a bill that saves counts
-                    // as a success even if either later step fails.
+                    // addressed by it. If either step fails, the bill goes to the abort list and
+                    // counts as a failure.
                     string number = numbers[0][Str(1897733698 << 4 ^ 298947340)].ToString();
-                    client.Submit(formId, Str(1824279551 ^ 1824277435) + number + Str(1035356050 ^ 1035357968));
-                    client.Audit(formId, Str(990159936 >> 6 ^ 15473365) + number + Str(446273902 ^ 446271604));
+                    JObject stepResult = JObject.Parse(client.Submit(formId, Str(1824279551 ^ 1824277435) + number + Str(1035356050 ^ 1035357968)));
+                    if (stepResult[Str(-976626665 ^ -976626695)][Str(unchecked(399096865 + -990121865) ^ -591025306)][Str(1557292096 ^ 1557294174)].Value<bool>()) {
+                        stepResult = JObject.Parse(client.Audit(formId, Str(990159936 >> 6 ^ 15473365) + number + Str(446273902 ^ 446271604)));
+                    }
+                    if (!stepResult[Str(-976626665 ^ -976626695)][Str(unchecked(399096865 + -990121865) ^ -591025306)][Str(1557292096 ^ 1557294174)].Value<bool>()) {
+                        MainForm.TxtAbort.Text = MainForm.TxtAbort.Text + billNo + Str(1557292096 ^ 1557292622);
+                        MainForm.TabControl2.SelectedIndex = 2;
+                        return false;
+                    }
                     log = MainForm.txtlog;
                     log.Text = string.Concat(log.Text, Str(1277692173 << 3 ^ 1631601526), id, Str(-1967494588 ^ -1967496844), number, Str(-976626665 ^ -976626151));
                     // When IsPosted is set, the log box scrolls to its end and its tab is shown
