@@ -258,17 +258,29 @@ namespace SalesOrderSync
                             data = data.Replace(StringDecoder.urBtFrITOD(unchecked(-877505358 - 1572050924) ^ 1845410672), StringDecoder.urBtFrITOD(unchecked(1642778868 - -1699258887) ^ -952928977));
                             string saveResult = client.Save(formId, data);
                             JObject saveJson = Newtonsoft.Json.Linq.JObject.Parse(saveResult);
-                            // Submit and audit run only after a successful save; their results are
-                            // not read, so a failed submit or audit is not reported.
+                            // Submit and audit run only after a successful save; a failed submit or
+                            // audit is reported like a failed save.
                             if (saveJson["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
                             {
                                 JArray savedItems = JArray.Parse(saveJson[StringDecoder.urBtFrITOD((-666112423 - -1298223318) ^ 632109249)][StringDecoder.urBtFrITOD(-12474357 ^ -12470345)].ToString());
                                 // Only the first saved item is used; its id builds the filters for
                                 // submit and audit.
                                 string savedId = savedItems[0][StringDecoder.urBtFrITOD(-1410744610 ^ -735728021 ^ 2144099411)].ToString();
-                                client.Submit(formId, StringDecoder.urBtFrITOD(-1529850518 >> 1 ^ -764927247) + savedId + StringDecoder.urBtFrITOD(1506986634 ^ 1506984456));
-                                client.Audit(formId, StringDecoder.urBtFrITOD((-381761763 - -242876505) ^ -138883278) + savedId + StringDecoder.urBtFrITOD(-1482642865 ^ -1482644651));
-                                HostForm.TabControl2.SelectedIndex = 1;
+                                JObject stepJson = Newtonsoft.Json.Linq.JObject.Parse(client.Submit(formId, StringDecoder.urBtFrITOD(-1529850518 >> 1 ^ -764927247) + savedId + StringDecoder.urBtFrITOD(1506986634 ^ 1506984456)));
+                                if (stepJson["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
+                                {
+                                    stepJson = Newtonsoft.Json.Linq.JObject.Parse(client.Audit(formId, StringDecoder.urBtFrITOD((-381761763 - -242876505) ^ -138883278) + savedId + StringDecoder.urBtFrITOD(-1482642865 ^ -1482644651)));
+                                }
+                                if (stepJson["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
+                                {
+                                    HostForm.TabControl2.SelectedIndex = 1;
+                                }
+                                else
+                                {
+                                    JArray stepErrors = JArray.Parse(stepJson[StringDecoder.urBtFrITOD(629784192 >> 5 ^ 19679770)][StringDecoder.urBtFrITOD(-1014904730 ^ -1014902888)][StringDecoder.urBtFrITOD((51857068 - 526615493) ^ -474756893)].ToString());
+                                    HostForm.Txterr.Text = HostForm.Txterr.Text + "\r\n\r\n错误信息:" + stepErrors[0][StringDecoder.urBtFrITOD(-(643147530) ^ -643149086)].ToString() + "\r\n\r\n";
+                                    HostForm.TabControl2.SelectedIndex = 2;
+                                }
 
                             }
                             else
