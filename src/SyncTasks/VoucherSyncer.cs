@@ -565,8 +565,8 @@ namespace SyncTasks
 
         /// <summary>
         /// Builds one ERP document from all source rows that share this Type and table name, then
-        /// saves, submits and audits it. Returns true only when the save reports success. A login
-        /// failure returns false without writing anything to the screen.
+        /// saves, submits and audits it. Returns true only when the save, submit and audit report
+        /// success. A login failure returns false without writing anything to the screen.
         /// </summary>
         private bool ExportBill(string billType, string billName, string tableName, string exportPath)
         {
@@ -857,29 +857,40 @@ namespace SyncTasks
                         int num2 = jobject5["Result"]["Id"].Value<int>();
                         JArray jarray4 = JArray.Parse(jobject5["Result"]["NeedReturnData"].ToString());
                         string text3 = jarray4[0]["Number"].ToString();
-                        // The results of Submit and Audit are not inspected. The bill counts as
-                        // exported once the save succeeds.
-                        k3CloudApiClient.Submit(arg, "[ \"" + text3 + "\"]");
-                        k3CloudApiClient.Audit(arg, "{ \"Numbers\": [ \"" + text3 + "\"]}");
-                        this.OwnerForm.txtlog.Text = string.Concat(new object[]
+                        // The bill counts as exported only when Submit and Audit succeed as well.
+                        JObject jobject6 = JObject.Parse(k3CloudApiClient.Submit(arg, "[ \"" + text3 + "\"]"));
+                        if (jobject6["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
                         {
-                            this.OwnerForm.txtlog.Text,
-                            "  单据ID: ",
-                            num2,
-                            "  单据号: ",
-                            text3,
-                            System.Environment.NewLine
-                        });
-                        // When IsPosted is set, the log tab is brought forward and scrolled to the
-                        // newest line after each saved bill.
-                        if (SessionState.IsPosted)
-                        {
-                            this.OwnerForm.txtlog.Focus();
-                            this.OwnerForm.txtlog.Select(this.OwnerForm.txtlog.TextLength, 0);
-                            this.OwnerForm.txtlog.ScrollToCaret();
-                            this.OwnerForm.TabControl2.SelectedIndex = 1;
+                            jobject6 = JObject.Parse(k3CloudApiClient.Audit(arg, "{ \"Numbers\": [ \"" + text3 + "\"]}"));
                         }
-                        result = true;
+                        if (jobject6["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
+                        {
+                            this.OwnerForm.txtlog.Text = string.Concat(new object[]
+                            {
+                                this.OwnerForm.txtlog.Text,
+                                "  单据ID: ",
+                                num2,
+                                "  单据号: ",
+                                text3,
+                                System.Environment.NewLine
+                            });
+                            // When IsPosted is set, the log tab is brought forward and scrolled to the
+                            // newest line after each saved bill.
+                            if (SessionState.IsPosted)
+                            {
+                                this.OwnerForm.txtlog.Focus();
+                                this.OwnerForm.txtlog.Select(this.OwnerForm.txtlog.TextLength, 0);
+                                this.OwnerForm.txtlog.ScrollToCaret();
+                                this.OwnerForm.TabControl2.SelectedIndex = 1;
+                            }
+                            result = true;
+                        }
+                        else
+                        {
+                            this.OwnerForm.TxtAbort.Text = this.OwnerForm.TxtAbort.Text + tableName + "处理失败:\r\n";
+                            this.OwnerForm.TabControl2.SelectedIndex = 2;
+                            result = false;
+                        }
                     }
                     else
                     {
