@@ -266,7 +266,7 @@ namespace BillSync5
                     {
                         ownerForm.ProgressIndicator.Maximum = MaxRow; ownerForm.ProgressIndicator.Visible = true; ownerForm.Lb.Visible = true;
                     }
-                    SessionState.IsDirty = false; short iCou = 1;
+                    SessionState.IsDirty = false; int iCou = 1;
                     while (myRd1.Read())
                     {
                         ownerForm.Lb.Text = StringDecoder.urBtFrITOD(-599119846 ^ -148132951 ^ 727810575) + Convert.ToString(iCou) + StringDecoder.urBtFrITOD(1557292096 ^ 1557270948) + Convert.ToString(MaxRow) + StringDecoder.urBtFrITOD(-810081490 ^ -810068264); ownerForm.Lb.Refresh(); ownerForm.ProgressIndicator.Value = iCou; ownerForm.ProgressIndicator.Refresh();
@@ -280,7 +280,7 @@ namespace BillSync5
                         S1 = DateAndTime.DateDiff(StringDecoder.urBtFrITOD(-1482642865 ^ -1482644355), TimeSpots, DateTime.Now, FirstDayOfWeek.Sunday, FirstWeekOfYear.Jan1);
                         ownerForm.StatusLabel.Text = StringDecoder.urBtFrITOD(-1578886959 ^ -1578887447) + Strings.Format(S1 / 60, StringDecoder.urBtFrITOD(1651179206 ^ 1651175556)) + StringDecoder.urBtFrITOD(1822474088 ^ 219201099 ^ 1638928249);
                         ownerForm.Refresh();
-                        iCou = Convert.ToInt16(iCou + 1);
+                        iCou = iCou + 1;
                     }
                     S1 = DateAndTime.DateDiff(StringDecoder.urBtFrITOD(1321775076 ^ 1321771478), TimeSpots, DateTime.Now, FirstDayOfWeek.Sunday, FirstWeekOfYear.Jan1);
                     ownerForm.StatusLabel.Text = StringDecoder.urBtFrITOD(~-836359424 ^ 836360903) + Strings.Format(S1 / 60, StringDecoder.urBtFrITOD(-12474357 ^ -12474807)) + StringDecoder.urBtFrITOD(-599119846 ^ -148132951 ^ 727813609);
@@ -469,8 +469,12 @@ namespace BillSync5
                     int BillId = BillResult[StringDecoder.urBtFrITOD(~1518635174 ^ -1518636873)][StringDecoder.urBtFrITOD(1651179206 ^ 1651178652)].Value<int>();
                     JArray SuccessEntities = JArray.Parse(BillResult[StringDecoder.urBtFrITOD(-(-222785620) ^ 222787514)][StringDecoder.urBtFrITOD(1456900792 ^ 1456903428)].ToString());
                     string BillNumber = SuccessEntities[0][StringDecoder.urBtFrITOD(unchecked(-877505358 - 1572050924) ^ 1845414890)].ToString();
-                    client.Submit(formId, StringDecoder.urBtFrITOD(unchecked(1642778868 - -1699258887) ^ -952927553) + BillNumber + StringDecoder.urBtFrITOD(-810081490 ^ -810079316));
+                    string SubmitResult = client.Submit(formId, StringDecoder.urBtFrITOD(unchecked(1642778868 - -1699258887) ^ -952927553) + BillNumber + StringDecoder.urBtFrITOD(-810081490 ^ -810079316));
                     string OpResult = client.Audit(formId, StringDecoder.urBtFrITOD(-1066751833 ^ -1066753821) + BillNumber + StringDecoder.urBtFrITOD(564799343 ^ 564801141));
+                    if (!JObject.Parse(SubmitResult)[StringDecoder.urBtFrITOD(-1025690180 ^ -1025691054)][StringDecoder.urBtFrITOD(672908641 ^ 672907935)][StringDecoder.urBtFrITOD(-(-222785620) ^ 222787658)].Value<bool>() || !JObject.Parse(OpResult)[StringDecoder.urBtFrITOD(-1025690180 ^ -1025691054)][StringDecoder.urBtFrITOD(672908641 ^ 672907935)][StringDecoder.urBtFrITOD(-(-222785620) ^ 222787658)].Value<bool>())
+                    {
+                        return false;
+                    }
                     SubmitRelatedBills(BillNumber);
                     OpResult = client.ExcuteOperation(formId, StringDecoder.urBtFrITOD(-1833269755 ^ -1832978585), StringDecoder.urBtFrITOD(-908130927 ^ -908128811) + BillNumber + StringDecoder.urBtFrITOD(1164646136 << 4 ^ 1454710520));
                     OpResult = client.ExcuteOperation(formId, StringDecoder.urBtFrITOD(1822474088 ^ 219201099 ^ 1639215913), StringDecoder.urBtFrITOD(-(-551428635) ^ 551430751) + BillNumber + StringDecoder.urBtFrITOD(-1770644296 ^ -1770885696));

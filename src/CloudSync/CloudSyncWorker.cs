@@ -17,8 +17,8 @@ namespace CloudSync
 	
 	/// <summary>
 	/// Pushes pending local purchase documents into the cloud ERP. The supplier, material and
-	/// base-unit fields are per-document scratch state: SaveBill fills them from the first source
-	/// row and reads them for every entry of the same document, so one instance must never run two
+	/// base-unit fields are scratch state: SaveBill fills the supplier from the first source row
+	/// and the material and base unit from each row, so one instance must never run two
 	/// SaveBill calls at once.
 	/// </summary>
 	internal sealed class CloudSyncWorker
@@ -350,10 +350,7 @@ namespace CloudSync
 					mainForm.Lb.Visible = true;
 				}
 				SessionState.IsDirty = false;
-				// The counter is an Int16, so it overflows after 32767 rows. With more rows than
-				// that, setting ProgressIndicator.Value would throw because the value would be
-				// negative.
-				Int16 intCurrentRow = 1;
+				int intCurrentRow = 1;
 				while (reader.Read())
 				{
 					mainForm.Lb.Text = StringDecoder.Decode(-1537909915 ^ -979340434 ^ 1643456951) + Convert.ToString(intCurrentRow) + StringDecoder.Decode(-549623992 << 4 ^ -204078748) + Convert.ToString(intCount) + StringDecoder.Decode(1508635977 ^ 1508606143);
@@ -406,14 +403,16 @@ namespace CloudSync
 		private void QuerySupplier(string supplierNumber, Int16 orgId)
 		{
            
-            // This logs in again on every call. If the login result is not 1, the fields are left
-            // untouched and keep whatever values the previous document set.
+            // This logs in again on every call. If the login result is not 1, the fields stay
+            // reset to 0 and an empty string.
             K3CloudApiClient client = new K3CloudApiClient(SessionState.ServerAddress);
 
             //登陆自建账套
             string Loginresult = client.ValidateLogin(SessionState.DatabaseAlias, SessionState.TemplateName, SessionState.LanguageCode, SessionState.DefaultPort);
 
             int iLoginResult = JObject.Parse(Loginresult)[StringDecoder.Decode(unchecked(-(1136617759)) ^ -1136618249)].Value<int>();
+            FSupplierID = 0;
+            FSupplierNo = "";
             if (iLoginResult == 1)
             {
                 string strFormId = StringDecoder.Decode(unchecked(-2039083828 + 1938528375) ^ -100606123);
@@ -471,6 +470,8 @@ namespace CloudSync
             string Loginresult = client.ValidateLogin(SessionState.DatabaseAlias, SessionState.TemplateName, SessionState.LanguageCode, SessionState.DefaultPort);
 
             int iLoginResult = JObject.Parse(Loginresult)[StringDecoder.Decode(1889502137 ^ 1889501615)].Value<int>();
+            FMATERIALID = 0;
+            FBASEUNITID = 0;
             if (iLoginResult == 1)
             {
                 string strFormId = StringDecoder.Decode(-1401177042 ^ -1401276962);
@@ -515,9 +516,8 @@ namespace CloudSync
 		
 		/// <summary>
 		/// Builds one ERP document from every local row that has this code and bill number, then
-		/// saves, submits and audits it. It returns true only when the save succeeds. The results
-		/// of Submit and Audit are not checked, so a document can be saved but still unapproved and
-		/// still count as success.
+		/// saves, submits and audits it. It returns true only when the save, the submit and the
+		/// audit succeed. A rejected submit or audit is reported like a rejected save.
 		/// </summary>
 		private bool SaveBill(string code, string billNo)
 		{
@@ -594,15 +594,14 @@ namespace CloudSync
                 {
                     intRow++;
                     JObject POOrderEntry = new JObject();
-                    // The supplier and material are looked up only from the first row. Every later
-                    // entry reuses FMATERIALID and FBASEUNITID from that row, even if it names a
-                    // different material.
+                    // The supplier is looked up only from the first row. The material is looked
+                    // up again for every row, so each entry gets its own FMATERIALID and FBASEUNITID.
                     if (intRow == 1)
                     {
                         QuerySupplier(Convert.ToString(dr[StringDecoder.Decode(unchecked(2006814897 - -619221261) ^ -1669045762)]), Convert.ToInt16(dr[StringDecoder.Decode(-27575765 + -8800791 ^ -36261798)]));
                         head.Add(StringDecoder.Decode(-891464673 ^ -891461877), FSupplierID);
-                        QueryMaterial(Convert.ToString(dr[StringDecoder.Decode(539804118 ^ 539918742)]), Convert.ToInt16(dr[StringDecoder.Decode(-1549443950 ^ -1549329188)]));
                     }
+                    QueryMaterial(Convert.ToString(dr[StringDecoder.Decode(539804118 ^ 539918742)]), Convert.ToInt16(dr[StringDecoder.Decode(-1549443950 ^ -1549329188)]));
 
                     string value = Convert.ToString(dr[StringDecoder.Decode(463176879 ^ 463062257)]);
                     JObject Materialid = new JObject() { { StringDecoder.Decode(1822474088 ^ 219201099 ^ 1638925615), value } };
@@ -687,21 +686,28 @@ namespace CloudSync
                     // Audit. It may differ from the local billNo passed in.
                     string BillNo = entities[0][StringDecoder.Decode(unchecked(-381761763 - -242876505) ^ -138891174)].ToString();
 
-                    client.Submit(strFormId, StringDecoder.Decode(-9192908 >> 6 ^ -145748) + BillNo + StringDecoder.Decode(-553220053 ^ -553221975));
-                    client.Audit(strFormId, StringDecoder.Decode(1879443545 ^ 1879441437) + BillNo + StringDecoder.Decode(unchecked(-(-1883824131)) ^ 1883826457));
-
-                    txtlog.Text = txtlog.Text + StringDecoder.Decode(unchecked(-(643147530)) ^ -643148824) + intsid + StringDecoder.Decode(-1578886959 ^ -1578888223) + BillNo + StringDecoder.Decode(-1482642865 ^ -1482643391);
-
-                    // The log is scrolled to the newest entry and its tab brought forward only
-                    // when this setting is on.
-                    if (SessionState.IsPosted)
+                    // Audit is sent only after an accepted submit. A rejected submit or audit takes the
+                    // failure path below with its own reply.
+                    resultJson = JObject.Parse(client.Submit(strFormId, StringDecoder.Decode(-9192908 >> 6 ^ -145748) + BillNo + StringDecoder.Decode(-553220053 ^ -553221975)));
+                    if (resultJson[StringDecoder.Decode(unchecked(1642778868 - -1699258887) ^ -952929003)][StringDecoder.Decode(-1529850518 >> 1 ^ -764924597)][StringDecoder.Decode(-12474357 ^ -12476395)].Value<bool>())
                     {
-                        txtlog.Focus();
-                        txtlog.Select(txtlog.TextLength, 0);
-                        txtlog.ScrollToCaret();
-                        mainForm.TabControl2.SelectedIndex = 1;
+                        resultJson = JObject.Parse(client.Audit(strFormId, StringDecoder.Decode(1879443545 ^ 1879441437) + BillNo + StringDecoder.Decode(unchecked(-(-1883824131)) ^ 1883826457)));
                     }
-                    return true;
+                    if (resultJson[StringDecoder.Decode(unchecked(1642778868 - -1699258887) ^ -952929003)][StringDecoder.Decode(-1529850518 >> 1 ^ -764924597)][StringDecoder.Decode(-12474357 ^ -12476395)].Value<bool>())
+                    {
+                        txtlog.Text = txtlog.Text + StringDecoder.Decode(unchecked(-(643147530)) ^ -643148824) + intsid + StringDecoder.Decode(-1578886959 ^ -1578888223) + BillNo + StringDecoder.Decode(-1482642865 ^ -1482643391);
+
+                        // The log is scrolled to the newest entry and its tab brought forward only
+                        // when this setting is on.
+                        if (SessionState.IsPosted)
+                        {
+                            txtlog.Focus();
+                            txtlog.Select(txtlog.TextLength, 0);
+                            txtlog.ScrollToCaret();
+                            mainForm.TabControl2.SelectedIndex = 1;
+                        }
+                        return true;
+                    }
                 }
 
                 JArray errors = JArray.Parse(resultJson[StringDecoder.Decode(-891464673 ^ -891464719)][StringDecoder.Decode(479456805 ^ -2061691597 ^ -1718682392)][StringDecoder.Decode(-9192908 >> 6 ^ -146196)].ToString());

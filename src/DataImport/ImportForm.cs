@@ -61,7 +61,7 @@ internal sealed class ImportForm
 			text = "";
 			// The result is used only for its column names, so the check depends on the table's
 			// schema rather than on any row data.
-			text = text + "select * from " + SessionState.ClientVersion + " max(0)";
+			text = text + "select * from " + SessionState.ClientVersion + " where 1=0";
 			oleDbCommand = new OleDbCommand(text, oleDbConnection);
 			oleDbCommand.CommandTimeout = 0;
 			oleDbDataReader = oleDbCommand.ExecuteReader();
@@ -443,7 +443,7 @@ internal sealed class ImportForm
 		try
 		{
 			oleDbConnection.Open();
-			text = "select max(ID) from " + SessionState.ClientVersion + " where ";
+			text = "select * from " + SessionState.ClientVersion + " where ";
 			text += "(调入记录表头是否已导 is null or 调入记录表头是否已导='')";
 			text += " and ";
 			text += "(调入业务单号 is not null and 调入业务单号<>'')";
@@ -451,8 +451,8 @@ internal sealed class ImportForm
 			oleDbDataReader = oleDbCommand.ExecuteReader();
 			DataTable dataTable2 = new DataTable();
 			dataTable2.Load(oleDbDataReader);
-			// A max() query returns exactly one row. This means num2, and with it the progress
-			// maximum, come from that single row's count rather than from the number of bills.
+			// The query returns one row per pending bill, so num2, and with it the progress
+			// maximum, come from the number of bills.
 			num2 = dataTable2.Rows.Count;
 			dataTable2.Dispose();
 			// The first reader was consumed by Load, so the same command is run again to get a
@@ -468,7 +468,7 @@ internal sealed class ImportForm
 			// The counter starts at 1 and is written to ProgressIndicator.Value. A ProgressBar
 			// throws ArgumentOutOfRangeException if Value exceeds Maximum, so the count must stay
 			// within num2.
-			short num6 = 1;
+			int num6 = 1;
 			while (oleDbDataReader.Read())
 			{
 				TextBox lb = HostForm.Lb;
@@ -512,7 +512,7 @@ internal sealed class ImportForm
 
 	/// <summary>
 	/// This builds one receivable bill from all rows matching billNo, billId and billDate, then
-	/// saves, submits and audits it. It returns true only when Save reports success.
+	/// saves, submits and audits it. It returns true only when Save, Submit and Audit report success.
 	/// </summary>
 	private bool ImportBill(string billId, string billNo, string billDate, string voucherNo)
 	{
@@ -731,8 +731,8 @@ internal sealed class ImportForm
 				jObject2.Add("Model", jObject3);
 				string JsonStr = jObject2.ToString(Formatting.None);
 				// This is a plain text replacement on the serialized JSON. Every string value that
-				// is exactly "0", including its quotes, becomes a comma before the text is sent.
-				JsonStr = JsonStr.Replace("\"0\"", ",");
+				// is exactly "0", including its quotes, becomes a bare number 0 before the text is sent.
+				JsonStr = JsonStr.Replace("\"0\"", "0");
 				string text23 = k3CloudApiClient.Save(formId, JsonStr);
 				JObject jObject34 = JObject.Parse(text23);
 				// Save's response is read in a fixed shape: Result.ResponseStatus.IsSuccess, then
@@ -743,32 +743,38 @@ internal sealed class ImportForm
 					int num9 = jObject34["Result"]["Id"].Value<int>();
 					JArray jArray4 = JArray.Parse(jObject34["Result"]["NeedReturnData"].ToString());
 					string text24 = jArray4[0]["Number"].ToString();
-					// Submit and Audit are passed the Number field as the Id. Their responses are
-					// not read, so returning true reflects only the result of Save.
-					k3CloudApiClient.Submit(formId, "[{\"Id\":" + text24 + "}]");
-					k3CloudApiClient.Audit(formId, "[{\"Id\":" + text24 + "}]");
-					TextBox txtlog9 = HostForm.txtlog;
-					object text25 = txtlog9.Text;
-					object[] array = new object[6]
+					// Submit and Audit are passed the saved bill's Id. Audit is sent only after an
+					// accepted submit; a rejected submit or audit takes the failure path below.
+					jObject34 = JObject.Parse(k3CloudApiClient.Submit(formId, "[{\"Id\":" + num9 + "}]"));
+					if (jObject34["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
 					{
-						text25,
-						" valuesID=",
-						num9,
-						", NumberStr=",
-						text24,
-						"!"
-					};
-					txtlog9.Text = string.Concat(array);
-					// The log tab is brought forward and scrolled to the end only when IsPosted is
-					// set.
-					if (SessionState.IsPosted)
-					{
-						HostForm.txtlog.Focus();
-						HostForm.txtlog.Select(HostForm.txtlog.TextLength, 0);
-						HostForm.txtlog.ScrollToCaret();
-						HostForm.TabControl2.SelectedIndex = 1;
+						jObject34 = JObject.Parse(k3CloudApiClient.Audit(formId, "[{\"Id\":" + num9 + "}]"));
 					}
-					return true;
+					if (jObject34["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
+					{
+						TextBox txtlog9 = HostForm.txtlog;
+						object text25 = txtlog9.Text;
+						object[] array = new object[6]
+						{
+							text25,
+							" valuesID=",
+							num9,
+							", NumberStr=",
+							text24,
+							"!"
+						};
+						txtlog9.Text = string.Concat(array);
+						// The log tab is brought forward and scrolled to the end only when IsPosted is
+						// set.
+						if (SessionState.IsPosted)
+						{
+							HostForm.txtlog.Focus();
+							HostForm.txtlog.Select(HostForm.txtlog.TextLength, 0);
+							HostForm.txtlog.ScrollToCaret();
+							HostForm.TabControl2.SelectedIndex = 1;
+						}
+						return true;
+					}
 				}
 				// Only the first error message is shown. If the Errors array is empty, the
 				// indexing throws.

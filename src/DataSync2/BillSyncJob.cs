@@ -6,6 +6,7 @@ using Kingdee.BOS.WebApi.Client;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.OleDb;
 using System.Windows.Forms;
@@ -981,10 +982,10 @@ namespace DataSync2
 						// in this method.
 						SessionState.IsDirty = false;
 						int num3 = 1;
-						// SaveBill is called once per staging row, not once per bill. A bill with
-						// N lines is therefore posted N times, each time carrying every line that
-						// shares its keys. The value SaveBill returns is ignored, so a failed save
-						// does not stop the loop.
+						// SaveBill is called once per distinct set of bill keys, and each call
+						// carries every line that shares those keys. The value SaveBill returns is
+						// ignored, so a failed save does not stop the loop.
+						HashSet<string> postedBills = new HashSet<string>();
 						while (oleDbDataReader.Read())
 						{
 							this.ParentForm.Lb.Text = "正在转换数据" + Convert.ToString(num3) + "/" + Convert.ToString(this.RowCount) + " ...";
@@ -994,7 +995,11 @@ namespace DataSync2
 							Application.DoEvents();
 							// FBILLTYPE and FBILLTYPEDETAIL must fit in a short, and ID and FID in
 							// an int. A NULL or out-of-range value throws here and ends the run.
-							this.SaveBill(Convert.ToString(oleDbDataReader["FBILLTYPEID_NUMBER"]), Convert.ToInt16(oleDbDataReader["FBILLTYPE"]), Convert.ToInt16(oleDbDataReader["FBILLTYPEDETAIL"]), Convert.ToString(oleDbDataReader["FDATE"]), Convert.ToString(oleDbDataReader["FRECEIVEORGNUMBER"]), Convert.ToInt32(oleDbDataReader["ID"]), Convert.ToInt32(oleDbDataReader["FID"]), Convert.ToString(oleDbDataReader["FRECEIVEORGNAME"]));
+							string billKey = Convert.ToString(oleDbDataReader["FBILLTYPEID_NUMBER"]) + "|" + Convert.ToString(oleDbDataReader["FRECEIVEORGNUMBER"]) + "|" + Convert.ToString(oleDbDataReader["FDATE"]) + "|" + Convert.ToString(oleDbDataReader["FID"]);
+							if (postedBills.Add(billKey))
+							{
+								this.SaveBill(Convert.ToString(oleDbDataReader["FBILLTYPEID_NUMBER"]), Convert.ToInt16(oleDbDataReader["FBILLTYPE"]), Convert.ToInt16(oleDbDataReader["FBILLTYPEDETAIL"]), Convert.ToString(oleDbDataReader["FDATE"]), Convert.ToString(oleDbDataReader["FRECEIVEORGNUMBER"]), Convert.ToInt32(oleDbDataReader["ID"]), Convert.ToInt32(oleDbDataReader["FID"]), Convert.ToString(oleDbDataReader["FRECEIVEORGNAME"]));
+							}
 							this.ParentForm.Refresh();
 							num3++;
 						}
@@ -1015,8 +1020,8 @@ namespace DataSync2
 
 		/// <summary>
 		/// Sends one save request for the bill identified by type, receiving org, date and id, then
-		/// submits and audits it if the save succeeds. Returns true only when the save succeeds. It
-		/// returns false when the login fails or the save is rejected.
+		/// submits and audits it if the save succeeds. Returns true only when the save, submit and
+		/// audit succeed. It returns false when the login fails or any of them is rejected.
 		/// </summary>
 		private bool SaveBill(string billTypeNumber, short billType, short billTypeDetail, string billDate, string orgNumber, int id, int fid, string orgName)
 		{
@@ -1031,7 +1036,7 @@ namespace DataSync2
 				string text = "SELECT * FROM [" + SessionState.ClientVersion + "]";
 				// OleDb binds parameters by position, not by name, so the four AddWithValue calls
 				// must stay in the same order as the "?" marks. The fourth marker is compared
-				// against FID but is bound to the id argument, not fid.
+				// against FID and is bound to the fid argument.
 				text = text + " WHERE FBILLTYPEID_NUMBER=?" + " AND FRECEIVEORGNUMBER=?" + " AND FDATE=?" + " AND FID=?";
 				OleDbCommand oleDbCommand = new OleDbCommand(text, oleDbConnection);
 				// Null is replaced with an empty string because AddWithValue cannot take a null
@@ -1040,15 +1045,15 @@ namespace DataSync2
 				oleDbCommand.Parameters.AddWithValue("@FBILLTYPEID_NUMBER", billTypeNumber ?? "");
 				oleDbCommand.Parameters.AddWithValue("@FRECEIVEORGNUMBER", orgNumber ?? "");
 				oleDbCommand.Parameters.AddWithValue("@FDATE", billDate ?? "");
-				oleDbCommand.Parameters.AddWithValue("@FID", id);
+				oleDbCommand.Parameters.AddWithValue("@FID", fid);
 				OleDbDataReader oleDbDataReader = oleDbCommand.ExecuteReader();
 				// A new client is created and logs in again for every row, so each row costs one
 				// extra round trip.
 				K3CloudApiClient cloudApiClient = new K3CloudApiClient(SessionState.ServerAddress);
 				string loginResult = cloudApiClient.ValidateLogin(SessionState.DatabaseAlias, SessionState.TemplateName, SessionState.LanguageCode, SessionState.DefaultPort);
 				int loginResultType = JObject.Parse(loginResult)["LoginResultType"].Value<int>();
-				// 1 is the only login result accepted here. Any other value returns false without
-				// logging anything.
+				// 1 is the only login result accepted here. Any other value writes an error line
+				// and returns false.
 				if (loginResultType == 1)
 				{
 					// In the save request, "Model" holds the bill header fields and
@@ -1135,9 +1140,8 @@ namespace DataSync2
 						string value16 = Convert.ToString(oleDbDataReader["FBILLNO"]).Replace("'", "");
 						jobject3.Add("FBILLNO", value16);
 						JObject jobject4 = new JObject();
-						// The FMATERIALID number is taken from the FDATE column, not from
-						// FMATERIALID_NUMBER.
-						value10 = Convert.ToString(oleDbDataReader["FDATE"]);
+						// The FMATERIALID number is taken from the FMATERIALID_NUMBER column.
+						value10 = Convert.ToString(oleDbDataReader["FMATERIALID_NUMBER"]);
 						jobject4.Add("FNumber", value10);
 						jobject3.Add("FMATERIALID", jobject4);
 						// This block is built only when at least one of these optional columns is
@@ -1471,31 +1475,37 @@ namespace DataSync2
 						string value53 = jarray2[0]["Id"].ToString();
 						string value54 = jobject14["Result"]["FBillNo"].Value<string>();
 						// Submit and Audit are called by bill number quoted as a JSON string.
-						// Their results are not checked, so a successful save is logged even if
-						// submit or audit fails.
-						cloudApiClient.Submit(formid, "\"" + value54 + "\"");
-						cloudApiClient.Audit(formid, "\"" + value54 + "\"");
-						TextBox textBox = this.ParentForm.txtlog;
-						textBox.Text = string.Concat(new object[]
+						// Audit is sent only after an accepted submit; a rejected submit or audit
+						// takes the failure path below with its own reply.
+						jobject14 = JObject.Parse(cloudApiClient.Submit(formid, "\"" + value54 + "\""));
+						if (jobject14["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
 						{
-							textBox.Text,
-							billDate,
-							"   ",
-							orgNumber,
-							"   ",
-							id,
-							"   ",
-							value52,
-							"   ",
-							value53,
-							Environment.NewLine
-						});
-						this.ParentForm.TabControl2.SelectedIndex = 1;
-						this.ParentForm.txtlog.Focus();
-						this.ParentForm.txtlog.Select(this.ParentForm.txtlog.TextLength, 0);
-						this.ParentForm.txtlog.ScrollToCaret();
-						result = true;
-						return result;
+							jobject14 = JObject.Parse(cloudApiClient.Audit(formid, "\"" + value54 + "\""));
+						}
+						if (jobject14["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
+						{
+							TextBox textBox = this.ParentForm.txtlog;
+							textBox.Text = string.Concat(new object[]
+							{
+								textBox.Text,
+								billDate,
+								"   ",
+								orgNumber,
+								"   ",
+								id,
+								"   ",
+								value52,
+								"   ",
+								value53,
+								Environment.NewLine
+							});
+							this.ParentForm.TabControl2.SelectedIndex = 1;
+							this.ParentForm.txtlog.Focus();
+							this.ParentForm.txtlog.Select(this.ParentForm.txtlog.TextLength, 0);
+							this.ParentForm.txtlog.ScrollToCaret();
+							result = true;
+							return result;
+						}
 					}
 					TextBox textBox2 = this.ParentForm.TxtAbort;
 					textBox2.Text = string.Concat(new object[]
@@ -1538,6 +1548,8 @@ namespace DataSync2
 				}
 				// This is reached only when the login was not accepted. The reader opened above is
 				// not closed here; it goes away when the connection is disposed.
+				this.ParentForm.Txterr.Text = this.ParentForm.Txterr.Text + "ID:" + Convert.ToString(id) + " 登录失败" + Environment.NewLine;
+				this.ParentForm.TabControl2.SelectedIndex = 2;
 				result = false;
 			}
 			finally

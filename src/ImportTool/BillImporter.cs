@@ -727,10 +727,10 @@ namespace ImportTool
 
                     // Cleared before the first bill is sent. The shown code does not set it again.
                     SessionState.IsDirty = false;
-                    // The row index is a short, so it counts 1, 2, … up to the row being
-                    // processed. It is also written to ProgressIndicator.Value, which must not
-                    // exceed the Maximum set from the first run.
-                    short rowIndex = 1;
+                    // The row index counts 1, 2, … up to the row being processed. It is also
+                    // written to ProgressIndicator.Value, which must not exceed the Maximum set
+                    // from the first run.
+                    int rowIndex = 1;
                     while (reader.Read())
                     {
                         HostForm.Lb.Text = string.Concat(
@@ -765,7 +765,7 @@ namespace ImportTool
                         // Repainting the whole form once per bill keeps the banner and the bar
                         // current while the thread is busy with web calls.
                         HostForm.Refresh();
-                        rowIndex = (short)(rowIndex + 1);
+                        rowIndex = rowIndex + 1;
                     }
 
                     // The result is divided by 60 before it is shown. For example, a value of 150
@@ -1131,16 +1131,25 @@ namespace ImportTool
                         string savedNumber =
                             savedEntities[0][Resources.StringDecoder.Decode(-1967494588 ^ -1967514264)]
                                 .ToString();
-                        // The replies from Submit and Audit are not parsed. A bill whose save
-                        // succeeded returns true even if either later step is refused.
-                        client.Submit(
+                        // The replies from Submit and Audit are checked like the save reply. A
+                        // refused step returns false, and audit is not sent after a refused submit.
+                        string submitResult = client.Submit(
                             formId,
                             Resources.StringDecoder.Decode(1164646136 << 4 ^ 1454467012) + savedNumber +
                             Resources.StringDecoder.Decode(463176879 ^ 463178797));
-                        client.Audit(
+                        if (!ReplySucceeded(submitResult))
+                        {
+                            return false;
+                        }
+
+                        string auditResult = client.Audit(
                             formId,
                             Resources.StringDecoder.Decode(~-836359424 ^ 836361403) + savedNumber +
                             Resources.StringDecoder.Decode(unchecked(-(-222785620)) ^ 222785416));
+                        if (!ReplySucceeded(auditResult))
+                        {
+                            return false;
+                        }
                         TextBox resultLog = HostForm.txtlog;
                         object previousText = resultLog.Text;
                         resultLog.Text = string.Concat(previousText,
@@ -1261,6 +1270,17 @@ namespace ImportTool
         private static string EscapeSqlValue(string value)
         {
             return value == null ? null : value.Replace("'", "''");
+        }
+
+        /// <summary>
+        /// Reads the success flag from an ERP reply, using the same path as the save reply.
+        /// </summary>
+        private static bool ReplySucceeded(string reply)
+        {
+            JObject parsed = JObject.Parse(reply);
+            return parsed[Resources.StringDecoder.Decode(unchecked(-2039083828 + 1938528375) ^ -100556115)][
+                    Resources.StringDecoder.Decode(-1375058067 ^ -1375059821)][
+                    Resources.StringDecoder.Decode(1897733698 << 4 ^ 298970174)].Value<bool>();
         }
     }
 }

@@ -83,7 +83,7 @@ namespace K3CloudDataSync4
                     // Only the result schema is needed here, not the rows. DataTable.Load still
                     // creates the columns when the query returns no rows, so an empty source table
                     // passes the column check.
-                    str = "select 字段名 from " + SessionState.ClientVersion + " order by 执行";
+                    str = "select * from " + SessionState.ClientVersion + " order by 执行";
                     str += " ";
                     command = new OleDbCommand(Convert.ToString(str), connection);
                     reader = command.ExecuteReader();
@@ -549,7 +549,7 @@ namespace K3CloudDataSync4
                         // Picks only the order types whose 订单 value does not already appear in the
                         // feed-report join. Orders already recorded there are left out of this
                         // run.
-                        string str = "select distinct 订单类型 as F_01  From " + SessionState.ClientVersion + " where 订单 not in ";
+                        string str = "select distinct 微信客户编码, 订单类型 From " + SessionState.ClientVersion + " where 订单 not in ";
                         str += "(select FMAXAMTOREMIND From T_PRD_FEEDREPORT a";
                         str += " inner join t_prd_feedreportentry b on a.fid = b.fid";
                         str += ") ";
@@ -617,8 +617,8 @@ namespace K3CloudDataSync4
 
         /// <summary>
         /// Builds, saves, submits and audits one SAL_OUTSTOCK document from all source rows that
-        /// match the customer code and order type. It returns true only when the save succeeds. A
-        /// failed login or a failed save both return false.
+        /// match the customer code and order type. It returns true only when the save, submit and
+        /// audit succeed. A failed login, save, submit or audit returns false.
         /// </summary>
         private bool SaveOrder(string customerCode, string orderType)
         {
@@ -635,7 +635,7 @@ namespace K3CloudDataSync4
                 connection.Open();
                 // The positional ? parameters are bound in the order they are added below. OLE DB
                 // ignores the parameter names.
-                string sqlText = "select distinct 组织 as F_1 From " + SessionState.ClientVersion + " where 微信客户编码=? and 订单类型=?";
+                string sqlText = "select * From " + SessionState.ClientVersion + " where 微信客户编码=? and 订单类型=?";
                 sqlText += " ";
                 OleDbCommand dbCommand = new OleDbCommand(sqlText, connection);
                 dbCommand.Parameters.AddWithValue("@customerCode", customerCode);
@@ -822,7 +822,7 @@ namespace K3CloudDataSync4
                     // a.FPTgain&0 gives a gain column that is always 0, while the raw FPTgain is
                     // sent as the amount.
                     sqlText = "select distinct \r\n                    a.SXWG_type as FENTRYID, \r\n                    '' as FPTOID,\r\n                    '' as FPTRULEID,\r\n                    '' as FPTFlowNo,\r\n                    '' as FPTDETAILID,\r\n                    FPTCustomerID,\r\n                    FPTplanname,\r\n                    FPTproductID,\r\n                    FPTbackgoodsmode,\r\n                    a.FPTgain&0 as FPTgain,\r\n                    a.FPTgain as FPTamount,\r\n                    数量";
-                    sqlText = sqlText + " From " + SessionState.ClientVersion + " where 微信客户编码=? and 订单类型=?";
+                    sqlText = sqlText + " From " + SessionState.ClientVersion + " a where 微信客户编码=? and 订单类型=?";
                     // Reuses the command and so keeps both bound parameters. The new SQL must keep
                     // the same two ? in the same order.
                     dbCommand.CommandText = sqlText;
@@ -858,16 +858,24 @@ namespace K3CloudDataSync4
                     JObject obj27 = JObject.Parse(str19);
                     if (Convert.ToBoolean(obj27["Result"]["ResponseStatus"]["IsSuccess"]))
                     {
-                        // Only the first saved entity is used for submit and audit. The results of
-                        // those two calls are not checked, so a document can end up saved but not
-                        // audited.
+                        // Only the first saved entity is used for submit and audit. A rejected
+                        // submit or audit lists the order type on the abort tab and returns false.
                         int num6 = Convert.ToInt32(obj27["Result"]["Id"]);
                         JArray array8 = JArray.Parse(obj27["Result"]["SuccessEntitys"].ToString());
                         str4 = array8[0]["Number"].ToString();
                         // Submit has to come before Audit, because the ERP audits only submitted
                         // documents.
-                        client.Submit(formId, "{\"Numbers\":[\"" + str4 + "\"]}");
-                        client.Audit(formId, "{\"Numbers\":[\"" + str4 + "\"]}");
+                        JObject obj28 = JObject.Parse(client.Submit(formId, "{\"Numbers\":[\"" + str4 + "\"]}"));
+                        if (Convert.ToBoolean(obj28["Result"]["ResponseStatus"]["IsSuccess"]))
+                        {
+                            obj28 = JObject.Parse(client.Audit(formId, "{\"Numbers\":[\"" + str4 + "\"]}"));
+                        }
+                        if (!Convert.ToBoolean(obj28["Result"]["ResponseStatus"]["IsSuccess"]))
+                        {
+                            mainForm.TxtAbort.Text = mainForm.TxtAbort.Text + orderType + "\r\n";
+                            mainForm.TabControl2.SelectedIndex = 2;
+                            return false;
+                        }
                         TextBox textBox = mainForm.txtlog;
                         object text = textBox.Text;
                         object[] objArray = new object[] { text, "转换事件内部ID ", num6, " 订单编号 ", str4, "\r\n" };
@@ -915,6 +923,7 @@ namespace K3CloudDataSync4
             {
                 str = "BD_MATERIAL";
                 str2 = "CreateOrgId,Number,BaseUnitId,BaseUnitId.Name";
+                this.trackingCode = "";
                 // The ID is put directly into the filter text, so it must be numeric for the
                 // filter to parse.
                 str3 = string.Concat(new object[] { "FMaterialId=", materialId, " and UseOrgId=", orgId });

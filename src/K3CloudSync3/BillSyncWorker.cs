@@ -352,7 +352,7 @@ namespace K3CloudSync3
 				OleDbDataReader reader = command.ExecuteReader();
 				DataTable dataTable = new DataTable();
 				dataTable.Load(reader);
-				rowTotal = dataTable.Rows.Count;
+				rowTotal = Convert.ToInt32(dataTable.Rows[0][0]);
 				dataTable.Dispose();
 				reader = command.ExecuteReader();
 				if (rowTotal > 0)
@@ -362,7 +362,7 @@ namespace K3CloudSync3
 					ParentForm.Lb.Visible = true;
 				}
 				SessionState.IsDirty = false;
-				short rowIndex = 1;
+				int rowIndex = 1;
 				while (reader.Read())
 				{
 					ParentForm.Lb.Text = "视ę" + Convert.ToString(rowIndex) + "加载数量" + Convert.ToString(rowTotal) + "取消 有添加及校验";
@@ -579,8 +579,17 @@ namespace K3CloudSync3
 						int billId = saveResponse["Result"]["Id"].Value<int>();
 						JArray successEntities = JArray.Parse(saveResponse["Result"]["SuccessEntitys"].ToString());
 						string number = successEntities[0]["Number"].ToString();
-						client.Submit(formId, "[\"" + number + "\"]");
-						client.Audit(formId, "ump" + number + "\"]");
+						JObject stepResponse = JObject.Parse(client.Submit(formId, "[\"" + number + "\"]"));
+						if (stepResponse["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
+						{
+							stepResponse = JObject.Parse(client.Audit(formId, "ump" + number + "\"]"));
+						}
+						if (!stepResponse["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
+						{
+							ParentForm.TxtAbort.Text = ParentForm.TxtAbort.Text + detailId + "";
+							ParentForm.TabControl2.SelectedIndex = 2;
+							return false;
+						}
 						TextBox resultLogBox = ParentForm.txtlog;
 						resultLogBox.Text = resultLogBox.Text + "" + Convert.ToString(billId) + "：" + number + "保存完成！";
 						if (SessionState.IsPosted)
@@ -620,7 +629,7 @@ namespace K3CloudSync3
 			{
 				string formId = "SOURCE_SYSTEM_BILLTYPE";
 				string fieldKeys = "FID";
-				string filter = "F_TBR_ATTRIBUTE=" + attribute + "FDETAILID=" + detailId;
+				string filter = "F_TBR_ATTRIBUTE='" + attribute + "' AND FDETAILID=" + detailId;
 				string orderString = "";
 				int topRowCount = 0;
 				int startRow = 0;
@@ -663,7 +672,7 @@ namespace K3CloudSync3
 				{
 					List<object> row = rows[0];
 					billTypeId = Convert.ToInt64(row[0]);
-					billTypeName = Convert.ToString(row[1]);
+					billTypeName = row.Count > 1 ? Convert.ToString(row[1]) : "";
 				}
 				else
 				{
@@ -682,7 +691,7 @@ namespace K3CloudSync3
 			{
 				string formId = "HBD_BD_MKTORG";
 				string fieldKeys = "FMKTORGIDS";
-				string filter = "FNUMBER=" + number + "FMPOID=" + parentId;
+				string filter = "FNUMBER='" + number + "' AND FMPOID=" + parentId;
 				string orderString = "";
 				int topRowCount = 0;
 				int startRow = 0;
@@ -725,7 +734,7 @@ namespace K3CloudSync3
 				{
 					List<object> row = rows[0];
 					orgId = Convert.ToInt64(row[0]);
-					orgRelatedId = Convert.ToInt64(row[1]);
+					orgRelatedId = row.Count > 1 ? Convert.ToInt64(row[1]) : 0L;
 				}
 				else
 				{

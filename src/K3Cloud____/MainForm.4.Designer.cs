@@ -10,7 +10,7 @@ namespace K3Cloud数据接口
     {
         private void QueryAndExport2(object e, EventArgs o)
         {
-            string connectionString = ServerTextBox.Text + "1|" + DatabaseTextBox.Text + "2|" + UserTextBox.Text + "1|" + PasswordTextBox.Text;
+            string connectionString = new SqlConnectionStringBuilder { DataSource = ServerTextBox.Text, InitialCatalog = DatabaseTextBox.Text, UserID = UserTextBox.Text, Password = PasswordTextBox.Text }.ConnectionString;
             string CommandText = "EXEC GASPJ " + "@Filter," + "@EndDate," + "@StartDate," + "@Customer," + "@ItemName";
             SqlConnection txProc = new SqlConnection(Convert.ToString(connectionString));
             try
@@ -36,7 +36,7 @@ namespace K3Cloud数据接口
                     resultGrid.Cell(k + 1, 1).Text = Convert.ToString(dr["FDATE"]);
                     resultGrid.Cell(k + 1, 2).Text = Convert.ToDateTime(dr["FDELIVERYDATE"]).ToShortDateString();
                     resultGrid.Cell(k + 1, 3).Text = (string)dr["FBILLNO"];
-                    resultGrid.Cell(k + 1, 4).Text = (string)dr["FSALEORDERENTRYSEQ"];
+                    resultGrid.Cell(k + 1, 4).Text = Convert.ToString(dr["FSALEORDERENTRYSEQ"]);
                     resultGrid.Cell(k + 1, 5).Text = (string)dr["FSALEORDERNO"];
                     resultGrid.Cell(k + 1, 6).Text = Convert.ToString(dr["FPRICE"]);
                     resultGrid.Cell(k + 1, 7).Text = Convert.ToString(dr["FQTY"]);

@@ -93,12 +93,11 @@ namespace SalesOrderSync
                 {
                     conn.Open();
                     string sql = null;
-                    // Groups rows by bill number and type, joined to the bill-type names for
-                    // language 2052, and takes the top 3 by row count; only the bill type of each
-                    // returned row is then checked against the ERP service.
-                    sql = "SELECT  TOP 3  i.[单据类型],i.[单据编号]   ,count(*) n FROM  [" + App.Records.SessionState.ClientVersion + "]  I";
-                    sql = sql + " with(nolock) ,t_BAS_BillTypeLan a,t_BAS_BillType  B WHERE 1=1 and I.单据类型=a.FNAME and A.FBILLTYPEID=B.FBILLTYPEID ";
-                    sql = sql + " AND A.FLANGUAGEID=2052 group by i.[单据编号],i.[单据类型] having count(*)>=1 ";
+                    // Groups rows by bill type, so every distinct bill type in the data file is
+                    // then checked against the ERP service.
+                    sql = "SELECT  i.[单据类型]   ,count(*) n FROM  [" + App.Records.SessionState.ClientVersion + "]  I";
+                    sql = sql + " with(nolock) WHERE 1=1 ";
+                    sql = sql + " group by i.[单据类型] having count(*)>=1 ";
                     sql = sql + " ORDER BY count(*) DESC ";
                     OleDbCommand cmd = new OleDbCommand(System.Convert.ToString(sql), conn);
                     OleDbDataReader reader = cmd.ExecuteReader();
@@ -139,8 +138,8 @@ namespace SalesOrderSync
                 using (OleDbConnection conn = new OleDbConnection(App.Records.SessionState.ServerVersion))
                 {
                     conn.Open();
-                    // Same join as the check above but without grouping or TOP, so one row per
-                    // imported line whose bill type has a language-2052 name; lines with an
+                    // Joins the bill-type names for language 2052 without grouping or TOP, so one
+                    // row per imported line whose bill type has a language-2052 name; lines with an
                     // unmatched type are not imported.
                     string sql = "select  i.[单据类型],i.[单据编号] FROM  [" + App.Records.SessionState.ClientVersion + "]";
                     sql = sql + " I with(nolock) ,t_BAS_BillTypeLan a,t_BAS_BillType  B WHERE 1=1 and I.单据类型=a.FNAME and A.FBILLTYPEID=B.FBILLTYPEID ";
@@ -181,7 +180,7 @@ namespace SalesOrderSync
                         HostForm.Txterr.Refresh();
 
                         // A new client and login for every row, so each save runs in its own
-                        // session; a failed login skips the row without any message.
+                        // session; a failed login skips the row and reports it.
                         K3CloudApiClient client = new K3CloudApiClient(App.Records.SessionState.ServerAddress);
                         var loginResult = client.ValidateLogin(App.Records.SessionState.DatabaseAlias, App.Records.SessionState.TemplateName, App.Records.SessionState.LanguageCode, App.Records.SessionState.DefaultPort);
                         var loginJson = Newtonsoft.Json.Linq.JObject.Parse(loginResult);
@@ -259,17 +258,29 @@ namespace SalesOrderSync
                             data = data.Replace(StringDecoder.urBtFrITOD(unchecked(-877505358 - 1572050924) ^ 1845410672), StringDecoder.urBtFrITOD(unchecked(1642778868 - -1699258887) ^ -952928977));
                             string saveResult = client.Save(formId, data);
                             JObject saveJson = Newtonsoft.Json.Linq.JObject.Parse(saveResult);
-                            // Submit and audit run only after a successful save; their results are
-                            // not read, so a failed submit or audit is not reported.
+                            // Submit and audit run only after a successful save; a failed submit or
+                            // audit is reported like a failed save.
                             if (saveJson["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
                             {
                                 JArray savedItems = JArray.Parse(saveJson[StringDecoder.urBtFrITOD((-666112423 - -1298223318) ^ 632109249)][StringDecoder.urBtFrITOD(-12474357 ^ -12470345)].ToString());
                                 // Only the first saved item is used; its id builds the filters for
                                 // submit and audit.
                                 string savedId = savedItems[0][StringDecoder.urBtFrITOD(-1410744610 ^ -735728021 ^ 2144099411)].ToString();
-                                client.Submit(formId, StringDecoder.urBtFrITOD(-1529850518 >> 1 ^ -764927247) + savedId + StringDecoder.urBtFrITOD(1506986634 ^ 1506984456));
-                                client.Audit(formId, StringDecoder.urBtFrITOD((-381761763 - -242876505) ^ -138883278) + savedId + StringDecoder.urBtFrITOD(-1482642865 ^ -1482644651));
-                                HostForm.TabControl2.SelectedIndex = 1;
+                                JObject stepJson = Newtonsoft.Json.Linq.JObject.Parse(client.Submit(formId, StringDecoder.urBtFrITOD(-1529850518 >> 1 ^ -764927247) + savedId + StringDecoder.urBtFrITOD(1506986634 ^ 1506984456)));
+                                if (stepJson["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
+                                {
+                                    stepJson = Newtonsoft.Json.Linq.JObject.Parse(client.Audit(formId, StringDecoder.urBtFrITOD((-381761763 - -242876505) ^ -138883278) + savedId + StringDecoder.urBtFrITOD(-1482642865 ^ -1482644651)));
+                                }
+                                if (stepJson["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
+                                {
+                                    HostForm.TabControl2.SelectedIndex = 1;
+                                }
+                                else
+                                {
+                                    JArray stepErrors = JArray.Parse(stepJson[StringDecoder.urBtFrITOD(629784192 >> 5 ^ 19679770)][StringDecoder.urBtFrITOD(-1014904730 ^ -1014902888)][StringDecoder.urBtFrITOD((51857068 - 526615493) ^ -474756893)].ToString());
+                                    HostForm.Txterr.Text = HostForm.Txterr.Text + "\r\n\r\n错误信息:" + stepErrors[0][StringDecoder.urBtFrITOD(-(643147530) ^ -643149086)].ToString() + "\r\n\r\n";
+                                    HostForm.TabControl2.SelectedIndex = 2;
+                                }
 
                             }
                             else
@@ -283,6 +294,11 @@ namespace SalesOrderSync
                             }
 
 
+                        }
+                        else
+                        {
+                            HostForm.Txterr.Text = HostForm.Txterr.Text + "\r\n\r\n错误信息:登录失败,单据" + System.Convert.ToString(reader["单据编号"]) + "未导入\r\n\r\n";
+                            HostForm.TabControl2.SelectedIndex = 2;
                         }
 
                         HostForm.Refresh();
