@@ -84,7 +84,7 @@ namespace K3Cloud数据接口
             path = new string(' ', 128);
             Files = Directory.GetCurrentDirectory();
             path = set + '\0';
-            i = Convert.ToInt64(FormLogin.WritePrivateProfileString(section, key, path, Files + ".ini"));
+            i = FormLogin.WritePrivateProfileString(section, key, path, Files + ".ini");
             b = i.ToString();
             return b;
         }
@@ -375,9 +375,9 @@ namespace K3Cloud数据接口
                 ConnectServer();
                 accountComboBox.Text = sGramac;
 
-                dataCenterComboBox.Text = Convert.ToString(SessionState.StatusText);
-                databaseComboBox.Text = Convert.ToString(SessionState.ProductCode);
-                userComboBox.Text = Convert.ToString(SessionState.ModuleCode);
+                dataCenterComboBox.Text = SessionState.StatusText;
+                databaseComboBox.Text = SessionState.ProductCode;
+                userComboBox.Text = SessionState.ModuleCode;
             }
         }
 

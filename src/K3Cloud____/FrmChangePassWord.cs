@@ -62,7 +62,7 @@ namespace K3Cloud数据接口
                 conn.Open();
                 string sql;
 
-                sql = Resources.StringDecoder.Decode(62024) + Resources.StringDecoder.Decode(62106) + EscapeSql(Convert.ToString(SessionState.ModuleCode)) + Resources.StringDecoder.Decode(62182);
+                sql = Resources.StringDecoder.Decode(62024) + Resources.StringDecoder.Decode(62106) + EscapeSql(SessionState.ModuleCode) + Resources.StringDecoder.Decode(62182);
                 SqlCommand cmd = new SqlCommand(sql, conn);
                 SqlDataReader dr;
 
@@ -95,7 +95,7 @@ namespace K3Cloud数据接口
                 string sql;
 
                 sql = Resources.StringDecoder.Decode(65216);
-                sql = sql + EscapeSql(NewPasswordBox.Text) + Resources.StringDecoder.Decode(65296) + EscapeSql(Convert.ToString(SessionState.ModuleCode)) + Resources.StringDecoder.Decode(19060);
+                sql = sql + EscapeSql(NewPasswordBox.Text) + Resources.StringDecoder.Decode(65296) + EscapeSql(SessionState.ModuleCode) + Resources.StringDecoder.Decode(19060);
                 SqlCommand cmd = new SqlCommand(sql, conn);
 
                 cmd.ExecuteNonQuery();

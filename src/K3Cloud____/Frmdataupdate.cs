@@ -66,13 +66,13 @@ namespace K3Cloud数据接口
             // Connection string built from session fields. The click handler builds the same
             // string, so both must change together.
             DW_STR_Sql = "Data Source=" + SessionState.AddressLine + ";User ID=" + SessionState.RegionName + ";Password=" + SessionState.CountryName + ";Database=" + SessionState.CityName;
-            DW_conn = new SqlConnection(Convert.ToString(DW_STR_Sql));
+            DW_conn = new SqlConnection(DW_STR_Sql);
             try
             {
                 // If opening or reading fails, the exception leaves Load and the grid below is
                 // never filled. The finally block still disposes the connection.
                 DW_conn.Open();
-                DW_cmd = new SqlCommand(Convert.ToString(SQlStr), DW_conn);
+                DW_cmd = new SqlCommand(SQlStr, DW_conn);
                 DW_rd = DW_cmd.ExecuteReader();
                 while (DW_rd.Read())
                 {
@@ -445,10 +445,10 @@ namespace K3Cloud数据接口
                                 break;
                         }
 
-                        DW_conn = new SqlConnection(Convert.ToString(DW_STR_Sql));
+                        DW_conn = new SqlConnection(DW_STR_Sql);
                         try {
                             DW_conn.Open();
-                            DW_cmd = new SqlCommand(Convert.ToString(SQlStr), DW_conn);
+                            DW_cmd = new SqlCommand(SQlStr, DW_conn);
                             DW_cmd.ExecuteNonQuery();
                         } finally {
                             if (DW_conn != null) ((IDisposable)DW_conn).Dispose();
@@ -483,10 +483,10 @@ namespace K3Cloud数据接口
                                 break;
                         }
 
-                        DW_conn = new SqlConnection(Convert.ToString(DW_STR_Sql));
+                        DW_conn = new SqlConnection(DW_STR_Sql);
                         try {
                             DW_conn.Open();
-                            DW_cmd = new SqlCommand(Convert.ToString(SQlStr), DW_conn);
+                            DW_cmd = new SqlCommand(SQlStr, DW_conn);
                             DW_cmd.ExecuteNonQuery();
                         } finally {
                             if (DW_conn != null) ((IDisposable)DW_conn).Dispose();
@@ -522,10 +522,10 @@ namespace K3Cloud数据接口
                                 break;
                         }
 
-                        DW_conn = new SqlConnection(Convert.ToString(DW_STR_Sql));
+                        DW_conn = new SqlConnection(DW_STR_Sql);
                         try {
                             DW_conn.Open();
-                            DW_cmd = new SqlCommand(Convert.ToString(SQlStr), DW_conn);
+                            DW_cmd = new SqlCommand(SQlStr, DW_conn);
                             DW_cmd.ExecuteNonQuery();
                         } finally {
                             if (DW_conn != null) ((IDisposable)DW_conn).Dispose();
@@ -549,10 +549,10 @@ namespace K3Cloud数据接口
 
                 // Single statement on its own connection. On failure, nothing from this branch is
                 // committed.
-                DW_conn = new SqlConnection(Convert.ToString(DW_STR_Sql));
+                DW_conn = new SqlConnection(DW_STR_Sql);
                 try {
                     DW_conn.Open();
-                    DW_cmd = new SqlCommand(Convert.ToString(SQlStr), DW_conn);
+                    DW_cmd = new SqlCommand(SQlStr, DW_conn);
                     DW_cmd.ExecuteNonQuery();
                 } finally {
                     if (DW_conn != null) ((IDisposable)DW_conn).Dispose();
@@ -569,10 +569,10 @@ namespace K3Cloud数据接口
                 SQlStr = SQlStr + "FDate>='" + StartDatePicker.Value.ToShortDateString() + "' And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'";
                 SQlStr = SQlStr + " And FAccountBookID = " + SessionState.PageIndex + " ;";
 
-                DW_conn = new SqlConnection(Convert.ToString(DW_STR_Sql));
+                DW_conn = new SqlConnection(DW_STR_Sql);
                 try {
                     DW_conn.Open();
-                    DW_cmd = new SqlCommand(Convert.ToString(SQlStr), DW_conn);
+                    DW_cmd = new SqlCommand(SQlStr, DW_conn);
                     DW_cmd.ExecuteNonQuery();
                 } finally {
                     if (DW_conn != null) ((IDisposable)DW_conn).Dispose();
@@ -589,10 +589,10 @@ namespace K3Cloud数据接口
                 SQlStr = SQlStr + "FDate>='" + StartDatePicker.Value.ToShortDateString() + "' And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'";
                 SQlStr = SQlStr + " And FAccountBookID = " + SessionState.PageIndex + " ;";
 
-                DW_conn = new SqlConnection(Convert.ToString(DW_STR_Sql));
+                DW_conn = new SqlConnection(DW_STR_Sql);
                 try {
                     DW_conn.Open();
-                    DW_cmd = new SqlCommand(Convert.ToString(SQlStr), DW_conn);
+                    DW_cmd = new SqlCommand(SQlStr, DW_conn);
                     DW_cmd.ExecuteNonQuery();
                 } finally {
                     if (DW_conn != null) ((IDisposable)DW_conn).Dispose();
@@ -609,10 +609,10 @@ namespace K3Cloud数据接口
                 SQlStr = SQlStr + "FDate>='" + StartDatePicker.Value.ToShortDateString() + "' And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'";
                 SQlStr = SQlStr + " And FAccountBookID = " + SessionState.PageIndex + " ;";
 
-                DW_conn = new SqlConnection(Convert.ToString(DW_STR_Sql));
+                DW_conn = new SqlConnection(DW_STR_Sql);
                 try {
                     DW_conn.Open();
-                    DW_cmd = new SqlCommand(Convert.ToString(SQlStr), DW_conn);
+                    DW_cmd = new SqlCommand(SQlStr, DW_conn);
                     DW_cmd.ExecuteNonQuery();
                 } finally {
                     if (DW_conn != null) ((IDisposable)DW_conn).Dispose();
@@ -631,10 +631,10 @@ namespace K3Cloud数据接口
                 SQlStr = SQlStr + "FDate>='" + StartDatePicker.Value.ToShortDateString() + "' And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'";
                 SQlStr = SQlStr + " And FAccountBookID = " + SessionState.PageIndex + " ;";
 
-                DW_conn = new SqlConnection(Convert.ToString(DW_STR_Sql));
+                DW_conn = new SqlConnection(DW_STR_Sql);
                 try {
                     DW_conn.Open();
-                    DW_cmd = new SqlCommand(Convert.ToString(SQlStr), DW_conn);
+                    DW_cmd = new SqlCommand(SQlStr, DW_conn);
                     DW_cmd.ExecuteNonQuery();
                 } finally {
                     if (DW_conn != null) ((IDisposable)DW_conn).Dispose();
@@ -654,10 +654,10 @@ namespace K3Cloud数据接口
                 SQlStr = SQlStr + "FDate>='" + StartDatePicker.Value.ToShortDateString() + "' And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'";
                 SQlStr = SQlStr + " And FAccountBookID = " + SessionState.PageIndex + " ;";
 
-                DW_conn = new SqlConnection(Convert.ToString(DW_STR_Sql));
+                DW_conn = new SqlConnection(DW_STR_Sql);
                 try {
                     DW_conn.Open();
-                    DW_cmd = new SqlCommand(Convert.ToString(SQlStr), DW_conn);
+                    DW_cmd = new SqlCommand(SQlStr, DW_conn);
                     DW_cmd.ExecuteNonQuery();
                 } finally {
                     if (DW_conn != null) ((IDisposable)DW_conn).Dispose();
@@ -676,10 +676,10 @@ namespace K3Cloud数据接口
                 SQlStr = SQlStr + "FDate>='" + StartDatePicker.Value.ToShortDateString() + "' And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'";
                 SQlStr = SQlStr + " And FAccountBookID = " + SessionState.PageIndex + " ;";
 
-                DW_conn = new SqlConnection(Convert.ToString(DW_STR_Sql));
+                DW_conn = new SqlConnection(DW_STR_Sql);
                 try {
                     DW_conn.Open();
-                    DW_cmd = new SqlCommand(Convert.ToString(SQlStr), DW_conn);
+                    DW_cmd = new SqlCommand(SQlStr, DW_conn);
                     DW_cmd.ExecuteNonQuery();
                 } finally {
                     if (DW_conn != null) ((IDisposable)DW_conn).Dispose();
@@ -699,10 +699,10 @@ namespace K3Cloud数据接口
                 SQlStr = SQlStr + "FDate>='" + StartDatePicker.Value.ToShortDateString() + "' And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'";
                 SQlStr = SQlStr + " And FAccountBookID = " + SessionState.PageIndex + " ;";
 
-                DW_conn = new SqlConnection(Convert.ToString(DW_STR_Sql));
+                DW_conn = new SqlConnection(DW_STR_Sql);
                 try {
                     DW_conn.Open();
-                    DW_cmd = new SqlCommand(Convert.ToString(SQlStr), DW_conn);
+                    DW_cmd = new SqlCommand(SQlStr, DW_conn);
                     DW_cmd.ExecuteNonQuery();
                 } finally {
                     if (DW_conn != null) ((IDisposable)DW_conn).Dispose();
@@ -725,10 +725,10 @@ namespace K3Cloud数据接口
                 SQlStr = SQlStr + "FDate>='" + StartDatePicker.Value.ToShortDateString() + "' And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'";
                 SQlStr = SQlStr + " And FAccountBookID = " + SessionState.PageIndex + " ;";
 
-                DW_conn = new SqlConnection(Convert.ToString(DW_STR_Sql));
+                DW_conn = new SqlConnection(DW_STR_Sql);
                 try {
                     DW_conn.Open();
-                    DW_cmd = new SqlCommand(Convert.ToString(SQlStr), DW_conn);
+                    DW_cmd = new SqlCommand(SQlStr, DW_conn);
                     DW_cmd.ExecuteNonQuery();
                 } finally {
                     if (DW_conn != null) ((IDisposable)DW_conn).Dispose();
@@ -740,10 +740,10 @@ namespace K3Cloud数据接口
                 SQlStr = SQlStr + "FDate>='" + StartDatePicker.Value.ToShortDateString() + "' And FDate <='" + EndDatePicker.Value.ToShortDateString() + "'";
                 SQlStr = SQlStr + " And FAccountBookID = " + SessionState.PageIndex + " ;";
 
-                DW_conn = new SqlConnection(Convert.ToString(DW_STR_Sql));
+                DW_conn = new SqlConnection(DW_STR_Sql);
                 try {
                     DW_conn.Open();
-                    DW_cmd = new SqlCommand(Convert.ToString(SQlStr), DW_conn);
+                    DW_cmd = new SqlCommand(SQlStr, DW_conn);
                     DW_cmd.ExecuteNonQuery();
                 } finally {
                     if (DW_conn != null) ((IDisposable)DW_conn).Dispose();
@@ -765,10 +765,10 @@ namespace K3Cloud数据接口
                 SQlStr = SQlStr + " And FCancelStatus = 'A'";
                 SQlStr = SQlStr + " And FAccountBookID = " + SessionState.PageIndex + " ;";
 
-                DW_conn = new SqlConnection(Convert.ToString(DW_STR_Sql));
+                DW_conn = new SqlConnection(DW_STR_Sql);
                 try {
                     DW_conn.Open();
-                    DW_cmd = new SqlCommand(Convert.ToString(SQlStr), DW_conn);
+                    DW_cmd = new SqlCommand(SQlStr, DW_conn);
                     DW_cmd.ExecuteNonQuery();
                 } finally {
                     if (DW_conn != null) ((IDisposable)DW_conn).Dispose();
@@ -802,10 +802,10 @@ namespace K3Cloud数据接口
                                 break;
                         }
 
-                        DW_conn = new SqlConnection(Convert.ToString(DW_STR_Sql));
+                        DW_conn = new SqlConnection(DW_STR_Sql);
                         try {
                             DW_conn.Open();
-                            DW_cmd = new SqlCommand(Convert.ToString(SQlStr), DW_conn);
+                            DW_cmd = new SqlCommand(SQlStr, DW_conn);
                             DW_cmd.ExecuteNonQuery();
                         } finally {
                             if (DW_conn != null) ((IDisposable)DW_conn).Dispose();
