@@ -35,7 +35,7 @@ namespace K3Cloud数据接口
                 {
                     // FilterString is empty before this clause, so the clause starts with no
                     // connective.
-                    FilterString = FilterString + "FCreateDate>'" + Convert.ToString(SessionState.CompanyName).Replace("'", "''") + "'";
+                    FilterString = FilterString + "FCreateDate>'" + SessionState.CompanyName.Replace("'", "''") + "'";
                 }
 
                 string OrderString = "";
@@ -124,7 +124,7 @@ namespace K3Cloud数据接口
                 string FilterString = "";
                 if (App.IntSettings.IntSettings2.TimeoutSeconds != 1)
                 {
-                    FilterString = FilterString + "FModifyDate>'" + Convert.ToString(SessionState.CompanyName).Replace("'", "''") + "'";
+                    FilterString = FilterString + "FModifyDate>'" + SessionState.CompanyName.Replace("'", "''") + "'";
                 }
 
                 string OrderString = "";
@@ -179,7 +179,7 @@ namespace K3Cloud数据接口
                 string FilterString = "";
                 if (IntSettings2.PageSize != 1)
                 {
-                    FilterString = FilterString + "FModifyDate>'" + Convert.ToString(SessionState.CompanyName).Replace("'", "''") + "'";
+                    FilterString = FilterString + "FModifyDate>'" + SessionState.CompanyName.Replace("'", "''") + "'";
                 }
 
                 string OrderString = "";
@@ -234,7 +234,7 @@ namespace K3Cloud数据接口
                 string FilterString = "";
                 if (IntSettings2.CustomerSyncMode != 1)
                 {
-                    FilterString = FilterString + "FModifyDate>'" + Convert.ToString(SessionState.CompanyName).Replace("'", "''") + "'";
+                    FilterString = FilterString + "FModifyDate>'" + SessionState.CompanyName.Replace("'", "''") + "'";
                 }
 
                 string OrderString = "";

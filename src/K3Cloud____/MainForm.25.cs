@@ -146,7 +146,7 @@ namespace K3Cloud数据接口
                 resultGrid.DisplayRowNumber = true;
                 // The grid's own Excel export is called with an empty file name. The message box
                 // appears only when the export returns true.
-                if (resultGrid.ExportToExcel(System.Convert.ToString(""), true, false))
+                if (resultGrid.ExportToExcel("", true, false))
                 {
                     MessageBox.Show(Resources.StringDecoder.Decode(629784192 >> 5 ^ 19734518), Resources.StringDecoder.Decode(unchecked(922480922 - -296287536) ^ 1218768494), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 }
@@ -266,7 +266,7 @@ namespace K3Cloud数据接口
                 // 添加行序号
                 resultGrid.DisplayRowNumber = true;
                 // The message is shown only when the export reports success.
-                if (resultGrid.ExportToExcel(System.Convert.ToString(""), true, false))
+                if (resultGrid.ExportToExcel("", true, false))
                 {
                     MessageBox.Show(Resources.StringDecoder.Decode(1295153676 ^ 1294998164), Resources.StringDecoder.Decode(~-836359424 ^ 836359387), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 }

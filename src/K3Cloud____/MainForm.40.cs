@@ -176,8 +176,8 @@ namespace K3Cloud数据接口
 			resultGrid.DisplayRowNumber = true;
 			// An empty file name is passed to ExportToExcel; the success message shows only when
 			// it returns true.
-			if(resultGrid.ExportToExcel(System.Convert.ToString(""), true, System.Convert.ToBoolean(false)))
-				MessageBox.Show(System.Convert.ToString("导出成功！"), System.Convert.ToString("提示"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
+			if(resultGrid.ExportToExcel("", true, false))
+				MessageBox.Show("导出成功！", "提示", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
 			} finally {
 				// Disposing the connection also closes it when any step above throws, including a
 				// failed Open.

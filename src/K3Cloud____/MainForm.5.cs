@@ -36,15 +36,15 @@ namespace K3Cloud数据接口
                 
                 // A filter part is appended only for a non-empty box, so empty boxes leave the
                 // base filter unchanged.
-                if (FilterCodeBox.Text.ToString() != "")
+                if (FilterCodeBox.Text != "")
                 {
                     // Single quotes are doubled so that typed text stays inside its quoted
                     // literal; for example O'Neil becomes O''Neil.
-                    strFilter = strFilter + StringDecoder.urBtFrITOD(-1644715538 ^ -1644800028) + this.FilterCodeBox.Text.ToString().Replace("'", "''") + StringDecoder.urBtFrITOD(-1549443950 ^ -1549461786);
+                    strFilter = strFilter + StringDecoder.urBtFrITOD(-1644715538 ^ -1644800028) + this.FilterCodeBox.Text.Replace("'", "''") + StringDecoder.urBtFrITOD(-1549443950 ^ -1549461786);
                 }
-                if (FilterNameBox.Text.ToString() != "")
+                if (FilterNameBox.Text != "")
                 {
-                    strFilter = strFilter + StringDecoder.urBtFrITOD(unchecked(-(718374578)) ^ -718303390) + this.FilterNameBox.Text.ToString().Replace("'", "''") + StringDecoder.urBtFrITOD(936446317 << 2 ^ -549163072);
+                    strFilter = strFilter + StringDecoder.urBtFrITOD(unchecked(-(718374578)) ^ -718303390) + this.FilterNameBox.Text.Replace("'", "''") + StringDecoder.urBtFrITOD(936446317 << 2 ^ -549163072);
                 }
                
                 string strFieldNames = StringDecoder.urBtFrITOD(-1482642865 ^ -1482597375);
