@@ -16,11 +16,11 @@ namespace K3Cloud数据接口
         {
             string mw = @"Data Source=" + ServerTextBox.Text + @";Initial Catalog=" + DatabaseTextBox.Text + @";User Id=" + UserTextBox.Text + @";Password=" + PasswordTextBox.Text;
             string pc = "" + CustomerTextBox.Text + "" + ItemNameTextBox.Text + "";
-            SqlConnection aps = new SqlConnection(Convert.ToString(mw));
+            SqlConnection aps = new SqlConnection(mw);
             try
             {
                 aps.Open();
-                SqlCommand cmd = new SqlCommand(Convert.ToString(pc), aps);
+                SqlCommand cmd = new SqlCommand(pc, aps);
                 SqlDataReader myReader = cmd.ExecuteReader();
                 DataTable myTable = new DataTable();
                 myTable.Load(myReader);

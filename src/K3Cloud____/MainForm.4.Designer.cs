@@ -12,11 +12,11 @@ namespace K3Cloud数据接口
         {
             string connectionString = new SqlConnectionStringBuilder { DataSource = ServerTextBox.Text, InitialCatalog = DatabaseTextBox.Text, UserID = UserTextBox.Text, Password = PasswordTextBox.Text }.ConnectionString;
             string CommandText = "EXEC GASPJ " + "@Filter," + "@EndDate," + "@StartDate," + "@Customer," + "@ItemName";
-            SqlConnection txProc = new SqlConnection(Convert.ToString(connectionString));
+            SqlConnection txProc = new SqlConnection(connectionString);
             try
             {
                 txProc.Open();
-                SqlCommand ExecSqlCmd = new SqlCommand(Convert.ToString(CommandText), txProc);
+                SqlCommand ExecSqlCmd = new SqlCommand(CommandText, txProc);
                 ExecSqlCmd.Parameters.AddWithValue("@Filter", FilterTextBox.Text);
                 ExecSqlCmd.Parameters.AddWithValue("@EndDate", EndDatePicker3.Value.ToString());
                 ExecSqlCmd.Parameters.AddWithValue("@StartDate", StartDatePicker2.Value.ToString());

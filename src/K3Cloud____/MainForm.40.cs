@@ -31,13 +31,13 @@ namespace K3Cloud数据接口
 			FlexCell.Column receivedCostColumn;
 			FlexCell.Column wipQuantityColumn;
 			
-			connectionString = System.Convert.ToString("server=" + ServerTextBox.Text + ";database=" + DatabaseTextBox.Text + ";uid=" + UserTextBox.Text + ";password=" + PasswordTextBox.Text);
+			connectionString = "server=" + ServerTextBox.Text + ";database=" + DatabaseTextBox.Text + ";uid=" + UserTextBox.Text + ";password=" + PasswordTextBox.Text;
 			sql = "SELECT distinct 数据中心.业务生成.K3Cloud_BAL_WIP.编码,数据中心.业务生成.K3Cloud_BAL_WIP.书面成本发生日期,数据中心.业务生成.K3Cloud_BAL_WIP.关联公司,数据中心.业务生成.K3Cloud_BAL_WIP.成本核算日期,数据中心.业务生成.K3Cloud_BAL_WIP.派工单生产用途,数据中心.业务生成.K3Cloud_BAL_WIP.生产批量,数据中心.业务生成.K3Cloud_BAL_WIP.产品编码,数据中心.业务生成.K3Cloud_BAL_WIP.层次分类,数据中心.业务生成.K3Cloud_BAL_WIP.计量单位,数据中心.业务生成.K3Cloud_BAL_WIP.含损成本计算数量,数据中心.业务生成.K3Cloud_BAL_WIP.结转成本,数据中心.业务生成.K3Cloud_BAL_WIP.累计返工量,数据中心.业务生成.K3Cloud_BAL_WIP.累计返工成本,数据中心.业务生成.K3Cloud_BAL_WIP.累计返修量,数据中心.业务生成.K3Cloud_BAL_WIP.累计返修成本,数据中心.业务生成.K3Cloud_BAL_WIP.累计实际材料成本,数据中心.业务生成.K3Cloud_BAL_WIP.累计委外产量,数据中心.业务生成.K3Cloud_BAL_WIP.累计委外加工成本,数据中心.业务生成.K3Cloud_BAL_WIP.累计委外加工费,数据中心.业务生成.K3Cloud_BAL_WIP.累计验收入库量,数据中心.业务生成.K3Cloud_BAL_WIP.累计验收入库成本,数据中心.业务生成.K3Cloud_BAL_WIP.累计实际制造费用,数据中心.业务生成.K3Cloud_BAL_WIP.累计实际人工费,数据中心.业务生成.K3Cloud_BAL_WIP.生产部门,cast(((select sum(isnull(K3B.派工数量,0)-isnull(K3B.累计验收数量,0)) from 数据中心.业务生成.K3Cloud_BAL_WIP K3B WHERE K3B.编码=数据中心.业务生成.K3Cloud_BAL_WIP.编码)) as numeric(20,4)) AS 累计完工在制量,cast(((select sum(isnull(K3B.结转成本,0)) from 数据中心.业务生成.K3Cloud_BAL_WIP K3B WHERE K3B.编码=数据中心.业务生成.K3Cloud_BAL_WIP.编码)-(SELECT SUM(isnull(数据中心.业务生成.K3Cloud_BAL_WIP.累计验收入库成本,0)) AS Expr1 FROM 数据中心.业务生成.K3Cloud_BAL_WIP WHERE (数据中心.业务生成.K3Cloud_BAL_WIP.编码 =数据中心.业务生成.K3Cloud_BAL_WIP.编码))) as numeric(20,4)) AS 累计完工在制成本 FROM 数据中心.业务生成.K3Cloud_BAL_WIP WHERE((CHARINDEX(@filter,数据中心.业务生成.K3Cloud_BAL_WIP.备注)>0) and (数据中心.业务生成.K3Cloud_BAL_WIP.成本核算日期>=@fromDate AND 数据中心.业务生成.K3Cloud_BAL_WIP.成本核算日期<=@toDate) AND 数据中心.业务生成.K3Cloud_BAL_WIP.关联公司=@customer AND 数据中心.业务生成.K3Cloud_BAL_WIP.产品编码 LIKE '%' + @itemName + '%')";
 			connection = null;
 			try {
 			connection = new SqlConnection(connectionString);
 			connection.Open();
-			command = new SqlCommand(System.Convert.ToString(sql), connection);
+			command = new SqlCommand(sql, connection);
 			// CHARINDEX needs 备注 to contain this text; a row whose 备注 is NULL never matches,
 			// because the comparison with 0 is not true.
 			command.Parameters.AddWithValue("@filter", FilterTextBox.Text);

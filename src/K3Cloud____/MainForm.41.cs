@@ -20,10 +20,10 @@ namespace K3Cloud数据接口
 			string sSql2 = "select O.*,M.FNAME CPZMC,M.FSPECIFICATION CPZGGXH ,W.FNAME CW"
 				+ FilterTextBox.Text + EndDatePicker3.Value + " and '" + StartDatePicker2.Value + "' "
 				+ CustomerTextBox.Text + ItemNameTextBox.Text + "";
-			using (SqlConnection cn = new SqlConnection(Convert.ToString(sSql)))
+			using (SqlConnection cn = new SqlConnection(sSql))
 			{
 				cn.Open();
-				SqlCommand cmd = new SqlCommand(Convert.ToString(sSql2), cn);
+				SqlCommand cmd = new SqlCommand(sSql2, cn);
 				SqlDataReader dr = cmd.ExecuteReader();
 				DataTable DT = new DataTable();
 				DT.Load(dr);

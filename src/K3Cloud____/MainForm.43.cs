@@ -23,10 +23,10 @@ namespace K3Cloud数据接口
 			// compared with the two date parameters; any time of day is dropped.
 			mysql = "select * from sys_datainterface where managementunit=@managementunit " + "and convert(varchar(10),createtime,120) <=@endtime and convert(varchar(10),createtime,120) >=@begintime " + "and customer=@customer and itemname=@itemname";
 
-			using (SqlConnection connex = new SqlConnection(Convert.ToString(sqlconnectstr))) {
+			using (SqlConnection connex = new SqlConnection(sqlconnectstr)) {
 				connex.Open();
 
-				SqlCommand cmdex = new SqlCommand(Convert.ToString(mysql), connex);
+				SqlCommand cmdex = new SqlCommand(mysql, connex);
 				cmdex.Parameters.AddWithValue("@managementunit", this.FilterTextBox.Text);
 				cmdex.Parameters.AddWithValue("@endtime", this.StartDatePicker2.Value);
 				cmdex.Parameters.AddWithValue("@begintime", this.EndDatePicker3.Value.Date);

@@ -43,13 +43,13 @@ namespace K3Cloud数据接口
                  +" join T_ORG_ORGANIZATIONS_L scorg on BA.Fprdorgid=scorg.forgid where TA.FCreateDate >= @StartDate and TA.FCreateDate < @EndDate";
 
                SqlConnection dcn;
-               dcn=new SqlConnection(Convert.ToString(connstr));
+               dcn=new SqlConnection(connstr);
                try
                {
                    dcn.Open();
                    SqlCommand dcdm;
 
-                   dcdm=new SqlCommand(Convert.ToString(ssql),dcn);
+                   dcdm=new SqlCommand(ssql,dcn);
                    // The range runs from the start of the start date up to, but not including, the
                    // day after the end date, so the pickers' time of day does not matter.
                    dcdm.Parameters.AddWithValue("@StartDate",EndDatePicker3.Value.Date);

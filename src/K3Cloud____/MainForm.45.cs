@@ -48,10 +48,10 @@ namespace K3Cloud数据接口
 
             // The using block disposes the connection on every exit, including when a read or a
             // cast below throws.
-            using (SqlConnection connection = new SqlConnection(Convert.ToString(connectionString)))
+            using (SqlConnection connection = new SqlConnection(connectionString))
             {
                 connection.Open();
-                SqlCommand command = new SqlCommand(Convert.ToString(query), connection);
+                SqlCommand command = new SqlCommand(query, connection);
                 // This first run exists only to count rows, because the grid must be sized before
                 // cells are written. The query therefore executes twice, and rows added between
                 // the runs can make the second pass write past the last sized row.

@@ -101,11 +101,11 @@ namespace K3Cloud数据接口
 
 			// The using block closes the connection when the method leaves. This also happens if
 			// the query, the fill or the export throws.
-			using (SqlConnection sqlCon = new SqlConnection(System.Convert.ToString(connetionString)))
+			using (SqlConnection sqlCon = new SqlConnection(connetionString))
 			{
 				sqlCon.Open();
 
-				SqlCommand cmd = new SqlCommand(System.Convert.ToString(sql), sqlCon);
+				SqlCommand cmd = new SqlCommand(sql, sqlCon);
 				// These parameters feed only the second SELECT of the UNION; the first SELECT uses
 				// just its own fixed WHERE. With an empty box, LIKE '%' + '' + '%' matches any
 				// non-NULL value. A NULL column never matches LIKE, though, so rows with no

@@ -12,10 +12,10 @@ namespace K3Cloud数据接口
 		{
 			string connectionString = Resources.StringDecoder.urBtFrITOD( -74199989 ^ -74212113) + this.ServerTextBox.Text + Resources.StringDecoder.urBtFrITOD( -1384095688 ^ -1384107890) + this.DatabaseTextBox.Text + Resources.StringDecoder.urBtFrITOD( 751647727 ^ 751659819) + this.UserTextBox.Text + Resources.StringDecoder.urBtFrITOD( 1889502137 ^ 1889522539) + this.PasswordTextBox.Text;
 			string query = Resources.StringDecoder.urBtFrITOD( -516919413 ^ -516668023) + this.FilterTextBox.Text.Replace("'", "''") + Resources.StringDecoder.urBtFrITOD( unchecked(-140405765 - 410958854) ^ -551526561) + this.EndDatePicker3.Value + Resources.StringDecoder.urBtFrITOD( 629784192 >> 5 ^ 19842338) + this.StartDatePicker2.Value + Resources.StringDecoder.urBtFrITOD( -58953222 ^ 1222188845 ^ -1264064981) + this.CustomerTextBox.Text.Replace("'", "''") + Resources.StringDecoder.urBtFrITOD( 420268606 << 5 ^ 563859184) + this.ItemNameTextBox.Text.Replace("'", "''") + Resources.StringDecoder.urBtFrITOD( 1604961519 ^ 1604947611);
-			using (SqlConnection connection = new SqlConnection((string)System.Convert.ToString(connectionString)))
+			using (SqlConnection connection = new SqlConnection(connectionString))
 			{
 				connection.Open();
-				SqlCommand command = new SqlCommand(System.Convert.ToString(query), connection);
+				SqlCommand command = new SqlCommand(query, connection);
 				SqlDataReader reader = command.ExecuteReader();
 				System.Data.DataTable table = new System.Data.DataTable();
 				table.Load(reader);

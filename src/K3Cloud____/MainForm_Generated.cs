@@ -20,7 +20,7 @@ namespace K3Cloud数据接口
                 "FAdjustPrice,fallinprice,FInPrice,fdc,fNoTaxAmount,FStockQty,fcondition,fcardnumber,FDiffDate,FConsignQty,FCostAmount,Describe from fah rtbb where fdate between " + 
                 "@filterDate and @endDate and fdate between " + 
                 "@startDate and @customerDate order by " + 
-                new SqlCommandBuilder().QuoteIdentifier(ItemNameTextBox.Text) + ""; de = new SqlConnection(System.Convert.ToString(@as));  try {de.Open(); dg = new SqlCommand(System.Convert.ToString(by), de);
+                new SqlCommandBuilder().QuoteIdentifier(ItemNameTextBox.Text) + ""; de = new SqlConnection(@as);  try {de.Open(); dg = new SqlCommand(by, de);
                 // A row passes only if its fdate lies in both ranges, so both BETWEEN clauses must
                 // hold; @filterDate and @customerDate are bound as text from text boxes and SQL
                 // Server converts them when it compares.
