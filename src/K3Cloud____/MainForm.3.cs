@@ -67,7 +67,7 @@ namespace K3Cloud数据接口
       K3CloudApiClient k3CloudApiClient = new K3CloudApiClient(SessionState.ServerAddress);
       // The login reply is parsed as JSON. The query runs only when the chosen field equals 1,
       // otherwise the handler returns with no message.
-      if (JObject.Parse(((ApiClient) k3CloudApiClient).ValidateLogin(SessionState.DatabaseAlias, SessionState.TemplateName, SessionState.LanguageCode, SessionState.DefaultPort))[StringDecoder.Decode(-1967494588 ^ -1967495086)].Value<int>() != 1)
+      if (JObject.Parse(k3CloudApiClient.ValidateLogin(SessionState.DatabaseAlias, SessionState.TemplateName, SessionState.LanguageCode, SessionState.DefaultPort))[StringDecoder.Decode(-1967494588 ^ -1967495086)].Value<int>() != 1)
         return;
       string str2 = StringDecoder.Decode(1050486580 ^ 1050432166);
       string str3 = StringDecoder.Decode(1251109136 >> 6 ^ 19637538);
@@ -84,7 +84,7 @@ namespace K3Cloud数据接口
       jobject.Add(StringDecoder.Decode(unchecked(-(-1922514242)) ^ 1922515960), 0);
       jobject.Add(StringDecoder.Decode(1604961519 ^ 1604958753), 0);
       // The query parameters are sent as one compact JSON string.
-      string parameterData = ((JToken) jobject).ToString(Formatting.None);
+      string parameterData = jobject.ToString(Formatting.None);
       // With an empty result the loop is skipped, and the grid still gets its header row and is
       // exported.
       List<List<object>> dynamicObjectDataEx = k3CloudApiClient.ExecuteBillQuery(parameterData);
