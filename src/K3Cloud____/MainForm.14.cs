@@ -15,8 +15,7 @@ namespace K3Cloud数据接口
 			// The status field of the login reply must hold the value 1. Any other value makes the
 			// method return with no grid change, no export and no message to the user.
 			int loginStatus = Newtonsoft.Json.Linq.JObject.Parse(loginResult)[Resources.StringDecoder.Decode(-12474357 ^ -12473827)].Value<int>();
-			int status = loginStatus;
-			if (status == 1)
+			if (loginStatus == 1)
 			{
 				string formId = Resources.StringDecoder.Decode(437428798 ^ 437494582);
 				string fieldKeys = Resources.StringDecoder.Decode(unchecked(-(1487481694)) ^ -1487615542);
@@ -208,8 +207,7 @@ namespace K3Cloud数据接口
 			K3CloudApiClient k3CloudApiClient = new K3CloudApiClient(App.Records.SessionState.ServerUrl);
 			string loginResult = k3CloudApiClient.ValidateLogin(App.Records.SessionState.AccountId, App.Records.SessionState.UserName, App.Records.SessionState.Password, App.Records.SessionState.LanguageId);
 			int loginStatus = Newtonsoft.Json.Linq.JObject.Parse(loginResult)[Resources.StringDecoder.Decode(-1014904730 ^ -1014904208)].Value<int>();
-			int status = loginStatus;
-			if (status == 1)
+			if (loginStatus == 1)
 			{
 				string formId = Resources.StringDecoder.Decode(unchecked(-(224897777)) ^ -224769411);
 				string fieldKeys = Resources.StringDecoder.Decode(-1537909915 ^ -979340434 ^ 1643591577);

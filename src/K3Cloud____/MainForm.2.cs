@@ -550,8 +550,7 @@ namespace K3Cloud数据接口
                     rs = K3Cloud.ExecuteBillQuery(strName);
                     if ((rs.Count == 1))
                     {
-                        var rs405 = rs[0];
-                        SessionState.DetailText = Convert.ToString(rs405[0]);
+                        SessionState.DetailText = Convert.ToString(rs[0][0]);
                     }
                     else
                     {

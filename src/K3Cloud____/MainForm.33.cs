@@ -55,8 +55,7 @@ namespace K3Cloud数据接口
         private void InitializeDatabaseClick(object sender, global::System.EventArgs e)
         {
             global::System.Data.SqlClient.SqlConnection sqlConnection = new global::System.Data.SqlClient.SqlConnection();
-            global::System.Data.SqlClient.SqlConnection sqlConnection2 = sqlConnection;
-            sqlConnection2.ConnectionString = string.Concat(new string[] { StringDecoder.Decode(1456900792 ^ 1456921116), AccountFilterBox.Text, StringDecoder.Decode(-983556502 ^ -1990073587 ^ 1275178449), CompanyFilterBox.Text, StringDecoder.Decode(-1410744610 ^ -735728021 ^ 2144092273), ConditionBoxTwo.Text, StringDecoder.Decode(~-1508531829 ^ 1508511398), ConditionBoxOne.Text });
+            sqlConnection.ConnectionString = string.Concat(new string[] { StringDecoder.Decode(1456900792 ^ 1456921116), AccountFilterBox.Text, StringDecoder.Decode(-983556502 ^ -1990073587 ^ 1275178449), CompanyFilterBox.Text, StringDecoder.Decode(-1410744610 ^ -735728021 ^ 2144092273), ConditionBoxTwo.Text, StringDecoder.Decode(~-1508531829 ^ 1508511398), ConditionBoxOne.Text });
             sqlConnection.Open();
             string text = StringDecoder.Decode(-1076029917 ^ -1075879161);
             global::System.Data.SqlClient.SqlCommand sqlCommand = new global::System.Data.SqlClient.SqlCommand(text, sqlConnection);
@@ -271,8 +270,7 @@ namespace K3Cloud数据接口
         private void TestConnectionClick(object sender, global::System.EventArgs e)
         {
             global::System.Data.SqlClient.SqlConnection sqlConnection = new global::System.Data.SqlClient.SqlConnection();
-            global::System.Data.SqlClient.SqlConnection sqlConnection2 = sqlConnection;
-            sqlConnection2.ConnectionString = string.Concat(new string[] { StringDecoder.Decode(~-1186437358 ^ 1186449481), ServerTextBox.Text, StringDecoder.Decode(1241922757 ^ 1241934963), DatabaseTextBox.Text, StringDecoder.Decode(1264330365 ^ 1264350905), UserTextBox.Text, StringDecoder.Decode(-1770644296 ^ -1770632086), PasswordTextBox.Text });
+            sqlConnection.ConnectionString = string.Concat(new string[] { StringDecoder.Decode(~-1186437358 ^ 1186449481), ServerTextBox.Text, StringDecoder.Decode(1241922757 ^ 1241934963), DatabaseTextBox.Text, StringDecoder.Decode(1264330365 ^ 1264350905), UserTextBox.Text, StringDecoder.Decode(-1770644296 ^ -1770632086), PasswordTextBox.Text });
             sqlConnection.Open();
             sqlConnection.Close();
             global::System.Windows.Forms.MessageBox.Show(StringDecoder.Decode(629784192 >> 5 ^ 19805454), StringDecoder.Decode(751647727 ^ 751647691), global::System.Windows.Forms.MessageBoxButtons.OK, global::System.Windows.Forms.MessageBoxIcon.Exclamation);

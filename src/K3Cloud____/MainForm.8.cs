@@ -25,14 +25,12 @@ namespace K3Cloud数据接口
 				// The filter string starts as company, start date and end date joined by commas.
 				// The optional text conditions are appended after it.
 				string text3 = "" + SessionState.CompanyName + ",";
-				DateTimePicker dateTimePicker = StartDatePicker;
-				DateTime dateTime = dateTimePicker.Value;
+				DateTime dateTime = StartDatePicker.Value;
 				dateTime = dateTime.Date;
 				// ToShortDateString follows the current culture, so the date text changes with the
 				// machine's regional settings.
 				text3 = text3 + dateTime.ToShortDateString() + ",";
-				DateTimePicker dateTimePicker2 = EndDatePicker;
-				dateTime = dateTimePicker2.Value;
+				dateTime = EndDatePicker.Value;
 				dateTime = dateTime.Date;
 				text3 = text3 + dateTime.ToShortDateString() + "";
 				string text4 = text3;
