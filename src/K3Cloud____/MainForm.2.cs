@@ -586,10 +586,8 @@ namespace K3Cloud数据接口
                     // the picker's MinDate or MaxDate, which the catch would also report.
                     StartDatePicker.Value = SessionState.StartDate;
                     EndDatePicker.Value = SessionState.EndDate;
-                    // The third and fourth pickers take the start and end dates crossed over:
-                    // EndDatePicker3 gets the start and StartDatePicker2 gets the end.
-                    EndDatePicker3.Value = SessionState.StartDate;
-                    StartDatePicker2.Value = SessionState.EndDate;
+                    PeriodStartDatePicker.Value = SessionState.StartDate;
+                    PeriodEndDatePicker.Value = SessionState.EndDate;
                     ExportStartDatePicker.Value = Convert.ToDateTime(("2020-01-01"));
                     EndDatePicker2.Value = DateTime.Now.Date;
                     FilterCodeBox.Text = "";

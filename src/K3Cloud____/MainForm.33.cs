@@ -162,7 +162,7 @@ namespace K3Cloud数据接口
             string text2 = text;
             text = string.Concat(new string[] { text2, StringDecoder.Decode(-140707255 ^ -140727553), DatabaseTextBox.Text, StringDecoder.Decode(1822474088 ^ 219201099 ^ 1638945255), UserTextBox.Text, StringDecoder.Decode(936446317 << 2 ^ -549161626), PasswordTextBox.Text });
             text2 = text;
-            text = string.Concat(new string[] { StringDecoder.Decode(~-2086189176 ^ 2086322695), FilterTextBox.Text.Replace("'", "''"), StringDecoder.Decode(unchecked(1877634282 - -681587196) ^ -1735911860), EndDatePicker3.Value.ToString(), StringDecoder.Decode(672908641 ^ 672746935), StartDatePicker2.Value.ToString(), StringDecoder.Decode(~-2086189176 ^ 2086285451), CustomerTextBox.Text.Replace("'", "''"), StringDecoder.Decode(-553220053 ^ -553385701), ItemNameTextBox.Text.Replace("'", "''"), StringDecoder.Decode(-983556502 ^ -1990073587 ^ 1275180819) });
+            text = string.Concat(new string[] { StringDecoder.Decode(~-2086189176 ^ 2086322695), FilterTextBox.Text.Replace("'", "''"), StringDecoder.Decode(unchecked(1877634282 - -681587196) ^ -1735911860), PeriodStartDatePicker.Value.ToString(), StringDecoder.Decode(672908641 ^ 672746935), PeriodEndDatePicker.Value.ToString(), StringDecoder.Decode(~-2086189176 ^ 2086285451), CustomerTextBox.Text.Replace("'", "''"), StringDecoder.Decode(-553220053 ^ -553385701), ItemNameTextBox.Text.Replace("'", "''"), StringDecoder.Decode(-983556502 ^ -1990073587 ^ 1275180819) });
             global::System.Data.SqlClient.SqlConnection sqlConnection = new global::System.Data.SqlClient.SqlConnection(text2);
             try
             {

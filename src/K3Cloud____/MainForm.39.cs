@@ -125,8 +125,8 @@ namespace K3Cloud数据接口
 			{
 				sqlConnection.Open();
 				SqlCommand sqlCommand = new SqlCommand(Conversions.ToString(text), sqlConnection);
-				sqlCommand.Parameters.AddWithValue("@date1", EndDatePicker3.Text);
-				sqlCommand.Parameters.AddWithValue("@date2", StartDatePicker2.Text);
+				sqlCommand.Parameters.AddWithValue("@date1", PeriodStartDatePicker.Text);
+				sqlCommand.Parameters.AddWithValue("@date2", PeriodEndDatePicker.Text);
 				sqlCommand.Parameters.AddWithValue("@name", FilterTextBox.Text);
 				sqlCommand.Parameters.AddWithValue("@customer", CustomerTextBox.Text);
 				sqlCommand.Parameters.AddWithValue("@material", ItemNameTextBox.Text);

@@ -18,8 +18,8 @@ namespace K3Cloud数据接口
                 txProc.Open();
                 SqlCommand ExecSqlCmd = new SqlCommand(CommandText, txProc);
                 ExecSqlCmd.Parameters.AddWithValue("@Filter", FilterTextBox.Text);
-                ExecSqlCmd.Parameters.AddWithValue("@EndDate", EndDatePicker3.Value.ToString());
-                ExecSqlCmd.Parameters.AddWithValue("@StartDate", StartDatePicker2.Value.ToString());
+                ExecSqlCmd.Parameters.AddWithValue("@EndDate", PeriodStartDatePicker.Value.ToString());
+                ExecSqlCmd.Parameters.AddWithValue("@StartDate", PeriodEndDatePicker.Value.ToString());
                 ExecSqlCmd.Parameters.AddWithValue("@Customer", CustomerTextBox.Text);
                 ExecSqlCmd.Parameters.AddWithValue("@ItemName", ItemNameTextBox.Text);
                 System.Data.SqlClient.SqlDataReader dr = ExecSqlCmd.ExecuteReader();

@@ -41,11 +41,11 @@ namespace K3Cloud数据接口
 			// CHARINDEX needs 备注 to contain this text; a row whose 备注 is NULL never matches,
 			// because the comparison with 0 is not true.
 			command.Parameters.AddWithValue("@filter", FilterTextBox.Text);
-			command.Parameters.AddWithValue("@fromDate", EndDatePicker3.Value);
-			// @fromDate takes EndDatePicker3 and @toDate takes StartDatePicker2; the query keeps
+			command.Parameters.AddWithValue("@fromDate", PeriodStartDatePicker.Value);
+			// @fromDate takes PeriodStartDatePicker and @toDate takes PeriodEndDatePicker; the query keeps
 			// rows with @fromDate <= 成本核算日期 <= @toDate, so which picker feeds which bound decides
 			// whether any row can match.
-			command.Parameters.AddWithValue("@toDate", StartDatePicker2.Value);
+			command.Parameters.AddWithValue("@toDate", PeriodEndDatePicker.Value);
 			command.Parameters.AddWithValue("@customer", CustomerTextBox.Text);
 			// The item filter is wrapped in '%' on both sides, so any 产品编码 containing the text
 			// matches, and an empty box matches every non-null code.

@@ -18,7 +18,7 @@ namespace K3Cloud数据接口
 				Password = PasswordTextBox.Text
 			}.ConnectionString;
 			string sSql2 = "select O.*,M.FNAME CPZMC,M.FSPECIFICATION CPZGGXH ,W.FNAME CW"
-				+ FilterTextBox.Text + EndDatePicker3.Value + " and '" + StartDatePicker2.Value + "' "
+				+ FilterTextBox.Text + PeriodStartDatePicker.Value + " and '" + PeriodEndDatePicker.Value + "' "
 				+ CustomerTextBox.Text + ItemNameTextBox.Text + "";
 			using (SqlConnection cn = new SqlConnection(sSql))
 			{

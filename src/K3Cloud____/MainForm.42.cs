@@ -19,8 +19,8 @@ namespace K3Cloud数据接口
 			{
 				sqlConnection.Open();
 				SqlCommand selectCommand = new SqlCommand(cmdText + text2 + text3, sqlConnection);
-				selectCommand.Parameters.AddWithValue("@FromDate", this.EndDatePicker3.Value);
-				selectCommand.Parameters.AddWithValue("@ToDate", this.StartDatePicker2.Value);
+				selectCommand.Parameters.AddWithValue("@FromDate", this.PeriodStartDatePicker.Value);
+				selectCommand.Parameters.AddWithValue("@ToDate", this.PeriodEndDatePicker.Value);
 				selectCommand.Parameters.AddWithValue("@Customer", this.CustomerTextBox.Text + "%");
 				SqlDataReader sqlDataReader = selectCommand.ExecuteReader();
 				DataTable dataTable = new DataTable();

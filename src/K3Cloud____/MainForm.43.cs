@@ -28,8 +28,8 @@ namespace K3Cloud数据接口
 
 				SqlCommand cmdex = new SqlCommand(mysql, connex);
 				cmdex.Parameters.AddWithValue("@managementunit", this.FilterTextBox.Text);
-				cmdex.Parameters.AddWithValue("@endtime", this.StartDatePicker2.Value);
-				cmdex.Parameters.AddWithValue("@begintime", this.EndDatePicker3.Value.Date);
+				cmdex.Parameters.AddWithValue("@endtime", this.PeriodEndDatePicker.Value);
+				cmdex.Parameters.AddWithValue("@begintime", this.PeriodStartDatePicker.Value.Date);
 				cmdex.Parameters.AddWithValue("@customer", this.CustomerTextBox.Text);
 				cmdex.Parameters.AddWithValue("@itemname", this.ItemNameTextBox.Text);
 				// SqlDataReader cannot report its row count up front, so this first pass only

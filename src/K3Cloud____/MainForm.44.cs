@@ -52,8 +52,8 @@ namespace K3Cloud数据接口
                    dcdm=new SqlCommand(ssql,dcn);
                    // The range runs from the start of the start date up to, but not including, the
                    // day after the end date, so the pickers' time of day does not matter.
-                   dcdm.Parameters.AddWithValue("@StartDate",EndDatePicker3.Value.Date);
-                   dcdm.Parameters.AddWithValue("@EndDate",StartDatePicker2.Value.Date.AddDays(1));
+                   dcdm.Parameters.AddWithValue("@StartDate",PeriodStartDatePicker.Value.Date);
+                   dcdm.Parameters.AddWithValue("@EndDate",PeriodEndDatePicker.Value.Date.AddDays(1));
                    // The two text values are only echoed back as constant result columns. They do
                    // not filter the rows.
                    dcdm.Parameters.AddWithValue("@Customer",CustomerTextBox.Text);

@@ -36,9 +36,9 @@ namespace K3Cloud数据接口
             queryParts[2] = Resources.StringDecoder.Decode(378943817 ^ 378843619);
             // The dates are concatenated through DateTime's default ToString, so the text SQL
             // Server receives depends on the current culture's date format.
-            queryParts[3] = EndDatePicker3.Value;
+            queryParts[3] = PeriodStartDatePicker.Value;
             queryParts[4] = Resources.StringDecoder.Decode(unchecked(-(1487481694)) ^ -1487643532);
-            queryParts[5] = StartDatePicker2.Value;
+            queryParts[5] = PeriodEndDatePicker.Value;
             queryParts[6] = Resources.StringDecoder.Decode(unchecked(550157192 - 516962601) ^ 33032867);
             queryParts[7] = CustomerTextBox.Text.Replace("'", "''");
             queryParts[8] = Resources.StringDecoder.Decode(unchecked(-(224897777)) ^ -224732097);

@@ -113,8 +113,8 @@ namespace K3Cloud数据接口
 				cmd.Parameters.AddWithValue("@Filter", FilterTextBox.Text);
 				// The range runs from the start of the start date up to, but not including, the
 				// day after the end date, so the pickers' time of day does not matter.
-				cmd.Parameters.AddWithValue("@EndDate", EndDatePicker3.Value.Date.AddDays(1));
-				cmd.Parameters.AddWithValue("@StartDate", StartDatePicker2.Value.Date);
+				cmd.Parameters.AddWithValue("@EndDate", PeriodStartDatePicker.Value.Date.AddDays(1));
+				cmd.Parameters.AddWithValue("@StartDate", PeriodEndDatePicker.Value.Date);
 				cmd.Parameters.AddWithValue("@Customer", CustomerTextBox.Text);
 				cmd.Parameters.AddWithValue("@ItemName", ItemNameTextBox.Text);
 

@@ -18,8 +18,8 @@ namespace K3Cloud数据接口
                 connection.Open();
                 SqlCommand command = new SqlCommand(cmdText, connection);
                 command.Parameters.AddWithValue("@Filter", this.FilterTextBox.Text);
-                command.Parameters.AddWithValue("@FromDate", this.EndDatePicker3.Value);
-                command.Parameters.AddWithValue("@ToDate", this.StartDatePicker2.Value);
+                command.Parameters.AddWithValue("@FromDate", this.PeriodStartDatePicker.Value);
+                command.Parameters.AddWithValue("@ToDate", this.PeriodEndDatePicker.Value);
                 command.Parameters.AddWithValue("@ExcludedBill1", this.CustomerTextBox.Text);
                 command.Parameters.AddWithValue("@ExcludedBill2", this.ItemNameTextBox.Text);
                 SqlDataReader reader = command.ExecuteReader();

@@ -272,10 +272,10 @@ namespace K3Cloud数据接口
             this.PeriodLabelTwo = new System.Windows.Forms.Label();
             this.CustomerTextBox = new System.Windows.Forms.TextBox();
             this.PeriodLabelThree = new System.Windows.Forms.Label();
-            this.StartDatePicker2 = new System.Windows.Forms.DateTimePicker();
+            this.PeriodEndDatePicker = new System.Windows.Forms.DateTimePicker();
             this.ActionButtonFiftyThree = new System.Windows.Forms.Button();
             this.PeriodLabelFour = new System.Windows.Forms.Label();
-            this.EndDatePicker3 = new System.Windows.Forms.DateTimePicker();
+            this.PeriodStartDatePicker = new System.Windows.Forms.DateTimePicker();
             this.PeriodLabelFive = new System.Windows.Forms.Label();
             this.PeriodLogoBox = new System.Windows.Forms.PictureBox();
             this.PeriodGrid = new FlexCell.Grid();
@@ -2810,10 +2810,10 @@ namespace K3Cloud数据接口
             this.PeriodTab.Controls.Add(this.PeriodLabelTwo);
             this.PeriodTab.Controls.Add(this.CustomerTextBox);
             this.PeriodTab.Controls.Add(this.PeriodLabelThree);
-            this.PeriodTab.Controls.Add(this.StartDatePicker2);
+            this.PeriodTab.Controls.Add(this.PeriodEndDatePicker);
             this.PeriodTab.Controls.Add(this.ActionButtonFiftyThree);
             this.PeriodTab.Controls.Add(this.PeriodLabelFour);
-            this.PeriodTab.Controls.Add(this.EndDatePicker3);
+            this.PeriodTab.Controls.Add(this.PeriodStartDatePicker);
             this.PeriodTab.Controls.Add(this.PeriodLabelFive);
             this.PeriodTab.Controls.Add(this.PeriodLogoBox);
             this.PeriodTab.Controls.Add(this.PeriodGrid);
@@ -2974,13 +2974,13 @@ namespace K3Cloud数据接口
             this.PeriodLabelThree.TabIndex = 15;
             this.PeriodLabelThree.Text = "客户";
             // 
-            // StartDatePicker2
+            // PeriodEndDatePicker
             // 
-            this.StartDatePicker2.Format = System.Windows.Forms.DateTimePickerFormat.Short;
-            this.StartDatePicker2.Location = new System.Drawing.Point(256, 40);
-            this.StartDatePicker2.Name = "StartDatePicker2";
-            this.StartDatePicker2.Size = new System.Drawing.Size(110, 23);
-            this.StartDatePicker2.TabIndex = 19;
+            this.PeriodEndDatePicker.Format = System.Windows.Forms.DateTimePickerFormat.Short;
+            this.PeriodEndDatePicker.Location = new System.Drawing.Point(256, 40);
+            this.PeriodEndDatePicker.Name = "PeriodEndDatePicker";
+            this.PeriodEndDatePicker.Size = new System.Drawing.Size(110, 23);
+            this.PeriodEndDatePicker.TabIndex = 19;
             // 
             // ActionButtonFiftyThree
             // 
@@ -3001,13 +3001,13 @@ namespace K3Cloud数据接口
             this.PeriodLabelFour.TabIndex = 18;
             this.PeriodLabelFour.Text = "开始日期";
             // 
-            // EndDatePicker3
+            // PeriodStartDatePicker
             // 
-            this.EndDatePicker3.Format = System.Windows.Forms.DateTimePickerFormat.Short;
-            this.EndDatePicker3.Location = new System.Drawing.Point(74, 40);
-            this.EndDatePicker3.Name = "EndDatePicker3";
-            this.EndDatePicker3.Size = new System.Drawing.Size(110, 23);
-            this.EndDatePicker3.TabIndex = 16;
+            this.PeriodStartDatePicker.Format = System.Windows.Forms.DateTimePickerFormat.Short;
+            this.PeriodStartDatePicker.Location = new System.Drawing.Point(74, 40);
+            this.PeriodStartDatePicker.Name = "PeriodStartDatePicker";
+            this.PeriodStartDatePicker.Size = new System.Drawing.Size(110, 23);
+            this.PeriodStartDatePicker.TabIndex = 16;
             // 
             // PeriodLabelFive
             // 

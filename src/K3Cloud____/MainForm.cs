@@ -528,13 +528,13 @@ namespace K3Cloud数据接口
 
 		internal Label PeriodLabelThree;
 
-		internal DateTimePicker StartDatePicker2;
+		internal DateTimePicker PeriodEndDatePicker;
 
 		internal Button ActionButtonFiftyThree;
 
 		internal Label PeriodLabelFour;
 
-		internal DateTimePicker EndDatePicker3;
+		internal DateTimePicker PeriodStartDatePicker;
 
 		internal Label PeriodLabelFive;
 
@@ -542,7 +542,7 @@ namespace K3Cloud数据接口
 
 		/// <summary>
 		/// A second FlexCell Grid, independent of resultGrid, placed on PeriodTab with its own date
-		/// range pickers StartDatePicker2 and EndDatePicker3.
+		/// range pickers PeriodEndDatePicker and PeriodStartDatePicker.
 		/// </summary>
 		private Grid PeriodGrid;
 

@@ -24,8 +24,8 @@ namespace K3Cloud数据接口
                 // A row passes only if its fdate lies in both ranges, so both BETWEEN clauses must
                 // hold; @filterDate and @customerDate are bound as text from text boxes and SQL
                 // Server converts them when it compares.
-                dg.Parameters.AddWithValue("@filterDate", FilterTextBox.Text); dg.Parameters.AddWithValue("@endDate", EndDatePicker3.Value);
-                dg.Parameters.AddWithValue("@startDate", StartDatePicker2.Value); dg.Parameters.AddWithValue("@customerDate", CustomerTextBox.Text);
+                dg.Parameters.AddWithValue("@filterDate", FilterTextBox.Text); dg.Parameters.AddWithValue("@endDate", PeriodStartDatePicker.Value);
+                dg.Parameters.AddWithValue("@startDate", PeriodEndDatePicker.Value); dg.Parameters.AddWithValue("@customerDate", CustomerTextBox.Text);
                 // The query runs twice: first into a DataTable only to count rows so the grid can
                 // be sized before filling (row 0 is the header, so Rows = count + 1), then again
                 // to stream the rows. The first reader is never closed, so the second

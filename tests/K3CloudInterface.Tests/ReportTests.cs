@@ -125,8 +125,8 @@ namespace K3CloudInterface.Tests
                 Reflect.Get<TextBox>(form, "FilterTextBox").Text = "U1";
                 Reflect.Get<TextBox>(form, "CustomerTextBox").Text = "Acme";
                 Reflect.Get<TextBox>(form, "ItemNameTextBox").Text = "Steel";
-                Reflect.Get<DateTimePicker>(form, "EndDatePicker3").Value = new DateTime(2024, 6, 1);
-                Reflect.Get<DateTimePicker>(form, "StartDatePicker2").Value = new DateTime(2024, 6, 30);
+                Reflect.Get<DateTimePicker>(form, "PeriodStartDatePicker").Value = new DateTime(2024, 6, 1);
+                Reflect.Get<DateTimePicker>(form, "PeriodEndDatePicker").Value = new DateTime(2024, 6, 30);
             }));
             Assert.Equal(2, grid.Count);
             Assert.Equal(new[] { "ID", "日期", "单据类型", "单据号", "物资代码" }, grid[0].Skip(1).Take(5));
