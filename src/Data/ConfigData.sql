@@ -1,4 +1,4 @@
--- ConfigData.mdb: the settings the main window reads at start (MainForm.2.cs) and its settings handlers write; one row each.
+-- ConfigData.mdb: the settings the main window reads at start (MainForm.StartupSettings.cs) and its settings handlers write; one row each.
 -- ./start.sh makes run/ConfigData.mdb from this with the sqlite3 CLI when it is missing. Everything points at this machine.
 CREATE TABLE ServerInfo (Url TEXT, Account TEXT, UserName TEXT, Password TEXT, LangId TEXT, ImportPath TEXT, ExportFilePath TEXT, LanguageCode TEXT, IfLogin BIT);
 INSERT INTO ServerInfo VALUES ('http://127.0.0.1/k3cloud/', 'demo-account', 'demo', 'demo-password', '100', 'demo', 'export', 'demo-password', 0);

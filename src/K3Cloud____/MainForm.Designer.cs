@@ -1,297 +1,4048 @@
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Windows.Forms;
-using FlexCell;
-using Kingdee.BOS.WebApi.Client;
-using Newtonsoft.Json.Linq;
-using App.Records;
-using K3CloudDataImport3;
 namespace K3Cloud数据接口
 {
-    public partial class MainForm : global::System.Windows.Forms.Form
+    partial class MainForm
     {
-        private void ExportDetailedReport(object e, EventArgs o)
+        /// <summary>
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
         {
-            K3CloudApiClient client = new K3CloudApiClient(SessionState.ServerAddress);
-            var result = client.ValidateLogin(SessionState.DatabaseAlias, SessionState.TemplateName, SessionState.LanguageCode, SessionState.DefaultPort);
-            var resultValue = JObject.Parse(result)["LoginResultType"].Value<int>();
-            if (resultValue == 1)
+            if (disposing && (components != null))
             {
-                string fFormId = "SAL_SaleOrder";
-                string fFieldKeys = "FNumber,Date,FCustId.FNumber,FCustId.FShortName,FEntity_FEntryId,FMaterialId.FNumber,FMaterialId.FName,FMaterialId.FSpecification, FQty,FTaxPrice,FBaseUnitPrice,FAllAmount,FIsFree,FRemark,F_DORVAVIO_XSYPO,FSupplyID.FNumber,FCompanyFZSSH.FNumber,FCurrID.FNumber,FNATEXCHANGERATEFZS,F_DORVAVIO_ID";
-                string FilterString = "FNumber >=" + SessionState.CompanyName + "  and FDate>='" + StartDatePicker.Value.Date.ToShortDateString() + "' and FDate<='" + EndDatePicker.Value.Date.ToShortDateString() + "'";
-                object orderBy = "";
-                int topRowCount = 0;
-                int startRow = 0;
-                int limit = 0;
-                JObject jo = new JObject();
-
-                jo.Add("FormId", fFormId);
-                jo.Add("FieldKeys", fFieldKeys);
-                jo.Add("FilterString", FilterString);
-                jo.Add("OrderString", (string)orderBy);
-                jo.Add("TopRowCount", topRowCount);
-                jo.Add("StartRow", startRow);
-                jo.Add("Limit", limit);
-                string data = jo.ToString(Newtonsoft.Json.Formatting.None);
-                var jsonData = client.ExecuteBillQuery(data);//获取数据
-
-
-                this.resultGrid.Rows = jsonData.Count() + 1;
-                this.resultGrid.Cols = 29;
-
-                if (jsonData.Count() > 0)
-                {
-                    for (int i = 0; i < jsonData.Count(); i++)
-                    {
-                        List<object> objList = jsonData[i];
-                        {
-                            resultGrid.Cell(i + 1, 1).Text = (string)objList[0];
-                            resultGrid.Cell(i + 1, 2).Text = Convert.ToDateTime(objList[1]).ToShortDateString();
-                            resultGrid.Cell(i + 1, 3).Text = (string)objList[2];
-                            resultGrid.Cell(i + 1, 4).Text = (string)objList[3];
-                            resultGrid.Cell(i + 1, 5).Text = Convert.ToString(objList[4]);
-
-                            resultGrid.Cell(i + 1, 6).Text = Convert.ToString(objList[5]);
-                            resultGrid.Cell(i + 1, 7).Text = (string)objList[6];
-                            resultGrid.Cell(i + 1, 8).Text = (string)objList[7]; ;
-                            resultGrid.Cell(i + 1, 9).Text = Convert.ToString(objList[8]); ;
-                            resultGrid.Cell(i + 1, 10).Text = objList[9].ToString();
-                            resultGrid.Cell(i + 1, 11).Text = objList[10].ToString();
-                            resultGrid.Cell(i + 1, 12).Text = objList[11].ToString();
-                            resultGrid.Cell(i + 1, 13).Text = objList[12].ToString();
-                            resultGrid.Cell(i + 1, 14).Text = (string)objList[13]; ;
-                            resultGrid.Cell(i + 1, 15).Text = "";
-                            resultGrid.Cell(i + 1, 16).Text = (string)objList[15];
-                            resultGrid.Cell(i + 1, 17).Text = (string)objList[16];
-                            resultGrid.Cell(i + 1, 18).Text = (string)objList[17];
-                            resultGrid.Cell(i + 1, 19).Text = (string)objList[18];
-                            resultGrid.Cell(i + 1, 20).Text = (string)objList[19];
-                            if (objList.Count > 26)
-                            {
-                            resultGrid.Cell(i + 1, 21).Text = (string)objList[20];
-
-                            resultGrid.Cell(i + 1, 23).Text = (string)objList[21];
-                            resultGrid.Cell(i + 1, 24).Text = (string)objList[22];
-                            resultGrid.Cell(i + 1, 25).Text = (string)objList[23];
-                            resultGrid.Cell(i + 1, 26).Text = Convert.ToString(objList[24]);
-                            resultGrid.Cell(i + 1, 27).Text = (string)objList[25];
-                            resultGrid.Cell(i + 1, 28).Text = Convert.ToString(objList[26]);
-                            }
-                        }
-                    }
-                }
-                resultGrid.Cell(0, 1).Text = "句柄";
-                resultGrid.Cell(0, 2).Text = "日期";
-                resultGrid.Cell(0, 3).Text = "客户代码";
-                resultGrid.Cell(0, 4).Text = "客户简称";
-                resultGrid.Cell(0, 5).Text = "供应商句柄";
-                resultGrid.Cell(0, 6).Text = "早12000外膜";
-                Column column = resultGrid.Column(6);
-                column.Mask = MaskEnum.Float;  //float数据类型;
-                column.DecimalLength = 6; //小数点位数为6
-                column.Alignment = AlignmentEnum.RightCenter; //居右
-
-                resultGrid.Cell(0, 7).Text = "早12000薄膜";
-                resultGrid.Cell(0, 8).Text = "早12000气孔";
-                resultGrid.Cell(0, 9).Text = "产品型号";
-
-                resultGrid.Cell(0, 10).Text = "含税单价";
-
-                Column Ccolumn = resultGrid.Column(10);
-                Ccolumn.Mask = MaskEnum.Float;  //float数据类型;
-                Ccolumn.DecimalLength = 2; //小数点位数为2
-                Ccolumn.Alignment = AlignmentEnum.RightCenter; //居右
-
-
-                resultGrid.Cell(0, 11).Text = "无税单价";
-
-                Column cccolumn = resultGrid.Column(11);
-                cccolumn.Mask = MaskEnum.Float;  //float数据类型;
-                cccolumn.DecimalLength = 0; //小数点位数为0
-                cccolumn.Alignment = AlignmentEnum.RightCenter; //居右
-
-
-                resultGrid.Cell(0, 12).Text = "销售数量";
-
-                Column CCcolumn = resultGrid.Column(12);
-                CCcolumn.Mask = MaskEnum.Float;  //float数据类型;
-                CCcolumn.DecimalLength = 6; //小数点位数为6
-                CCcolumn.Alignment = AlignmentEnum.RightCenter; //居右
-
-                resultGrid.Cell(0, 13).Text = "价税合计";
-
-                Column CCccolumn = resultGrid.Column(13);
-                CCccolumn.Mask = MaskEnum.Float;  //float数据类型;
-                CCccolumn.DecimalLength = 2; //小数点位数为2
-                CCccolumn.Alignment = AlignmentEnum.RightCenter; //居右
-
-                resultGrid.Cell(0, 14).Text = "赠品";
-                resultGrid.Cell(0, 15).Text = "备注";
-                resultGrid.Cell(0, 16).Text = "物料、编码";
-                resultGrid.Cell(0, 17).Text = "业务类型";
-                resultGrid.Cell(0, 18).Text = "单据类型";
-                resultGrid.Cell(0, 19).Text = "汇率和币别";
-                resultGrid.Cell(0, 20).Text = "opencatalog和含税计算方式";
-                resultGrid.Cell(0, 21).Text = "推广/维护费比例";
-
-                resultGrid.Cell(0, 22).Text = "代理商";
-                Column ccccolumn = resultGrid.Column(22);
-                ccccolumn.Mask = MaskEnum.Float;  //float数据类型;
-                ccccolumn.DecimalLength = 0; //小数点位数为0
-                ccccolumn.Alignment = AlignmentEnum.RightCenter; //居右
-
-                resultGrid.Cell(0, 23).Text = "GTP";
-                resultGrid.Cell(0, 24).Text = "汇率";
-                resultGrid.Cell(0, 25).Text = "币别";
-                resultGrid.Cell(0, 26).Text = "成本单价";
-
-                Column ccccccolumn = resultGrid.Column(26);
-                ccccccolumn.Mask = MaskEnum.Float;  //float数据类型;
-                ccccccolumn.DecimalLength = 4; //小数点位数为4
-                ccccccolumn.Alignment = AlignmentEnum.RightCenter; //居右
-
-
-                resultGrid.Cell(0, 27).Text = "opencatalog";
-                resultGrid.Cell(0, 28).Text = "含税计算方式";
-                Column cccccccolumn = resultGrid.Column(28);
-                cccccccolumn.Mask = MaskEnum.Float;  //float数据类型;
-                cccccccolumn.DecimalLength = 0; //小数点位数为0
-                cccccccolumn.Alignment = AlignmentEnum.RightCenter; //居右
-
-                resultGrid.DisplayRowNumber = true; //允许显示工作组行号
-                if (resultGrid.ExportToExcel("", true, false))
-                {
-                    MessageBox.Show("数据已经打印", "提示", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                }
+                components.Dispose();
             }
+            base.Dispose(disposing);
         }
 
-        private void OnOpenDialogClick(object e, EventArgs o)
+        #region Windows Form Designer generated code
+
+        /// <summary>
+        /// Required method for Designer support - do not modify
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
         {
-            SessionState.SortColumn = "";
-            FrmOpenA.Default.ShowDialog();
-            FrmOpenA.Default.Visible = false;
-            base.Refresh();
-            if (!string.IsNullOrEmpty(SessionState.ClientVersion) && !SessionState.DialogCancelled)
-            {
-                this.Cursor = Cursors.WaitCursor;
-                new DataImporter
-                {
-                    OwnerForm = this
-                }.ImportData();
-                this.Cursor = Cursors.Default;
-            }
+            this.components = new System.ComponentModel.Container();
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MainForm));
+            this.btnConnectDB = new System.Windows.Forms.Button();
+            this.Lb = new System.Windows.Forms.TextBox();
+            this.txtlog = new System.Windows.Forms.TextBox();
+            this.Btnend = new System.Windows.Forms.Button();
+            this.StatusStrip1 = new System.Windows.Forms.StatusStrip();
+            this.TSSLbl11 = new System.Windows.Forms.ToolStripStatusLabel();
+            this.TSSLbl13 = new System.Windows.Forms.ToolStripStatusLabel();
+            this.StatusLabel = new System.Windows.Forms.ToolStripStatusLabel();
+            this.TSSLbl12 = new System.Windows.Forms.ToolStripStatusLabel();
+            this.ProgressIndicator = new System.Windows.Forms.ProgressBar();
+            this.Txterr = new System.Windows.Forms.TextBox();
+            this.UTimer = new System.Windows.Forms.Timer(this.components);
+            this.ToolTip1 = new System.Windows.Forms.ToolTip(this.components);
+            this.TabControl2 = new System.Windows.Forms.TabControl();
+            this.TabPage1 = new System.Windows.Forms.TabPage();
+            this.TabPage2 = new System.Windows.Forms.TabPage();
+            this.TabPage3 = new System.Windows.Forms.TabPage();
+            this.TxtAbort = new System.Windows.Forms.TextBox();
+            this.ADODB_Connection2 = new System.Data.OleDb.OleDbConnection();
+            this.tsslbl21 = new System.Windows.Forms.ToolStripStatusLabel();
+            this.TabPage4 = new System.Windows.Forms.TabPage();
+            this.Bbom = new System.Windows.Forms.Button();
+            this.Bpz = new System.Windows.Forms.Button();
+            this.Bxsck = new System.Windows.Forms.Button();
+            this.BXsdd = new System.Windows.Forms.Button();
+            this.PictureBox1 = new System.Windows.Forms.PictureBox();
+            this.TabPage5 = new System.Windows.Forms.TabPage();
+            this.TabPage6 = new System.Windows.Forms.TabPage();
+            this.Button22 = new System.Windows.Forms.Button();
+            this.Button20 = new System.Windows.Forms.Button();
+            this.TxtEnd = new System.Windows.Forms.TextBox();
+            this.Label6 = new System.Windows.Forms.Label();
+            this.TxtStart = new System.Windows.Forms.TextBox();
+            this.Label4 = new System.Windows.Forms.Label();
+            this.BtFhta = new System.Windows.Forms.Button();
+            this.BtSltz = new System.Windows.Forms.Button();
+            this.Dtp2 = new System.Windows.Forms.DateTimePicker();
+            this.Btysptfp = new System.Windows.Forms.Button();
+            this.Btyfptfp = new System.Windows.Forms.Button();
+            this.Btxsptfp = new System.Windows.Forms.Button();
+            this.Btcgptfp = new System.Windows.Forms.Button();
+            this.Btwwrk = new System.Windows.Forms.Button();
+            this.Btwwck = new System.Windows.Forms.Button();
+            this.Btwwdd = new System.Windows.Forms.Button();
+            this.Button2 = new System.Windows.Forms.Button();
+            this.Button4 = new System.Windows.Forms.Button();
+            this.Button5 = new System.Windows.Forms.Button();
+            this.Button6 = new System.Windows.Forms.Button();
+            this.Button7 = new System.Windows.Forms.Button();
+            this.Button8 = new System.Windows.Forms.Button();
+            this.Button9 = new System.Windows.Forms.Button();
+            this.Button10 = new System.Windows.Forms.Button();
+            this.Btkh = new System.Windows.Forms.Button();
+            this.Btgys = new System.Windows.Forms.Button();
+            this.Btgdzz = new System.Windows.Forms.Button();
+            this.Btbom = new System.Windows.Forms.Button();
+            this.Btwl = new System.Windows.Forms.Button();
+            this.Btpz = new System.Windows.Forms.Button();
+            this.Btqtrk = new System.Windows.Forms.Button();
+            this.Btqtck = new System.Windows.Forms.Button();
+            this.Btdbd = new System.Windows.Forms.Button();
+            this.Btpyrk = new System.Windows.Forms.Button();
+            this.Btpkhs = new System.Windows.Forms.Button();
+            this.Btxsfp = new System.Windows.Forms.Button();
+            this.Btcgfp = new System.Windows.Forms.Button();
+            this.Btcprk = new System.Windows.Forms.Button();
+            this.Btscll = new System.Windows.Forms.Button();
+            this.Btxsck = new System.Windows.Forms.Button();
+            this.Btcgdd = new System.Windows.Forms.Button();
+            this.Btcgsq = new System.Windows.Forms.Button();
+            this.Btxsdd = new System.Windows.Forms.Button();
+            this.Btwgrk = new System.Windows.Forms.Button();
+            this.Label2 = new System.Windows.Forms.Label();
+            this.Dtp1 = new System.Windows.Forms.DateTimePicker();
+            this.Label1 = new System.Windows.Forms.Label();
+            this.PicturBox2 = new System.Windows.Forms.PictureBox();
+            this.SS = new System.Windows.Forms.StatusStrip();
+            this.ExtraTab = new System.Windows.Forms.TabPage();
+            this.resultGrid = new FlexCell.Grid();
+            this.FilterTextBox2 = new System.Windows.Forms.TextBox();
+            this.FirstLabel = new System.Windows.Forms.Label();
+            this.FilterNameBox = new System.Windows.Forms.TextBox();
+            this.SecondLabel = new System.Windows.Forms.Label();
+            this.FilterCodeBox = new System.Windows.Forms.TextBox();
+            this.ThirdLabel = new System.Windows.Forms.Label();
+            this.EndDatePicker = new System.Windows.Forms.DateTimePicker();
+            this.QueryButton = new System.Windows.Forms.Button();
+            this.FourthLabel = new System.Windows.Forms.Label();
+            this.StartDatePicker = new System.Windows.Forms.DateTimePicker();
+            this.FifthLabel = new System.Windows.Forms.Label();
+            this.LogoBox = new System.Windows.Forms.PictureBox();
+            this.ExportButton = new System.Windows.Forms.Button();
+            this.TabPage8 = new System.Windows.Forms.TabPage();
+            this.ParamsGroup = new System.Windows.Forms.GroupBox();
+            this.SixthLabel = new System.Windows.Forms.Label();
+            this.SeventhLabel = new System.Windows.Forms.Label();
+            this.EighthLabel = new System.Windows.Forms.Label();
+            this.NinthLabel = new System.Windows.Forms.Label();
+            this.TenthLabel = new System.Windows.Forms.Label();
+            this.ParamBoxOne = new System.Windows.Forms.TextBox();
+            this.FilterTextBox = new System.Windows.Forms.TextBox();
+            this.ParamBoxThree = new System.Windows.Forms.TextBox();
+            this.ParamBoxFour = new System.Windows.Forms.TextBox();
+            this.ParamBoxFive = new System.Windows.Forms.TextBox();
+            this.ParamBoxSix = new System.Windows.Forms.TextBox();
+            this.ParamLabel = new System.Windows.Forms.Label();
+            this.BSave = new System.Windows.Forms.Button();
+            this.EnableCheck = new System.Windows.Forms.CheckBox();
+            this.CheckLabel = new System.Windows.Forms.Label();
+            this.OptionButtonOne = new System.Windows.Forms.Button();
+            this.OptionButtonTwo = new System.Windows.Forms.Button();
+            this.OptionButtonThree = new System.Windows.Forms.Button();
+            this.BCgdd = new System.Windows.Forms.Button();
+            this.BWgrk = new System.Windows.Forms.Button();
+            this.OptionButtonFour = new System.Windows.Forms.Button();
+            this.OptionButtonFive = new System.Windows.Forms.Button();
+            this.OptionButtonSix = new System.Windows.Forms.Button();
+            this.BCust = new System.Windows.Forms.Button();
+            this.ActionButtonOne = new System.Windows.Forms.Button();
+            this.ActionButtonTwo = new System.Windows.Forms.Button();
+            this.ActionButtonThree = new System.Windows.Forms.Button();
+            this.ActionButtonFour = new System.Windows.Forms.Button();
+            this.ActionButtonFive = new System.Windows.Forms.Button();
+            this.ActionButtonSix = new System.Windows.Forms.Button();
+            this.BStock = new System.Windows.Forms.Button();
+            this.BSupp = new System.Windows.Forms.Button();
+            this.BDept = new System.Windows.Forms.Button();
+            this.BItem = new System.Windows.Forms.Button();
+            this.BJdScrk = new System.Windows.Forms.Button();
+            this.ActionButtonSeven = new System.Windows.Forms.Button();
+            this.ActionButtonEight = new System.Windows.Forms.Button();
+            this.BJdscll = new System.Windows.Forms.Button();
+            this.ActionButtonNine = new System.Windows.Forms.Button();
+            this.BJdsctl = new System.Windows.Forms.Button();
+            this.BJdsctk = new System.Windows.Forms.Button();
+            this.ActionButtonTen = new System.Windows.Forms.Button();
+            this.ActionButtonEleven = new System.Windows.Forms.Button();
+            this.BCgtl = new System.Windows.Forms.Button();
+            this.ActionButtonTwelve = new System.Windows.Forms.Button();
+            this.BXsth = new System.Windows.Forms.Button();
+            this.ActionButtonThirteen = new System.Windows.Forms.Button();
+            this.ActionButtonFourteen = new System.Windows.Forms.Button();
+            this.BPyrk = new System.Windows.Forms.Button();
+            this.BPk = new System.Windows.Forms.Button();
+            this.ActionButtonFifteen = new System.Windows.Forms.Button();
+            this.ActionButtonSixteen = new System.Windows.Forms.Button();
+            this.ActionButtonSeventeen = new System.Windows.Forms.Button();
+            this.ActionButtonEighteen = new System.Windows.Forms.Button();
+            this.BSctkd = new System.Windows.Forms.Button();
+            this.BScrkd = new System.Windows.Forms.Button();
+            this.BSctld = new System.Windows.Forms.Button();
+            this.BSclld = new System.Windows.Forms.Button();
+            this.BMo = new System.Windows.Forms.Button();
+            this.BWwtl = new System.Windows.Forms.Button();
+            this.BWwlld = new System.Windows.Forms.Button();
+            this.bwwdd = new System.Windows.Forms.Button();
+            this.BXWwlld = new System.Windows.Forms.Button();
+            this.BXscll = new System.Windows.Forms.Button();
+            this.BXscrkd = new System.Windows.Forms.Button();
+            this.button23 = new System.Windows.Forms.Button();
+            this.BXsctld = new System.Windows.Forms.Button();
+            this.BXwwtld = new System.Windows.Forms.Button();
+            this.button26 = new System.Windows.Forms.Button();
+            this.button25 = new System.Windows.Forms.Button();
+            this.ModeGroup = new System.Windows.Forms.GroupBox();
+            this.FilterGroup = new System.Windows.Forms.GroupBox();
+            this.FilterRadioOne = new System.Windows.Forms.RadioButton();
+            this.FilterRadioTwo = new System.Windows.Forms.RadioButton();
+            this.ProgressStatusLabel = new System.Windows.Forms.ToolStripStatusLabel();
+            this.BXScylqd = new System.Windows.Forms.Button();
+            this.Bwlqd = new System.Windows.Forms.Button();
+            this.Bwwwlqd = new System.Windows.Forms.Button();
+            this.BXwwwlqd = new System.Windows.Forms.Button();
+            this.BXgsqd = new System.Windows.Forms.Button();
+            this.BXxgsqd = new System.Windows.Forms.Button();
+            this.SearchBox = new System.Windows.Forms.TextBox();
+            this.SearchLabel = new System.Windows.Forms.Label();
+            this.SearchButton = new System.Windows.Forms.Button();
+            this.button27 = new System.Windows.Forms.Button();
+            this.button28 = new System.Windows.Forms.Button();
+            this.button29 = new System.Windows.Forms.Button();
+            this.button30 = new System.Windows.Forms.Button();
+            this.ActionButtonNineteen = new System.Windows.Forms.Button();
+            this.ActionButtonTwenty = new System.Windows.Forms.Button();
+            this.ActionButtonTwentyOne = new System.Windows.Forms.Button();
+            this.ActionButtonTwentyTwo = new System.Windows.Forms.Button();
+            this.DetailLabel = new System.Windows.Forms.Label();
+            this.DetailBox = new System.Windows.Forms.TextBox();
+            this.ActionButtonTwentyThree = new System.Windows.Forms.Button();
+            this.ActionButtonTwentyFour = new System.Windows.Forms.Button();
+            this.ScopeGroup = new System.Windows.Forms.GroupBox();
+            this.ScopeRadioOne = new System.Windows.Forms.RadioButton();
+            this.ScopeRadioTwo = new System.Windows.Forms.RadioButton();
+            this.ActionButtonTwentyFive = new System.Windows.Forms.Button();
+            this.ActionButtonTwentySix = new System.Windows.Forms.Button();
+            this.ActionButtonTwentySeven = new System.Windows.Forms.Button();
+            this.ActionButtonTwentyEight = new System.Windows.Forms.Button();
+            this.ActionButtonTwentyNine = new System.Windows.Forms.Button();
+            this.ActionButtonThirty = new System.Windows.Forms.Button();
+            this.ActionButtonThirtyOne = new System.Windows.Forms.Button();
+            this.ActionButtonThirtyTwo = new System.Windows.Forms.Button();
+            this.ActionButtonThirtyThree = new System.Windows.Forms.Button();
+            this.ActionButtonThirtyFour = new System.Windows.Forms.Button();
+            this.ActionButtonThirtyFive = new System.Windows.Forms.Button();
+            this.ActionButtonThirtySix = new System.Windows.Forms.Button();
+            this.BTlsqd = new System.Windows.Forms.Button();
+            this.bsubitem = new System.Windows.Forms.Button();
+            this.button42 = new System.Windows.Forms.Button();
+            this.button43 = new System.Windows.Forms.Button();
+            this.button44 = new System.Windows.Forms.Button();
+            this.ActionButtonForty = new System.Windows.Forms.Button();
+            this.button46 = new System.Windows.Forms.Button();
+            this.bsupgroup = new System.Windows.Forms.Button();
+            this.bcustgroup = new System.Windows.Forms.Button();
+            this.bitemgroup = new System.Windows.Forms.Button();
+            this.SortGroup = new System.Windows.Forms.GroupBox();
+            this.SortRadioOne = new System.Windows.Forms.RadioButton();
+            this.SortRadioTwo = new System.Windows.Forms.RadioButton();
+            this.ConditionGroup = new System.Windows.Forms.GroupBox();
+            this.ConditionQueryButton = new System.Windows.Forms.Button();
+            this.ConditionBoxOne = new System.Windows.Forms.TextBox();
+            this.ConditionLabelOne = new System.Windows.Forms.Label();
+            this.ConditionBoxTwo = new System.Windows.Forms.TextBox();
+            this.ConditionLabelTwo = new System.Windows.Forms.Label();
+            this.CompanyFilterBox = new System.Windows.Forms.TextBox();
+            this.ConditionLabelThree = new System.Windows.Forms.Label();
+            this.AccountFilterBox = new System.Windows.Forms.TextBox();
+            this.ConditionLabelFour = new System.Windows.Forms.Label();
+            this.buser = new System.Windows.Forms.Button();
+            this.bunit = new System.Windows.Forms.Button();
+            this.PeriodTab = new System.Windows.Forms.TabPage();
+            this.ActionButtonFortyThree = new System.Windows.Forms.Button();
+            this.ActionButtonFortyFour = new System.Windows.Forms.Button();
+            this.ActionButtonFortyFive = new System.Windows.Forms.Button();
+            this.ActionButtonFortySix = new System.Windows.Forms.Button();
+            this.button58 = new System.Windows.Forms.Button();
+            this.ActionButtonFortyEight = new System.Windows.Forms.Button();
+            this.ActionButtonFortyNine = new System.Windows.Forms.Button();
+            this.ActionButtonFifty = new System.Windows.Forms.Button();
+            this.ActionButtonFiftyOne = new System.Windows.Forms.Button();
+            this.ActionButtonFiftyTwo = new System.Windows.Forms.Button();
+            this.PeriodBoxOne = new System.Windows.Forms.TextBox();
+            this.PeriodLabelOne = new System.Windows.Forms.Label();
+            this.ItemNameTextBox = new System.Windows.Forms.TextBox();
+            this.PeriodLabelTwo = new System.Windows.Forms.Label();
+            this.CustomerTextBox = new System.Windows.Forms.TextBox();
+            this.PeriodLabelThree = new System.Windows.Forms.Label();
+            this.PeriodEndDatePicker = new System.Windows.Forms.DateTimePicker();
+            this.ActionButtonFiftyThree = new System.Windows.Forms.Button();
+            this.PeriodLabelFour = new System.Windows.Forms.Label();
+            this.PeriodStartDatePicker = new System.Windows.Forms.DateTimePicker();
+            this.PeriodLabelFive = new System.Windows.Forms.Label();
+            this.PeriodLogoBox = new System.Windows.Forms.PictureBox();
+            this.PeriodGrid = new FlexCell.Grid();
+            this.ErrorGroup = new System.Windows.Forms.GroupBox();
+            this.ErrorQueryButton = new System.Windows.Forms.Button();
+            this.PasswordTextBox = new System.Windows.Forms.TextBox();
+            this.ErrorLabelOne = new System.Windows.Forms.Label();
+            this.UserTextBox = new System.Windows.Forms.TextBox();
+            this.ErrorLabelTwo = new System.Windows.Forms.Label();
+            this.DatabaseTextBox = new System.Windows.Forms.TextBox();
+            this.ErrorLabelThree = new System.Windows.Forms.Label();
+            this.ServerTextBox = new System.Windows.Forms.TextBox();
+            this.ErrorLabelFour = new System.Windows.Forms.Label();
+            this.ReturnTab = new System.Windows.Forms.TabPage();
+            this.ExportEndCodeBox = new System.Windows.Forms.TextBox();
+            this.ReturnLabelOne = new System.Windows.Forms.Label();
+            this.CustomerBox = new System.Windows.Forms.TextBox();
+            this.ReturnLabelTwo = new System.Windows.Forms.Label();
+            this.EndDatePicker2 = new System.Windows.Forms.DateTimePicker();
+            this.ReturnLabelThree = new System.Windows.Forms.Label();
+            this.ReturnLabelFour = new System.Windows.Forms.Label();
+            this.ReturnLogoBox = new System.Windows.Forms.PictureBox();
+            this.button84 = new System.Windows.Forms.Button();
+            this.button85 = new System.Windows.Forms.Button();
+            this.button86 = new System.Windows.Forms.Button();
+            this.button87 = new System.Windows.Forms.Button();
+            this.button88 = new System.Windows.Forms.Button();
+            this.button89 = new System.Windows.Forms.Button();
+            this.button90 = new System.Windows.Forms.Button();
+            this.button91 = new System.Windows.Forms.Button();
+            this.ActionButtonSixtyThree = new System.Windows.Forms.Button();
+            this.button93 = new System.Windows.Forms.Button();
+            this.ActionButtonSixtyFive = new System.Windows.Forms.Button();
+            this.ActionButtonSixtySix = new System.Windows.Forms.Button();
+            this.button94 = new System.Windows.Forms.Button();
+            this.bSchbd = new System.Windows.Forms.Button();
+            this.btschbd = new System.Windows.Forms.Button();
+            this.btlsq = new System.Windows.Forms.Button();
+            this.button98 = new System.Windows.Forms.Button();
+            this.button97 = new System.Windows.Forms.Button();
+            this.button99 = new System.Windows.Forms.Button();
+            this.button100 = new System.Windows.Forms.Button();
+            this.ActionButtonSeventyTwo = new System.Windows.Forms.Button();
+            this.ActionButtonSeventyThree = new System.Windows.Forms.Button();
+            this.button103 = new System.Windows.Forms.Button();
+            this.ActionButtonSeventyFive = new System.Windows.Forms.Button();
+            this.ActionButtonSeventySix = new System.Windows.Forms.Button();
+            this.bzzcxd = new System.Windows.Forms.Button();
+            this.btZzcxd = new System.Windows.Forms.Button();
+            this.ActionButtonSeventySeven = new System.Windows.Forms.Button();
+            this.ActionButtonSeventyEight = new System.Windows.Forms.Button();
+            this.button106 = new System.Windows.Forms.Button();
+            this.button107 = new System.Windows.Forms.Button();
+            this.ActionButtonEightyOne = new System.Windows.Forms.Button();
+            this.ActionButtonEightyTwo = new System.Windows.Forms.Button();
+            this.ActionButtonEightyThree = new System.Windows.Forms.Button();
+            this.ActionButtonEightyFour = new System.Windows.Forms.Button();
+            this.ActionButtonEightyFive = new System.Windows.Forms.Button();
+            this.ChoiceGroup = new System.Windows.Forms.GroupBox();
+            this.ChoiceRadioOne = new System.Windows.Forms.RadioButton();
+            this.ChoiceRadioTwo = new System.Windows.Forms.RadioButton();
+            this.ActionButtonEightySix = new System.Windows.Forms.Button();
+            this.BXscbld = new System.Windows.Forms.Button();
+            this.Bscbld = new System.Windows.Forms.Button();
+            this.ExportStartDatePicker = new System.Windows.Forms.DateTimePicker();
+            this.ActionButtonEightySeven = new System.Windows.Forms.Button();
+            this.ActionButtonEightyEight = new System.Windows.Forms.Button();
+            this.ActionButtonEightyNine = new System.Windows.Forms.Button();
+            this.ActionButtonNinety = new System.Windows.Forms.Button();
+            this.button54 = new System.Windows.Forms.Button();
+            this.button56 = new System.Windows.Forms.Button();
+            this.button57 = new System.Windows.Forms.Button();
+            this.ActionButtonNinetyFour = new System.Windows.Forms.Button();
+            this.ActionButtonNinetyFive = new System.Windows.Forms.Button();
+            this.BInitXsthd = new System.Windows.Forms.Button();
+            this.BInitXsckd = new System.Windows.Forms.Button();
+            this.BInitCgtld = new System.Windows.Forms.Button();
+            this.BInitCgrkd = new System.Windows.Forms.Button();
+            this.button61 = new System.Windows.Forms.Button();
+            this.button62 = new System.Windows.Forms.Button();
+            this.button63 = new System.Windows.Forms.Button();
+            this.button64 = new System.Windows.Forms.Button();
+            this.button65 = new System.Windows.Forms.Button();
+            this.button66 = new System.Windows.Forms.Button();
+            this.button67 = new System.Windows.Forms.Button();
+            this.button68 = new System.Windows.Forms.Button();
+            this.button69 = new System.Windows.Forms.Button();
+            this.button24 = new System.Windows.Forms.Button();
+            this.button70 = new System.Windows.Forms.Button();
+            this.button71 = new System.Windows.Forms.Button();
+            this.ActionButtonOneHundredEight = new System.Windows.Forms.Button();
+            this.StatusStrip1.SuspendLayout();
+            this.TabControl2.SuspendLayout();
+            this.TabPage1.SuspendLayout();
+            this.TabPage2.SuspendLayout();
+            this.TabPage3.SuspendLayout();
+            this.TabPage4.SuspendLayout();
+            this.TabPage5.SuspendLayout();
+            this.TabPage6.SuspendLayout();
+            this.ExtraTab.SuspendLayout();
+            this.PeriodTab.SuspendLayout();
+            this.ReturnTab.SuspendLayout();
+            this.TabPage8.SuspendLayout();
+            this.ParamsGroup.SuspendLayout();
+            this.ModeGroup.SuspendLayout();
+            this.FilterGroup.SuspendLayout();
+            this.ScopeGroup.SuspendLayout();
+            this.SortGroup.SuspendLayout();
+            this.ConditionGroup.SuspendLayout();
+            this.ErrorGroup.SuspendLayout();
+            this.ChoiceGroup.SuspendLayout();
+            this.SS.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.PictureBox1)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.PicturBox2)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.LogoBox)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.PeriodLogoBox)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.ReturnLogoBox)).BeginInit();
+            this.SuspendLayout();
+            // 
+            // btnConnectDB
+            // 
+            this.btnConnectDB.BackColor = System.Drawing.Color.White;
+            this.btnConnectDB.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.btnConnectDB.Location = new System.Drawing.Point(29, 354);
+            this.btnConnectDB.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
+            this.btnConnectDB.Name = "btnConnectDB";
+            this.btnConnectDB.Size = new System.Drawing.Size(63, 40);
+            this.btnConnectDB.TabIndex = 3;
+            this.btnConnectDB.Text = "转换";
+            this.btnConnectDB.TextAlign = System.Drawing.ContentAlignment.BottomCenter;
+            this.btnConnectDB.UseVisualStyleBackColor = false;
+            this.btnConnectDB.Click += new System.EventHandler(this.BtnConnectDB_Click);
+            // 
+            // Lb
+            // 
+            this.Lb.AutoSize = true;
+            this.Lb.Font = new System.Drawing.Font("微软雅黑", 9F);
+            this.Lb.ForeColor = System.Drawing.Color.Red;
+            this.Lb.Location = new System.Drawing.Point(29, 342);
+            this.Lb.Name = "Lb";
+            this.Lb.Size = new System.Drawing.Size(53, 17);
+            this.Lb.TabIndex = 23;
+            this.Lb.Text = "作业状态：";
+            this.Lb.Visible = false;
+            // 
+            // txtlog
+            // 
+            this.txtlog.BackColor = System.Drawing.SystemColors.Window;
+            this.txtlog.Location = new System.Drawing.Point(29, 34);
+            this.txtlog.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
+            this.txtlog.Multiline = true;
+            this.txtlog.Name = "txtlog";
+            this.txtlog.ScrollBars = System.Windows.Forms.ScrollBars.Both;
+            this.txtlog.Size = new System.Drawing.Size(845, 403);
+            this.txtlog.TabIndex = 26;
+            // 
+            // Btnend
+            // 
+            this.Btnend.BackColor = System.Drawing.Color.White;
+            this.Btnend.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.Btnend.Location = new System.Drawing.Point(821, 354);
+            this.Btnend.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
+            this.Btnend.Name = "Btnend";
+            this.Btnend.Size = new System.Drawing.Size(53, 40);
+            this.Btnend.TabIndex = 3;
+            this.Btnend.Text = "结束";
+            this.Btnend.UseVisualStyleBackColor = false;
+            this.Btnend.Click += new System.EventHandler(this.Btnend_Click);
+            // 
+            // StatusStrip1
+            // 
+            this.StatusStrip1.ImageScalingSize = new System.Drawing.Size(34, 34);
+            this.StatusStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.TSSLbl11,
+            this.TSSLbl13,
+            this.StatusLabel,
+            this.TSSLbl12,
+            this.tsslbl21});
+            this.StatusStrip1.Location = new System.Drawing.Point(0, 424);
+            this.StatusStrip1.Name = "StatusStrip1";
+            this.StatusStrip1.Padding = new System.Windows.Forms.Padding(1, 0, 19, 0);
+            this.StatusStrip1.Size = new System.Drawing.Size(925, 24);
+            this.StatusStrip1.TabIndex = 28;
+            // 
+            // TSSLbl11
+            // 
+            this.TSSLbl11.Name = "TSSLbl11";
+            this.TSSLbl11.Size = new System.Drawing.Size(12, 15);
+            this.TSSLbl11.Text = "  ";
+            // 
+            // TSSLbl13
+            // 
+            this.TSSLbl13.Name = "TSSLbl13";
+            this.TSSLbl13.Size = new System.Drawing.Size(68, 19);
+            this.TSSLbl13.Text = "记录总数：";
+            // 
+            // StatusLabel
+            // 
+            this.StatusLabel.ForeColor = System.Drawing.Color.Red;
+            this.StatusLabel.Name = "StatusLabel";
+            this.StatusLabel.Size = new System.Drawing.Size(79, 19);
+            this.StatusLabel.Text = "作业用时：";
+            // 
+            // TSSLbl12
+            // 
+            this.TSSLbl12.AutoSize = false;
+            this.TSSLbl12.Name = "TSSLbl12";
+            this.TSSLbl12.Size = new System.Drawing.Size(95, 19);
+            this.TSSLbl12.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            // 
+            // ProgressIndicator
+            // 
+            this.ProgressIndicator.Location = new System.Drawing.Point(110, 362);
+            this.ProgressIndicator.Name = "ProgressIndicator";
+            this.ProgressIndicator.Size = new System.Drawing.Size(690, 24);
+            this.ProgressIndicator.TabIndex = 27;
+            this.ProgressIndicator.Visible = false;
+            // 
+            // Txterr
+            // 
+            this.Txterr.BackColor = System.Drawing.SystemColors.Window;
+            this.Txterr.Location = new System.Drawing.Point(-7, 0);
+            this.Txterr.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
+            this.Txterr.Multiline = true;
+            this.Txterr.Name = "Txterr";
+            this.Txterr.ReadOnly = true;
+            this.Txterr.ScrollBars = System.Windows.Forms.ScrollBars.Both;
+            this.Txterr.Size = new System.Drawing.Size(896, 352);
+            this.Txterr.TabIndex = 30;
+            // 
+            // UTimer
+            // 
+            this.UTimer.Interval = 1000;
+            this.UTimer.Tick += new System.EventHandler(this.UTimer_Tick);
+            // 
+            // ToolTip1
+            // 
+            this.ToolTip1.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(255)))), ((int)(((byte)(128)))), ((int)(((byte)(128)))));
+            this.ToolTip1.ForeColor = System.Drawing.Color.Red;
+            this.ToolTip1.SetToolTip(this.Btnend, "系统在【程序日志】中给予提示！");
+            this.ToolTip1.SetToolTip(this.Txterr, "出现错误的话，错误在这里报告数据库或抓取网页出错！");
+            this.ToolTip1.SetToolTip(this.btnConnectDB, "打开数据库！");
+            this.ToolTip1.SetToolTip(this.ProgressIndicator, "数据转换进度");
+            // 
+            // TabControl2
+            // 
+            this.TabControl2.Alignment = System.Windows.Forms.TabAlignment.Bottom;
+            this.TabControl2.Controls.Add(this.TabPage4);
+            this.TabControl2.Controls.Add(this.TabPage1);
+            this.TabControl2.Controls.Add(this.TabPage2);
+            this.TabControl2.Controls.Add(this.TabPage3);
+            this.TabControl2.Controls.Add(this.TabPage5);
+            this.TabControl2.Controls.Add(this.TabPage6);
+            this.TabControl2.Controls.Add(this.ExtraTab);
+            this.TabControl2.Controls.Add(this.PeriodTab);
+            this.TabControl2.Controls.Add(this.ReturnTab);
+            this.TabControl2.Controls.Add(this.TabPage8);
+            this.TabControl2.Location = new System.Drawing.Point(4, 4);
+            this.TabControl2.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
+            this.TabControl2.Name = "TabControl2";
+            this.TabControl2.SelectedIndex = 0;
+            this.TabControl2.Size = new System.Drawing.Size(921, 428);
+            this.TabControl2.TabIndex = 31;
+            // 
+            // TabPage1
+            // 
+            this.TabPage1.Controls.Add(this.txtlog);
+            this.TabPage1.Controls.Add(this.btnConnectDB);
+            this.TabPage1.Controls.Add(this.ProgressIndicator);
+            this.TabPage1.Controls.Add(this.Btnend);
+            this.TabPage1.Controls.Add(this.Lb);
+            this.TabPage1.ForeColor = System.Drawing.SystemColors.ControlText;
+            this.TabPage1.Location = new System.Drawing.Point(4, 4);
+            this.TabPage1.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
+            this.TabPage1.Name = "TabPage1";
+            this.TabPage1.Padding = new System.Windows.Forms.Padding(4);
+            this.TabPage1.Size = new System.Drawing.Size(913, 400);
+            this.TabPage1.TabIndex = 0;
+            this.TabPage1.Text = "程序日志";
+            this.TabPage1.UseVisualStyleBackColor = true;
+            // 
+            // TabPage2
+            // 
+            this.TabPage2.Controls.Add(this.Txterr);
+            this.TabPage2.Location = new System.Drawing.Point(4, 4);
+            this.TabPage2.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
+            this.TabPage2.Name = "TabPage2";
+            this.TabPage2.Padding = new System.Windows.Forms.Padding(3, 4, 3, 4);
+            this.TabPage2.Size = new System.Drawing.Size(913, 400);
+            this.TabPage2.TabIndex = 1;
+            this.TabPage2.Text = "错误报告";
+            this.TabPage2.UseVisualStyleBackColor = true;
+            // 
+            // TabPage3
+            // 
+            this.TabPage3.Controls.Add(this.TxtAbort);
+            this.TabPage3.Location = new System.Drawing.Point(4, 4);
+            this.TabPage3.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
+            this.TabPage3.Name = "TabPage3";
+            this.TabPage3.Padding = new System.Windows.Forms.Padding(3, 4, 3, 4);
+            this.TabPage3.Size = new System.Drawing.Size(913, 400);
+            this.TabPage3.TabIndex = 2;
+            this.TabPage3.Text = "转换终止表";
+            this.TabPage3.UseVisualStyleBackColor = true;
+            // 
+            // TxtAbort
+            // 
+            this.TxtAbort.BackColor = System.Drawing.SystemColors.Window;
+            this.TxtAbort.Location = new System.Drawing.Point(0, 0);
+            this.TxtAbort.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
+            this.TxtAbort.Multiline = true;
+            this.TxtAbort.Name = "TxtAbort";
+            this.TxtAbort.ScrollBars = System.Windows.Forms.ScrollBars.Both;
+            this.TxtAbort.Size = new System.Drawing.Size(896, 352);
+            this.TxtAbort.TabIndex = 31;
+            // 
+            // tsslbl21
+            // 
+            this.tsslbl21.Name = "tsslbl21";
+            this.tsslbl21.Size = new System.Drawing.Size(0, 19);
+            // 
+            // TabPage4
+            // 
+            this.TabPage4.Controls.Add(this.Bbom);
+            this.TabPage4.Controls.Add(this.Bpz);
+            this.TabPage4.Controls.Add(this.Bxsck);
+            this.TabPage4.Controls.Add(this.BXsdd);
+            this.TabPage4.Controls.Add(this.PictureBox1);
+            this.TabPage4.Controls.Add(this.Button22);
+            this.TabPage4.Controls.Add(this.Button20);
+            this.TabPage4.Controls.Add(this.TxtEnd);
+            this.TabPage4.Controls.Add(this.Label6);
+            this.TabPage4.Controls.Add(this.TxtStart);
+            this.TabPage4.Controls.Add(this.Label4);
+            this.TabPage4.Controls.Add(this.BtFhta);
+            this.TabPage4.Controls.Add(this.BtSltz);
+            this.TabPage4.Controls.Add(this.Dtp2);
+            this.TabPage4.Controls.Add(this.Btysptfp);
+            this.TabPage4.Controls.Add(this.Btyfptfp);
+            this.TabPage4.Controls.Add(this.Btxsptfp);
+            this.TabPage4.Controls.Add(this.Btcgptfp);
+            this.TabPage4.Controls.Add(this.Btwwrk);
+            this.TabPage4.Controls.Add(this.Btwwck);
+            this.TabPage4.Controls.Add(this.Btwwdd);
+            this.TabPage4.Controls.Add(this.Button2);
+            this.TabPage4.Controls.Add(this.Button4);
+            this.TabPage4.Controls.Add(this.Button5);
+            this.TabPage4.Controls.Add(this.Button6);
+            this.TabPage4.Controls.Add(this.Button7);
+            this.TabPage4.Controls.Add(this.Button8);
+            this.TabPage4.Controls.Add(this.Button9);
+            this.TabPage4.Controls.Add(this.Button10);
+            this.TabPage4.Controls.Add(this.Btkh);
+            this.TabPage4.Controls.Add(this.Btgys);
+            this.TabPage4.Controls.Add(this.Btgdzz);
+            this.TabPage4.Controls.Add(this.Btbom);
+            this.TabPage4.Controls.Add(this.Btwl);
+            this.TabPage4.Controls.Add(this.Btpz);
+            this.TabPage4.Controls.Add(this.Btqtrk);
+            this.TabPage4.Controls.Add(this.Btqtck);
+            this.TabPage4.Controls.Add(this.Btdbd);
+            this.TabPage4.Controls.Add(this.Btpyrk);
+            this.TabPage4.Controls.Add(this.Btpkhs);
+            this.TabPage4.Controls.Add(this.Btxsfp);
+            this.TabPage4.Controls.Add(this.Btcgfp);
+            this.TabPage4.Controls.Add(this.Btcprk);
+            this.TabPage4.Controls.Add(this.Btscll);
+            this.TabPage4.Controls.Add(this.Btxsck);
+            this.TabPage4.Controls.Add(this.Btcgdd);
+            this.TabPage4.Controls.Add(this.Btcgsq);
+            this.TabPage4.Controls.Add(this.Btxsdd);
+            this.TabPage4.Controls.Add(this.Btwgrk);
+            this.TabPage4.Controls.Add(this.Label2);
+            this.TabPage4.Controls.Add(this.Dtp1);
+            this.TabPage4.Controls.Add(this.Label1);
+            this.TabPage4.Controls.Add(this.PicturBox2);
+            this.TabPage4.Location = new System.Drawing.Point(4, 4);
+            this.TabPage4.Name = "TabPage4";
+            this.TabPage4.Padding = new System.Windows.Forms.Padding(3);
+            this.TabPage4.Size = new System.Drawing.Size(913, 400);
+            this.TabPage4.TabIndex = 3;
+            this.TabPage4.Text = "单据转换";
+            this.TabPage4.UseVisualStyleBackColor = true;
+            // 
+            // Bbom
+            // 
+            this.Bbom.Location = new System.Drawing.Point(8, 48);
+            this.Bbom.Name = "Bbom";
+            this.Bbom.Size = new System.Drawing.Size(104, 30);
+            this.Bbom.TabIndex = 0;
+            this.Bbom.Text = "BOM";
+            this.Bbom.UseVisualStyleBackColor = true;
+            this.Bbom.Click += new System.EventHandler(this.LoginAndLoadClick);
+            // 
+            // Bpz
+            // 
+            this.Bpz.Location = new System.Drawing.Point(120, 48);
+            this.Bpz.Name = "Bpz";
+            this.Bpz.Size = new System.Drawing.Size(104, 30);
+            this.Bpz.TabIndex = 1;
+            this.Bpz.Text = "凭证";
+            this.Bpz.UseVisualStyleBackColor = true;
+            this.Bpz.Click += new System.EventHandler(this.LoginAndLoadData);
+            // 
+            // Bxsck
+            // 
+            this.Bxsck.Location = new System.Drawing.Point(232, 48);
+            this.Bxsck.Name = "Bxsck";
+            this.Bxsck.Size = new System.Drawing.Size(104, 30);
+            this.Bxsck.TabIndex = 2;
+            this.Bxsck.Text = "销售出库";
+            this.Bxsck.UseVisualStyleBackColor = true;
+            this.Bxsck.Click += new System.EventHandler(this.ImportThirdBatch);
+            // 
+            // BXsdd
+            // 
+            this.BXsdd.Location = new System.Drawing.Point(344, 48);
+            this.BXsdd.Name = "BXsdd";
+            this.BXsdd.Size = new System.Drawing.Size(104, 30);
+            this.BXsdd.TabIndex = 3;
+            this.BXsdd.Text = "销售订单";
+            this.BXsdd.UseVisualStyleBackColor = true;
+            this.BXsdd.Click += new System.EventHandler(this.OnOpenClick);
+            // 
+            // PictureBox1
+            // 
+            this.PictureBox1.Location = new System.Drawing.Point(736, 8);
+            this.PictureBox1.Name = "PictureBox1";
+            this.PictureBox1.Size = new System.Drawing.Size(32, 32);
+            this.PictureBox1.TabIndex = 4;
+            this.PictureBox1.TabStop = false;
+            // 
+            // TabPage5
+            // 
+            this.TabPage5.Controls.Add(this.OptionButtonTwo);
+            this.TabPage5.Controls.Add(this.OptionButtonThree);
+            this.TabPage5.Controls.Add(this.BCgdd);
+            this.TabPage5.Controls.Add(this.BWgrk);
+            this.TabPage5.Controls.Add(this.OptionButtonFour);
+            this.TabPage5.Controls.Add(this.OptionButtonFive);
+            this.TabPage5.Controls.Add(this.OptionButtonSix);
+            this.TabPage5.Controls.Add(this.BCust);
+            this.TabPage5.Controls.Add(this.ActionButtonOne);
+            this.TabPage5.Controls.Add(this.ActionButtonTwo);
+            this.TabPage5.Controls.Add(this.ActionButtonThree);
+            this.TabPage5.Controls.Add(this.ActionButtonFour);
+            this.TabPage5.Controls.Add(this.ActionButtonFive);
+            this.TabPage5.Controls.Add(this.ActionButtonSix);
+            this.TabPage5.Controls.Add(this.BStock);
+            this.TabPage5.Controls.Add(this.BSupp);
+            this.TabPage5.Controls.Add(this.BDept);
+            this.TabPage5.Controls.Add(this.BItem);
+            this.TabPage5.Controls.Add(this.BJdScrk);
+            this.TabPage5.Controls.Add(this.ActionButtonSeven);
+            this.TabPage5.Controls.Add(this.ActionButtonEight);
+            this.TabPage5.Controls.Add(this.BJdscll);
+            this.TabPage5.Controls.Add(this.ActionButtonNine);
+            this.TabPage5.Controls.Add(this.BJdsctl);
+            this.TabPage5.Controls.Add(this.BJdsctk);
+            this.TabPage5.Controls.Add(this.ActionButtonTen);
+            this.TabPage5.Controls.Add(this.ActionButtonEleven);
+            this.TabPage5.Controls.Add(this.BCgtl);
+            this.TabPage5.Controls.Add(this.ActionButtonTwelve);
+            this.TabPage5.Controls.Add(this.BXsth);
+            this.TabPage5.Controls.Add(this.ActionButtonThirteen);
+            this.TabPage5.Controls.Add(this.ActionButtonFourteen);
+            this.TabPage5.Controls.Add(this.BPyrk);
+            this.TabPage5.Controls.Add(this.BPk);
+            this.TabPage5.Controls.Add(this.ActionButtonFifteen);
+            this.TabPage5.Controls.Add(this.ActionButtonSixteen);
+            this.TabPage5.Controls.Add(this.ActionButtonSeventeen);
+            this.TabPage5.Controls.Add(this.ActionButtonEighteen);
+            this.TabPage5.Controls.Add(this.BSctkd);
+            this.TabPage5.Controls.Add(this.BScrkd);
+            this.TabPage5.Controls.Add(this.BSctld);
+            this.TabPage5.Controls.Add(this.BSclld);
+            this.TabPage5.Controls.Add(this.BMo);
+            this.TabPage5.Controls.Add(this.BWwtl);
+            this.TabPage5.Controls.Add(this.BWwlld);
+            this.TabPage5.Controls.Add(this.bwwdd);
+            this.TabPage5.Location = new System.Drawing.Point(4, 4);
+            this.TabPage5.Name = "TabPage5";
+            this.TabPage5.Padding = new System.Windows.Forms.Padding(3);
+            this.TabPage5.Size = new System.Drawing.Size(913, 400);
+            this.TabPage5.TabIndex = 4;
+            this.TabPage5.Text = "单据作业一";
+            this.TabPage5.UseVisualStyleBackColor = true;
+            // 
+            // TabPage6
+            // 
+            this.TabPage6.Controls.Add(this.BXWwlld);
+            this.TabPage6.Controls.Add(this.BXscll);
+            this.TabPage6.Controls.Add(this.BXscrkd);
+            this.TabPage6.Controls.Add(this.button23);
+            this.TabPage6.Controls.Add(this.BXsctld);
+            this.TabPage6.Controls.Add(this.BXwwtld);
+            this.TabPage6.Controls.Add(this.button26);
+            this.TabPage6.Controls.Add(this.button25);
+            this.TabPage6.Controls.Add(this.BXScylqd);
+            this.TabPage6.Controls.Add(this.Bwlqd);
+            this.TabPage6.Controls.Add(this.Bwwwlqd);
+            this.TabPage6.Controls.Add(this.BXwwwlqd);
+            this.TabPage6.Controls.Add(this.BXgsqd);
+            this.TabPage6.Controls.Add(this.BXxgsqd);
+            this.TabPage6.Controls.Add(this.button27);
+            this.TabPage6.Controls.Add(this.button28);
+            this.TabPage6.Controls.Add(this.button29);
+            this.TabPage6.Controls.Add(this.button30);
+            this.TabPage6.Controls.Add(this.ActionButtonNineteen);
+            this.TabPage6.Controls.Add(this.ActionButtonTwenty);
+            this.TabPage6.Controls.Add(this.ActionButtonTwentyOne);
+            this.TabPage6.Controls.Add(this.ActionButtonTwentyTwo);
+            this.TabPage6.Controls.Add(this.ActionButtonTwentyThree);
+            this.TabPage6.Controls.Add(this.ActionButtonTwentyFour);
+            this.TabPage6.Controls.Add(this.ActionButtonTwentyFive);
+            this.TabPage6.Controls.Add(this.ActionButtonTwentySix);
+            this.TabPage6.Controls.Add(this.ActionButtonTwentySeven);
+            this.TabPage6.Controls.Add(this.ActionButtonTwentyEight);
+            this.TabPage6.Controls.Add(this.ActionButtonTwentyNine);
+            this.TabPage6.Controls.Add(this.ActionButtonThirty);
+            this.TabPage6.Controls.Add(this.ActionButtonThirtyOne);
+            this.TabPage6.Controls.Add(this.ActionButtonThirtyTwo);
+            this.TabPage6.Controls.Add(this.ActionButtonThirtyThree);
+            this.TabPage6.Controls.Add(this.ActionButtonThirtyFour);
+            this.TabPage6.Controls.Add(this.ActionButtonThirtyFive);
+            this.TabPage6.Controls.Add(this.ActionButtonThirtySix);
+            this.TabPage6.Controls.Add(this.BTlsqd);
+            this.TabPage6.Controls.Add(this.bsubitem);
+            this.TabPage6.Controls.Add(this.button42);
+            this.TabPage6.Controls.Add(this.button43);
+            this.TabPage6.Controls.Add(this.button44);
+            this.TabPage6.Controls.Add(this.ActionButtonForty);
+            this.TabPage6.Controls.Add(this.button46);
+            this.TabPage6.Controls.Add(this.bsupgroup);
+            this.TabPage6.Controls.Add(this.bcustgroup);
+            this.TabPage6.Controls.Add(this.bitemgroup);
+            this.TabPage6.Location = new System.Drawing.Point(4, 4);
+            this.TabPage6.Name = "TabPage6";
+            this.TabPage6.Padding = new System.Windows.Forms.Padding(3);
+            this.TabPage6.Size = new System.Drawing.Size(913, 400);
+            this.TabPage6.TabIndex = 5;
+            this.TabPage6.Text = "单据作业二";
+            this.TabPage6.UseVisualStyleBackColor = true;
+            // 
+            // Button22
+            // 
+            this.Button22.Location = new System.Drawing.Point(456, 48);
+            this.Button22.Name = "Button22";
+            this.Button22.Size = new System.Drawing.Size(104, 30);
+            this.Button22.TabIndex = 5;
+            this.Button22.Text = "单据导入(查重)";
+            this.Button22.UseVisualStyleBackColor = true;
+            this.Button22.Click += new System.EventHandler(this.RunImportWorkflow);
+            // 
+            // Button20
+            // 
+            this.Button20.Location = new System.Drawing.Point(568, 48);
+            this.Button20.Name = "Button20";
+            this.Button20.Size = new System.Drawing.Size(104, 30);
+            this.Button20.TabIndex = 6;
+            this.Button20.Text = "本地单据导入";
+            this.Button20.UseVisualStyleBackColor = true;
+            this.Button20.Click += new System.EventHandler(this.RunSyncWorkflow);
+            // 
+            // TxtEnd
+            // 
+            this.TxtEnd.Location = new System.Drawing.Point(620, 8);
+            this.TxtEnd.Name = "TxtEnd";
+            this.TxtEnd.Size = new System.Drawing.Size(110, 23);
+            this.TxtEnd.TabIndex = 7;
+            // 
+            // Label6
+            // 
+            this.Label6.AutoSize = true;
+            this.Label6.Location = new System.Drawing.Point(554, 11);
+            this.Label6.Name = "Label6";
+            this.Label6.Size = new System.Drawing.Size(60, 17);
+            this.Label6.TabIndex = 8;
+            this.Label6.Text = "截止单号";
+            // 
+            // TxtStart
+            // 
+            this.TxtStart.Location = new System.Drawing.Point(438, 8);
+            this.TxtStart.Name = "TxtStart";
+            this.TxtStart.Size = new System.Drawing.Size(110, 23);
+            this.TxtStart.TabIndex = 9;
+            // 
+            // Label4
+            // 
+            this.Label4.AutoSize = true;
+            this.Label4.Location = new System.Drawing.Point(372, 11);
+            this.Label4.Name = "Label4";
+            this.Label4.Size = new System.Drawing.Size(60, 17);
+            this.Label4.TabIndex = 10;
+            this.Label4.Text = "起始单号";
+            // 
+            // BtFhta
+            // 
+            this.BtFhta.Location = new System.Drawing.Point(680, 48);
+            this.BtFhta.Name = "BtFhta";
+            this.BtFhta.Size = new System.Drawing.Size(104, 30);
+            this.BtFhta.TabIndex = 11;
+            this.BtFhta.Text = "发货通知";
+            this.BtFhta.UseVisualStyleBackColor = true;
+            this.BtFhta.Click += new System.EventHandler(this.LoadBillDataClick);
+            // 
+            // BtSltz
+            // 
+            this.BtSltz.Location = new System.Drawing.Point(232, 156);
+            this.BtSltz.Name = "BtSltz";
+            this.BtSltz.Size = new System.Drawing.Size(104, 30);
+            this.BtSltz.TabIndex = 12;
+            this.BtSltz.UseVisualStyleBackColor = true;
+            this.BtSltz.Visible = false;
+            // 
+            // Dtp2
+            // 
+            this.Dtp2.Format = System.Windows.Forms.DateTimePickerFormat.Short;
+            this.Dtp2.Location = new System.Drawing.Point(256, 8);
+            this.Dtp2.Name = "Dtp2";
+            this.Dtp2.Size = new System.Drawing.Size(110, 23);
+            this.Dtp2.TabIndex = 13;
+            // 
+            // Btysptfp
+            // 
+            this.Btysptfp.Location = new System.Drawing.Point(344, 156);
+            this.Btysptfp.Name = "Btysptfp";
+            this.Btysptfp.Size = new System.Drawing.Size(104, 30);
+            this.Btysptfp.TabIndex = 14;
+            this.Btysptfp.UseVisualStyleBackColor = true;
+            this.Btysptfp.Visible = false;
+            // 
+            // Btyfptfp
+            // 
+            this.Btyfptfp.Location = new System.Drawing.Point(456, 156);
+            this.Btyfptfp.Name = "Btyfptfp";
+            this.Btyfptfp.Size = new System.Drawing.Size(104, 30);
+            this.Btyfptfp.TabIndex = 15;
+            this.Btyfptfp.UseVisualStyleBackColor = true;
+            this.Btyfptfp.Visible = false;
+            // 
+            // Btxsptfp
+            // 
+            this.Btxsptfp.Location = new System.Drawing.Point(568, 156);
+            this.Btxsptfp.Name = "Btxsptfp";
+            this.Btxsptfp.Size = new System.Drawing.Size(104, 30);
+            this.Btxsptfp.TabIndex = 16;
+            this.Btxsptfp.UseVisualStyleBackColor = true;
+            this.Btxsptfp.Visible = false;
+            // 
+            // Btcgptfp
+            // 
+            this.Btcgptfp.Location = new System.Drawing.Point(680, 156);
+            this.Btcgptfp.Name = "Btcgptfp";
+            this.Btcgptfp.Size = new System.Drawing.Size(104, 30);
+            this.Btcgptfp.TabIndex = 17;
+            this.Btcgptfp.UseVisualStyleBackColor = true;
+            this.Btcgptfp.Visible = false;
+            // 
+            // Btwwrk
+            // 
+            this.Btwwrk.Location = new System.Drawing.Point(792, 156);
+            this.Btwwrk.Name = "Btwwrk";
+            this.Btwwrk.Size = new System.Drawing.Size(104, 30);
+            this.Btwwrk.TabIndex = 18;
+            this.Btwwrk.UseVisualStyleBackColor = true;
+            this.Btwwrk.Visible = false;
+            // 
+            // Btwwck
+            // 
+            this.Btwwck.Location = new System.Drawing.Point(8, 192);
+            this.Btwwck.Name = "Btwwck";
+            this.Btwwck.Size = new System.Drawing.Size(104, 30);
+            this.Btwwck.TabIndex = 19;
+            this.Btwwck.UseVisualStyleBackColor = true;
+            this.Btwwck.Visible = false;
+            // 
+            // Btwwdd
+            // 
+            this.Btwwdd.Location = new System.Drawing.Point(120, 192);
+            this.Btwwdd.Name = "Btwwdd";
+            this.Btwwdd.Size = new System.Drawing.Size(104, 30);
+            this.Btwwdd.TabIndex = 20;
+            this.Btwwdd.UseVisualStyleBackColor = true;
+            this.Btwwdd.Visible = false;
+            // 
+            // Button2
+            // 
+            this.Button2.Location = new System.Drawing.Point(792, 48);
+            this.Button2.Name = "Button2";
+            this.Button2.Size = new System.Drawing.Size(104, 30);
+            this.Button2.TabIndex = 21;
+            this.Button2.Text = "订单同步";
+            this.Button2.UseVisualStyleBackColor = true;
+            this.Button2.Click += new System.EventHandler(this.RunReportWorkflow);
+            // 
+            // Button4
+            // 
+            this.Button4.Location = new System.Drawing.Point(8, 84);
+            this.Button4.Name = "Button4";
+            this.Button4.Size = new System.Drawing.Size(104, 30);
+            this.Button4.TabIndex = 22;
+            this.Button4.Text = "数据同步";
+            this.Button4.UseVisualStyleBackColor = true;
+            this.Button4.Click += new System.EventHandler(this.PickFileAndImport);
+            // 
+            // Button5
+            // 
+            this.Button5.Location = new System.Drawing.Point(120, 84);
+            this.Button5.Name = "Button5";
+            this.Button5.Size = new System.Drawing.Size(104, 30);
+            this.Button5.TabIndex = 23;
+            this.Button5.Text = "入库单导入";
+            this.Button5.UseVisualStyleBackColor = true;
+            this.Button5.Click += new System.EventHandler(this.PickFileAndProcess);
+            // 
+            // Button6
+            // 
+            this.Button6.Location = new System.Drawing.Point(232, 84);
+            this.Button6.Name = "Button6";
+            this.Button6.Size = new System.Drawing.Size(104, 30);
+            this.Button6.TabIndex = 24;
+            this.Button6.Text = "银行流水导入";
+            this.Button6.UseVisualStyleBackColor = true;
+            this.Button6.Click += new System.EventHandler(this.ImportPrimaryClick);
+            // 
+            // Button7
+            // 
+            this.Button7.Location = new System.Drawing.Point(344, 84);
+            this.Button7.Name = "Button7";
+            this.Button7.Size = new System.Drawing.Size(104, 30);
+            this.Button7.TabIndex = 25;
+            this.Button7.Text = "收款单导入";
+            this.Button7.UseVisualStyleBackColor = true;
+            this.Button7.Click += new System.EventHandler(this.ImportSecondaryClick);
+            // 
+            // Button8
+            // 
+            this.Button8.Location = new System.Drawing.Point(456, 84);
+            this.Button8.Name = "Button8";
+            this.Button8.Size = new System.Drawing.Size(104, 30);
+            this.Button8.TabIndex = 26;
+            this.Button8.Text = "云端同步";
+            this.Button8.UseVisualStyleBackColor = true;
+            this.Button8.Click += new System.EventHandler(this.LoginAndSync_Click);
+            // 
+            // Button9
+            // 
+            this.Button9.Location = new System.Drawing.Point(568, 84);
+            this.Button9.Name = "Button9";
+            this.Button9.Size = new System.Drawing.Size(104, 30);
+            this.Button9.TabIndex = 27;
+            this.Button9.Text = "数据同步1";
+            this.Button9.UseVisualStyleBackColor = true;
+            this.Button9.Click += new System.EventHandler(this.ImportFirstBatch);
+            // 
+            // Button10
+            // 
+            this.Button10.Location = new System.Drawing.Point(680, 84);
+            this.Button10.Name = "Button10";
+            this.Button10.Size = new System.Drawing.Size(104, 30);
+            this.Button10.TabIndex = 28;
+            this.Button10.Text = "销售单据同步";
+            this.Button10.UseVisualStyleBackColor = true;
+            this.Button10.Click += new System.EventHandler(this.ImportSecondBatch);
+            // 
+            // Btkh
+            // 
+            this.Btkh.Location = new System.Drawing.Point(792, 84);
+            this.Btkh.Name = "Btkh";
+            this.Btkh.Size = new System.Drawing.Size(104, 30);
+            this.Btkh.TabIndex = 29;
+            this.Btkh.Text = "客户";
+            this.Btkh.UseVisualStyleBackColor = true;
+            this.Btkh.Click += new System.EventHandler(this.ExportBillTotals);
+            // 
+            // Btgys
+            // 
+            this.Btgys.Location = new System.Drawing.Point(8, 120);
+            this.Btgys.Name = "Btgys";
+            this.Btgys.Size = new System.Drawing.Size(104, 30);
+            this.Btgys.TabIndex = 30;
+            this.Btgys.Text = "供应商";
+            this.Btgys.UseVisualStyleBackColor = true;
+            this.Btgys.Click += new System.EventHandler(this.ExportSummaryReport3);
+            // 
+            // Btgdzz
+            // 
+            this.Btgdzz.Location = new System.Drawing.Point(232, 192);
+            this.Btgdzz.Name = "Btgdzz";
+            this.Btgdzz.Size = new System.Drawing.Size(104, 30);
+            this.Btgdzz.TabIndex = 31;
+            this.Btgdzz.UseVisualStyleBackColor = true;
+            this.Btgdzz.Visible = false;
+            // 
+            // Btbom
+            // 
+            this.Btbom.Location = new System.Drawing.Point(120, 120);
+            this.Btbom.Name = "Btbom";
+            this.Btbom.Size = new System.Drawing.Size(104, 30);
+            this.Btbom.TabIndex = 32;
+            this.Btbom.Text = "用料清单";
+            this.Btbom.UseVisualStyleBackColor = true;
+            this.Btbom.Click += new System.EventHandler(this.OnExportClick2);
+            // 
+            // Btwl
+            // 
+            this.Btwl.Location = new System.Drawing.Point(232, 120);
+            this.Btwl.Name = "Btwl";
+            this.Btwl.Size = new System.Drawing.Size(104, 30);
+            this.Btwl.TabIndex = 33;
+            this.Btwl.Text = "物料";
+            this.Btwl.UseVisualStyleBackColor = true;
+            this.Btwl.Click += new System.EventHandler(this.ExportBillReport);
+            // 
+            // Btpz
+            // 
+            this.Btpz.Location = new System.Drawing.Point(344, 192);
+            this.Btpz.Name = "Btpz";
+            this.Btpz.Size = new System.Drawing.Size(104, 30);
+            this.Btpz.TabIndex = 34;
+            this.Btpz.UseVisualStyleBackColor = true;
+            this.Btpz.Visible = false;
+            // 
+            // Btqtrk
+            // 
+            this.Btqtrk.Location = new System.Drawing.Point(456, 192);
+            this.Btqtrk.Name = "Btqtrk";
+            this.Btqtrk.Size = new System.Drawing.Size(104, 30);
+            this.Btqtrk.TabIndex = 35;
+            this.Btqtrk.UseVisualStyleBackColor = true;
+            this.Btqtrk.Visible = false;
+            // 
+            // Btqtck
+            // 
+            this.Btqtck.Location = new System.Drawing.Point(568, 192);
+            this.Btqtck.Name = "Btqtck";
+            this.Btqtck.Size = new System.Drawing.Size(104, 30);
+            this.Btqtck.TabIndex = 36;
+            this.Btqtck.UseVisualStyleBackColor = true;
+            this.Btqtck.Visible = false;
+            // 
+            // Btdbd
+            // 
+            this.Btdbd.Location = new System.Drawing.Point(680, 192);
+            this.Btdbd.Name = "Btdbd";
+            this.Btdbd.Size = new System.Drawing.Size(104, 30);
+            this.Btdbd.TabIndex = 37;
+            this.Btdbd.UseVisualStyleBackColor = true;
+            this.Btdbd.Visible = false;
+            // 
+            // Btpyrk
+            // 
+            this.Btpyrk.Location = new System.Drawing.Point(792, 192);
+            this.Btpyrk.Name = "Btpyrk";
+            this.Btpyrk.Size = new System.Drawing.Size(104, 30);
+            this.Btpyrk.TabIndex = 38;
+            this.Btpyrk.UseVisualStyleBackColor = true;
+            this.Btpyrk.Visible = false;
+            // 
+            // Btpkhs
+            // 
+            this.Btpkhs.Location = new System.Drawing.Point(8, 228);
+            this.Btpkhs.Name = "Btpkhs";
+            this.Btpkhs.Size = new System.Drawing.Size(104, 30);
+            this.Btpkhs.TabIndex = 39;
+            this.Btpkhs.UseVisualStyleBackColor = true;
+            this.Btpkhs.Visible = false;
+            // 
+            // Btxsfp
+            // 
+            this.Btxsfp.Location = new System.Drawing.Point(344, 120);
+            this.Btxsfp.Name = "Btxsfp";
+            this.Btxsfp.Size = new System.Drawing.Size(104, 30);
+            this.Btxsfp.TabIndex = 40;
+            this.Btxsfp.Text = "销售发票";
+            this.Btxsfp.UseVisualStyleBackColor = true;
+            this.Btxsfp.Click += new System.EventHandler(this.OnQueryClick);
+            // 
+            // Btcgfp
+            // 
+            this.Btcgfp.Location = new System.Drawing.Point(120, 228);
+            this.Btcgfp.Name = "Btcgfp";
+            this.Btcgfp.Size = new System.Drawing.Size(104, 30);
+            this.Btcgfp.TabIndex = 41;
+            this.Btcgfp.UseVisualStyleBackColor = true;
+            this.Btcgfp.Visible = false;
+            // 
+            // Btcprk
+            // 
+            this.Btcprk.Location = new System.Drawing.Point(232, 228);
+            this.Btcprk.Name = "Btcprk";
+            this.Btcprk.Size = new System.Drawing.Size(104, 30);
+            this.Btcprk.TabIndex = 42;
+            this.Btcprk.UseVisualStyleBackColor = true;
+            this.Btcprk.Visible = false;
+            // 
+            // Btscll
+            // 
+            this.Btscll.Location = new System.Drawing.Point(456, 120);
+            this.Btscll.Name = "Btscll";
+            this.Btscll.Size = new System.Drawing.Size(104, 30);
+            this.Btscll.TabIndex = 43;
+            this.Btscll.Text = "生产领料";
+            this.Btscll.UseVisualStyleBackColor = true;
+            this.Btscll.Click += new System.EventHandler(this.ExportStockButton_Click);
+            // 
+            // Btxsck
+            // 
+            this.Btxsck.Location = new System.Drawing.Point(568, 120);
+            this.Btxsck.Name = "Btxsck";
+            this.Btxsck.Size = new System.Drawing.Size(104, 30);
+            this.Btxsck.TabIndex = 44;
+            this.Btxsck.Text = "销售出库查询";
+            this.Btxsck.UseVisualStyleBackColor = true;
+            this.Btxsck.Click += new System.EventHandler(this.ExportSalesButton_Click);
+            // 
+            // Btcgdd
+            // 
+            this.Btcgdd.Location = new System.Drawing.Point(680, 120);
+            this.Btcgdd.Name = "Btcgdd";
+            this.Btcgdd.Size = new System.Drawing.Size(104, 30);
+            this.Btcgdd.TabIndex = 45;
+            this.Btcgdd.Text = "采购订单";
+            this.Btcgdd.UseVisualStyleBackColor = true;
+            this.Btcgdd.Click += new System.EventHandler(this.HandleOpenClick);
+            // 
+            // Btcgsq
+            // 
+            this.Btcgsq.Location = new System.Drawing.Point(792, 120);
+            this.Btcgsq.Name = "Btcgsq";
+            this.Btcgsq.Size = new System.Drawing.Size(104, 30);
+            this.Btcgsq.TabIndex = 46;
+            this.Btcgsq.Text = "采购申请";
+            this.Btcgsq.UseVisualStyleBackColor = true;
+            this.Btcgsq.Click += new System.EventHandler(this.OnFirstSyncClick);
+            // 
+            // Btxsdd
+            // 
+            this.Btxsdd.Location = new System.Drawing.Point(8, 156);
+            this.Btxsdd.Name = "Btxsdd";
+            this.Btxsdd.Size = new System.Drawing.Size(104, 30);
+            this.Btxsdd.TabIndex = 47;
+            this.Btxsdd.Text = "销售订单同步";
+            this.Btxsdd.UseVisualStyleBackColor = true;
+            this.Btxsdd.Click += new System.EventHandler(this.RunExportWorkflow);
+            // 
+            // Btwgrk
+            // 
+            this.Btwgrk.Location = new System.Drawing.Point(120, 156);
+            this.Btwgrk.Name = "Btwgrk";
+            this.Btwgrk.Size = new System.Drawing.Size(104, 30);
+            this.Btwgrk.TabIndex = 48;
+            this.Btwgrk.Text = "外购入库";
+            this.Btwgrk.UseVisualStyleBackColor = true;
+            this.Btwgrk.Click += new System.EventHandler(this.OnSecondSyncClick);
+            // 
+            // Label2
+            // 
+            this.Label2.AutoSize = true;
+            this.Label2.Location = new System.Drawing.Point(190, 11);
+            this.Label2.Name = "Label2";
+            this.Label2.Size = new System.Drawing.Size(60, 17);
+            this.Label2.TabIndex = 49;
+            this.Label2.Text = "结束日期";
+            // 
+            // Dtp1
+            // 
+            this.Dtp1.Format = System.Windows.Forms.DateTimePickerFormat.Short;
+            this.Dtp1.Location = new System.Drawing.Point(74, 8);
+            this.Dtp1.Name = "Dtp1";
+            this.Dtp1.Size = new System.Drawing.Size(110, 23);
+            this.Dtp1.TabIndex = 50;
+            // 
+            // Label1
+            // 
+            this.Label1.AutoSize = true;
+            this.Label1.Location = new System.Drawing.Point(8, 11);
+            this.Label1.Name = "Label1";
+            this.Label1.Size = new System.Drawing.Size(60, 17);
+            this.Label1.TabIndex = 51;
+            this.Label1.Text = "开始日期";
+            // 
+            // PicturBox2
+            // 
+            this.PicturBox2.Location = new System.Drawing.Point(774, 8);
+            this.PicturBox2.Name = "PicturBox2";
+            this.PicturBox2.Size = new System.Drawing.Size(32, 32);
+            this.PicturBox2.TabIndex = 52;
+            this.PicturBox2.TabStop = false;
+            // 
+            // SS
+            // 
+            this.SS.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.ProgressStatusLabel});
+            this.SS.Location = new System.Drawing.Point(0, 432);
+            this.SS.Name = "SS";
+            this.SS.Size = new System.Drawing.Size(925, 22);
+            this.SS.TabIndex = 29;
+            // 
+            // ExtraTab
+            // 
+            this.ExtraTab.Controls.Add(this.resultGrid);
+            this.ExtraTab.Controls.Add(this.FilterTextBox2);
+            this.ExtraTab.Controls.Add(this.FirstLabel);
+            this.ExtraTab.Controls.Add(this.FilterNameBox);
+            this.ExtraTab.Controls.Add(this.SecondLabel);
+            this.ExtraTab.Controls.Add(this.FilterCodeBox);
+            this.ExtraTab.Controls.Add(this.ThirdLabel);
+            this.ExtraTab.Controls.Add(this.EndDatePicker);
+            this.ExtraTab.Controls.Add(this.QueryButton);
+            this.ExtraTab.Controls.Add(this.FourthLabel);
+            this.ExtraTab.Controls.Add(this.StartDatePicker);
+            this.ExtraTab.Controls.Add(this.FifthLabel);
+            this.ExtraTab.Controls.Add(this.LogoBox);
+            this.ExtraTab.Controls.Add(this.ExportButton);
+            this.ExtraTab.Location = new System.Drawing.Point(4, 4);
+            this.ExtraTab.Name = "ExtraTab";
+            this.ExtraTab.Padding = new System.Windows.Forms.Padding(3);
+            this.ExtraTab.Size = new System.Drawing.Size(913, 400);
+            this.ExtraTab.TabIndex = 6;
+            this.ExtraTab.Text = "查询报表";
+            this.ExtraTab.UseVisualStyleBackColor = true;
+            // 
+            // resultGrid
+            // 
+            this.resultGrid.Location = new System.Drawing.Point(8, 78);
+            this.resultGrid.Name = "resultGrid";
+            this.resultGrid.Size = new System.Drawing.Size(897, 314);
+            this.resultGrid.TabIndex = 0;
+            // 
+            // FilterTextBox2
+            // 
+            this.FilterTextBox2.Location = new System.Drawing.Point(46, 8);
+            this.FilterTextBox2.Name = "FilterTextBox2";
+            this.FilterTextBox2.Size = new System.Drawing.Size(120, 23);
+            this.FilterTextBox2.TabIndex = 1;
+            // 
+            // FirstLabel
+            // 
+            this.FirstLabel.AutoSize = true;
+            this.FirstLabel.Location = new System.Drawing.Point(8, 11);
+            this.FirstLabel.Name = "FirstLabel";
+            this.FirstLabel.Size = new System.Drawing.Size(32, 17);
+            this.FirstLabel.TabIndex = 2;
+            this.FirstLabel.Text = "单号";
+            // 
+            // FilterNameBox
+            // 
+            this.FilterNameBox.Location = new System.Drawing.Point(210, 8);
+            this.FilterNameBox.Name = "FilterNameBox";
+            this.FilterNameBox.Size = new System.Drawing.Size(120, 23);
+            this.FilterNameBox.TabIndex = 3;
+            // 
+            // SecondLabel
+            // 
+            this.SecondLabel.AutoSize = true;
+            this.SecondLabel.Location = new System.Drawing.Point(172, 11);
+            this.SecondLabel.Name = "SecondLabel";
+            this.SecondLabel.Size = new System.Drawing.Size(32, 17);
+            this.SecondLabel.TabIndex = 4;
+            this.SecondLabel.Text = "名称";
+            // 
+            // FilterCodeBox
+            // 
+            this.FilterCodeBox.Location = new System.Drawing.Point(374, 8);
+            this.FilterCodeBox.Name = "FilterCodeBox";
+            this.FilterCodeBox.Size = new System.Drawing.Size(120, 23);
+            this.FilterCodeBox.TabIndex = 5;
+            // 
+            // ThirdLabel
+            // 
+            this.ThirdLabel.AutoSize = true;
+            this.ThirdLabel.Location = new System.Drawing.Point(336, 11);
+            this.ThirdLabel.Name = "ThirdLabel";
+            this.ThirdLabel.Size = new System.Drawing.Size(32, 17);
+            this.ThirdLabel.TabIndex = 6;
+            this.ThirdLabel.Text = "编码";
+            // 
+            // EndDatePicker
+            // 
+            this.EndDatePicker.Format = System.Windows.Forms.DateTimePickerFormat.Short;
+            this.EndDatePicker.Location = new System.Drawing.Point(748, 8);
+            this.EndDatePicker.Name = "EndDatePicker";
+            this.EndDatePicker.Size = new System.Drawing.Size(110, 23);
+            this.EndDatePicker.TabIndex = 7;
+            // 
+            // QueryButton
+            // 
+            this.QueryButton.Location = new System.Drawing.Point(8, 40);
+            this.QueryButton.Name = "QueryButton";
+            this.QueryButton.Size = new System.Drawing.Size(104, 30);
+            this.QueryButton.TabIndex = 8;
+            this.QueryButton.Text = "查询";
+            this.QueryButton.UseVisualStyleBackColor = true;
+            this.QueryButton.Click += new System.EventHandler(this.QueryButton_Click);
+            // 
+            // FourthLabel
+            // 
+            this.FourthLabel.AutoSize = true;
+            this.FourthLabel.Location = new System.Drawing.Point(682, 11);
+            this.FourthLabel.Name = "FourthLabel";
+            this.FourthLabel.Size = new System.Drawing.Size(60, 17);
+            this.FourthLabel.TabIndex = 9;
+            this.FourthLabel.Text = "结束日期";
+            // 
+            // StartDatePicker
+            // 
+            this.StartDatePicker.Format = System.Windows.Forms.DateTimePickerFormat.Short;
+            this.StartDatePicker.Location = new System.Drawing.Point(566, 8);
+            this.StartDatePicker.Name = "StartDatePicker";
+            this.StartDatePicker.Size = new System.Drawing.Size(110, 23);
+            this.StartDatePicker.TabIndex = 10;
+            // 
+            // FifthLabel
+            // 
+            this.FifthLabel.AutoSize = true;
+            this.FifthLabel.Location = new System.Drawing.Point(500, 11);
+            this.FifthLabel.Name = "FifthLabel";
+            this.FifthLabel.Size = new System.Drawing.Size(60, 17);
+            this.FifthLabel.TabIndex = 11;
+            this.FifthLabel.Text = "开始日期";
+            // 
+            // LogoBox
+            // 
+            this.LogoBox.Location = new System.Drawing.Point(232, 39);
+            this.LogoBox.Name = "LogoBox";
+            this.LogoBox.Size = new System.Drawing.Size(32, 32);
+            this.LogoBox.TabIndex = 12;
+            this.LogoBox.TabStop = false;
+            // 
+            // ExportButton
+            // 
+            this.ExportButton.Location = new System.Drawing.Point(120, 40);
+            this.ExportButton.Name = "ExportButton";
+            this.ExportButton.Size = new System.Drawing.Size(104, 30);
+            this.ExportButton.TabIndex = 13;
+            this.ExportButton.Text = "用料清单导出";
+            this.ExportButton.UseVisualStyleBackColor = true;
+            this.ExportButton.Click += new System.EventHandler(this.ExportButtonClick);
+            // 
+            // TabPage8
+            // 
+            this.TabPage8.Controls.Add(this.ParamsGroup);
+            this.TabPage8.Controls.Add(this.BSave);
+            this.TabPage8.Controls.Add(this.EnableCheck);
+            this.TabPage8.Controls.Add(this.CheckLabel);
+            this.TabPage8.Controls.Add(this.OptionButtonOne);
+            this.TabPage8.Controls.Add(this.ModeGroup);
+            this.TabPage8.Controls.Add(this.SearchBox);
+            this.TabPage8.Controls.Add(this.SearchLabel);
+            this.TabPage8.Controls.Add(this.SearchButton);
+            this.TabPage8.Controls.Add(this.DetailLabel);
+            this.TabPage8.Controls.Add(this.DetailBox);
+            this.TabPage8.Controls.Add(this.ConditionGroup);
+            this.TabPage8.Controls.Add(this.buser);
+            this.TabPage8.Controls.Add(this.bunit);
+            this.TabPage8.Location = new System.Drawing.Point(4, 4);
+            this.TabPage8.Name = "TabPage8";
+            this.TabPage8.Padding = new System.Windows.Forms.Padding(3);
+            this.TabPage8.Size = new System.Drawing.Size(913, 400);
+            this.TabPage8.TabIndex = 9;
+            this.TabPage8.Text = "参数设置";
+            this.TabPage8.UseVisualStyleBackColor = true;
+            // 
+            // ParamsGroup
+            // 
+            this.ParamsGroup.Controls.Add(this.SixthLabel);
+            this.ParamsGroup.Controls.Add(this.SeventhLabel);
+            this.ParamsGroup.Controls.Add(this.EighthLabel);
+            this.ParamsGroup.Controls.Add(this.NinthLabel);
+            this.ParamsGroup.Controls.Add(this.TenthLabel);
+            this.ParamsGroup.Controls.Add(this.ParamBoxOne);
+            this.ParamsGroup.Controls.Add(this.FilterTextBox);
+            this.ParamsGroup.Controls.Add(this.ParamBoxThree);
+            this.ParamsGroup.Controls.Add(this.ParamBoxFour);
+            this.ParamsGroup.Controls.Add(this.ParamBoxFive);
+            this.ParamsGroup.Controls.Add(this.ParamBoxSix);
+            this.ParamsGroup.Controls.Add(this.ParamLabel);
+            this.ParamsGroup.Location = new System.Drawing.Point(8, 4);
+            this.ParamsGroup.Name = "ParamsGroup";
+            this.ParamsGroup.Size = new System.Drawing.Size(440, 168);
+            this.ParamsGroup.TabIndex = 0;
+            this.ParamsGroup.TabStop = false;
+            this.ParamsGroup.Text = "云星空登录";
+            // 
+            // SixthLabel
+            // 
+            this.SixthLabel.AutoSize = true;
+            this.SixthLabel.Location = new System.Drawing.Point(10, 25);
+            this.SixthLabel.Name = "SixthLabel";
+            this.SixthLabel.Size = new System.Drawing.Size(80, 17);
+            this.SixthLabel.TabIndex = 0;
+            this.SixthLabel.Text = "服务器地址";
+            // 
+            // SeventhLabel
+            // 
+            this.SeventhLabel.AutoSize = true;
+            this.SeventhLabel.Location = new System.Drawing.Point(10, 55);
+            this.SeventhLabel.Name = "SeventhLabel";
+            this.SeventhLabel.Size = new System.Drawing.Size(70, 17);
+            this.SeventhLabel.TabIndex = 1;
+            this.SeventhLabel.Text = "账套ID";
+            // 
+            // EighthLabel
+            // 
+            this.EighthLabel.AutoSize = true;
+            this.EighthLabel.Location = new System.Drawing.Point(225, 55);
+            this.EighthLabel.Name = "EighthLabel";
+            this.EighthLabel.Size = new System.Drawing.Size(70, 17);
+            this.EighthLabel.TabIndex = 2;
+            this.EighthLabel.Text = "用户名";
+            // 
+            // NinthLabel
+            // 
+            this.NinthLabel.AutoSize = true;
+            this.NinthLabel.Location = new System.Drawing.Point(10, 85);
+            this.NinthLabel.Name = "NinthLabel";
+            this.NinthLabel.Size = new System.Drawing.Size(70, 17);
+            this.NinthLabel.TabIndex = 3;
+            this.NinthLabel.Text = "密码";
+            // 
+            // TenthLabel
+            // 
+            this.TenthLabel.AutoSize = true;
+            this.TenthLabel.Location = new System.Drawing.Point(225, 85);
+            this.TenthLabel.Name = "TenthLabel";
+            this.TenthLabel.Size = new System.Drawing.Size(70, 17);
+            this.TenthLabel.TabIndex = 4;
+            this.TenthLabel.Text = "组织编码";
+            // 
+            // ParamBoxOne
+            // 
+            this.ParamBoxOne.Location = new System.Drawing.Point(84, 112);
+            this.ParamBoxOne.Name = "ParamBoxOne";
+            this.ParamBoxOne.Size = new System.Drawing.Size(120, 23);
+            this.ParamBoxOne.TabIndex = 5;
+            // 
+            // FilterTextBox
+            // 
+            this.FilterTextBox.Location = new System.Drawing.Point(299, 82);
+            this.FilterTextBox.Name = "FilterTextBox";
+            this.FilterTextBox.Size = new System.Drawing.Size(120, 23);
+            this.FilterTextBox.TabIndex = 6;
+            // 
+            // ParamBoxThree
+            // 
+            this.ParamBoxThree.Location = new System.Drawing.Point(84, 82);
+            this.ParamBoxThree.Name = "ParamBoxThree";
+            this.ParamBoxThree.Size = new System.Drawing.Size(120, 23);
+            this.ParamBoxThree.TabIndex = 7;
+            // 
+            // ParamBoxFour
+            // 
+            this.ParamBoxFour.Location = new System.Drawing.Point(299, 52);
+            this.ParamBoxFour.Name = "ParamBoxFour";
+            this.ParamBoxFour.Size = new System.Drawing.Size(120, 23);
+            this.ParamBoxFour.TabIndex = 8;
+            // 
+            // ParamBoxFive
+            // 
+            this.ParamBoxFive.Location = new System.Drawing.Point(84, 52);
+            this.ParamBoxFive.Name = "ParamBoxFive";
+            this.ParamBoxFive.Size = new System.Drawing.Size(120, 23);
+            this.ParamBoxFive.TabIndex = 9;
+            // 
+            // ParamBoxSix
+            // 
+            this.ParamBoxSix.Location = new System.Drawing.Point(94, 22);
+            this.ParamBoxSix.Name = "ParamBoxSix";
+            this.ParamBoxSix.Size = new System.Drawing.Size(336, 23);
+            this.ParamBoxSix.TabIndex = 10;
+            // 
+            // ParamLabel
+            // 
+            this.ParamLabel.AutoSize = true;
+            this.ParamLabel.Location = new System.Drawing.Point(10, 115);
+            this.ParamLabel.Name = "ParamLabel";
+            this.ParamLabel.Size = new System.Drawing.Size(70, 17);
+            this.ParamLabel.TabIndex = 11;
+            this.ParamLabel.Text = "用户名2";
+            // 
+            // BSave
+            // 
+            this.BSave.Location = new System.Drawing.Point(8, 212);
+            this.BSave.Name = "BSave";
+            this.BSave.Size = new System.Drawing.Size(104, 30);
+            this.BSave.TabIndex = 1;
+            this.BSave.Text = "保存";
+            this.BSave.UseVisualStyleBackColor = true;
+            this.BSave.Click += new System.EventHandler(this.ValidateAndSaveLogin);
+            // 
+            // EnableCheck
+            // 
+            this.EnableCheck.AutoSize = true;
+            this.EnableCheck.Location = new System.Drawing.Point(304, 181);
+            this.EnableCheck.Name = "EnableCheck";
+            this.EnableCheck.Size = new System.Drawing.Size(15, 14);
+            this.EnableCheck.TabIndex = 2;
+            this.EnableCheck.UseVisualStyleBackColor = true;
+            // 
+            // CheckLabel
+            // 
+            this.CheckLabel.AutoSize = true;
+            this.CheckLabel.Location = new System.Drawing.Point(196, 181);
+            this.CheckLabel.Name = "CheckLabel";
+            this.CheckLabel.Size = new System.Drawing.Size(102, 17);
+            this.CheckLabel.TabIndex = 3;
+            this.CheckLabel.Text = "登录时读取参数";
+            // 
+            // OptionButtonOne
+            // 
+            this.OptionButtonOne.Location = new System.Drawing.Point(120, 212);
+            this.OptionButtonOne.Name = "OptionButtonOne";
+            this.OptionButtonOne.Size = new System.Drawing.Size(104, 30);
+            this.OptionButtonOne.TabIndex = 4;
+            this.OptionButtonOne.Text = "账套登录";
+            this.OptionButtonOne.UseVisualStyleBackColor = true;
+            this.OptionButtonOne.Click += new System.EventHandler(this.FormLoginClick);
+            // 
+            // OptionButtonTwo
+            // 
+            this.OptionButtonTwo.Location = new System.Drawing.Point(8, 8);
+            this.OptionButtonTwo.Name = "OptionButtonTwo";
+            this.OptionButtonTwo.Size = new System.Drawing.Size(104, 30);
+            this.OptionButtonTwo.TabIndex = 0;
+            this.OptionButtonTwo.Text = "单据同步(直接)";
+            this.OptionButtonTwo.UseVisualStyleBackColor = true;
+            this.OptionButtonTwo.Click += new System.EventHandler(this.RunSync);
+            // 
+            // OptionButtonThree
+            // 
+            this.OptionButtonThree.Location = new System.Drawing.Point(120, 8);
+            this.OptionButtonThree.Name = "OptionButtonThree";
+            this.OptionButtonThree.Size = new System.Drawing.Size(104, 30);
+            this.OptionButtonThree.TabIndex = 1;
+            this.OptionButtonThree.Text = "退货单导入";
+            this.OptionButtonThree.UseVisualStyleBackColor = true;
+            this.OptionButtonThree.Click += new System.EventHandler(this.ShowLoginAndImport);
+            // 
+            // BCgdd
+            // 
+            this.BCgdd.Location = new System.Drawing.Point(232, 8);
+            this.BCgdd.Name = "BCgdd";
+            this.BCgdd.Size = new System.Drawing.Size(104, 30);
+            this.BCgdd.TabIndex = 2;
+            this.BCgdd.Text = "采购订单(Excel)";
+            this.BCgdd.UseVisualStyleBackColor = true;
+            this.BCgdd.Click += new System.EventHandler(this.OnOpenAndLoadClick);
+            // 
+            // BWgrk
+            // 
+            this.BWgrk.Location = new System.Drawing.Point(344, 8);
+            this.BWgrk.Name = "BWgrk";
+            this.BWgrk.Size = new System.Drawing.Size(104, 30);
+            this.BWgrk.TabIndex = 3;
+            this.BWgrk.Text = "外购入库(Excel)";
+            this.BWgrk.UseVisualStyleBackColor = true;
+            this.BWgrk.Click += new System.EventHandler(this.OnOpenClick2);
+            // 
+            // OptionButtonFour
+            // 
+            this.OptionButtonFour.Location = new System.Drawing.Point(456, 8);
+            this.OptionButtonFour.Name = "OptionButtonFour";
+            this.OptionButtonFour.Size = new System.Drawing.Size(104, 30);
+            this.OptionButtonFour.TabIndex = 4;
+            this.OptionButtonFour.Text = "单据同步1";
+            this.OptionButtonFour.UseVisualStyleBackColor = true;
+            this.OptionButtonFour.Click += new System.EventHandler(this.ShowLoginAndRunSync);
+            // 
+            // OptionButtonFive
+            // 
+            this.OptionButtonFive.Location = new System.Drawing.Point(568, 8);
+            this.OptionButtonFive.Name = "OptionButtonFive";
+            this.OptionButtonFive.Size = new System.Drawing.Size(104, 30);
+            this.OptionButtonFive.TabIndex = 5;
+            this.OptionButtonFive.Text = "单据导入1";
+            this.OptionButtonFive.UseVisualStyleBackColor = true;
+            this.OptionButtonFive.Click += new System.EventHandler(this.RunPrimarySyncClick);
+            // 
+            // OptionButtonSix
+            // 
+            this.OptionButtonSix.Location = new System.Drawing.Point(680, 8);
+            this.OptionButtonSix.Name = "OptionButtonSix";
+            this.OptionButtonSix.Size = new System.Drawing.Size(104, 30);
+            this.OptionButtonSix.TabIndex = 6;
+            this.OptionButtonSix.Text = "账套数据投放";
+            this.OptionButtonSix.UseVisualStyleBackColor = true;
+            this.OptionButtonSix.Click += new System.EventHandler(this.RunSecondarySyncClick);
+            // 
+            // BCust
+            // 
+            this.BCust.Location = new System.Drawing.Point(792, 8);
+            this.BCust.Name = "BCust";
+            this.BCust.Size = new System.Drawing.Size(104, 30);
+            this.BCust.TabIndex = 7;
+            this.BCust.Text = "客户导入";
+            this.BCust.UseVisualStyleBackColor = true;
+            this.BCust.Click += new System.EventHandler(this.CustomerImportClick);
+            // 
+            // ActionButtonOne
+            // 
+            this.ActionButtonOne.Location = new System.Drawing.Point(8, 44);
+            this.ActionButtonOne.Name = "ActionButtonOne";
+            this.ActionButtonOne.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonOne.TabIndex = 8;
+            this.ActionButtonOne.Text = "单据导入2";
+            this.ActionButtonOne.UseVisualStyleBackColor = true;
+            this.ActionButtonOne.Click += new System.EventHandler(this.RunPageTaskClick);
+            // 
+            // ActionButtonTwo
+            // 
+            this.ActionButtonTwo.Location = new System.Drawing.Point(120, 44);
+            this.ActionButtonTwo.Name = "ActionButtonTwo";
+            this.ActionButtonTwo.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonTwo.TabIndex = 9;
+            this.ActionButtonTwo.Text = "单据导入3";
+            this.ActionButtonTwo.UseVisualStyleBackColor = true;
+            this.ActionButtonTwo.Click += new System.EventHandler(this.RunSheetTaskClick);
+            // 
+            // ActionButtonThree
+            // 
+            this.ActionButtonThree.Location = new System.Drawing.Point(232, 44);
+            this.ActionButtonThree.Name = "ActionButtonThree";
+            this.ActionButtonThree.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonThree.TabIndex = 10;
+            this.ActionButtonThree.Text = "销售单据上传";
+            this.ActionButtonThree.UseVisualStyleBackColor = true;
+            this.ActionButtonThree.Click += new System.EventHandler(this.RunExportTask);
+            // 
+            // ActionButtonFour
+            // 
+            this.ActionButtonFour.Location = new System.Drawing.Point(344, 44);
+            this.ActionButtonFour.Name = "ActionButtonFour";
+            this.ActionButtonFour.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonFour.TabIndex = 11;
+            this.ActionButtonFour.Text = "单据同步2";
+            this.ActionButtonFour.UseVisualStyleBackColor = true;
+            this.ActionButtonFour.Click += new System.EventHandler(this.RunLoadTask);
+            // 
+            // ActionButtonFive
+            // 
+            this.ActionButtonFive.Location = new System.Drawing.Point(456, 44);
+            this.ActionButtonFive.Name = "ActionButtonFive";
+            this.ActionButtonFive.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonFive.TabIndex = 12;
+            this.ActionButtonFive.Text = "单据导入4";
+            this.ActionButtonFive.UseVisualStyleBackColor = true;
+            this.ActionButtonFive.Click += new System.EventHandler(this.RunReportLoad);
+            // 
+            // ActionButtonSix
+            // 
+            this.ActionButtonSix.Location = new System.Drawing.Point(568, 44);
+            this.ActionButtonSix.Name = "ActionButtonSix";
+            this.ActionButtonSix.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonSix.TabIndex = 13;
+            this.ActionButtonSix.Text = "单据同步3";
+            this.ActionButtonSix.UseVisualStyleBackColor = true;
+            this.ActionButtonSix.Click += new System.EventHandler(this.RunDetailReportLoad);
+            // 
+            // BStock
+            // 
+            this.BStock.Location = new System.Drawing.Point(680, 44);
+            this.BStock.Name = "BStock";
+            this.BStock.Size = new System.Drawing.Size(104, 30);
+            this.BStock.TabIndex = 14;
+            this.BStock.Text = "即时库存";
+            this.BStock.UseVisualStyleBackColor = true;
+            this.BStock.Click += new System.EventHandler(this.Button3_Click);
+            // 
+            // BSupp
+            // 
+            this.BSupp.Location = new System.Drawing.Point(792, 44);
+            this.BSupp.Name = "BSupp";
+            this.BSupp.Size = new System.Drawing.Size(104, 30);
+            this.BSupp.TabIndex = 15;
+            this.BSupp.Text = "供应商项目";
+            this.BSupp.UseVisualStyleBackColor = true;
+            this.BSupp.Click += new System.EventHandler(this.QueryBillsAndExport);
+            // 
+            // BDept
+            // 
+            this.BDept.Location = new System.Drawing.Point(8, 80);
+            this.BDept.Name = "BDept";
+            this.BDept.Size = new System.Drawing.Size(104, 30);
+            this.BDept.TabIndex = 16;
+            this.BDept.Text = "单据明细4";
+            this.BDept.UseVisualStyleBackColor = true;
+            this.BDept.Click += new System.EventHandler(this.ExportBillsDetailed);
+            // 
+            // BItem
+            // 
+            this.BItem.Location = new System.Drawing.Point(120, 80);
+            this.BItem.Name = "BItem";
+            this.BItem.Size = new System.Drawing.Size(104, 30);
+            this.BItem.TabIndex = 17;
+            this.BItem.Text = "物料资料";
+            this.BItem.UseVisualStyleBackColor = true;
+            this.BItem.Click += new System.EventHandler(this.ExportReportToExcel);
+            // 
+            // BJdScrk
+            // 
+            this.BJdScrk.Location = new System.Drawing.Point(232, 80);
+            this.BJdScrk.Name = "BJdScrk";
+            this.BJdScrk.Size = new System.Drawing.Size(104, 30);
+            this.BJdScrk.TabIndex = 18;
+            this.BJdScrk.Text = "单据报表5";
+            this.BJdScrk.UseVisualStyleBackColor = true;
+            this.BJdScrk.Click += new System.EventHandler(this.OnExportDataClick);
+            // 
+            // ActionButtonSeven
+            // 
+            this.ActionButtonSeven.Location = new System.Drawing.Point(344, 80);
+            this.ActionButtonSeven.Name = "ActionButtonSeven";
+            this.ActionButtonSeven.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonSeven.TabIndex = 19;
+            this.ActionButtonSeven.Text = "单据导入5";
+            this.ActionButtonSeven.UseVisualStyleBackColor = true;
+            this.ActionButtonSeven.Click += new System.EventHandler(this.OpenSettingsAndSync);
+            // 
+            // ActionButtonEight
+            // 
+            this.ActionButtonEight.Location = new System.Drawing.Point(456, 80);
+            this.ActionButtonEight.Name = "ActionButtonEight";
+            this.ActionButtonEight.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonEight.TabIndex = 20;
+            this.ActionButtonEight.Text = "采购单据上传";
+            this.ActionButtonEight.UseVisualStyleBackColor = true;
+            this.ActionButtonEight.Click += new System.EventHandler(this.OpenFileButton_Click);
+            // 
+            // BJdscll
+            // 
+            this.BJdscll.Location = new System.Drawing.Point(568, 80);
+            this.BJdscll.Name = "BJdscll";
+            this.BJdscll.Size = new System.Drawing.Size(104, 30);
+            this.BJdscll.TabIndex = 21;
+            this.BJdscll.Text = "单据报表5(筛选)";
+            this.BJdscll.UseVisualStyleBackColor = true;
+            this.BJdscll.Click += new System.EventHandler(this.OnExportFilteredClick);
+            // 
+            // ActionButtonNine
+            // 
+            this.ActionButtonNine.Location = new System.Drawing.Point(680, 80);
+            this.ActionButtonNine.Name = "ActionButtonNine";
+            this.ActionButtonNine.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonNine.TabIndex = 22;
+            this.ActionButtonNine.Text = "申请建议导入";
+            this.ActionButtonNine.UseVisualStyleBackColor = true;
+            this.ActionButtonNine.Click += new System.EventHandler(this.OnRunDataSyncClick);
+            // 
+            // BJdsctl
+            // 
+            this.BJdsctl.Location = new System.Drawing.Point(792, 80);
+            this.BJdsctl.Name = "BJdsctl";
+            this.BJdsctl.Size = new System.Drawing.Size(104, 30);
+            this.BJdsctl.TabIndex = 23;
+            this.BJdsctl.Text = "拣货单";
+            this.BJdsctl.UseVisualStyleBackColor = true;
+            this.BJdsctl.Click += new System.EventHandler(this.ExportSummaryClick2);
+            // 
+            // BJdsctk
+            // 
+            this.BJdsctk.Location = new System.Drawing.Point(8, 116);
+            this.BJdsctk.Name = "BJdsctk";
+            this.BJdsctk.Size = new System.Drawing.Size(104, 30);
+            this.BJdsctk.TabIndex = 24;
+            this.BJdsctk.Text = "发货通知查询";
+            this.BJdsctk.UseVisualStyleBackColor = true;
+            this.BJdsctk.Click += new System.EventHandler(this.ExportDetailClick);
+            // 
+            // ActionButtonTen
+            // 
+            this.ActionButtonTen.Location = new System.Drawing.Point(120, 116);
+            this.ActionButtonTen.Name = "ActionButtonTen";
+            this.ActionButtonTen.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonTen.TabIndex = 25;
+            this.ActionButtonTen.Text = "采购申请导入";
+            this.ActionButtonTen.UseVisualStyleBackColor = true;
+            this.ActionButtonTen.Click += new System.EventHandler(this.OnRunPartSyncClick);
+            // 
+            // ActionButtonEleven
+            // 
+            this.ActionButtonEleven.Location = new System.Drawing.Point(232, 116);
+            this.ActionButtonEleven.Name = "ActionButtonEleven";
+            this.ActionButtonEleven.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonEleven.TabIndex = 26;
+            this.ActionButtonEleven.Text = "单据同步4";
+            this.ActionButtonEleven.UseVisualStyleBackColor = true;
+            this.ActionButtonEleven.Click += new System.EventHandler(this.OnRunBillSyncClick);
+            // 
+            // BCgtl
+            // 
+            this.BCgtl.Location = new System.Drawing.Point(344, 116);
+            this.BCgtl.Name = "BCgtl";
+            this.BCgtl.Size = new System.Drawing.Size(104, 30);
+            this.BCgtl.TabIndex = 27;
+            this.BCgtl.Text = "采购退料";
+            this.BCgtl.UseVisualStyleBackColor = true;
+            this.BCgtl.Click += new System.EventHandler(this.QueryAndExportBills19Columns);
+            // 
+            // ActionButtonTwelve
+            // 
+            this.ActionButtonTwelve.Location = new System.Drawing.Point(456, 116);
+            this.ActionButtonTwelve.Name = "ActionButtonTwelve";
+            this.ActionButtonTwelve.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonTwelve.TabIndex = 28;
+            this.ActionButtonTwelve.Text = "单据导入6";
+            this.ActionButtonTwelve.UseVisualStyleBackColor = true;
+            this.ActionButtonTwelve.Click += new System.EventHandler(this.SelectAccountAndRun);
+            // 
+            // BXsth
+            // 
+            this.BXsth.Location = new System.Drawing.Point(568, 116);
+            this.BXsth.Name = "BXsth";
+            this.BXsth.Size = new System.Drawing.Size(104, 30);
+            this.BXsth.TabIndex = 29;
+            this.BXsth.Text = "销售退货";
+            this.BXsth.UseVisualStyleBackColor = true;
+            this.BXsth.Click += new System.EventHandler(this.OpenAccountAndLoad);
+            // 
+            // ActionButtonThirteen
+            // 
+            this.ActionButtonThirteen.Location = new System.Drawing.Point(680, 116);
+            this.ActionButtonThirteen.Name = "ActionButtonThirteen";
+            this.ActionButtonThirteen.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonThirteen.TabIndex = 30;
+            this.ActionButtonThirteen.Text = "单据导入7";
+            this.ActionButtonThirteen.UseVisualStyleBackColor = true;
+            this.ActionButtonThirteen.Click += new System.EventHandler(this.SelectAccountAndSync);
+            // 
+            // ActionButtonFourteen
+            // 
+            this.ActionButtonFourteen.Location = new System.Drawing.Point(792, 116);
+            this.ActionButtonFourteen.Name = "ActionButtonFourteen";
+            this.ActionButtonFourteen.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonFourteen.TabIndex = 31;
+            this.ActionButtonFourteen.Text = "单据导入8";
+            this.ActionButtonFourteen.UseVisualStyleBackColor = true;
+            this.ActionButtonFourteen.Click += new System.EventHandler(this.ShowBillsClick);
+            // 
+            // BPyrk
+            // 
+            this.BPyrk.Location = new System.Drawing.Point(8, 152);
+            this.BPyrk.Name = "BPyrk";
+            this.BPyrk.Size = new System.Drawing.Size(104, 30);
+            this.BPyrk.TabIndex = 32;
+            this.BPyrk.Text = "单据报表6";
+            this.BPyrk.UseVisualStyleBackColor = true;
+            this.BPyrk.Click += new System.EventHandler(this.QueryBills);
+            // 
+            // BPk
+            // 
+            this.BPk.Location = new System.Drawing.Point(120, 152);
+            this.BPk.Name = "BPk";
+            this.BPk.Size = new System.Drawing.Size(104, 30);
+            this.BPk.TabIndex = 33;
+            this.BPk.Text = "单据报表7";
+            this.BPk.UseVisualStyleBackColor = true;
+            this.BPk.Click += new System.EventHandler(this.ExportBills);
+            // 
+            // ActionButtonFifteen
+            // 
+            this.ActionButtonFifteen.Location = new System.Drawing.Point(232, 152);
+            this.ActionButtonFifteen.Name = "ActionButtonFifteen";
+            this.ActionButtonFifteen.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonFifteen.TabIndex = 34;
+            this.ActionButtonFifteen.Text = "单据同步5";
+            this.ActionButtonFifteen.UseVisualStyleBackColor = true;
+            this.ActionButtonFifteen.Click += new System.EventHandler(this.ExportBillsClick);
+            // 
+            // ActionButtonSixteen
+            // 
+            this.ActionButtonSixteen.Location = new System.Drawing.Point(344, 152);
+            this.ActionButtonSixteen.Name = "ActionButtonSixteen";
+            this.ActionButtonSixteen.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonSixteen.TabIndex = 35;
+            this.ActionButtonSixteen.Text = "选择数据源";
+            this.ActionButtonSixteen.UseVisualStyleBackColor = true;
+            this.ActionButtonSixteen.Click += new System.EventHandler(this.OpenLoginDialog);
+            // 
+            // ActionButtonSeventeen
+            // 
+            this.ActionButtonSeventeen.Location = new System.Drawing.Point(456, 152);
+            this.ActionButtonSeventeen.Name = "ActionButtonSeventeen";
+            this.ActionButtonSeventeen.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonSeventeen.TabIndex = 36;
+            this.ActionButtonSeventeen.Text = "Excel单据导入";
+            this.ActionButtonSeventeen.UseVisualStyleBackColor = true;
+            this.ActionButtonSeventeen.Click += new System.EventHandler(this.OpenFileDialog);
+            // 
+            // ActionButtonEighteen
+            // 
+            this.ActionButtonEighteen.Location = new System.Drawing.Point(568, 152);
+            this.ActionButtonEighteen.Name = "ActionButtonEighteen";
+            this.ActionButtonEighteen.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonEighteen.TabIndex = 37;
+            this.ActionButtonEighteen.Text = "销售单据导入";
+            this.ActionButtonEighteen.UseVisualStyleBackColor = true;
+            this.ActionButtonEighteen.Click += new System.EventHandler(this.LoginAndLoad);
+            // 
+            // BSctkd
+            // 
+            this.BSctkd.Location = new System.Drawing.Point(680, 152);
+            this.BSctkd.Name = "BSctkd";
+            this.BSctkd.Size = new System.Drawing.Size(104, 30);
+            this.BSctkd.TabIndex = 38;
+            this.BSctkd.Text = "单据明细8";
+            this.BSctkd.UseVisualStyleBackColor = true;
+            this.BSctkd.Click += new System.EventHandler(this.ExportDetailClick2);
+            // 
+            // BScrkd
+            // 
+            this.BScrkd.Location = new System.Drawing.Point(792, 152);
+            this.BScrkd.Name = "BScrkd";
+            this.BScrkd.Size = new System.Drawing.Size(104, 30);
+            this.BScrkd.TabIndex = 39;
+            this.BScrkd.Text = "单据汇总8";
+            this.BScrkd.UseVisualStyleBackColor = true;
+            this.BScrkd.Click += new System.EventHandler(this.ExportSummaryClick);
+            // 
+            // BSctld
+            // 
+            this.BSctld.Location = new System.Drawing.Point(8, 188);
+            this.BSctld.Name = "BSctld";
+            this.BSctld.Size = new System.Drawing.Size(104, 30);
+            this.BSctld.TabIndex = 40;
+            this.BSctld.Text = "收料单";
+            this.BSctld.UseVisualStyleBackColor = true;
+            this.BSctld.Click += new System.EventHandler(this.QueryAndExport4);
+            // 
+            // BSclld
+            // 
+            this.BSclld.Location = new System.Drawing.Point(120, 188);
+            this.BSclld.Name = "BSclld";
+            this.BSclld.Size = new System.Drawing.Size(104, 30);
+            this.BSclld.TabIndex = 41;
+            this.BSclld.Text = "领料查询";
+            this.BSclld.UseVisualStyleBackColor = true;
+            this.BSclld.Click += new System.EventHandler(this.QueryClick);
+            // 
+            // BMo
+            // 
+            this.BMo.Location = new System.Drawing.Point(232, 188);
+            this.BMo.Name = "BMo";
+            this.BMo.Size = new System.Drawing.Size(104, 30);
+            this.BMo.TabIndex = 42;
+            this.BMo.Text = "生产订单";
+            this.BMo.UseVisualStyleBackColor = true;
+            this.BMo.Click += new System.EventHandler(this.ExportFullReportClick);
+            // 
+            // BWwtl
+            // 
+            this.BWwtl.Location = new System.Drawing.Point(344, 188);
+            this.BWwtl.Name = "BWwtl";
+            this.BWwtl.Size = new System.Drawing.Size(104, 30);
+            this.BWwtl.TabIndex = 43;
+            this.BWwtl.Text = "单据报表9";
+            this.BWwtl.UseVisualStyleBackColor = true;
+            this.BWwtl.Click += new System.EventHandler(this.QueryAndExport5);
+            // 
+            // BWwlld
+            // 
+            this.BWwlld.Location = new System.Drawing.Point(456, 188);
+            this.BWwlld.Name = "BWwlld";
+            this.BWwlld.Size = new System.Drawing.Size(104, 30);
+            this.BWwlld.TabIndex = 44;
+            this.BWwlld.Text = "库存查询";
+            this.BWwlld.UseVisualStyleBackColor = true;
+            this.BWwlld.Click += new System.EventHandler(this.ExportInventoryToExcel);
+            // 
+            // bwwdd
+            // 
+            this.bwwdd.Location = new System.Drawing.Point(568, 188);
+            this.bwwdd.Name = "bwwdd";
+            this.bwwdd.Size = new System.Drawing.Size(104, 30);
+            this.bwwdd.TabIndex = 45;
+            this.bwwdd.Text = "采购价目";
+            this.bwwdd.UseVisualStyleBackColor = true;
+            this.bwwdd.Click += new System.EventHandler(this.QueryBillsWithFilterAndExport);
+            // 
+            // BXWwlld
+            // 
+            this.BXWwlld.Location = new System.Drawing.Point(8, 8);
+            this.BXWwlld.Name = "BXWwlld";
+            this.BXWwlld.Size = new System.Drawing.Size(104, 30);
+            this.BXWwlld.TabIndex = 0;
+            this.BXWwlld.Text = "单据报表10";
+            this.BXWwlld.UseVisualStyleBackColor = true;
+            this.BXWwlld.Click += new System.EventHandler(this.OnExportClick3);
+            // 
+            // BXscll
+            // 
+            this.BXscll.Location = new System.Drawing.Point(120, 8);
+            this.BXscll.Name = "BXscll";
+            this.BXscll.Size = new System.Drawing.Size(104, 30);
+            this.BXscll.TabIndex = 1;
+            this.BXscll.Text = "单据报表11";
+            this.BXscll.UseVisualStyleBackColor = true;
+            this.BXscll.Click += new System.EventHandler(this.ExportDatedBills);
+            // 
+            // BXscrkd
+            // 
+            this.BXscrkd.Location = new System.Drawing.Point(232, 8);
+            this.BXscrkd.Name = "BXscrkd";
+            this.BXscrkd.Size = new System.Drawing.Size(104, 30);
+            this.BXscrkd.TabIndex = 2;
+            this.BXscrkd.Text = "单据列表11";
+            this.BXscrkd.UseVisualStyleBackColor = true;
+            this.BXscrkd.Click += new System.EventHandler(this.ExportBillList);
+            // 
+            // button23
+            // 
+            this.button23.Location = new System.Drawing.Point(344, 8);
+            this.button23.Name = "button23";
+            this.button23.Size = new System.Drawing.Size(104, 30);
+            this.button23.TabIndex = 3;
+            this.button23.Text = "单据导入9";
+            this.button23.UseVisualStyleBackColor = true;
+            this.button23.Click += new System.EventHandler(this.OpenAndImportBills);
+            // 
+            // BXsctld
+            // 
+            this.BXsctld.Location = new System.Drawing.Point(456, 8);
+            this.BXsctld.Name = "BXsctld";
+            this.BXsctld.Size = new System.Drawing.Size(104, 30);
+            this.BXsctld.TabIndex = 4;
+            this.BXsctld.Text = "物料出货统计";
+            this.BXsctld.UseVisualStyleBackColor = true;
+            this.BXsctld.Click += new System.EventHandler(this.OnExportButtonClick);
+            // 
+            // BXwwtld
+            // 
+            this.BXwwtld.Location = new System.Drawing.Point(568, 8);
+            this.BXwwtld.Name = "BXwwtld";
+            this.BXwwtld.Size = new System.Drawing.Size(104, 30);
+            this.BXwwtld.TabIndex = 5;
+            this.BXwwtld.Text = "销售订单BOM";
+            this.BXwwtld.UseVisualStyleBackColor = true;
+            this.BXwwtld.Click += new System.EventHandler(this.ExportBillsToExcel3);
+            // 
+            // button26
+            // 
+            this.button26.Location = new System.Drawing.Point(680, 8);
+            this.button26.Name = "button26";
+            this.button26.Size = new System.Drawing.Size(104, 30);
+            this.button26.TabIndex = 6;
+            this.button26.Text = "单据同步6";
+            this.button26.UseVisualStyleBackColor = true;
+            this.button26.Click += new System.EventHandler(this.OpenClick);
+            // 
+            // button25
+            // 
+            this.button25.Location = new System.Drawing.Point(792, 8);
+            this.button25.Name = "button25";
+            this.button25.Size = new System.Drawing.Size(104, 30);
+            this.button25.TabIndex = 7;
+            this.button25.Text = "初始化导入";
+            this.button25.UseVisualStyleBackColor = true;
+            this.button25.Click += new System.EventHandler(this.OpenLoginAndLoad);
+            // 
+            // ModeGroup
+            // 
+            this.ModeGroup.Controls.Add(this.FilterGroup);
+            this.ModeGroup.Controls.Add(this.ScopeGroup);
+            this.ModeGroup.Controls.Add(this.SortGroup);
+            this.ModeGroup.Location = new System.Drawing.Point(456, 4);
+            this.ModeGroup.Name = "ModeGroup";
+            this.ModeGroup.Size = new System.Drawing.Size(449, 84);
+            this.ModeGroup.TabIndex = 5;
+            this.ModeGroup.TabStop = false;
+            this.ModeGroup.Text = "导入模式";
+            // 
+            // FilterGroup
+            // 
+            this.FilterGroup.Controls.Add(this.FilterRadioOne);
+            this.FilterGroup.Controls.Add(this.FilterRadioTwo);
+            this.FilterGroup.Location = new System.Drawing.Point(8, 20);
+            this.FilterGroup.Name = "FilterGroup";
+            this.FilterGroup.Size = new System.Drawing.Size(140, 56);
+            this.FilterGroup.TabIndex = 0;
+            this.FilterGroup.TabStop = false;
+            this.FilterGroup.Text = "数据中心";
+            // 
+            // FilterRadioOne
+            // 
+            this.FilterRadioOne.AutoSize = true;
+            this.FilterRadioOne.Location = new System.Drawing.Point(8, 24);
+            this.FilterRadioOne.Name = "FilterRadioOne";
+            this.FilterRadioOne.Size = new System.Drawing.Size(50, 21);
+            this.FilterRadioOne.TabIndex = 0;
+            this.FilterRadioOne.TabStop = true;
+            this.FilterRadioOne.Text = "启用";
+            this.FilterRadioOne.UseVisualStyleBackColor = true;
+            this.FilterRadioOne.Click += new System.EventHandler(this.SaveSelectedMode);
+            // 
+            // FilterRadioTwo
+            // 
+            this.FilterRadioTwo.AutoSize = true;
+            this.FilterRadioTwo.Location = new System.Drawing.Point(72, 24);
+            this.FilterRadioTwo.Name = "FilterRadioTwo";
+            this.FilterRadioTwo.Size = new System.Drawing.Size(64, 21);
+            this.FilterRadioTwo.TabIndex = 1;
+            this.FilterRadioTwo.TabStop = true;
+            this.FilterRadioTwo.Text = "不启用";
+            this.FilterRadioTwo.UseVisualStyleBackColor = true;
+            this.FilterRadioTwo.Click += new System.EventHandler(this.SaveSelectedMode);
+            // 
+            // ProgressStatusLabel
+            // 
+            this.ProgressStatusLabel.Name = "ProgressStatusLabel";
+            this.ProgressStatusLabel.Size = new System.Drawing.Size(0, 17);
+            // 
+            // BXScylqd
+            // 
+            this.BXScylqd.Location = new System.Drawing.Point(8, 44);
+            this.BXScylqd.Name = "BXScylqd";
+            this.BXScylqd.Size = new System.Drawing.Size(104, 30);
+            this.BXScylqd.TabIndex = 8;
+            this.BXScylqd.Text = "采购订单下载";
+            this.BXScylqd.UseVisualStyleBackColor = true;
+            this.BXScylqd.Click += new System.EventHandler(this.QueryBillsClick);
+            // 
+            // Bwlqd
+            // 
+            this.Bwlqd.Location = new System.Drawing.Point(120, 44);
+            this.Bwlqd.Name = "Bwlqd";
+            this.Bwlqd.Size = new System.Drawing.Size(104, 30);
+            this.Bwlqd.TabIndex = 9;
+            this.Bwlqd.Text = "单据报表12";
+            this.Bwlqd.UseVisualStyleBackColor = true;
+            this.Bwlqd.Click += new System.EventHandler(this.ExportBillsToExcel);
+            // 
+            // Bwwwlqd
+            // 
+            this.Bwwwlqd.Location = new System.Drawing.Point(232, 44);
+            this.Bwwwlqd.Name = "Bwwwlqd";
+            this.Bwwwlqd.Size = new System.Drawing.Size(104, 30);
+            this.Bwwwlqd.TabIndex = 10;
+            this.Bwwwlqd.Text = "单据报表13";
+            this.Bwwwlqd.UseVisualStyleBackColor = true;
+            this.Bwwwlqd.Click += new System.EventHandler(this.QueryAndExportBills);
+            // 
+            // BXwwwlqd
+            // 
+            this.BXwwwlqd.Location = new System.Drawing.Point(344, 44);
+            this.BXwwwlqd.Name = "BXwwwlqd";
+            this.BXwwwlqd.Size = new System.Drawing.Size(104, 30);
+            this.BXwwwlqd.TabIndex = 11;
+            this.BXwwwlqd.Text = "单据报表14";
+            this.BXwwwlqd.UseVisualStyleBackColor = true;
+            this.BXwwwlqd.Click += new System.EventHandler(this.OnQueryAndFillGridClick);
+            // 
+            // BXgsqd
+            // 
+            this.BXgsqd.Location = new System.Drawing.Point(456, 44);
+            this.BXgsqd.Name = "BXgsqd";
+            this.BXgsqd.Size = new System.Drawing.Size(104, 30);
+            this.BXgsqd.TabIndex = 12;
+            this.BXgsqd.Text = "通行证查询";
+            this.BXgsqd.UseVisualStyleBackColor = true;
+            this.BXgsqd.Click += new System.EventHandler(this.ExportBillsToExcel2);
+            // 
+            // BXxgsqd
+            // 
+            this.BXxgsqd.Location = new System.Drawing.Point(568, 44);
+            this.BXxgsqd.Name = "BXxgsqd";
+            this.BXxgsqd.Size = new System.Drawing.Size(104, 30);
+            this.BXxgsqd.TabIndex = 13;
+            this.BXxgsqd.Text = "销售执行台账";
+            this.BXxgsqd.UseVisualStyleBackColor = true;
+            this.BXxgsqd.Click += new System.EventHandler(this.QueryBillsToExcel);
+            // 
+            // SearchBox
+            // 
+            this.SearchBox.Location = new System.Drawing.Point(102, 256);
+            this.SearchBox.Name = "SearchBox";
+            this.SearchBox.Size = new System.Drawing.Size(160, 23);
+            this.SearchBox.TabIndex = 6;
+            // 
+            // SearchLabel
+            // 
+            this.SearchLabel.AutoSize = true;
+            this.SearchLabel.Location = new System.Drawing.Point(8, 259);
+            this.SearchLabel.Name = "SearchLabel";
+            this.SearchLabel.Size = new System.Drawing.Size(88, 17);
+            this.SearchLabel.TabIndex = 7;
+            this.SearchLabel.Text = "加密锁服务器";
+            // 
+            // SearchButton
+            // 
+            this.SearchButton.Location = new System.Drawing.Point(268, 256);
+            this.SearchButton.Name = "SearchButton";
+            this.SearchButton.Size = new System.Drawing.Size(80, 26);
+            this.SearchButton.TabIndex = 8;
+            this.SearchButton.Text = "删除表";
+            this.SearchButton.UseVisualStyleBackColor = true;
+            this.SearchButton.Click += new System.EventHandler(this.ClearAccessRecords);
+            // 
+            // button27
+            // 
+            this.button27.Location = new System.Drawing.Point(680, 44);
+            this.button27.Name = "button27";
+            this.button27.Size = new System.Drawing.Size(104, 30);
+            this.button27.TabIndex = 14;
+            this.button27.Text = "账套恢复";
+            this.button27.UseVisualStyleBackColor = true;
+            this.button27.Click += new System.EventHandler(this.ImportFirstSource);
+            // 
+            // button28
+            // 
+            this.button28.Location = new System.Drawing.Point(792, 44);
+            this.button28.Name = "button28";
+            this.button28.Size = new System.Drawing.Size(104, 30);
+            this.button28.TabIndex = 15;
+            this.button28.Text = "记录同步1";
+            this.button28.UseVisualStyleBackColor = true;
+            this.button28.Click += new System.EventHandler(this.ImportSecondSource);
+            // 
+            // button29
+            // 
+            this.button29.Location = new System.Drawing.Point(8, 80);
+            this.button29.Name = "button29";
+            this.button29.Size = new System.Drawing.Size(104, 30);
+            this.button29.TabIndex = 16;
+            this.button29.Text = "记录同步2";
+            this.button29.UseVisualStyleBackColor = true;
+            this.button29.Click += new System.EventHandler(this.ImportThirdSource);
+            // 
+            // button30
+            // 
+            this.button30.Location = new System.Drawing.Point(120, 80);
+            this.button30.Name = "button30";
+            this.button30.Size = new System.Drawing.Size(104, 30);
+            this.button30.TabIndex = 17;
+            this.button30.Text = "写入命令同步";
+            this.button30.UseVisualStyleBackColor = true;
+            this.button30.Click += new System.EventHandler(this.OpenAndSyncClick);
+            // 
+            // ActionButtonNineteen
+            // 
+            this.ActionButtonNineteen.Location = new System.Drawing.Point(232, 80);
+            this.ActionButtonNineteen.Name = "ActionButtonNineteen";
+            this.ActionButtonNineteen.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonNineteen.TabIndex = 18;
+            this.ActionButtonNineteen.Text = "单据导入10";
+            this.ActionButtonNineteen.UseVisualStyleBackColor = true;
+            this.ActionButtonNineteen.Click += new System.EventHandler(this.OpenDatabaseAndRunWorker);
+            // 
+            // ActionButtonTwenty
+            // 
+            this.ActionButtonTwenty.Location = new System.Drawing.Point(344, 80);
+            this.ActionButtonTwenty.Name = "ActionButtonTwenty";
+            this.ActionButtonTwenty.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonTwenty.TabIndex = 19;
+            this.ActionButtonTwenty.Text = "单据导入11";
+            this.ActionButtonTwenty.UseVisualStyleBackColor = true;
+            this.ActionButtonTwenty.Click += new System.EventHandler(this.OpenDatabaseAndRunLoginWorker);
+            // 
+            // ActionButtonTwentyOne
+            // 
+            this.ActionButtonTwentyOne.Location = new System.Drawing.Point(456, 80);
+            this.ActionButtonTwentyOne.Name = "ActionButtonTwentyOne";
+            this.ActionButtonTwentyOne.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonTwentyOne.TabIndex = 20;
+            this.ActionButtonTwentyOne.Text = "数据更新";
+            this.ActionButtonTwentyOne.UseVisualStyleBackColor = true;
+            this.ActionButtonTwentyOne.Click += new System.EventHandler(this.OpenDataUpdate);
+            // 
+            // ActionButtonTwentyTwo
+            // 
+            this.ActionButtonTwentyTwo.Location = new System.Drawing.Point(568, 80);
+            this.ActionButtonTwentyTwo.Name = "ActionButtonTwentyTwo";
+            this.ActionButtonTwentyTwo.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonTwentyTwo.TabIndex = 21;
+            this.ActionButtonTwentyTwo.Text = "备料清单导入";
+            this.ActionButtonTwentyTwo.UseVisualStyleBackColor = true;
+            this.ActionButtonTwentyTwo.Click += new System.EventHandler(this.SelectDatabaseAndLoad);
+            // 
+            // DetailLabel
+            // 
+            this.DetailLabel.AutoSize = true;
+            this.DetailLabel.Location = new System.Drawing.Point(18, 181);
+            this.DetailLabel.Name = "DetailLabel";
+            this.DetailLabel.Size = new System.Drawing.Size(46, 17);
+            this.DetailLabel.TabIndex = 9;
+            this.DetailLabel.Text = "密码2";
+            // 
+            // DetailBox
+            // 
+            this.DetailBox.Location = new System.Drawing.Point(70, 178);
+            this.DetailBox.Name = "DetailBox";
+            this.DetailBox.Size = new System.Drawing.Size(120, 23);
+            this.DetailBox.TabIndex = 10;
+            // 
+            // ActionButtonTwentyThree
+            // 
+            this.ActionButtonTwentyThree.Location = new System.Drawing.Point(680, 80);
+            this.ActionButtonTwentyThree.Name = "ActionButtonTwentyThree";
+            this.ActionButtonTwentyThree.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonTwentyThree.TabIndex = 22;
+            this.ActionButtonTwentyThree.Text = "ADO数据导入";
+            this.ActionButtonTwentyThree.UseVisualStyleBackColor = true;
+            this.ActionButtonTwentyThree.Click += new System.EventHandler(this.ImportButtonClick);
+            // 
+            // ActionButtonTwentyFour
+            // 
+            this.ActionButtonTwentyFour.Location = new System.Drawing.Point(792, 80);
+            this.ActionButtonTwentyFour.Name = "ActionButtonTwentyFour";
+            this.ActionButtonTwentyFour.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonTwentyFour.TabIndex = 23;
+            this.ActionButtonTwentyFour.Text = "单据同步7";
+            this.ActionButtonTwentyFour.UseVisualStyleBackColor = true;
+            this.ActionButtonTwentyFour.Click += new System.EventHandler(this.SelectAccountAndLoad);
+            // 
+            // ScopeGroup
+            // 
+            this.ScopeGroup.Controls.Add(this.ScopeRadioOne);
+            this.ScopeGroup.Controls.Add(this.ScopeRadioTwo);
+            this.ScopeGroup.Location = new System.Drawing.Point(154, 20);
+            this.ScopeGroup.Name = "ScopeGroup";
+            this.ScopeGroup.Size = new System.Drawing.Size(140, 56);
+            this.ScopeGroup.TabIndex = 1;
+            this.ScopeGroup.TabStop = false;
+            this.ScopeGroup.Text = "导入前检查资料";
+            // 
+            // ScopeRadioOne
+            // 
+            this.ScopeRadioOne.AutoSize = true;
+            this.ScopeRadioOne.Location = new System.Drawing.Point(8, 24);
+            this.ScopeRadioOne.Name = "ScopeRadioOne";
+            this.ScopeRadioOne.Size = new System.Drawing.Size(64, 21);
+            this.ScopeRadioOne.TabIndex = 0;
+            this.ScopeRadioOne.TabStop = true;
+            this.ScopeRadioOne.Text = "不检查";
+            this.ScopeRadioOne.UseVisualStyleBackColor = true;
+            this.ScopeRadioOne.Click += new System.EventHandler(this.ExecuteDeleteCommand);
+            // 
+            // ScopeRadioTwo
+            // 
+            this.ScopeRadioTwo.AutoSize = true;
+            this.ScopeRadioTwo.Location = new System.Drawing.Point(72, 24);
+            this.ScopeRadioTwo.Name = "ScopeRadioTwo";
+            this.ScopeRadioTwo.Size = new System.Drawing.Size(50, 21);
+            this.ScopeRadioTwo.TabIndex = 1;
+            this.ScopeRadioTwo.TabStop = true;
+            this.ScopeRadioTwo.Text = "检查";
+            this.ScopeRadioTwo.UseVisualStyleBackColor = true;
+            this.ScopeRadioTwo.Click += new System.EventHandler(this.ExecuteCreateCommand);
+            // 
+            // ActionButtonTwentyFive
+            // 
+            this.ActionButtonTwentyFive.Location = new System.Drawing.Point(8, 116);
+            this.ActionButtonTwentyFive.Name = "ActionButtonTwentyFive";
+            this.ActionButtonTwentyFive.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonTwentyFive.TabIndex = 24;
+            this.ActionButtonTwentyFive.Text = "单据同步8";
+            this.ActionButtonTwentyFive.UseVisualStyleBackColor = true;
+            this.ActionButtonTwentyFive.Click += new System.EventHandler(this.OnLoadAccountClick);
+            // 
+            // ActionButtonTwentySix
+            // 
+            this.ActionButtonTwentySix.Location = new System.Drawing.Point(120, 116);
+            this.ActionButtonTwentySix.Name = "ActionButtonTwentySix";
+            this.ActionButtonTwentySix.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonTwentySix.TabIndex = 25;
+            this.ActionButtonTwentySix.Text = "单据同步9";
+            this.ActionButtonTwentySix.UseVisualStyleBackColor = true;
+            this.ActionButtonTwentySix.Click += new System.EventHandler(this.OpenButton_Click);
+            // 
+            // ActionButtonTwentySeven
+            // 
+            this.ActionButtonTwentySeven.Location = new System.Drawing.Point(232, 116);
+            this.ActionButtonTwentySeven.Name = "ActionButtonTwentySeven";
+            this.ActionButtonTwentySeven.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonTwentySeven.TabIndex = 26;
+            this.ActionButtonTwentySeven.Text = "单据同步10";
+            this.ActionButtonTwentySeven.UseVisualStyleBackColor = true;
+            this.ActionButtonTwentySeven.Click += new System.EventHandler(this.OnLoginClick);
+            // 
+            // ActionButtonTwentyEight
+            // 
+            this.ActionButtonTwentyEight.Location = new System.Drawing.Point(344, 116);
+            this.ActionButtonTwentyEight.Name = "ActionButtonTwentyEight";
+            this.ActionButtonTwentyEight.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonTwentyEight.TabIndex = 27;
+            this.ActionButtonTwentyEight.Text = "单据同步11";
+            this.ActionButtonTwentyEight.UseVisualStyleBackColor = true;
+            this.ActionButtonTwentyEight.Click += new System.EventHandler(this.OpenFormAndRefresh);
+            // 
+            // ActionButtonTwentyNine
+            // 
+            this.ActionButtonTwentyNine.Location = new System.Drawing.Point(456, 116);
+            this.ActionButtonTwentyNine.Name = "ActionButtonTwentyNine";
+            this.ActionButtonTwentyNine.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonTwentyNine.TabIndex = 28;
+            this.ActionButtonTwentyNine.Text = "单据导入12";
+            this.ActionButtonTwentyNine.UseVisualStyleBackColor = true;
+            this.ActionButtonTwentyNine.Click += new System.EventHandler(this.OpenFormAndReload);
+            // 
+            // ActionButtonThirty
+            // 
+            this.ActionButtonThirty.Location = new System.Drawing.Point(568, 116);
+            this.ActionButtonThirty.Name = "ActionButtonThirty";
+            this.ActionButtonThirty.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonThirty.TabIndex = 29;
+            this.ActionButtonThirty.Text = "单据导入13";
+            this.ActionButtonThirty.UseVisualStyleBackColor = true;
+            this.ActionButtonThirty.Click += new System.EventHandler(this.OnOpenDialogClick);
+            // 
+            // ActionButtonThirtyOne
+            // 
+            this.ActionButtonThirtyOne.Location = new System.Drawing.Point(680, 116);
+            this.ActionButtonThirtyOne.Name = "ActionButtonThirtyOne";
+            this.ActionButtonThirtyOne.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonThirtyOne.TabIndex = 30;
+            this.ActionButtonThirtyOne.Text = "单据同步12";
+            this.ActionButtonThirtyOne.UseVisualStyleBackColor = true;
+            this.ActionButtonThirtyOne.Click += new System.EventHandler(this.RunSyncClick);
+            // 
+            // ActionButtonThirtyTwo
+            // 
+            this.ActionButtonThirtyTwo.Location = new System.Drawing.Point(792, 116);
+            this.ActionButtonThirtyTwo.Name = "ActionButtonThirtyTwo";
+            this.ActionButtonThirtyTwo.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonThirtyTwo.TabIndex = 31;
+            this.ActionButtonThirtyTwo.Text = "单据导入14";
+            this.ActionButtonThirtyTwo.UseVisualStyleBackColor = true;
+            this.ActionButtonThirtyTwo.Click += new System.EventHandler(this.LoadItemDataClick);
+            // 
+            // ActionButtonThirtyThree
+            // 
+            this.ActionButtonThirtyThree.Location = new System.Drawing.Point(8, 152);
+            this.ActionButtonThirtyThree.Name = "ActionButtonThirtyThree";
+            this.ActionButtonThirtyThree.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonThirtyThree.TabIndex = 32;
+            this.ActionButtonThirtyThree.Text = "基础资料导入";
+            this.ActionButtonThirtyThree.UseVisualStyleBackColor = true;
+            this.ActionButtonThirtyThree.Click += new System.EventHandler(this.ImportBasicDataClick);
+            // 
+            // ActionButtonThirtyFour
+            // 
+            this.ActionButtonThirtyFour.Location = new System.Drawing.Point(120, 152);
+            this.ActionButtonThirtyFour.Name = "ActionButtonThirtyFour";
+            this.ActionButtonThirtyFour.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonThirtyFour.TabIndex = 33;
+            this.ActionButtonThirtyFour.Text = "明细资料导入";
+            this.ActionButtonThirtyFour.UseVisualStyleBackColor = true;
+            this.ActionButtonThirtyFour.Click += new System.EventHandler(this.ImportDetailDataClick);
+            // 
+            // ActionButtonThirtyFive
+            // 
+            this.ActionButtonThirtyFive.Location = new System.Drawing.Point(232, 152);
+            this.ActionButtonThirtyFive.Name = "ActionButtonThirtyFive";
+            this.ActionButtonThirtyFive.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonThirtyFive.TabIndex = 34;
+            this.ActionButtonThirtyFive.Text = "流程回写导入";
+            this.ActionButtonThirtyFive.UseVisualStyleBackColor = true;
+            this.ActionButtonThirtyFive.Click += new System.EventHandler(this.RecordImportClick);
+            // 
+            // ActionButtonThirtySix
+            // 
+            this.ActionButtonThirtySix.Location = new System.Drawing.Point(344, 152);
+            this.ActionButtonThirtySix.Name = "ActionButtonThirtySix";
+            this.ActionButtonThirtySix.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonThirtySix.TabIndex = 35;
+            this.ActionButtonThirtySix.Text = "配送单下载";
+            this.ActionButtonThirtySix.UseVisualStyleBackColor = true;
+            this.ActionButtonThirtySix.Click += new System.EventHandler(this.DistributionImportClick);
+            // 
+            // BTlsqd
+            // 
+            this.BTlsqd.Location = new System.Drawing.Point(456, 152);
+            this.BTlsqd.Name = "BTlsqd";
+            this.BTlsqd.Size = new System.Drawing.Size(104, 30);
+            this.BTlsqd.TabIndex = 36;
+            this.BTlsqd.Text = "单据报表15";
+            this.BTlsqd.UseVisualStyleBackColor = true;
+            this.BTlsqd.Click += new System.EventHandler(this.OnQueryAndExportClick);
+            // 
+            // bsubitem
+            // 
+            this.bsubitem.Location = new System.Drawing.Point(568, 152);
+            this.bsubitem.Name = "bsubitem";
+            this.bsubitem.Size = new System.Drawing.Size(104, 30);
+            this.bsubitem.TabIndex = 37;
+            this.bsubitem.Text = "单据列表16";
+            this.bsubitem.UseVisualStyleBackColor = true;
+            this.bsubitem.Click += new System.EventHandler(this.OnExportBillListClick);
+            // 
+            // button42
+            // 
+            this.button42.Location = new System.Drawing.Point(680, 152);
+            this.button42.Name = "button42";
+            this.button42.Size = new System.Drawing.Size(104, 30);
+            this.button42.TabIndex = 38;
+            this.button42.Text = "户号导入";
+            this.button42.UseVisualStyleBackColor = true;
+            this.button42.Click += new System.EventHandler(this.AccountImportClick);
+            // 
+            // button43
+            // 
+            this.button43.Location = new System.Drawing.Point(792, 152);
+            this.button43.Name = "button43";
+            this.button43.Size = new System.Drawing.Size(104, 30);
+            this.button43.TabIndex = 39;
+            this.button43.Text = "单据同步13";
+            this.button43.UseVisualStyleBackColor = true;
+            this.button43.Click += new System.EventHandler(this.BillSyncerClick);
+            // 
+            // button44
+            // 
+            this.button44.Location = new System.Drawing.Point(8, 188);
+            this.button44.Name = "button44";
+            this.button44.Size = new System.Drawing.Size(104, 30);
+            this.button44.TabIndex = 40;
+            this.button44.Text = "库存单保存";
+            this.button44.UseVisualStyleBackColor = true;
+            this.button44.Click += new System.EventHandler(this.CloudBridgeClick);
+            // 
+            // ActionButtonForty
+            // 
+            this.ActionButtonForty.Location = new System.Drawing.Point(120, 188);
+            this.ActionButtonForty.Name = "ActionButtonForty";
+            this.ActionButtonForty.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonForty.TabIndex = 41;
+            this.ActionButtonForty.Text = "工作中心";
+            this.ActionButtonForty.UseVisualStyleBackColor = true;
+            this.ActionButtonForty.Click += new System.EventHandler(this.ExportBillDetail);
+            // 
+            // button46
+            // 
+            this.button46.Location = new System.Drawing.Point(232, 188);
+            this.button46.Name = "button46";
+            this.button46.Size = new System.Drawing.Size(104, 30);
+            this.button46.TabIndex = 42;
+            this.button46.Text = "采购退料(明细)";
+            this.button46.UseVisualStyleBackColor = true;
+            this.button46.Click += new System.EventHandler(this.QueryAndExportBills22Columns);
+            // 
+            // bsupgroup
+            // 
+            this.bsupgroup.Location = new System.Drawing.Point(344, 188);
+            this.bsupgroup.Name = "bsupgroup";
+            this.bsupgroup.Size = new System.Drawing.Size(104, 30);
+            this.bsupgroup.TabIndex = 43;
+            this.bsupgroup.Text = "单据明细16";
+            this.bsupgroup.UseVisualStyleBackColor = true;
+            this.bsupgroup.Click += new System.EventHandler(this.OnExportBillDetailsClick);
+            // 
+            // bcustgroup
+            // 
+            this.bcustgroup.Location = new System.Drawing.Point(456, 188);
+            this.bcustgroup.Name = "bcustgroup";
+            this.bcustgroup.Size = new System.Drawing.Size(104, 30);
+            this.bcustgroup.TabIndex = 44;
+            this.bcustgroup.Text = "存货查询";
+            this.bcustgroup.UseVisualStyleBackColor = true;
+            this.bcustgroup.Click += new System.EventHandler(this.ExportDetailReport);
+            // 
+            // bitemgroup
+            // 
+            this.bitemgroup.Location = new System.Drawing.Point(568, 188);
+            this.bitemgroup.Name = "bitemgroup";
+            this.bitemgroup.Size = new System.Drawing.Size(104, 30);
+            this.bitemgroup.TabIndex = 45;
+            this.bitemgroup.Text = "物料分组";
+            this.bitemgroup.UseVisualStyleBackColor = true;
+            this.bitemgroup.Click += new System.EventHandler(this.ExportBillSummary);
+            // 
+            // SortGroup
+            // 
+            this.SortGroup.Controls.Add(this.SortRadioOne);
+            this.SortGroup.Controls.Add(this.SortRadioTwo);
+            this.SortGroup.Location = new System.Drawing.Point(300, 20);
+            this.SortGroup.Name = "SortGroup";
+            this.SortGroup.Size = new System.Drawing.Size(140, 56);
+            this.SortGroup.TabIndex = 2;
+            this.SortGroup.TabStop = false;
+            this.SortGroup.Text = "导入方式";
+            // 
+            // SortRadioOne
+            // 
+            this.SortRadioOne.AutoSize = true;
+            this.SortRadioOne.Location = new System.Drawing.Point(8, 24);
+            this.SortRadioOne.Name = "SortRadioOne";
+            this.SortRadioOne.Size = new System.Drawing.Size(64, 21);
+            this.SortRadioOne.TabIndex = 0;
+            this.SortRadioOne.TabStop = true;
+            this.SortRadioOne.Text = "中间库";
+            this.SortRadioOne.UseVisualStyleBackColor = true;
+            this.SortRadioOne.Click += new System.EventHandler(this.ShowUserPanelClick);
+            // 
+            // SortRadioTwo
+            // 
+            this.SortRadioTwo.AutoSize = true;
+            this.SortRadioTwo.Location = new System.Drawing.Point(72, 24);
+            this.SortRadioTwo.Name = "SortRadioTwo";
+            this.SortRadioTwo.Size = new System.Drawing.Size(50, 21);
+            this.SortRadioTwo.TabIndex = 1;
+            this.SortRadioTwo.TabStop = true;
+            this.SortRadioTwo.Text = "文件";
+            this.SortRadioTwo.UseVisualStyleBackColor = true;
+            this.SortRadioTwo.Click += new System.EventHandler(this.HideUserPanelClick);
+            // 
+            // ConditionGroup
+            // 
+            this.ConditionGroup.Controls.Add(this.ConditionQueryButton);
+            this.ConditionGroup.Controls.Add(this.ConditionBoxOne);
+            this.ConditionGroup.Controls.Add(this.ConditionLabelOne);
+            this.ConditionGroup.Controls.Add(this.ConditionBoxTwo);
+            this.ConditionGroup.Controls.Add(this.ConditionLabelTwo);
+            this.ConditionGroup.Controls.Add(this.CompanyFilterBox);
+            this.ConditionGroup.Controls.Add(this.ConditionLabelThree);
+            this.ConditionGroup.Controls.Add(this.AccountFilterBox);
+            this.ConditionGroup.Controls.Add(this.ConditionLabelFour);
+            this.ConditionGroup.Location = new System.Drawing.Point(456, 94);
+            this.ConditionGroup.Name = "ConditionGroup";
+            this.ConditionGroup.Size = new System.Drawing.Size(449, 120);
+            this.ConditionGroup.TabIndex = 11;
+            this.ConditionGroup.TabStop = false;
+            this.ConditionGroup.Text = "中间数据库";
+            // 
+            // ConditionQueryButton
+            // 
+            this.ConditionQueryButton.Location = new System.Drawing.Point(10, 84);
+            this.ConditionQueryButton.Name = "ConditionQueryButton";
+            this.ConditionQueryButton.Size = new System.Drawing.Size(104, 30);
+            this.ConditionQueryButton.TabIndex = 0;
+            this.ConditionQueryButton.Text = "连接保存";
+            this.ConditionQueryButton.UseVisualStyleBackColor = true;
+            this.ConditionQueryButton.Click += new System.EventHandler(this.InitializeDatabaseClick);
+            // 
+            // ConditionBoxOne
+            // 
+            this.ConditionBoxOne.Location = new System.Drawing.Point(292, 52);
+            this.ConditionBoxOne.Name = "ConditionBoxOne";
+            this.ConditionBoxOne.Size = new System.Drawing.Size(136, 23);
+            this.ConditionBoxOne.TabIndex = 1;
+            // 
+            // ConditionLabelOne
+            // 
+            this.ConditionLabelOne.AutoSize = true;
+            this.ConditionLabelOne.Location = new System.Drawing.Point(228, 55);
+            this.ConditionLabelOne.Name = "ConditionLabelOne";
+            this.ConditionLabelOne.Size = new System.Drawing.Size(60, 17);
+            this.ConditionLabelOne.TabIndex = 2;
+            this.ConditionLabelOne.Text = "密码";
+            // 
+            // ConditionBoxTwo
+            // 
+            this.ConditionBoxTwo.Location = new System.Drawing.Point(74, 52);
+            this.ConditionBoxTwo.Name = "ConditionBoxTwo";
+            this.ConditionBoxTwo.Size = new System.Drawing.Size(136, 23);
+            this.ConditionBoxTwo.TabIndex = 3;
+            // 
+            // ConditionLabelTwo
+            // 
+            this.ConditionLabelTwo.AutoSize = true;
+            this.ConditionLabelTwo.Location = new System.Drawing.Point(10, 55);
+            this.ConditionLabelTwo.Name = "ConditionLabelTwo";
+            this.ConditionLabelTwo.Size = new System.Drawing.Size(60, 17);
+            this.ConditionLabelTwo.TabIndex = 4;
+            this.ConditionLabelTwo.Text = "用户名";
+            // 
+            // CompanyFilterBox
+            // 
+            this.CompanyFilterBox.Location = new System.Drawing.Point(292, 22);
+            this.CompanyFilterBox.Name = "CompanyFilterBox";
+            this.CompanyFilterBox.Size = new System.Drawing.Size(136, 23);
+            this.CompanyFilterBox.TabIndex = 5;
+            // 
+            // ConditionLabelThree
+            // 
+            this.ConditionLabelThree.AutoSize = true;
+            this.ConditionLabelThree.Location = new System.Drawing.Point(228, 25);
+            this.ConditionLabelThree.Name = "ConditionLabelThree";
+            this.ConditionLabelThree.Size = new System.Drawing.Size(60, 17);
+            this.ConditionLabelThree.TabIndex = 6;
+            this.ConditionLabelThree.Text = "数据库";
+            // 
+            // AccountFilterBox
+            // 
+            this.AccountFilterBox.Location = new System.Drawing.Point(74, 22);
+            this.AccountFilterBox.Name = "AccountFilterBox";
+            this.AccountFilterBox.Size = new System.Drawing.Size(136, 23);
+            this.AccountFilterBox.TabIndex = 7;
+            // 
+            // ConditionLabelFour
+            // 
+            this.ConditionLabelFour.AutoSize = true;
+            this.ConditionLabelFour.Location = new System.Drawing.Point(10, 25);
+            this.ConditionLabelFour.Name = "ConditionLabelFour";
+            this.ConditionLabelFour.Size = new System.Drawing.Size(60, 17);
+            this.ConditionLabelFour.TabIndex = 8;
+            this.ConditionLabelFour.Text = "服务器";
+            // 
+            // buser
+            // 
+            this.buser.Location = new System.Drawing.Point(456, 220);
+            this.buser.Name = "buser";
+            this.buser.Size = new System.Drawing.Size(104, 30);
+            this.buser.TabIndex = 12;
+            this.buser.Text = "采购订单同步";
+            this.buser.UseVisualStyleBackColor = true;
+            this.buser.Click += new System.EventHandler(this.OnSyncClick);
+            // 
+            // bunit
+            // 
+            this.bunit.Location = new System.Drawing.Point(568, 220);
+            this.bunit.Name = "bunit";
+            this.bunit.Size = new System.Drawing.Size(104, 30);
+            this.bunit.TabIndex = 13;
+            this.bunit.Text = "应收汇总同步";
+            this.bunit.UseVisualStyleBackColor = true;
+            this.bunit.Click += new System.EventHandler(this.OnRefreshClick);
+            // 
+            // PeriodTab
+            // 
+            this.PeriodTab.Controls.Add(this.ActionButtonFortyThree);
+            this.PeriodTab.Controls.Add(this.ActionButtonFortyFour);
+            this.PeriodTab.Controls.Add(this.ActionButtonFortyFive);
+            this.PeriodTab.Controls.Add(this.ActionButtonFortySix);
+            this.PeriodTab.Controls.Add(this.button58);
+            this.PeriodTab.Controls.Add(this.ActionButtonFortyEight);
+            this.PeriodTab.Controls.Add(this.ActionButtonFortyNine);
+            this.PeriodTab.Controls.Add(this.ActionButtonFifty);
+            this.PeriodTab.Controls.Add(this.ActionButtonFiftyOne);
+            this.PeriodTab.Controls.Add(this.ActionButtonFiftyTwo);
+            this.PeriodTab.Controls.Add(this.PeriodBoxOne);
+            this.PeriodTab.Controls.Add(this.PeriodLabelOne);
+            this.PeriodTab.Controls.Add(this.ItemNameTextBox);
+            this.PeriodTab.Controls.Add(this.PeriodLabelTwo);
+            this.PeriodTab.Controls.Add(this.CustomerTextBox);
+            this.PeriodTab.Controls.Add(this.PeriodLabelThree);
+            this.PeriodTab.Controls.Add(this.PeriodEndDatePicker);
+            this.PeriodTab.Controls.Add(this.ActionButtonFiftyThree);
+            this.PeriodTab.Controls.Add(this.PeriodLabelFour);
+            this.PeriodTab.Controls.Add(this.PeriodStartDatePicker);
+            this.PeriodTab.Controls.Add(this.PeriodLabelFive);
+            this.PeriodTab.Controls.Add(this.PeriodLogoBox);
+            this.PeriodTab.Controls.Add(this.PeriodGrid);
+            this.PeriodTab.Controls.Add(this.ErrorGroup);
+            this.PeriodTab.Location = new System.Drawing.Point(4, 4);
+            this.PeriodTab.Name = "PeriodTab";
+            this.PeriodTab.Padding = new System.Windows.Forms.Padding(3);
+            this.PeriodTab.Size = new System.Drawing.Size(913, 400);
+            this.PeriodTab.TabIndex = 7;
+            this.PeriodTab.Text = "数据库报表";
+            this.PeriodTab.UseVisualStyleBackColor = true;
+            // 
+            // ActionButtonFortyThree
+            // 
+            this.ActionButtonFortyThree.Location = new System.Drawing.Point(8, 78);
+            this.ActionButtonFortyThree.Name = "ActionButtonFortyThree";
+            this.ActionButtonFortyThree.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonFortyThree.TabIndex = 0;
+            this.ActionButtonFortyThree.Text = "退货统计";
+            this.ActionButtonFortyThree.UseVisualStyleBackColor = true;
+            this.ActionButtonFortyThree.Click += new System.EventHandler(this.QueryAndExport2);
+            // 
+            // ActionButtonFortyFour
+            // 
+            this.ActionButtonFortyFour.Location = new System.Drawing.Point(120, 78);
+            this.ActionButtonFortyFour.Name = "ActionButtonFortyFour";
+            this.ActionButtonFortyFour.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonFortyFour.TabIndex = 1;
+            this.ActionButtonFortyFour.Text = "客户订单";
+            this.ActionButtonFortyFour.UseVisualStyleBackColor = true;
+            this.ActionButtonFortyFour.Click += new System.EventHandler(this.ExportReport2);
+            // 
+            // ActionButtonFortyFive
+            // 
+            this.ActionButtonFortyFive.Location = new System.Drawing.Point(232, 78);
+            this.ActionButtonFortyFive.Name = "ActionButtonFortyFive";
+            this.ActionButtonFortyFive.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonFortyFive.TabIndex = 2;
+            this.ActionButtonFortyFive.Text = "SQL报表1";
+            this.ActionButtonFortyFive.UseVisualStyleBackColor = true;
+            this.ActionButtonFortyFive.Click += new System.EventHandler(this.ExportReport);
+            // 
+            // ActionButtonFortySix
+            // 
+            this.ActionButtonFortySix.Location = new System.Drawing.Point(344, 78);
+            this.ActionButtonFortySix.Name = "ActionButtonFortySix";
+            this.ActionButtonFortySix.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonFortySix.TabIndex = 3;
+            this.ActionButtonFortySix.Text = "SQL报表2";
+            this.ActionButtonFortySix.UseVisualStyleBackColor = true;
+            this.ActionButtonFortySix.Click += new System.EventHandler(this.LoadReportClick);
+            // 
+            // button58
+            // 
+            this.button58.Location = new System.Drawing.Point(456, 78);
+            this.button58.Name = "button58";
+            this.button58.Size = new System.Drawing.Size(104, 30);
+            this.button58.TabIndex = 4;
+            this.button58.Text = "装车单";
+            this.button58.UseVisualStyleBackColor = true;
+            this.button58.Click += new System.EventHandler(this.LoadResultsToGrid);
+            // 
+            // ActionButtonFortyEight
+            // 
+            this.ActionButtonFortyEight.Location = new System.Drawing.Point(8, 114);
+            this.ActionButtonFortyEight.Name = "ActionButtonFortyEight";
+            this.ActionButtonFortyEight.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonFortyEight.TabIndex = 5;
+            this.ActionButtonFortyEight.Text = "在制品成本";
+            this.ActionButtonFortyEight.UseVisualStyleBackColor = true;
+            this.ActionButtonFortyEight.Click += new System.EventHandler(this.ExportReportClick2);
+            // 
+            // ActionButtonFortyNine
+            // 
+            this.ActionButtonFortyNine.Location = new System.Drawing.Point(120, 114);
+            this.ActionButtonFortyNine.Name = "ActionButtonFortyNine";
+            this.ActionButtonFortyNine.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonFortyNine.TabIndex = 6;
+            this.ActionButtonFortyNine.Text = "合同产品明细";
+            this.ActionButtonFortyNine.UseVisualStyleBackColor = true;
+            this.ActionButtonFortyNine.Click += new System.EventHandler(this.ExportQueryResult);
+            // 
+            // ActionButtonFifty
+            // 
+            this.ActionButtonFifty.Location = new System.Drawing.Point(232, 114);
+            this.ActionButtonFifty.Name = "ActionButtonFifty";
+            this.ActionButtonFifty.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonFifty.TabIndex = 7;
+            this.ActionButtonFifty.Text = "生产订单执行";
+            this.ActionButtonFifty.UseVisualStyleBackColor = true;
+            this.ActionButtonFifty.Click += new System.EventHandler(this.ExportReport3);
+            // 
+            // ActionButtonFiftyOne
+            // 
+            this.ActionButtonFiftyOne.Location = new System.Drawing.Point(344, 114);
+            this.ActionButtonFiftyOne.Name = "ActionButtonFiftyOne";
+            this.ActionButtonFiftyOne.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonFiftyOne.TabIndex = 8;
+            this.ActionButtonFiftyOne.Text = "接口数据记录";
+            this.ActionButtonFiftyOne.UseVisualStyleBackColor = true;
+            this.ActionButtonFiftyOne.Click += new System.EventHandler(this.QueryAndExport);
+            // 
+            // ActionButtonFiftyTwo
+            // 
+            this.ActionButtonFiftyTwo.Location = new System.Drawing.Point(456, 114);
+            this.ActionButtonFiftyTwo.Name = "ActionButtonFiftyTwo";
+            this.ActionButtonFiftyTwo.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonFiftyTwo.TabIndex = 9;
+            this.ActionButtonFiftyTwo.Text = "研发需求单";
+            this.ActionButtonFiftyTwo.UseVisualStyleBackColor = true;
+            this.ActionButtonFiftyTwo.Click += new System.EventHandler(this.QueryAndExport3);
+            // 
+            // PeriodBoxOne
+            // 
+            this.PeriodBoxOne.Location = new System.Drawing.Point(46, 8);
+            this.PeriodBoxOne.Name = "PeriodBoxOne";
+            this.PeriodBoxOne.Size = new System.Drawing.Size(100, 23);
+            this.PeriodBoxOne.TabIndex = 10;
+            // 
+            // PeriodLabelOne
+            // 
+            this.PeriodLabelOne.AutoSize = true;
+            this.PeriodLabelOne.Location = new System.Drawing.Point(8, 11);
+            this.PeriodLabelOne.Name = "PeriodLabelOne";
+            this.PeriodLabelOne.Size = new System.Drawing.Size(32, 17);
+            this.PeriodLabelOne.TabIndex = 11;
+            this.PeriodLabelOne.Text = "期间";
+            // 
+            // ItemNameTextBox
+            // 
+            this.ItemNameTextBox.Location = new System.Drawing.Point(190, 8);
+            this.ItemNameTextBox.Name = "ItemNameTextBox";
+            this.ItemNameTextBox.Size = new System.Drawing.Size(100, 23);
+            this.ItemNameTextBox.TabIndex = 12;
+            // 
+            // PeriodLabelTwo
+            // 
+            this.PeriodLabelTwo.AutoSize = true;
+            this.PeriodLabelTwo.Location = new System.Drawing.Point(152, 11);
+            this.PeriodLabelTwo.Name = "PeriodLabelTwo";
+            this.PeriodLabelTwo.Size = new System.Drawing.Size(32, 17);
+            this.PeriodLabelTwo.TabIndex = 13;
+            this.PeriodLabelTwo.Text = "物料";
+            // 
+            // CustomerTextBox
+            // 
+            this.CustomerTextBox.Location = new System.Drawing.Point(334, 8);
+            this.CustomerTextBox.Name = "CustomerTextBox";
+            this.CustomerTextBox.Size = new System.Drawing.Size(100, 23);
+            this.CustomerTextBox.TabIndex = 14;
+            // 
+            // PeriodLabelThree
+            // 
+            this.PeriodLabelThree.AutoSize = true;
+            this.PeriodLabelThree.Location = new System.Drawing.Point(296, 11);
+            this.PeriodLabelThree.Name = "PeriodLabelThree";
+            this.PeriodLabelThree.Size = new System.Drawing.Size(32, 17);
+            this.PeriodLabelThree.TabIndex = 15;
+            this.PeriodLabelThree.Text = "客户";
+            // 
+            // PeriodEndDatePicker
+            // 
+            this.PeriodEndDatePicker.Format = System.Windows.Forms.DateTimePickerFormat.Short;
+            this.PeriodEndDatePicker.Location = new System.Drawing.Point(256, 40);
+            this.PeriodEndDatePicker.Name = "PeriodEndDatePicker";
+            this.PeriodEndDatePicker.Size = new System.Drawing.Size(110, 23);
+            this.PeriodEndDatePicker.TabIndex = 19;
+            // 
+            // ActionButtonFiftyThree
+            // 
+            this.ActionButtonFiftyThree.Location = new System.Drawing.Point(8, 150);
+            this.ActionButtonFiftyThree.Name = "ActionButtonFiftyThree";
+            this.ActionButtonFiftyThree.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonFiftyThree.TabIndex = 17;
+            this.ActionButtonFiftyThree.Text = "物料基础资料";
+            this.ActionButtonFiftyThree.UseVisualStyleBackColor = true;
+            this.ActionButtonFiftyThree.Click += new System.EventHandler(this.LoadGridFromSql);
+            // 
+            // PeriodLabelFour
+            // 
+            this.PeriodLabelFour.AutoSize = true;
+            this.PeriodLabelFour.Location = new System.Drawing.Point(8, 43);
+            this.PeriodLabelFour.Name = "PeriodLabelFour";
+            this.PeriodLabelFour.Size = new System.Drawing.Size(60, 17);
+            this.PeriodLabelFour.TabIndex = 18;
+            this.PeriodLabelFour.Text = "开始日期";
+            // 
+            // PeriodStartDatePicker
+            // 
+            this.PeriodStartDatePicker.Format = System.Windows.Forms.DateTimePickerFormat.Short;
+            this.PeriodStartDatePicker.Location = new System.Drawing.Point(74, 40);
+            this.PeriodStartDatePicker.Name = "PeriodStartDatePicker";
+            this.PeriodStartDatePicker.Size = new System.Drawing.Size(110, 23);
+            this.PeriodStartDatePicker.TabIndex = 16;
+            // 
+            // PeriodLabelFive
+            // 
+            this.PeriodLabelFive.AutoSize = true;
+            this.PeriodLabelFive.Location = new System.Drawing.Point(190, 43);
+            this.PeriodLabelFive.Name = "PeriodLabelFive";
+            this.PeriodLabelFive.Size = new System.Drawing.Size(60, 17);
+            this.PeriodLabelFive.TabIndex = 20;
+            this.PeriodLabelFive.Text = "结束日期";
+            // 
+            // PeriodLogoBox
+            // 
+            this.PeriodLogoBox.Location = new System.Drawing.Point(372, 40);
+            this.PeriodLogoBox.Name = "PeriodLogoBox";
+            this.PeriodLogoBox.Size = new System.Drawing.Size(32, 32);
+            this.PeriodLogoBox.TabIndex = 21;
+            this.PeriodLogoBox.TabStop = false;
+            // 
+            // PeriodGrid
+            // 
+            this.PeriodGrid.Location = new System.Drawing.Point(8, 186);
+            this.PeriodGrid.Name = "PeriodGrid";
+            this.PeriodGrid.Size = new System.Drawing.Size(897, 206);
+            this.PeriodGrid.TabIndex = 22;
+            // 
+            // ErrorGroup
+            // 
+            this.ErrorGroup.Controls.Add(this.ErrorQueryButton);
+            this.ErrorGroup.Controls.Add(this.PasswordTextBox);
+            this.ErrorGroup.Controls.Add(this.ErrorLabelOne);
+            this.ErrorGroup.Controls.Add(this.UserTextBox);
+            this.ErrorGroup.Controls.Add(this.ErrorLabelTwo);
+            this.ErrorGroup.Controls.Add(this.DatabaseTextBox);
+            this.ErrorGroup.Controls.Add(this.ErrorLabelThree);
+            this.ErrorGroup.Controls.Add(this.ServerTextBox);
+            this.ErrorGroup.Controls.Add(this.ErrorLabelFour);
+            this.ErrorGroup.Location = new System.Drawing.Point(620, 4);
+            this.ErrorGroup.Name = "ErrorGroup";
+            this.ErrorGroup.Size = new System.Drawing.Size(285, 170);
+            this.ErrorGroup.TabIndex = 23;
+            this.ErrorGroup.TabStop = false;
+            this.ErrorGroup.Text = "SQL Server 连接";
+            // 
+            // ErrorQueryButton
+            // 
+            this.ErrorQueryButton.Location = new System.Drawing.Point(212, 130);
+            this.ErrorQueryButton.Name = "ErrorQueryButton";
+            this.ErrorQueryButton.Size = new System.Drawing.Size(64, 30);
+            this.ErrorQueryButton.TabIndex = 0;
+            this.ErrorQueryButton.Text = "测试连接";
+            this.ErrorQueryButton.UseVisualStyleBackColor = true;
+            this.ErrorQueryButton.Click += new System.EventHandler(this.TestConnectionClick);
+            // 
+            // PasswordTextBox
+            // 
+            this.PasswordTextBox.Location = new System.Drawing.Point(76, 112);
+            this.PasswordTextBox.Name = "PasswordTextBox";
+            this.PasswordTextBox.Size = new System.Drawing.Size(130, 23);
+            this.PasswordTextBox.TabIndex = 1;
+            // 
+            // ErrorLabelOne
+            // 
+            this.ErrorLabelOne.AutoSize = true;
+            this.ErrorLabelOne.Location = new System.Drawing.Point(10, 115);
+            this.ErrorLabelOne.Name = "ErrorLabelOne";
+            this.ErrorLabelOne.Size = new System.Drawing.Size(60, 17);
+            this.ErrorLabelOne.TabIndex = 2;
+            this.ErrorLabelOne.Text = "密码";
+            // 
+            // UserTextBox
+            // 
+            this.UserTextBox.Location = new System.Drawing.Point(76, 82);
+            this.UserTextBox.Name = "UserTextBox";
+            this.UserTextBox.Size = new System.Drawing.Size(130, 23);
+            this.UserTextBox.TabIndex = 3;
+            // 
+            // ErrorLabelTwo
+            // 
+            this.ErrorLabelTwo.AutoSize = true;
+            this.ErrorLabelTwo.Location = new System.Drawing.Point(10, 85);
+            this.ErrorLabelTwo.Name = "ErrorLabelTwo";
+            this.ErrorLabelTwo.Size = new System.Drawing.Size(60, 17);
+            this.ErrorLabelTwo.TabIndex = 4;
+            this.ErrorLabelTwo.Text = "用户名";
+            // 
+            // DatabaseTextBox
+            // 
+            this.DatabaseTextBox.Location = new System.Drawing.Point(76, 52);
+            this.DatabaseTextBox.Name = "DatabaseTextBox";
+            this.DatabaseTextBox.Size = new System.Drawing.Size(130, 23);
+            this.DatabaseTextBox.TabIndex = 5;
+            // 
+            // ErrorLabelThree
+            // 
+            this.ErrorLabelThree.AutoSize = true;
+            this.ErrorLabelThree.Location = new System.Drawing.Point(10, 55);
+            this.ErrorLabelThree.Name = "ErrorLabelThree";
+            this.ErrorLabelThree.Size = new System.Drawing.Size(60, 17);
+            this.ErrorLabelThree.TabIndex = 6;
+            this.ErrorLabelThree.Text = "数据库";
+            // 
+            // ServerTextBox
+            // 
+            this.ServerTextBox.Location = new System.Drawing.Point(76, 22);
+            this.ServerTextBox.Name = "ServerTextBox";
+            this.ServerTextBox.Size = new System.Drawing.Size(130, 23);
+            this.ServerTextBox.TabIndex = 7;
+            // 
+            // ErrorLabelFour
+            // 
+            this.ErrorLabelFour.AutoSize = true;
+            this.ErrorLabelFour.Location = new System.Drawing.Point(10, 25);
+            this.ErrorLabelFour.Name = "ErrorLabelFour";
+            this.ErrorLabelFour.Size = new System.Drawing.Size(60, 17);
+            this.ErrorLabelFour.TabIndex = 8;
+            this.ErrorLabelFour.Text = "服务器";
+            // 
+            // ReturnTab
+            // 
+            this.ReturnTab.Controls.Add(this.ExportEndCodeBox);
+            this.ReturnTab.Controls.Add(this.ReturnLabelOne);
+            this.ReturnTab.Controls.Add(this.CustomerBox);
+            this.ReturnTab.Controls.Add(this.ReturnLabelTwo);
+            this.ReturnTab.Controls.Add(this.EndDatePicker2);
+            this.ReturnTab.Controls.Add(this.ReturnLabelThree);
+            this.ReturnTab.Controls.Add(this.ReturnLabelFour);
+            this.ReturnTab.Controls.Add(this.ReturnLogoBox);
+            this.ReturnTab.Controls.Add(this.button84);
+            this.ReturnTab.Controls.Add(this.button85);
+            this.ReturnTab.Controls.Add(this.button86);
+            this.ReturnTab.Controls.Add(this.button87);
+            this.ReturnTab.Controls.Add(this.button88);
+            this.ReturnTab.Controls.Add(this.button89);
+            this.ReturnTab.Controls.Add(this.button90);
+            this.ReturnTab.Controls.Add(this.button91);
+            this.ReturnTab.Controls.Add(this.ActionButtonSixtyThree);
+            this.ReturnTab.Controls.Add(this.button93);
+            this.ReturnTab.Controls.Add(this.ActionButtonSixtyFive);
+            this.ReturnTab.Controls.Add(this.ActionButtonSixtySix);
+            this.ReturnTab.Controls.Add(this.button94);
+            this.ReturnTab.Controls.Add(this.bSchbd);
+            this.ReturnTab.Controls.Add(this.btschbd);
+            this.ReturnTab.Controls.Add(this.btlsq);
+            this.ReturnTab.Controls.Add(this.button98);
+            this.ReturnTab.Controls.Add(this.button97);
+            this.ReturnTab.Controls.Add(this.button99);
+            this.ReturnTab.Controls.Add(this.button100);
+            this.ReturnTab.Controls.Add(this.ActionButtonSeventyTwo);
+            this.ReturnTab.Controls.Add(this.ActionButtonSeventyThree);
+            this.ReturnTab.Controls.Add(this.button103);
+            this.ReturnTab.Controls.Add(this.ActionButtonSeventyFive);
+            this.ReturnTab.Controls.Add(this.ActionButtonSeventySix);
+            this.ReturnTab.Controls.Add(this.bzzcxd);
+            this.ReturnTab.Controls.Add(this.btZzcxd);
+            this.ReturnTab.Controls.Add(this.ActionButtonSeventySeven);
+            this.ReturnTab.Controls.Add(this.ActionButtonSeventyEight);
+            this.ReturnTab.Controls.Add(this.button106);
+            this.ReturnTab.Controls.Add(this.button107);
+            this.ReturnTab.Controls.Add(this.ActionButtonEightyOne);
+            this.ReturnTab.Controls.Add(this.ActionButtonEightyTwo);
+            this.ReturnTab.Controls.Add(this.ActionButtonEightyThree);
+            this.ReturnTab.Controls.Add(this.ActionButtonEightyFour);
+            this.ReturnTab.Controls.Add(this.ActionButtonEightyFive);
+            this.ReturnTab.Controls.Add(this.ChoiceGroup);
+            this.ReturnTab.Controls.Add(this.ActionButtonEightySix);
+            this.ReturnTab.Controls.Add(this.BXscbld);
+            this.ReturnTab.Controls.Add(this.Bscbld);
+            this.ReturnTab.Controls.Add(this.ExportStartDatePicker);
+            this.ReturnTab.Controls.Add(this.ActionButtonEightySeven);
+            this.ReturnTab.Controls.Add(this.ActionButtonEightyEight);
+            this.ReturnTab.Controls.Add(this.ActionButtonEightyNine);
+            this.ReturnTab.Controls.Add(this.ActionButtonNinety);
+            this.ReturnTab.Controls.Add(this.button54);
+            this.ReturnTab.Controls.Add(this.button56);
+            this.ReturnTab.Controls.Add(this.button57);
+            this.ReturnTab.Controls.Add(this.ActionButtonNinetyFour);
+            this.ReturnTab.Controls.Add(this.ActionButtonNinetyFive);
+            this.ReturnTab.Controls.Add(this.BInitXsthd);
+            this.ReturnTab.Controls.Add(this.BInitXsckd);
+            this.ReturnTab.Controls.Add(this.BInitCgtld);
+            this.ReturnTab.Controls.Add(this.BInitCgrkd);
+            this.ReturnTab.Controls.Add(this.button61);
+            this.ReturnTab.Controls.Add(this.button62);
+            this.ReturnTab.Controls.Add(this.button63);
+            this.ReturnTab.Controls.Add(this.button64);
+            this.ReturnTab.Controls.Add(this.button65);
+            this.ReturnTab.Controls.Add(this.button66);
+            this.ReturnTab.Controls.Add(this.button67);
+            this.ReturnTab.Controls.Add(this.button68);
+            this.ReturnTab.Controls.Add(this.button69);
+            this.ReturnTab.Controls.Add(this.button24);
+            this.ReturnTab.Controls.Add(this.button70);
+            this.ReturnTab.Controls.Add(this.button71);
+            this.ReturnTab.Controls.Add(this.ActionButtonOneHundredEight);
+            this.ReturnTab.Location = new System.Drawing.Point(4, 4);
+            this.ReturnTab.Name = "ReturnTab";
+            this.ReturnTab.Padding = new System.Windows.Forms.Padding(3);
+            this.ReturnTab.Size = new System.Drawing.Size(913, 400);
+            this.ReturnTab.TabIndex = 8;
+            this.ReturnTab.Text = "报表导出";
+            this.ReturnTab.UseVisualStyleBackColor = true;
+            // 
+            // ExportEndCodeBox
+            // 
+            this.ExportEndCodeBox.Location = new System.Drawing.Point(46, 8);
+            this.ExportEndCodeBox.Name = "ExportEndCodeBox";
+            this.ExportEndCodeBox.Size = new System.Drawing.Size(120, 23);
+            this.ExportEndCodeBox.TabIndex = 0;
+            // 
+            // ReturnLabelOne
+            // 
+            this.ReturnLabelOne.AutoSize = true;
+            this.ReturnLabelOne.Location = new System.Drawing.Point(8, 11);
+            this.ReturnLabelOne.Name = "ReturnLabelOne";
+            this.ReturnLabelOne.Size = new System.Drawing.Size(32, 17);
+            this.ReturnLabelOne.TabIndex = 1;
+            this.ReturnLabelOne.Text = "单号";
+            // 
+            // CustomerBox
+            // 
+            this.CustomerBox.Location = new System.Drawing.Point(210, 8);
+            this.CustomerBox.Name = "CustomerBox";
+            this.CustomerBox.Size = new System.Drawing.Size(120, 23);
+            this.CustomerBox.TabIndex = 2;
+            // 
+            // ReturnLabelTwo
+            // 
+            this.ReturnLabelTwo.AutoSize = true;
+            this.ReturnLabelTwo.Location = new System.Drawing.Point(172, 11);
+            this.ReturnLabelTwo.Name = "ReturnLabelTwo";
+            this.ReturnLabelTwo.Size = new System.Drawing.Size(32, 17);
+            this.ReturnLabelTwo.TabIndex = 3;
+            this.ReturnLabelTwo.Text = "客户";
+            // 
+            // EndDatePicker2
+            // 
+            this.EndDatePicker2.Format = System.Windows.Forms.DateTimePickerFormat.Short;
+            this.EndDatePicker2.Location = new System.Drawing.Point(584, 8);
+            this.EndDatePicker2.Name = "EndDatePicker2";
+            this.EndDatePicker2.Size = new System.Drawing.Size(110, 23);
+            this.EndDatePicker2.TabIndex = 4;
+            // 
+            // ReturnLabelThree
+            // 
+            this.ReturnLabelThree.AutoSize = true;
+            this.ReturnLabelThree.Location = new System.Drawing.Point(518, 11);
+            this.ReturnLabelThree.Name = "ReturnLabelThree";
+            this.ReturnLabelThree.Size = new System.Drawing.Size(60, 17);
+            this.ReturnLabelThree.TabIndex = 5;
+            this.ReturnLabelThree.Text = "结束日期";
+            // 
+            // ReturnLabelFour
+            // 
+            this.ReturnLabelFour.AutoSize = true;
+            this.ReturnLabelFour.Location = new System.Drawing.Point(336, 11);
+            this.ReturnLabelFour.Name = "ReturnLabelFour";
+            this.ReturnLabelFour.Size = new System.Drawing.Size(60, 17);
+            this.ReturnLabelFour.TabIndex = 6;
+            this.ReturnLabelFour.Text = "开始日期";
+            // 
+            // ReturnLogoBox
+            // 
+            this.ReturnLogoBox.Location = new System.Drawing.Point(700, 8);
+            this.ReturnLogoBox.Name = "ReturnLogoBox";
+            this.ReturnLogoBox.Size = new System.Drawing.Size(32, 32);
+            this.ReturnLogoBox.TabIndex = 7;
+            this.ReturnLogoBox.TabStop = false;
+            // 
+            // button84
+            // 
+            this.button84.Location = new System.Drawing.Point(8, 50);
+            this.button84.Name = "button84";
+            this.button84.Size = new System.Drawing.Size(104, 30);
+            this.button84.TabIndex = 8;
+            this.button84.Text = "SQL报表3";
+            this.button84.UseVisualStyleBackColor = true;
+            this.button84.Click += new System.EventHandler(this.QueryAndExport6);
+            // 
+            // button85
+            // 
+            this.button85.Location = new System.Drawing.Point(120, 50);
+            this.button85.Name = "button85";
+            this.button85.Size = new System.Drawing.Size(104, 30);
+            this.button85.TabIndex = 9;
+            this.button85.Text = "入库成本明细";
+            this.button85.UseVisualStyleBackColor = true;
+            this.button85.Click += new System.EventHandler(this.ExportButtonClick2);
+            // 
+            // button86
+            // 
+            this.button86.Location = new System.Drawing.Point(232, 50);
+            this.button86.Name = "button86";
+            this.button86.Size = new System.Drawing.Size(104, 30);
+            this.button86.TabIndex = 10;
+            this.button86.Text = "SQL查询(XML)";
+            this.button86.UseVisualStyleBackColor = true;
+            this.button86.Click += new System.EventHandler(this.RunQueryClick);
+            // 
+            // button87
+            // 
+            this.button87.Location = new System.Drawing.Point(344, 50);
+            this.button87.Name = "button87";
+            this.button87.Size = new System.Drawing.Size(104, 30);
+            this.button87.TabIndex = 11;
+            this.button87.Text = "调拨单导出";
+            this.button87.UseVisualStyleBackColor = true;
+            this.button87.Click += new System.EventHandler(this.OpenExportForm);
+            // 
+            // button88
+            // 
+            this.button88.Location = new System.Drawing.Point(456, 50);
+            this.button88.Name = "button88";
+            this.button88.Size = new System.Drawing.Size(104, 30);
+            this.button88.TabIndex = 12;
+            this.button88.Text = "化验单(出库)";
+            this.button88.UseVisualStyleBackColor = true;
+            this.button88.Click += new System.EventHandler(this.ShowExportForSheetOne);
+            // 
+            // button89
+            // 
+            this.button89.Location = new System.Drawing.Point(568, 50);
+            this.button89.Name = "button89";
+            this.button89.Size = new System.Drawing.Size(104, 30);
+            this.button89.TabIndex = 13;
+            this.button89.Text = "化验单(订单)";
+            this.button89.UseVisualStyleBackColor = true;
+            this.button89.Click += new System.EventHandler(this.ShowExportForSheetTwo);
+            // 
+            // button90
+            // 
+            this.button90.Location = new System.Drawing.Point(680, 50);
+            this.button90.Name = "button90";
+            this.button90.Size = new System.Drawing.Size(104, 30);
+            this.button90.TabIndex = 14;
+            this.button90.Text = "化验单统计";
+            this.button90.UseVisualStyleBackColor = true;
+            this.button90.Click += new System.EventHandler(this.ShowExportForSheetThree);
+            // 
+            // button91
+            // 
+            this.button91.Location = new System.Drawing.Point(792, 50);
+            this.button91.Name = "button91";
+            this.button91.Size = new System.Drawing.Size(104, 30);
+            this.button91.TabIndex = 15;
+            this.button91.Text = "导出(条件)1";
+            this.button91.UseVisualStyleBackColor = true;
+            this.button91.Click += new System.EventHandler(this.ShowExportWithSettings);
+            // 
+            // ActionButtonSixtyThree
+            // 
+            this.ActionButtonSixtyThree.Location = new System.Drawing.Point(8, 86);
+            this.ActionButtonSixtyThree.Name = "ActionButtonSixtyThree";
+            this.ActionButtonSixtyThree.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonSixtyThree.TabIndex = 16;
+            this.ActionButtonSixtyThree.Text = "导出(日期)1";
+            this.ActionButtonSixtyThree.UseVisualStyleBackColor = true;
+            this.ActionButtonSixtyThree.Click += new System.EventHandler(this.OnExportPlainClick);
+            // 
+            // button93
+            // 
+            this.button93.Location = new System.Drawing.Point(120, 86);
+            this.button93.Name = "button93";
+            this.button93.Size = new System.Drawing.Size(104, 30);
+            this.button93.TabIndex = 17;
+            this.button93.Text = "导出(汇总)";
+            this.button93.UseVisualStyleBackColor = true;
+            this.button93.Click += new System.EventHandler(this.OnExportSummaryClick);
+            // 
+            // ActionButtonSixtyFive
+            // 
+            this.ActionButtonSixtyFive.Location = new System.Drawing.Point(232, 86);
+            this.ActionButtonSixtyFive.Name = "ActionButtonSixtyFive";
+            this.ActionButtonSixtyFive.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonSixtyFive.TabIndex = 18;
+            this.ActionButtonSixtyFive.Text = "导出(客户)1";
+            this.ActionButtonSixtyFive.UseVisualStyleBackColor = true;
+            this.ActionButtonSixtyFive.Click += new System.EventHandler(this.OnExportExtendedClick);
+            // 
+            // ActionButtonSixtySix
+            // 
+            this.ActionButtonSixtySix.Location = new System.Drawing.Point(344, 86);
+            this.ActionButtonSixtySix.Name = "ActionButtonSixtySix";
+            this.ActionButtonSixtySix.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonSixtySix.TabIndex = 19;
+            this.ActionButtonSixtySix.Text = "导出(日期)2";
+            this.ActionButtonSixtySix.UseVisualStyleBackColor = true;
+            this.ActionButtonSixtySix.Click += new System.EventHandler(this.OnExportDatedClick);
+            // 
+            // button94
+            // 
+            this.button94.Location = new System.Drawing.Point(456, 86);
+            this.button94.Name = "button94";
+            this.button94.Size = new System.Drawing.Size(104, 30);
+            this.button94.TabIndex = 20;
+            this.button94.Text = "导出(数据源)1";
+            this.button94.UseVisualStyleBackColor = true;
+            this.button94.Click += new System.EventHandler(this.OnExportFromDatabaseClick);
+            // 
+            // bSchbd
+            // 
+            this.bSchbd.Location = new System.Drawing.Point(568, 86);
+            this.bSchbd.Name = "bSchbd";
+            this.bSchbd.Size = new System.Drawing.Size(104, 30);
+            this.bSchbd.TabIndex = 21;
+            this.bSchbd.Text = "辅助资料";
+            this.bSchbd.UseVisualStyleBackColor = true;
+            this.bSchbd.Click += new System.EventHandler(this.ExportListReport);
+            // 
+            // btschbd
+            // 
+            this.btschbd.Location = new System.Drawing.Point(680, 86);
+            this.btschbd.Name = "btschbd";
+            this.btschbd.Size = new System.Drawing.Size(104, 30);
+            this.btschbd.TabIndex = 22;
+            this.btschbd.Text = "销售订单查询";
+            this.btschbd.UseVisualStyleBackColor = true;
+            this.btschbd.Click += new System.EventHandler(this.ExportDetailedReport);
+            // 
+            // btlsq
+            // 
+            this.btlsq.Location = new System.Drawing.Point(792, 86);
+            this.btlsq.Name = "btlsq";
+            this.btlsq.Size = new System.Drawing.Size(104, 30);
+            this.btlsq.TabIndex = 23;
+            this.btlsq.Text = "采购申请查询";
+            this.btlsq.UseVisualStyleBackColor = true;
+            this.btlsq.Click += new System.EventHandler(this.ExportSummaryReport);
+            // 
+            // button98
+            // 
+            this.button98.Location = new System.Drawing.Point(8, 122);
+            this.button98.Name = "button98";
+            this.button98.Size = new System.Drawing.Size(104, 30);
+            this.button98.TabIndex = 24;
+            this.button98.Text = "导出(客户)2";
+            this.button98.UseVisualStyleBackColor = true;
+            this.button98.Click += new System.EventHandler(this.OnExportWithSourceClick);
+            // 
+            // button97
+            // 
+            this.button97.Location = new System.Drawing.Point(120, 122);
+            this.button97.Name = "button97";
+            this.button97.Size = new System.Drawing.Size(104, 30);
+            this.button97.TabIndex = 25;
+            this.button97.Text = "导出(客户)3";
+            this.button97.UseVisualStyleBackColor = true;
+            this.button97.Click += new System.EventHandler(this.OnExportWithSourceAltClick);
+            // 
+            // button99
+            // 
+            this.button99.Location = new System.Drawing.Point(232, 122);
+            this.button99.Name = "button99";
+            this.button99.Size = new System.Drawing.Size(104, 30);
+            this.button99.TabIndex = 26;
+            this.button99.Text = "导出(条件)2";
+            this.button99.UseVisualStyleBackColor = true;
+            this.button99.Click += new System.EventHandler(this.OpenExportWithFilters);
+            // 
+            // button100
+            // 
+            this.button100.Location = new System.Drawing.Point(344, 122);
+            this.button100.Name = "button100";
+            this.button100.Size = new System.Drawing.Size(104, 30);
+            this.button100.TabIndex = 27;
+            this.button100.Text = "导出(明细)";
+            this.button100.UseVisualStyleBackColor = true;
+            this.button100.Click += new System.EventHandler(this.OpenExportWithDetail);
+            // 
+            // ActionButtonSeventyTwo
+            // 
+            this.ActionButtonSeventyTwo.Location = new System.Drawing.Point(456, 122);
+            this.ActionButtonSeventyTwo.Name = "ActionButtonSeventyTwo";
+            this.ActionButtonSeventyTwo.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonSeventyTwo.TabIndex = 28;
+            this.ActionButtonSeventyTwo.Text = "导出(数据源)2";
+            this.ActionButtonSeventyTwo.UseVisualStyleBackColor = true;
+            this.ActionButtonSeventyTwo.Click += new System.EventHandler(this.OpenExportFromDatabase);
+            // 
+            // ActionButtonSeventyThree
+            // 
+            this.ActionButtonSeventyThree.Location = new System.Drawing.Point(568, 122);
+            this.ActionButtonSeventyThree.Name = "ActionButtonSeventyThree";
+            this.ActionButtonSeventyThree.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonSeventyThree.TabIndex = 29;
+            this.ActionButtonSeventyThree.Text = "导出(设置)1";
+            this.ActionButtonSeventyThree.UseVisualStyleBackColor = true;
+            this.ActionButtonSeventyThree.Click += new System.EventHandler(this.ExportFirstClick);
+            // 
+            // button103
+            // 
+            this.button103.Location = new System.Drawing.Point(680, 122);
+            this.button103.Name = "button103";
+            this.button103.Size = new System.Drawing.Size(104, 30);
+            this.button103.TabIndex = 30;
+            this.button103.Text = "导出(设置)2";
+            this.button103.UseVisualStyleBackColor = true;
+            this.button103.Click += new System.EventHandler(this.ExportSecondClick);
+            // 
+            // ActionButtonSeventyFive
+            // 
+            this.ActionButtonSeventyFive.Location = new System.Drawing.Point(792, 122);
+            this.ActionButtonSeventyFive.Name = "ActionButtonSeventyFive";
+            this.ActionButtonSeventyFive.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonSeventyFive.TabIndex = 31;
+            this.ActionButtonSeventyFive.Text = "导出(设置)3";
+            this.ActionButtonSeventyFive.UseVisualStyleBackColor = true;
+            this.ActionButtonSeventyFive.Click += new System.EventHandler(this.ExportThirdClick);
+            // 
+            // ActionButtonSeventySix
+            // 
+            this.ActionButtonSeventySix.Location = new System.Drawing.Point(8, 158);
+            this.ActionButtonSeventySix.Name = "ActionButtonSeventySix";
+            this.ActionButtonSeventySix.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonSeventySix.TabIndex = 32;
+            this.ActionButtonSeventySix.Text = "导出(设置)4";
+            this.ActionButtonSeventySix.UseVisualStyleBackColor = true;
+            this.ActionButtonSeventySix.Click += new System.EventHandler(this.ExportFourthClick);
+            // 
+            // bzzcxd
+            // 
+            this.bzzcxd.Location = new System.Drawing.Point(120, 158);
+            this.bzzcxd.Name = "bzzcxd";
+            this.bzzcxd.Size = new System.Drawing.Size(104, 30);
+            this.bzzcxd.TabIndex = 33;
+            this.bzzcxd.Text = "单据报表17";
+            this.bzzcxd.UseVisualStyleBackColor = true;
+            this.bzzcxd.Click += new System.EventHandler(this.QueryButtonClick);
+            // 
+            // btZzcxd
+            // 
+            this.btZzcxd.Location = new System.Drawing.Point(232, 302);
+            this.btZzcxd.Name = "btZzcxd";
+            this.btZzcxd.Size = new System.Drawing.Size(104, 30);
+            this.btZzcxd.TabIndex = 34;
+            this.btZzcxd.UseVisualStyleBackColor = true;
+            this.btZzcxd.Visible = false;
+            // 
+            // ActionButtonSeventySeven
+            // 
+            this.ActionButtonSeventySeven.Location = new System.Drawing.Point(232, 158);
+            this.ActionButtonSeventySeven.Name = "ActionButtonSeventySeven";
+            this.ActionButtonSeventySeven.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonSeventySeven.TabIndex = 35;
+            this.ActionButtonSeventySeven.Text = "导出(设置)5";
+            this.ActionButtonSeventySeven.UseVisualStyleBackColor = true;
+            this.ActionButtonSeventySeven.Click += new System.EventHandler(this.ExportFifthClick);
+            // 
+            // ActionButtonSeventyEight
+            // 
+            this.ActionButtonSeventyEight.Location = new System.Drawing.Point(344, 158);
+            this.ActionButtonSeventyEight.Name = "ActionButtonSeventyEight";
+            this.ActionButtonSeventyEight.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonSeventyEight.TabIndex = 36;
+            this.ActionButtonSeventyEight.Text = "导出(条件)3";
+            this.ActionButtonSeventyEight.UseVisualStyleBackColor = true;
+            this.ActionButtonSeventyEight.Click += new System.EventHandler(this.ExportSixthClick);
+            // 
+            // button106
+            // 
+            this.button106.Location = new System.Drawing.Point(456, 158);
+            this.button106.Name = "button106";
+            this.button106.Size = new System.Drawing.Size(104, 30);
+            this.button106.TabIndex = 37;
+            this.button106.Text = "导出(条件)4";
+            this.button106.UseVisualStyleBackColor = true;
+            this.button106.Click += new System.EventHandler(this.ExportSeventhClick);
+            // 
+            // button107
+            // 
+            this.button107.Location = new System.Drawing.Point(568, 158);
+            this.button107.Name = "button107";
+            this.button107.Size = new System.Drawing.Size(104, 30);
+            this.button107.TabIndex = 38;
+            this.button107.Text = "按用户导出";
+            this.button107.UseVisualStyleBackColor = true;
+            this.button107.Click += new System.EventHandler(this.ExportFromDatabaseClick);
+            // 
+            // ActionButtonEightyOne
+            // 
+            this.ActionButtonEightyOne.Location = new System.Drawing.Point(680, 158);
+            this.ActionButtonEightyOne.Name = "ActionButtonEightyOne";
+            this.ActionButtonEightyOne.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonEightyOne.TabIndex = 39;
+            this.ActionButtonEightyOne.Text = "导出(条件)5";
+            this.ActionButtonEightyOne.UseVisualStyleBackColor = true;
+            this.ActionButtonEightyOne.Click += new System.EventHandler(this.ExportFilteredClick);
+            // 
+            // ActionButtonEightyTwo
+            // 
+            this.ActionButtonEightyTwo.Location = new System.Drawing.Point(792, 158);
+            this.ActionButtonEightyTwo.Name = "ActionButtonEightyTwo";
+            this.ActionButtonEightyTwo.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonEightyTwo.TabIndex = 40;
+            this.ActionButtonEightyTwo.Text = "按编号导出";
+            this.ActionButtonEightyTwo.UseVisualStyleBackColor = true;
+            this.ActionButtonEightyTwo.Click += new System.EventHandler(this.ExportByNumberClick);
+            // 
+            // ActionButtonEightyThree
+            // 
+            this.ActionButtonEightyThree.Location = new System.Drawing.Point(8, 194);
+            this.ActionButtonEightyThree.Name = "ActionButtonEightyThree";
+            this.ActionButtonEightyThree.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonEightyThree.TabIndex = 41;
+            this.ActionButtonEightyThree.Text = "按日期导出";
+            this.ActionButtonEightyThree.UseVisualStyleBackColor = true;
+            this.ActionButtonEightyThree.Click += new System.EventHandler(this.ExportByDateClick);
+            // 
+            // ActionButtonEightyFour
+            // 
+            this.ActionButtonEightyFour.Location = new System.Drawing.Point(120, 194);
+            this.ActionButtonEightyFour.Name = "ActionButtonEightyFour";
+            this.ActionButtonEightyFour.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonEightyFour.TabIndex = 42;
+            this.ActionButtonEightyFour.Text = "按期间导出";
+            this.ActionButtonEightyFour.UseVisualStyleBackColor = true;
+            this.ActionButtonEightyFour.Click += new System.EventHandler(this.ExportByPeriodClick);
+            // 
+            // ActionButtonEightyFive
+            // 
+            this.ActionButtonEightyFive.Location = new System.Drawing.Point(232, 194);
+            this.ActionButtonEightyFive.Name = "ActionButtonEightyFive";
+            this.ActionButtonEightyFive.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonEightyFive.TabIndex = 43;
+            this.ActionButtonEightyFive.Text = "过账状态导出";
+            this.ActionButtonEightyFive.UseVisualStyleBackColor = true;
+            this.ActionButtonEightyFive.Click += new System.EventHandler(this.OnExportClick);
+            // 
+            // ChoiceGroup
+            // 
+            this.ChoiceGroup.Controls.Add(this.ChoiceRadioOne);
+            this.ChoiceGroup.Controls.Add(this.ChoiceRadioTwo);
+            this.ChoiceGroup.Location = new System.Drawing.Point(740, 0);
+            this.ChoiceGroup.Name = "ChoiceGroup";
+            this.ChoiceGroup.Size = new System.Drawing.Size(165, 44);
+            this.ChoiceGroup.TabIndex = 44;
+            this.ChoiceGroup.TabStop = false;
+            this.ChoiceGroup.Text = "过账";
+            // 
+            // ChoiceRadioOne
+            // 
+            this.ChoiceRadioOne.AutoSize = true;
+            this.ChoiceRadioOne.Location = new System.Drawing.Point(8, 18);
+            this.ChoiceRadioOne.Name = "ChoiceRadioOne";
+            this.ChoiceRadioOne.Size = new System.Drawing.Size(64, 21);
+            this.ChoiceRadioOne.TabIndex = 0;
+            this.ChoiceRadioOne.TabStop = true;
+            this.ChoiceRadioOne.Text = "不过账";
+            this.ChoiceRadioOne.UseVisualStyleBackColor = true;
+            this.ChoiceRadioOne.Click += new System.EventHandler(this.OnExportNoChecked);
+            // 
+            // ChoiceRadioTwo
+            // 
+            this.ChoiceRadioTwo.AutoSize = true;
+            this.ChoiceRadioTwo.Location = new System.Drawing.Point(86, 18);
+            this.ChoiceRadioTwo.Name = "ChoiceRadioTwo";
+            this.ChoiceRadioTwo.Size = new System.Drawing.Size(50, 21);
+            this.ChoiceRadioTwo.TabIndex = 1;
+            this.ChoiceRadioTwo.TabStop = true;
+            this.ChoiceRadioTwo.Text = "过账";
+            this.ChoiceRadioTwo.UseVisualStyleBackColor = true;
+            this.ChoiceRadioTwo.Click += new System.EventHandler(this.OnExportYesChecked);
+            // 
+            // ActionButtonEightySix
+            // 
+            this.ActionButtonEightySix.Location = new System.Drawing.Point(344, 194);
+            this.ActionButtonEightySix.Name = "ActionButtonEightySix";
+            this.ActionButtonEightySix.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonEightySix.TabIndex = 45;
+            this.ActionButtonEightySix.Text = "导出(Access)1";
+            this.ActionButtonEightySix.UseVisualStyleBackColor = true;
+            this.ActionButtonEightySix.Click += new System.EventHandler(this.ExportFromAccessDb);
+            // 
+            // BXscbld
+            // 
+            this.BXscbld.Location = new System.Drawing.Point(344, 302);
+            this.BXscbld.Name = "BXscbld";
+            this.BXscbld.Size = new System.Drawing.Size(104, 30);
+            this.BXscbld.TabIndex = 46;
+            this.BXscbld.UseVisualStyleBackColor = true;
+            this.BXscbld.Visible = false;
+            // 
+            // Bscbld
+            // 
+            this.Bscbld.Location = new System.Drawing.Point(456, 302);
+            this.Bscbld.Name = "Bscbld";
+            this.Bscbld.Size = new System.Drawing.Size(104, 30);
+            this.Bscbld.TabIndex = 47;
+            this.Bscbld.UseVisualStyleBackColor = true;
+            this.Bscbld.Visible = false;
+            // 
+            // ExportStartDatePicker
+            // 
+            this.ExportStartDatePicker.Format = System.Windows.Forms.DateTimePickerFormat.Short;
+            this.ExportStartDatePicker.Location = new System.Drawing.Point(402, 8);
+            this.ExportStartDatePicker.Name = "ExportStartDatePicker";
+            this.ExportStartDatePicker.Size = new System.Drawing.Size(110, 23);
+            this.ExportStartDatePicker.TabIndex = 48;
+            // 
+            // ActionButtonEightySeven
+            // 
+            this.ActionButtonEightySeven.Location = new System.Drawing.Point(456, 194);
+            this.ActionButtonEightySeven.Name = "ActionButtonEightySeven";
+            this.ActionButtonEightySeven.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonEightySeven.TabIndex = 49;
+            this.ActionButtonEightySeven.Text = "导出(Access)2";
+            this.ActionButtonEightySeven.UseVisualStyleBackColor = true;
+            this.ActionButtonEightySeven.Click += new System.EventHandler(this.ExportFromAccessDbVariant);
+            // 
+            // ActionButtonEightyEight
+            // 
+            this.ActionButtonEightyEight.Location = new System.Drawing.Point(568, 194);
+            this.ActionButtonEightyEight.Name = "ActionButtonEightyEight";
+            this.ActionButtonEightyEight.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonEightyEight.TabIndex = 50;
+            this.ActionButtonEightyEight.Text = "导出(Access)3";
+            this.ActionButtonEightyEight.UseVisualStyleBackColor = true;
+            this.ActionButtonEightyEight.Click += new System.EventHandler(this.ExportFromAccessDbExtended);
+            // 
+            // ActionButtonEightyNine
+            // 
+            this.ActionButtonEightyNine.Location = new System.Drawing.Point(680, 194);
+            this.ActionButtonEightyNine.Name = "ActionButtonEightyNine";
+            this.ActionButtonEightyNine.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonEightyNine.TabIndex = 51;
+            this.ActionButtonEightyNine.Text = "导出(配置)1";
+            this.ActionButtonEightyNine.UseVisualStyleBackColor = true;
+            this.ActionButtonEightyNine.Click += new System.EventHandler(this.OnExportOneClick);
+            // 
+            // ActionButtonNinety
+            // 
+            this.ActionButtonNinety.Location = new System.Drawing.Point(792, 194);
+            this.ActionButtonNinety.Name = "ActionButtonNinety";
+            this.ActionButtonNinety.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonNinety.TabIndex = 52;
+            this.ActionButtonNinety.Text = "导出(配置)2";
+            this.ActionButtonNinety.UseVisualStyleBackColor = true;
+            this.ActionButtonNinety.Click += new System.EventHandler(this.OnExportTwoClick);
+            // 
+            // button54
+            // 
+            this.button54.Location = new System.Drawing.Point(8, 230);
+            this.button54.Name = "button54";
+            this.button54.Size = new System.Drawing.Size(104, 30);
+            this.button54.TabIndex = 53;
+            this.button54.Text = "销售订单网页";
+            this.button54.UseVisualStyleBackColor = true;
+            this.button54.Click += new System.EventHandler(this.OpenK3Export);
+            // 
+            // button56
+            // 
+            this.button56.Location = new System.Drawing.Point(120, 230);
+            this.button56.Name = "button56";
+            this.button56.Size = new System.Drawing.Size(104, 30);
+            this.button56.TabIndex = 54;
+            this.button56.Text = "导出(报表)";
+            this.button56.UseVisualStyleBackColor = true;
+            this.button56.Click += new System.EventHandler(this.OnExportReportClick);
+            // 
+            // button57
+            // 
+            this.button57.Location = new System.Drawing.Point(232, 230);
+            this.button57.Name = "button57";
+            this.button57.Size = new System.Drawing.Size(104, 30);
+            this.button57.TabIndex = 55;
+            this.button57.Text = "导出(备份)";
+            this.button57.UseVisualStyleBackColor = true;
+            this.button57.Click += new System.EventHandler(this.OnExportBackupClick);
+            // 
+            // ActionButtonNinetyFour
+            // 
+            this.ActionButtonNinetyFour.Location = new System.Drawing.Point(344, 230);
+            this.ActionButtonNinetyFour.Name = "ActionButtonNinetyFour";
+            this.ActionButtonNinetyFour.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonNinetyFour.TabIndex = 56;
+            this.ActionButtonNinetyFour.Text = "导出(条件)6";
+            this.ActionButtonNinetyFour.UseVisualStyleBackColor = true;
+            this.ActionButtonNinetyFour.Click += new System.EventHandler(this.ExportClick);
+            // 
+            // ActionButtonNinetyFive
+            // 
+            this.ActionButtonNinetyFive.Location = new System.Drawing.Point(456, 230);
+            this.ActionButtonNinetyFive.Name = "ActionButtonNinetyFive";
+            this.ActionButtonNinetyFive.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonNinetyFive.TabIndex = 57;
+            this.ActionButtonNinetyFive.Text = "采购订单查询";
+            this.ActionButtonNinetyFive.UseVisualStyleBackColor = true;
+            this.ActionButtonNinetyFive.Click += new System.EventHandler(this.ExportSummaryReportClick);
+            // 
+            // BInitXsthd
+            // 
+            this.BInitXsthd.Location = new System.Drawing.Point(568, 302);
+            this.BInitXsthd.Name = "BInitXsthd";
+            this.BInitXsthd.Size = new System.Drawing.Size(104, 30);
+            this.BInitXsthd.TabIndex = 58;
+            this.BInitXsthd.UseVisualStyleBackColor = true;
+            this.BInitXsthd.Visible = false;
+            // 
+            // BInitXsckd
+            // 
+            this.BInitXsckd.Location = new System.Drawing.Point(680, 302);
+            this.BInitXsckd.Name = "BInitXsckd";
+            this.BInitXsckd.Size = new System.Drawing.Size(104, 30);
+            this.BInitXsckd.TabIndex = 59;
+            this.BInitXsckd.UseVisualStyleBackColor = true;
+            this.BInitXsckd.Visible = false;
+            // 
+            // BInitCgtld
+            // 
+            this.BInitCgtld.Location = new System.Drawing.Point(792, 302);
+            this.BInitCgtld.Name = "BInitCgtld";
+            this.BInitCgtld.Size = new System.Drawing.Size(104, 30);
+            this.BInitCgtld.TabIndex = 60;
+            this.BInitCgtld.UseVisualStyleBackColor = true;
+            this.BInitCgtld.Visible = false;
+            // 
+            // BInitCgrkd
+            // 
+            this.BInitCgrkd.Location = new System.Drawing.Point(8, 338);
+            this.BInitCgrkd.Name = "BInitCgrkd";
+            this.BInitCgrkd.Size = new System.Drawing.Size(104, 30);
+            this.BInitCgrkd.TabIndex = 61;
+            this.BInitCgrkd.UseVisualStyleBackColor = true;
+            this.BInitCgrkd.Visible = false;
+            // 
+            // button61
+            // 
+            this.button61.Location = new System.Drawing.Point(568, 230);
+            this.button61.Name = "button61";
+            this.button61.Size = new System.Drawing.Size(104, 30);
+            this.button61.TabIndex = 62;
+            this.button61.Text = "单据列表导出";
+            this.button61.UseVisualStyleBackColor = true;
+            this.button61.Click += new System.EventHandler(this.ExportBillList2);
+            // 
+            // button62
+            // 
+            this.button62.Location = new System.Drawing.Point(680, 230);
+            this.button62.Name = "button62";
+            this.button62.Size = new System.Drawing.Size(104, 30);
+            this.button62.TabIndex = 63;
+            this.button62.Text = "单据明细导出";
+            this.button62.UseVisualStyleBackColor = true;
+            this.button62.Click += new System.EventHandler(this.ExportBillDetailList);
+            // 
+            // button63
+            // 
+            this.button63.Location = new System.Drawing.Point(792, 230);
+            this.button63.Name = "button63";
+            this.button63.Size = new System.Drawing.Size(104, 30);
+            this.button63.TabIndex = 64;
+            this.button63.Text = "入库单明细";
+            this.button63.UseVisualStyleBackColor = true;
+            this.button63.Click += new System.EventHandler(this.QueryAndExportBillsDetailed);
+            // 
+            // button64
+            // 
+            this.button64.Location = new System.Drawing.Point(8, 266);
+            this.button64.Name = "button64";
+            this.button64.Size = new System.Drawing.Size(104, 30);
+            this.button64.TabIndex = 65;
+            this.button64.Text = "入库单查询";
+            this.button64.UseVisualStyleBackColor = true;
+            this.button64.Click += new System.EventHandler(this.QueryAndExportBills2);
+            // 
+            // button65
+            // 
+            this.button65.Location = new System.Drawing.Point(120, 266);
+            this.button65.Name = "button65";
+            this.button65.Size = new System.Drawing.Size(104, 30);
+            this.button65.TabIndex = 66;
+            this.button65.Text = "单据报表1";
+            this.button65.UseVisualStyleBackColor = true;
+            this.button65.Click += new System.EventHandler(this.ExportBillsPrimaryClick);
+            // 
+            // button66
+            // 
+            this.button66.Location = new System.Drawing.Point(232, 266);
+            this.button66.Name = "button66";
+            this.button66.Size = new System.Drawing.Size(104, 30);
+            this.button66.TabIndex = 67;
+            this.button66.Text = "单据报表2";
+            this.button66.UseVisualStyleBackColor = true;
+            this.button66.Click += new System.EventHandler(this.ExportBillsSecondaryClick);
+            // 
+            // button67
+            // 
+            this.button67.Location = new System.Drawing.Point(344, 266);
+            this.button67.Name = "button67";
+            this.button67.Size = new System.Drawing.Size(104, 30);
+            this.button67.TabIndex = 68;
+            this.button67.Text = "工程计划订单";
+            this.button67.UseVisualStyleBackColor = true;
+            this.button67.Click += new System.EventHandler(this.ExportBillsClick2);
+            // 
+            // button68
+            // 
+            this.button68.Location = new System.Drawing.Point(456, 266);
+            this.button68.Name = "button68";
+            this.button68.Size = new System.Drawing.Size(104, 30);
+            this.button68.TabIndex = 69;
+            this.button68.Text = "计划订单";
+            this.button68.UseVisualStyleBackColor = true;
+            this.button68.Click += new System.EventHandler(this.ExportReportClick);
+            // 
+            // button69
+            // 
+            this.button69.Location = new System.Drawing.Point(568, 266);
+            this.button69.Name = "button69";
+            this.button69.Size = new System.Drawing.Size(104, 30);
+            this.button69.TabIndex = 70;
+            this.button69.Text = "费用申请";
+            this.button69.UseVisualStyleBackColor = true;
+            this.button69.Click += new System.EventHandler(this.ExportBillsByDate);
+            // 
+            // button24
+            // 
+            this.button24.Location = new System.Drawing.Point(680, 266);
+            this.button24.Name = "button24";
+            this.button24.Size = new System.Drawing.Size(104, 30);
+            this.button24.TabIndex = 71;
+            this.button24.Text = "费用申请(报销)";
+            this.button24.UseVisualStyleBackColor = true;
+            this.button24.Click += new System.EventHandler(this.ExportBillsByDateChecked);
+            // 
+            // button70
+            // 
+            this.button70.Location = new System.Drawing.Point(792, 266);
+            this.button70.Name = "button70";
+            this.button70.Size = new System.Drawing.Size(104, 30);
+            this.button70.TabIndex = 72;
+            this.button70.Text = "单据报表3";
+            this.button70.UseVisualStyleBackColor = true;
+            this.button70.Click += new System.EventHandler(this.ExportFullReport);
+            // 
+            // button71
+            // 
+            this.button71.Location = new System.Drawing.Point(8, 302);
+            this.button71.Name = "button71";
+            this.button71.Size = new System.Drawing.Size(104, 30);
+            this.button71.TabIndex = 73;
+            this.button71.Text = "单据汇总3";
+            this.button71.UseVisualStyleBackColor = true;
+            this.button71.Click += new System.EventHandler(this.ExportSummaryReport2);
+            // 
+            // ActionButtonOneHundredEight
+            // 
+            this.ActionButtonOneHundredEight.Location = new System.Drawing.Point(120, 302);
+            this.ActionButtonOneHundredEight.Name = "ActionButtonOneHundredEight";
+            this.ActionButtonOneHundredEight.Size = new System.Drawing.Size(104, 30);
+            this.ActionButtonOneHundredEight.TabIndex = 74;
+            this.ActionButtonOneHundredEight.Text = "单据报表4";
+            this.ActionButtonOneHundredEight.UseVisualStyleBackColor = true;
+            this.ActionButtonOneHundredEight.Click += new System.EventHandler(this.ExportBillsBasic);
+            // 
+            // MainForm
+            // 
+            this.BackColor = System.Drawing.SystemColors.ControlLight;
+            this.AutoScaleDimensions = new System.Drawing.SizeF(8F, 15F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.ClientSize = new System.Drawing.Size(925, 478);
+            this.Controls.Add(this.TabControl2);
+            this.Controls.Add(this.SS);
+            this.Controls.Add(this.StatusStrip1);
+            this.Font = new System.Drawing.Font("微软雅黑", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+            this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
+            this.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
+            this.MaximizeBox = false;
+            this.MinimizeBox = false;
+            this.Name = "MainForm";
+            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+            this.Text = "K3Cloud数据接口";
+            this.StatusStrip1.ResumeLayout(false);
+            this.StatusStrip1.PerformLayout();
+            this.TabControl2.ResumeLayout(false);
+            this.TabPage1.ResumeLayout(false);
+            this.TabPage1.PerformLayout();
+            this.TabPage2.ResumeLayout(false);
+            this.TabPage2.PerformLayout();
+            this.TabPage3.ResumeLayout(false);
+            this.TabPage3.PerformLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.PictureBox1)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.PicturBox2)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.LogoBox)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.PeriodLogoBox)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.ReturnLogoBox)).EndInit();
+            this.TabPage4.ResumeLayout(false);
+            this.TabPage4.PerformLayout();
+            this.TabPage5.ResumeLayout(false);
+            this.TabPage5.PerformLayout();
+            this.TabPage6.ResumeLayout(false);
+            this.TabPage6.PerformLayout();
+            this.ExtraTab.ResumeLayout(false);
+            this.ExtraTab.PerformLayout();
+            this.PeriodTab.ResumeLayout(false);
+            this.PeriodTab.PerformLayout();
+            this.ReturnTab.ResumeLayout(false);
+            this.ReturnTab.PerformLayout();
+            this.TabPage8.ResumeLayout(false);
+            this.TabPage8.PerformLayout();
+            this.ParamsGroup.ResumeLayout(false);
+            this.ParamsGroup.PerformLayout();
+            this.ModeGroup.ResumeLayout(false);
+            this.ModeGroup.PerformLayout();
+            this.FilterGroup.ResumeLayout(false);
+            this.FilterGroup.PerformLayout();
+            this.ScopeGroup.ResumeLayout(false);
+            this.ScopeGroup.PerformLayout();
+            this.SortGroup.ResumeLayout(false);
+            this.SortGroup.PerformLayout();
+            this.ConditionGroup.ResumeLayout(false);
+            this.ConditionGroup.PerformLayout();
+            this.ErrorGroup.ResumeLayout(false);
+            this.ErrorGroup.PerformLayout();
+            this.ChoiceGroup.ResumeLayout(false);
+            this.ChoiceGroup.PerformLayout();
+            this.SS.ResumeLayout(false);
+            this.SS.PerformLayout();
+            this.ResumeLayout(false);
+            this.PerformLayout();
+
         }
 
-        private void ExportSummaryReport(object e, EventArgs o)
-        {
-            K3CloudApiClient client = new K3CloudApiClient(SessionState.ServerAddress);
-            var result = client.ValidateLogin(SessionState.DatabaseAlias, SessionState.TemplateName, SessionState.LanguageCode, SessionState.DefaultPort);
-            var resultValue = JObject.Parse(result)["LoginResultType"].Value<int>();
-            if (resultValue == 1)
-            {
-                string fFormId1 = "PUR_Requisition";
-                string fFormField1 = "FReqBillNo,FApplicationDate,F_DORVAVIO_CGYWLX.FNumber,F_DORVAVIO_CGDDLX.FNumber,F_DORVAVIO_CGZL.FNumber,FSupplyId.FNumber,FMaterialID.FNumber,FMaterialID.FName,FMaterialID.FSpecification,FNeedDate,FReqQty,FTaxPrice,FPriceCoefficient,FPrice,FAmount,FTaxAmount,F_DORVAVIO_WLLB.FNumber,F_DORVAVIO_SFJJ,FDKBCGCKMS";
-                string FilterString1 = "FReqBillNo >=" + SessionState.CompanyName + "  and FApplicationDate>='" + StartDatePicker.Value.Date.ToShortDateString() + "' and FApplicationDate<='" + EndDatePicker.Value.Date.ToShortDateString() + "'";
-                object orderBy = "";
-                int topRowCount = 0;
-                int startRow = 0;
-                int limit = 0;
+        #endregion
 
-
-                JObject jo = new JObject();
-                jo.Add("FormId", fFormId1);
-                jo.Add("FieldKeys", fFormField1);
-                jo.Add("FilterString", FilterString1);
-                jo.Add("OrderString", (string)orderBy);
-                jo.Add("TopRowCount", topRowCount);
-                jo.Add("StartRow", startRow);
-                jo.Add("Limit", limit);
-                string data = jo.ToString(Newtonsoft.Json.Formatting.None);
-                var jsonData = client.ExecuteBillQuery(data);//获取数据
-
-
-                this.resultGrid.Rows = jsonData.Count() + 1;
-                this.resultGrid.Cols = 20;
-
-                if (jsonData.Count() > 0)
-                {
-                    for (int i = 0; i < jsonData.Count(); i++)
-                    {
-                        List<object> objList = jsonData[i];
-                        {
-                            resultGrid.Cell(i + 1, 1).Text = Convert.ToString(objList[0]);
-                            resultGrid.Cell(i + 1, 2).Text = Convert.ToDateTime(objList[1]).ToShortDateString();
-                            resultGrid.Cell(i + 1, 3).Text = (string)objList[2];
-                            resultGrid.Cell(i + 1, 4).Text = (string)objList[3];
-                            resultGrid.Cell(i + 1, 5).Text = (string)objList[4];
-
-                            resultGrid.Cell(i + 1, 6).Text = Convert.ToString(objList[5]);
-                            resultGrid.Cell(i + 1, 7).Text = Convert.ToString(objList[6]);
-                            resultGrid.Cell(i + 1, 8).Text = Convert.ToString(objList[7]);
-                            resultGrid.Cell(i + 1, 9).Text = Convert.ToString(objList[8]);
-                            resultGrid.Cell(i + 1, 10).Text = objList[9].ToString();
-                            resultGrid.Cell(i + 1, 11).Text = objList[10].ToString();
-                            resultGrid.Cell(i + 1, 12).Text = Convert.ToString(objList[11]);
-                            resultGrid.Cell(i + 1, 13).Text = Convert.ToString(objList[12]);
-                            resultGrid.Cell(i + 1, 14).Text = Convert.ToString(objList[13]);
-                            resultGrid.Cell(i + 1, 15).Text = Convert.ToString(objList[14]);
-                            resultGrid.Cell(i + 1, 16).Text = Convert.ToString(objList[15]);
-                            resultGrid.Cell(i + 1, 17).Text = Convert.ToString(objList[16]);
-                            resultGrid.Cell(i + 1, 18).Text = Convert.ToString(objList[17]);
-                            resultGrid.Cell(i + 1, 19).Text = Convert.ToString(objList[18]);
-                        }
-                    }
-                }
-
-                resultGrid.Cell(0, 1).Text = "单号";
-                resultGrid.Cell(0, 2).Text = "日期";
-                resultGrid.Cell(0, 3).Text = "采购业务类型";
-                resultGrid.Cell(0, 4).Text = "采购订单类型";
-                resultGrid.Cell(0, 5).Text = "采购专利类型";
-                resultGrid.Cell(0, 6).Text = "供应商代码";
-                resultGrid.Cell(0, 7).Text = "物料编码";
-                Column column = resultGrid.Column(7);
-                column.Mask = MaskEnum.Float;  //float数据类型;
-                column.DecimalLength = 6; //小数点位数
-                column.Alignment = AlignmentEnum.RightCenter; //居右
-
-                resultGrid.Cell(0, 8).Text = "物料名称";
-                Column col1 = resultGrid.Column(8);
-                col1.Mask = MaskEnum.Float;  //float数据类型;
-                col1.DecimalLength = 6; //小数点位数
-                col1.Alignment = AlignmentEnum.RightCenter; //居右
-
-                resultGrid.Cell(0, 9).Text = "规格型号";
-                Column col2 = resultGrid.Column(9);
-                col2.Mask = MaskEnum.Float;  //float数据类型;
-                col2.DecimalLength = 2; //小数点位数
-                col2.Alignment = AlignmentEnum.RightCenter; //居右
-
-                resultGrid.Cell(0, 10).Text = "需求日期";
-                resultGrid.Cell(0, 11).Text = "申请数量";
-                resultGrid.Cell(0, 12).Text = "含税单价";
-                resultGrid.Cell(0, 13).Text = "换算率";
-                resultGrid.Cell(0, 14).Text = "单价";
-                resultGrid.Cell(0, 15).Text = "金额";
-                resultGrid.Cell(0, 16).Text = "价税合计";
-                resultGrid.Cell(0, 17).Text = "物料类别";
-                resultGrid.Cell(0, 18).Text = "经济订货批量";
-                resultGrid.Cell(0, 19).Text = "内外销存储描述";
-                Column col3 = resultGrid.Column(19);
-                col3.Mask = MaskEnum.Float;  //float数据类型;
-                col3.DecimalLength = 0; //小数点位数
-                col3.Alignment = AlignmentEnum.RightCenter; //居右
-
-                resultGrid.DisplayRowNumber = true; //允许显示工作组行号
-                if (resultGrid.ExportToExcel("", true, false))
-                {
-                    MessageBox.Show("数据已经打印", "提示", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                }
-            }
-        }
-   
+        private System.Windows.Forms.Button btnConnectDB;
+        private System.Windows.Forms.Button Btnend;
+        private System.Windows.Forms.StatusStrip StatusStrip1;
+        private System.Windows.Forms.ToolStripStatusLabel TSSLbl11;
+        private System.Windows.Forms.ToolStripStatusLabel TSSLbl13;
+        private System.Windows.Forms.ToolStripStatusLabel TSSLbl12;
+        private System.Windows.Forms.Timer UTimer;
+        private System.Windows.Forms.ToolTip ToolTip1;
+        public System.Windows.Forms.TabPage TabPage2;
+        private System.Windows.Forms.TabPage TabPage3;
+        private System.Data.OleDb.OleDbConnection ADODB_Connection2;
+        private System.Windows.Forms.ToolStripStatusLabel tsslbl21;
     }
 }

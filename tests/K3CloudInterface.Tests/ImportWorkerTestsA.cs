@@ -10,7 +10,7 @@ using Xunit;
 namespace K3CloudInterface.Tests
 {
     /// <summary>
-    /// The import workers the main window launches from MainForm.2-19, .54 and MainForm.Designer.cs: each handler
+    /// The import workers the main window launches from its job pages: each handler
     /// through its picker, the trial limit (RowCount 11) and a small table as far as the worker's plain code goes.
     /// </summary>
     public class ImportWorkerTestsA
