@@ -53,8 +53,8 @@ namespace K3Cloud数据接口
             this.PictureBox1 = new System.Windows.Forms.PictureBox();
             this.TabPage5 = new System.Windows.Forms.TabPage();
             this.TabPage6 = new System.Windows.Forms.TabPage();
-            this.Button22 = new System.Windows.Forms.Button();
-            this.Button20 = new System.Windows.Forms.Button();
+            this.DuplicateCheckImportButton = new System.Windows.Forms.Button();
+            this.LocalBillImportButton = new System.Windows.Forms.Button();
             this.TxtEnd = new System.Windows.Forms.TextBox();
             this.Label6 = new System.Windows.Forms.Label();
             this.TxtStart = new System.Windows.Forms.TextBox();
@@ -69,14 +69,14 @@ namespace K3Cloud数据接口
             this.Btwwrk = new System.Windows.Forms.Button();
             this.Btwwck = new System.Windows.Forms.Button();
             this.Btwwdd = new System.Windows.Forms.Button();
-            this.Button2 = new System.Windows.Forms.Button();
-            this.Button4 = new System.Windows.Forms.Button();
-            this.Button5 = new System.Windows.Forms.Button();
-            this.Button6 = new System.Windows.Forms.Button();
-            this.Button7 = new System.Windows.Forms.Button();
-            this.Button8 = new System.Windows.Forms.Button();
+            this.OrderSyncButton = new System.Windows.Forms.Button();
+            this.DataSyncButton = new System.Windows.Forms.Button();
+            this.StockReceiptImportButton = new System.Windows.Forms.Button();
+            this.BankStatementImportButton = new System.Windows.Forms.Button();
+            this.CollectionBillImportButton = new System.Windows.Forms.Button();
+            this.CloudSyncButton = new System.Windows.Forms.Button();
             this.Button9 = new System.Windows.Forms.Button();
-            this.Button10 = new System.Windows.Forms.Button();
+            this.SalesBillSyncButton = new System.Windows.Forms.Button();
             this.Btkh = new System.Windows.Forms.Button();
             this.Btgys = new System.Windows.Forms.Button();
             this.Btgdzz = new System.Windows.Forms.Button();
@@ -134,18 +134,18 @@ namespace K3Cloud数据接口
             this.BSave = new System.Windows.Forms.Button();
             this.EnableCheck = new System.Windows.Forms.CheckBox();
             this.CheckLabel = new System.Windows.Forms.Label();
-            this.OptionButtonOne = new System.Windows.Forms.Button();
-            this.OptionButtonTwo = new System.Windows.Forms.Button();
-            this.OptionButtonThree = new System.Windows.Forms.Button();
+            this.AccountLoginButton = new System.Windows.Forms.Button();
+            this.DirectBillSyncButton = new System.Windows.Forms.Button();
+            this.ReturnBillImportButton = new System.Windows.Forms.Button();
             this.BCgdd = new System.Windows.Forms.Button();
             this.BWgrk = new System.Windows.Forms.Button();
             this.OptionButtonFour = new System.Windows.Forms.Button();
             this.OptionButtonFive = new System.Windows.Forms.Button();
-            this.OptionButtonSix = new System.Windows.Forms.Button();
+            this.AccountDataReleaseButton = new System.Windows.Forms.Button();
             this.BCust = new System.Windows.Forms.Button();
             this.ActionButtonOne = new System.Windows.Forms.Button();
             this.ActionButtonTwo = new System.Windows.Forms.Button();
-            this.ActionButtonThree = new System.Windows.Forms.Button();
+            this.SalesBillUploadButton = new System.Windows.Forms.Button();
             this.ActionButtonFour = new System.Windows.Forms.Button();
             this.ActionButtonFive = new System.Windows.Forms.Button();
             this.ActionButtonSix = new System.Windows.Forms.Button();
@@ -155,12 +155,12 @@ namespace K3Cloud数据接口
             this.BItem = new System.Windows.Forms.Button();
             this.BJdScrk = new System.Windows.Forms.Button();
             this.ActionButtonSeven = new System.Windows.Forms.Button();
-            this.ActionButtonEight = new System.Windows.Forms.Button();
+            this.PurchaseBillUploadButton = new System.Windows.Forms.Button();
             this.BJdscll = new System.Windows.Forms.Button();
-            this.ActionButtonNine = new System.Windows.Forms.Button();
+            this.RequisitionSuggestionImportButton = new System.Windows.Forms.Button();
             this.BJdsctl = new System.Windows.Forms.Button();
             this.BJdsctk = new System.Windows.Forms.Button();
-            this.ActionButtonTen = new System.Windows.Forms.Button();
+            this.PurchaseRequisitionImportButton = new System.Windows.Forms.Button();
             this.ActionButtonEleven = new System.Windows.Forms.Button();
             this.BCgtl = new System.Windows.Forms.Button();
             this.ActionButtonTwelve = new System.Windows.Forms.Button();
@@ -170,9 +170,9 @@ namespace K3Cloud数据接口
             this.BPyrk = new System.Windows.Forms.Button();
             this.BPk = new System.Windows.Forms.Button();
             this.ActionButtonFifteen = new System.Windows.Forms.Button();
-            this.ActionButtonSixteen = new System.Windows.Forms.Button();
-            this.ActionButtonSeventeen = new System.Windows.Forms.Button();
-            this.ActionButtonEighteen = new System.Windows.Forms.Button();
+            this.SelectDataSourceButton = new System.Windows.Forms.Button();
+            this.ExcelBillImportButton = new System.Windows.Forms.Button();
+            this.SalesBillImportButton = new System.Windows.Forms.Button();
             this.BSctkd = new System.Windows.Forms.Button();
             this.BScrkd = new System.Windows.Forms.Button();
             this.BSctld = new System.Windows.Forms.Button();
@@ -188,7 +188,7 @@ namespace K3Cloud数据接口
             this.BXsctld = new System.Windows.Forms.Button();
             this.BXwwtld = new System.Windows.Forms.Button();
             this.button26 = new System.Windows.Forms.Button();
-            this.button25 = new System.Windows.Forms.Button();
+            this.InitialImportButton = new System.Windows.Forms.Button();
             this.ModeGroup = new System.Windows.Forms.GroupBox();
             this.FilterGroup = new System.Windows.Forms.GroupBox();
             this.FilterRadioOne = new System.Windows.Forms.RadioButton();
@@ -203,17 +203,17 @@ namespace K3Cloud数据接口
             this.SearchBox = new System.Windows.Forms.TextBox();
             this.SearchLabel = new System.Windows.Forms.Label();
             this.SearchButton = new System.Windows.Forms.Button();
-            this.button27 = new System.Windows.Forms.Button();
+            this.AccountRestoreButton = new System.Windows.Forms.Button();
             this.button28 = new System.Windows.Forms.Button();
             this.button29 = new System.Windows.Forms.Button();
-            this.button30 = new System.Windows.Forms.Button();
+            this.WriteCommandSyncButton = new System.Windows.Forms.Button();
             this.ActionButtonNineteen = new System.Windows.Forms.Button();
             this.ActionButtonTwenty = new System.Windows.Forms.Button();
-            this.ActionButtonTwentyOne = new System.Windows.Forms.Button();
-            this.ActionButtonTwentyTwo = new System.Windows.Forms.Button();
+            this.DataUpdateButton = new System.Windows.Forms.Button();
+            this.MaterialPrepListImportButton = new System.Windows.Forms.Button();
             this.DetailLabel = new System.Windows.Forms.Label();
             this.DetailBox = new System.Windows.Forms.TextBox();
-            this.ActionButtonTwentyThree = new System.Windows.Forms.Button();
+            this.AdoDataImportButton = new System.Windows.Forms.Button();
             this.ActionButtonTwentyFour = new System.Windows.Forms.Button();
             this.ScopeGroup = new System.Windows.Forms.GroupBox();
             this.ScopeRadioOne = new System.Windows.Forms.RadioButton();
@@ -226,17 +226,17 @@ namespace K3Cloud数据接口
             this.ActionButtonThirty = new System.Windows.Forms.Button();
             this.ActionButtonThirtyOne = new System.Windows.Forms.Button();
             this.ActionButtonThirtyTwo = new System.Windows.Forms.Button();
-            this.ActionButtonThirtyThree = new System.Windows.Forms.Button();
-            this.ActionButtonThirtyFour = new System.Windows.Forms.Button();
-            this.ActionButtonThirtyFive = new System.Windows.Forms.Button();
-            this.ActionButtonThirtySix = new System.Windows.Forms.Button();
+            this.BasicDataImportButton = new System.Windows.Forms.Button();
+            this.DetailDataImportButton = new System.Windows.Forms.Button();
+            this.FlowWriteBackImportButton = new System.Windows.Forms.Button();
+            this.DistributionOrderDownloadButton = new System.Windows.Forms.Button();
             this.BTlsqd = new System.Windows.Forms.Button();
             this.bsubitem = new System.Windows.Forms.Button();
-            this.button42 = new System.Windows.Forms.Button();
+            this.AccountNumberImportButton = new System.Windows.Forms.Button();
             this.button43 = new System.Windows.Forms.Button();
-            this.button44 = new System.Windows.Forms.Button();
-            this.ActionButtonForty = new System.Windows.Forms.Button();
-            this.button46 = new System.Windows.Forms.Button();
+            this.StockBillSaveButton = new System.Windows.Forms.Button();
+            this.WorkCenterButton = new System.Windows.Forms.Button();
+            this.PurchaseReturnDetailButton = new System.Windows.Forms.Button();
             this.bsupgroup = new System.Windows.Forms.Button();
             this.bcustgroup = new System.Windows.Forms.Button();
             this.bitemgroup = new System.Windows.Forms.Button();
@@ -256,16 +256,16 @@ namespace K3Cloud数据接口
             this.buser = new System.Windows.Forms.Button();
             this.bunit = new System.Windows.Forms.Button();
             this.PeriodTab = new System.Windows.Forms.TabPage();
-            this.ActionButtonFortyThree = new System.Windows.Forms.Button();
-            this.ActionButtonFortyFour = new System.Windows.Forms.Button();
+            this.SalesReturnStatsButton = new System.Windows.Forms.Button();
+            this.CustomerOrderButton = new System.Windows.Forms.Button();
             this.ActionButtonFortyFive = new System.Windows.Forms.Button();
             this.ActionButtonFortySix = new System.Windows.Forms.Button();
-            this.button58 = new System.Windows.Forms.Button();
-            this.ActionButtonFortyEight = new System.Windows.Forms.Button();
-            this.ActionButtonFortyNine = new System.Windows.Forms.Button();
-            this.ActionButtonFifty = new System.Windows.Forms.Button();
-            this.ActionButtonFiftyOne = new System.Windows.Forms.Button();
-            this.ActionButtonFiftyTwo = new System.Windows.Forms.Button();
+            this.LoadingListButton = new System.Windows.Forms.Button();
+            this.WipCostButton = new System.Windows.Forms.Button();
+            this.ContractProductDetailButton = new System.Windows.Forms.Button();
+            this.ProductionOrderExecutionButton = new System.Windows.Forms.Button();
+            this.InterfaceDataLogButton = new System.Windows.Forms.Button();
+            this.RdDemandButton = new System.Windows.Forms.Button();
             this.PeriodBoxOne = new System.Windows.Forms.TextBox();
             this.PeriodLabelOne = new System.Windows.Forms.Label();
             this.ItemNameTextBox = new System.Windows.Forms.TextBox();
@@ -273,7 +273,7 @@ namespace K3Cloud数据接口
             this.CustomerTextBox = new System.Windows.Forms.TextBox();
             this.PeriodLabelThree = new System.Windows.Forms.Label();
             this.PeriodEndDatePicker = new System.Windows.Forms.DateTimePicker();
-            this.ActionButtonFiftyThree = new System.Windows.Forms.Button();
+            this.MaterialMasterDataButton = new System.Windows.Forms.Button();
             this.PeriodLabelFour = new System.Windows.Forms.Label();
             this.PeriodStartDatePicker = new System.Windows.Forms.DateTimePicker();
             this.PeriodLabelFive = new System.Windows.Forms.Label();
@@ -298,16 +298,16 @@ namespace K3Cloud数据接口
             this.ReturnLabelThree = new System.Windows.Forms.Label();
             this.ReturnLabelFour = new System.Windows.Forms.Label();
             this.ReturnLogoBox = new System.Windows.Forms.PictureBox();
-            this.button84 = new System.Windows.Forms.Button();
-            this.button85 = new System.Windows.Forms.Button();
-            this.button86 = new System.Windows.Forms.Button();
-            this.button87 = new System.Windows.Forms.Button();
-            this.button88 = new System.Windows.Forms.Button();
-            this.button89 = new System.Windows.Forms.Button();
-            this.button90 = new System.Windows.Forms.Button();
+            this.CustomerItemSqlReportButton = new System.Windows.Forms.Button();
+            this.ReceiptCostDetailButton = new System.Windows.Forms.Button();
+            this.XmlSqlQueryButton = new System.Windows.Forms.Button();
+            this.TransferBillExportButton = new System.Windows.Forms.Button();
+            this.LabTestOutboundButton = new System.Windows.Forms.Button();
+            this.LabTestOrderButton = new System.Windows.Forms.Button();
+            this.LabTestStatsButton = new System.Windows.Forms.Button();
             this.button91 = new System.Windows.Forms.Button();
             this.ActionButtonSixtyThree = new System.Windows.Forms.Button();
-            this.button93 = new System.Windows.Forms.Button();
+            this.SummaryExportButton = new System.Windows.Forms.Button();
             this.ActionButtonSixtyFive = new System.Windows.Forms.Button();
             this.ActionButtonSixtySix = new System.Windows.Forms.Button();
             this.button94 = new System.Windows.Forms.Button();
@@ -317,7 +317,7 @@ namespace K3Cloud数据接口
             this.button98 = new System.Windows.Forms.Button();
             this.button97 = new System.Windows.Forms.Button();
             this.button99 = new System.Windows.Forms.Button();
-            this.button100 = new System.Windows.Forms.Button();
+            this.DetailExportButton = new System.Windows.Forms.Button();
             this.ActionButtonSeventyTwo = new System.Windows.Forms.Button();
             this.ActionButtonSeventyThree = new System.Windows.Forms.Button();
             this.button103 = new System.Windows.Forms.Button();
@@ -328,12 +328,12 @@ namespace K3Cloud数据接口
             this.ActionButtonSeventySeven = new System.Windows.Forms.Button();
             this.ActionButtonSeventyEight = new System.Windows.Forms.Button();
             this.button106 = new System.Windows.Forms.Button();
-            this.button107 = new System.Windows.Forms.Button();
+            this.ExportByUserButton = new System.Windows.Forms.Button();
             this.ActionButtonEightyOne = new System.Windows.Forms.Button();
-            this.ActionButtonEightyTwo = new System.Windows.Forms.Button();
-            this.ActionButtonEightyThree = new System.Windows.Forms.Button();
-            this.ActionButtonEightyFour = new System.Windows.Forms.Button();
-            this.ActionButtonEightyFive = new System.Windows.Forms.Button();
+            this.ExportByNumberButton = new System.Windows.Forms.Button();
+            this.ExportByDateButton = new System.Windows.Forms.Button();
+            this.ExportByPeriodButton = new System.Windows.Forms.Button();
+            this.PostingStatusExportButton = new System.Windows.Forms.Button();
             this.ChoiceGroup = new System.Windows.Forms.GroupBox();
             this.ChoiceRadioOne = new System.Windows.Forms.RadioButton();
             this.ChoiceRadioTwo = new System.Windows.Forms.RadioButton();
@@ -345,28 +345,28 @@ namespace K3Cloud数据接口
             this.ActionButtonEightyEight = new System.Windows.Forms.Button();
             this.ActionButtonEightyNine = new System.Windows.Forms.Button();
             this.ActionButtonNinety = new System.Windows.Forms.Button();
-            this.button54 = new System.Windows.Forms.Button();
-            this.button56 = new System.Windows.Forms.Button();
-            this.button57 = new System.Windows.Forms.Button();
+            this.SalesOrderWebButton = new System.Windows.Forms.Button();
+            this.ReportExportButton = new System.Windows.Forms.Button();
+            this.BackupExportButton = new System.Windows.Forms.Button();
             this.ActionButtonNinetyFour = new System.Windows.Forms.Button();
-            this.ActionButtonNinetyFive = new System.Windows.Forms.Button();
+            this.PurchaseOrderQueryButton = new System.Windows.Forms.Button();
             this.BInitXsthd = new System.Windows.Forms.Button();
             this.BInitXsckd = new System.Windows.Forms.Button();
             this.BInitCgtld = new System.Windows.Forms.Button();
             this.BInitCgrkd = new System.Windows.Forms.Button();
-            this.button61 = new System.Windows.Forms.Button();
-            this.button62 = new System.Windows.Forms.Button();
-            this.button63 = new System.Windows.Forms.Button();
-            this.button64 = new System.Windows.Forms.Button();
+            this.BillListExportButton = new System.Windows.Forms.Button();
+            this.BillDetailExportButton = new System.Windows.Forms.Button();
+            this.StockReceiptDetailButton = new System.Windows.Forms.Button();
+            this.StockReceiptQueryButton = new System.Windows.Forms.Button();
             this.button65 = new System.Windows.Forms.Button();
             this.button66 = new System.Windows.Forms.Button();
-            this.button67 = new System.Windows.Forms.Button();
-            this.button68 = new System.Windows.Forms.Button();
-            this.button69 = new System.Windows.Forms.Button();
-            this.button24 = new System.Windows.Forms.Button();
-            this.button70 = new System.Windows.Forms.Button();
-            this.button71 = new System.Windows.Forms.Button();
-            this.ActionButtonOneHundredEight = new System.Windows.Forms.Button();
+            this.EngineeringPlanOrderButton = new System.Windows.Forms.Button();
+            this.PlanOrderButton = new System.Windows.Forms.Button();
+            this.ExpenseRequestButton = new System.Windows.Forms.Button();
+            this.ExpenseReimbursementButton = new System.Windows.Forms.Button();
+            this.FullBillReportButton = new System.Windows.Forms.Button();
+            this.BillSummaryReportButton = new System.Windows.Forms.Button();
+            this.BasicBillReportButton = new System.Windows.Forms.Button();
             this.StatusStrip1.SuspendLayout();
             this.TabControl2.SuspendLayout();
             this.TabPage1.SuspendLayout();
@@ -604,8 +604,8 @@ namespace K3Cloud数据接口
             this.TabPage4.Controls.Add(this.Bxsck);
             this.TabPage4.Controls.Add(this.BXsdd);
             this.TabPage4.Controls.Add(this.PictureBox1);
-            this.TabPage4.Controls.Add(this.Button22);
-            this.TabPage4.Controls.Add(this.Button20);
+            this.TabPage4.Controls.Add(this.DuplicateCheckImportButton);
+            this.TabPage4.Controls.Add(this.LocalBillImportButton);
             this.TabPage4.Controls.Add(this.TxtEnd);
             this.TabPage4.Controls.Add(this.Label6);
             this.TabPage4.Controls.Add(this.TxtStart);
@@ -620,14 +620,14 @@ namespace K3Cloud数据接口
             this.TabPage4.Controls.Add(this.Btwwrk);
             this.TabPage4.Controls.Add(this.Btwwck);
             this.TabPage4.Controls.Add(this.Btwwdd);
-            this.TabPage4.Controls.Add(this.Button2);
-            this.TabPage4.Controls.Add(this.Button4);
-            this.TabPage4.Controls.Add(this.Button5);
-            this.TabPage4.Controls.Add(this.Button6);
-            this.TabPage4.Controls.Add(this.Button7);
-            this.TabPage4.Controls.Add(this.Button8);
+            this.TabPage4.Controls.Add(this.OrderSyncButton);
+            this.TabPage4.Controls.Add(this.DataSyncButton);
+            this.TabPage4.Controls.Add(this.StockReceiptImportButton);
+            this.TabPage4.Controls.Add(this.BankStatementImportButton);
+            this.TabPage4.Controls.Add(this.CollectionBillImportButton);
+            this.TabPage4.Controls.Add(this.CloudSyncButton);
             this.TabPage4.Controls.Add(this.Button9);
-            this.TabPage4.Controls.Add(this.Button10);
+            this.TabPage4.Controls.Add(this.SalesBillSyncButton);
             this.TabPage4.Controls.Add(this.Btkh);
             this.TabPage4.Controls.Add(this.Btgys);
             this.TabPage4.Controls.Add(this.Btgdzz);
@@ -710,17 +710,17 @@ namespace K3Cloud数据接口
             // 
             // TabPage5
             // 
-            this.TabPage5.Controls.Add(this.OptionButtonTwo);
-            this.TabPage5.Controls.Add(this.OptionButtonThree);
+            this.TabPage5.Controls.Add(this.DirectBillSyncButton);
+            this.TabPage5.Controls.Add(this.ReturnBillImportButton);
             this.TabPage5.Controls.Add(this.BCgdd);
             this.TabPage5.Controls.Add(this.BWgrk);
             this.TabPage5.Controls.Add(this.OptionButtonFour);
             this.TabPage5.Controls.Add(this.OptionButtonFive);
-            this.TabPage5.Controls.Add(this.OptionButtonSix);
+            this.TabPage5.Controls.Add(this.AccountDataReleaseButton);
             this.TabPage5.Controls.Add(this.BCust);
             this.TabPage5.Controls.Add(this.ActionButtonOne);
             this.TabPage5.Controls.Add(this.ActionButtonTwo);
-            this.TabPage5.Controls.Add(this.ActionButtonThree);
+            this.TabPage5.Controls.Add(this.SalesBillUploadButton);
             this.TabPage5.Controls.Add(this.ActionButtonFour);
             this.TabPage5.Controls.Add(this.ActionButtonFive);
             this.TabPage5.Controls.Add(this.ActionButtonSix);
@@ -730,12 +730,12 @@ namespace K3Cloud数据接口
             this.TabPage5.Controls.Add(this.BItem);
             this.TabPage5.Controls.Add(this.BJdScrk);
             this.TabPage5.Controls.Add(this.ActionButtonSeven);
-            this.TabPage5.Controls.Add(this.ActionButtonEight);
+            this.TabPage5.Controls.Add(this.PurchaseBillUploadButton);
             this.TabPage5.Controls.Add(this.BJdscll);
-            this.TabPage5.Controls.Add(this.ActionButtonNine);
+            this.TabPage5.Controls.Add(this.RequisitionSuggestionImportButton);
             this.TabPage5.Controls.Add(this.BJdsctl);
             this.TabPage5.Controls.Add(this.BJdsctk);
-            this.TabPage5.Controls.Add(this.ActionButtonTen);
+            this.TabPage5.Controls.Add(this.PurchaseRequisitionImportButton);
             this.TabPage5.Controls.Add(this.ActionButtonEleven);
             this.TabPage5.Controls.Add(this.BCgtl);
             this.TabPage5.Controls.Add(this.ActionButtonTwelve);
@@ -745,9 +745,9 @@ namespace K3Cloud数据接口
             this.TabPage5.Controls.Add(this.BPyrk);
             this.TabPage5.Controls.Add(this.BPk);
             this.TabPage5.Controls.Add(this.ActionButtonFifteen);
-            this.TabPage5.Controls.Add(this.ActionButtonSixteen);
-            this.TabPage5.Controls.Add(this.ActionButtonSeventeen);
-            this.TabPage5.Controls.Add(this.ActionButtonEighteen);
+            this.TabPage5.Controls.Add(this.SelectDataSourceButton);
+            this.TabPage5.Controls.Add(this.ExcelBillImportButton);
+            this.TabPage5.Controls.Add(this.SalesBillImportButton);
             this.TabPage5.Controls.Add(this.BSctkd);
             this.TabPage5.Controls.Add(this.BScrkd);
             this.TabPage5.Controls.Add(this.BSctld);
@@ -773,22 +773,22 @@ namespace K3Cloud数据接口
             this.TabPage6.Controls.Add(this.BXsctld);
             this.TabPage6.Controls.Add(this.BXwwtld);
             this.TabPage6.Controls.Add(this.button26);
-            this.TabPage6.Controls.Add(this.button25);
+            this.TabPage6.Controls.Add(this.InitialImportButton);
             this.TabPage6.Controls.Add(this.BXScylqd);
             this.TabPage6.Controls.Add(this.Bwlqd);
             this.TabPage6.Controls.Add(this.Bwwwlqd);
             this.TabPage6.Controls.Add(this.BXwwwlqd);
             this.TabPage6.Controls.Add(this.BXgsqd);
             this.TabPage6.Controls.Add(this.BXxgsqd);
-            this.TabPage6.Controls.Add(this.button27);
+            this.TabPage6.Controls.Add(this.AccountRestoreButton);
             this.TabPage6.Controls.Add(this.button28);
             this.TabPage6.Controls.Add(this.button29);
-            this.TabPage6.Controls.Add(this.button30);
+            this.TabPage6.Controls.Add(this.WriteCommandSyncButton);
             this.TabPage6.Controls.Add(this.ActionButtonNineteen);
             this.TabPage6.Controls.Add(this.ActionButtonTwenty);
-            this.TabPage6.Controls.Add(this.ActionButtonTwentyOne);
-            this.TabPage6.Controls.Add(this.ActionButtonTwentyTwo);
-            this.TabPage6.Controls.Add(this.ActionButtonTwentyThree);
+            this.TabPage6.Controls.Add(this.DataUpdateButton);
+            this.TabPage6.Controls.Add(this.MaterialPrepListImportButton);
+            this.TabPage6.Controls.Add(this.AdoDataImportButton);
             this.TabPage6.Controls.Add(this.ActionButtonTwentyFour);
             this.TabPage6.Controls.Add(this.ActionButtonTwentyFive);
             this.TabPage6.Controls.Add(this.ActionButtonTwentySix);
@@ -798,17 +798,17 @@ namespace K3Cloud数据接口
             this.TabPage6.Controls.Add(this.ActionButtonThirty);
             this.TabPage6.Controls.Add(this.ActionButtonThirtyOne);
             this.TabPage6.Controls.Add(this.ActionButtonThirtyTwo);
-            this.TabPage6.Controls.Add(this.ActionButtonThirtyThree);
-            this.TabPage6.Controls.Add(this.ActionButtonThirtyFour);
-            this.TabPage6.Controls.Add(this.ActionButtonThirtyFive);
-            this.TabPage6.Controls.Add(this.ActionButtonThirtySix);
+            this.TabPage6.Controls.Add(this.BasicDataImportButton);
+            this.TabPage6.Controls.Add(this.DetailDataImportButton);
+            this.TabPage6.Controls.Add(this.FlowWriteBackImportButton);
+            this.TabPage6.Controls.Add(this.DistributionOrderDownloadButton);
             this.TabPage6.Controls.Add(this.BTlsqd);
             this.TabPage6.Controls.Add(this.bsubitem);
-            this.TabPage6.Controls.Add(this.button42);
+            this.TabPage6.Controls.Add(this.AccountNumberImportButton);
             this.TabPage6.Controls.Add(this.button43);
-            this.TabPage6.Controls.Add(this.button44);
-            this.TabPage6.Controls.Add(this.ActionButtonForty);
-            this.TabPage6.Controls.Add(this.button46);
+            this.TabPage6.Controls.Add(this.StockBillSaveButton);
+            this.TabPage6.Controls.Add(this.WorkCenterButton);
+            this.TabPage6.Controls.Add(this.PurchaseReturnDetailButton);
             this.TabPage6.Controls.Add(this.bsupgroup);
             this.TabPage6.Controls.Add(this.bcustgroup);
             this.TabPage6.Controls.Add(this.bitemgroup);
@@ -820,25 +820,25 @@ namespace K3Cloud数据接口
             this.TabPage6.Text = "单据作业二";
             this.TabPage6.UseVisualStyleBackColor = true;
             // 
-            // Button22
+            // DuplicateCheckImportButton
             // 
-            this.Button22.Location = new System.Drawing.Point(456, 48);
-            this.Button22.Name = "Button22";
-            this.Button22.Size = new System.Drawing.Size(104, 30);
-            this.Button22.TabIndex = 5;
-            this.Button22.Text = "单据导入(查重)";
-            this.Button22.UseVisualStyleBackColor = true;
-            this.Button22.Click += new System.EventHandler(this.RunImportWorkflow);
+            this.DuplicateCheckImportButton.Location = new System.Drawing.Point(456, 48);
+            this.DuplicateCheckImportButton.Name = "DuplicateCheckImportButton";
+            this.DuplicateCheckImportButton.Size = new System.Drawing.Size(104, 30);
+            this.DuplicateCheckImportButton.TabIndex = 5;
+            this.DuplicateCheckImportButton.Text = "单据导入(查重)";
+            this.DuplicateCheckImportButton.UseVisualStyleBackColor = true;
+            this.DuplicateCheckImportButton.Click += new System.EventHandler(this.RunImportWorkflow);
             // 
-            // Button20
+            // LocalBillImportButton
             // 
-            this.Button20.Location = new System.Drawing.Point(568, 48);
-            this.Button20.Name = "Button20";
-            this.Button20.Size = new System.Drawing.Size(104, 30);
-            this.Button20.TabIndex = 6;
-            this.Button20.Text = "本地单据导入";
-            this.Button20.UseVisualStyleBackColor = true;
-            this.Button20.Click += new System.EventHandler(this.RunSyncWorkflow);
+            this.LocalBillImportButton.Location = new System.Drawing.Point(568, 48);
+            this.LocalBillImportButton.Name = "LocalBillImportButton";
+            this.LocalBillImportButton.Size = new System.Drawing.Size(104, 30);
+            this.LocalBillImportButton.TabIndex = 6;
+            this.LocalBillImportButton.Text = "本地单据导入";
+            this.LocalBillImportButton.UseVisualStyleBackColor = true;
+            this.LocalBillImportButton.Click += new System.EventHandler(this.RunSyncWorkflow);
             // 
             // TxtEnd
             // 
@@ -962,65 +962,65 @@ namespace K3Cloud数据接口
             this.Btwwdd.UseVisualStyleBackColor = true;
             this.Btwwdd.Visible = false;
             // 
-            // Button2
+            // OrderSyncButton
             // 
-            this.Button2.Location = new System.Drawing.Point(792, 48);
-            this.Button2.Name = "Button2";
-            this.Button2.Size = new System.Drawing.Size(104, 30);
-            this.Button2.TabIndex = 21;
-            this.Button2.Text = "订单同步";
-            this.Button2.UseVisualStyleBackColor = true;
-            this.Button2.Click += new System.EventHandler(this.RunReportWorkflow);
+            this.OrderSyncButton.Location = new System.Drawing.Point(792, 48);
+            this.OrderSyncButton.Name = "OrderSyncButton";
+            this.OrderSyncButton.Size = new System.Drawing.Size(104, 30);
+            this.OrderSyncButton.TabIndex = 21;
+            this.OrderSyncButton.Text = "订单同步";
+            this.OrderSyncButton.UseVisualStyleBackColor = true;
+            this.OrderSyncButton.Click += new System.EventHandler(this.RunReportWorkflow);
             // 
-            // Button4
+            // DataSyncButton
             // 
-            this.Button4.Location = new System.Drawing.Point(8, 84);
-            this.Button4.Name = "Button4";
-            this.Button4.Size = new System.Drawing.Size(104, 30);
-            this.Button4.TabIndex = 22;
-            this.Button4.Text = "数据同步";
-            this.Button4.UseVisualStyleBackColor = true;
-            this.Button4.Click += new System.EventHandler(this.PickFileAndImport);
+            this.DataSyncButton.Location = new System.Drawing.Point(8, 84);
+            this.DataSyncButton.Name = "DataSyncButton";
+            this.DataSyncButton.Size = new System.Drawing.Size(104, 30);
+            this.DataSyncButton.TabIndex = 22;
+            this.DataSyncButton.Text = "数据同步";
+            this.DataSyncButton.UseVisualStyleBackColor = true;
+            this.DataSyncButton.Click += new System.EventHandler(this.PickFileAndImport);
             // 
-            // Button5
+            // StockReceiptImportButton
             // 
-            this.Button5.Location = new System.Drawing.Point(120, 84);
-            this.Button5.Name = "Button5";
-            this.Button5.Size = new System.Drawing.Size(104, 30);
-            this.Button5.TabIndex = 23;
-            this.Button5.Text = "入库单导入";
-            this.Button5.UseVisualStyleBackColor = true;
-            this.Button5.Click += new System.EventHandler(this.PickFileAndProcess);
+            this.StockReceiptImportButton.Location = new System.Drawing.Point(120, 84);
+            this.StockReceiptImportButton.Name = "StockReceiptImportButton";
+            this.StockReceiptImportButton.Size = new System.Drawing.Size(104, 30);
+            this.StockReceiptImportButton.TabIndex = 23;
+            this.StockReceiptImportButton.Text = "入库单导入";
+            this.StockReceiptImportButton.UseVisualStyleBackColor = true;
+            this.StockReceiptImportButton.Click += new System.EventHandler(this.PickFileAndProcess);
             // 
-            // Button6
+            // BankStatementImportButton
             // 
-            this.Button6.Location = new System.Drawing.Point(232, 84);
-            this.Button6.Name = "Button6";
-            this.Button6.Size = new System.Drawing.Size(104, 30);
-            this.Button6.TabIndex = 24;
-            this.Button6.Text = "银行流水导入";
-            this.Button6.UseVisualStyleBackColor = true;
-            this.Button6.Click += new System.EventHandler(this.ImportPrimaryClick);
+            this.BankStatementImportButton.Location = new System.Drawing.Point(232, 84);
+            this.BankStatementImportButton.Name = "BankStatementImportButton";
+            this.BankStatementImportButton.Size = new System.Drawing.Size(104, 30);
+            this.BankStatementImportButton.TabIndex = 24;
+            this.BankStatementImportButton.Text = "银行流水导入";
+            this.BankStatementImportButton.UseVisualStyleBackColor = true;
+            this.BankStatementImportButton.Click += new System.EventHandler(this.ImportPrimaryClick);
             // 
-            // Button7
+            // CollectionBillImportButton
             // 
-            this.Button7.Location = new System.Drawing.Point(344, 84);
-            this.Button7.Name = "Button7";
-            this.Button7.Size = new System.Drawing.Size(104, 30);
-            this.Button7.TabIndex = 25;
-            this.Button7.Text = "收款单导入";
-            this.Button7.UseVisualStyleBackColor = true;
-            this.Button7.Click += new System.EventHandler(this.ImportSecondaryClick);
+            this.CollectionBillImportButton.Location = new System.Drawing.Point(344, 84);
+            this.CollectionBillImportButton.Name = "CollectionBillImportButton";
+            this.CollectionBillImportButton.Size = new System.Drawing.Size(104, 30);
+            this.CollectionBillImportButton.TabIndex = 25;
+            this.CollectionBillImportButton.Text = "收款单导入";
+            this.CollectionBillImportButton.UseVisualStyleBackColor = true;
+            this.CollectionBillImportButton.Click += new System.EventHandler(this.ImportSecondaryClick);
             // 
-            // Button8
+            // CloudSyncButton
             // 
-            this.Button8.Location = new System.Drawing.Point(456, 84);
-            this.Button8.Name = "Button8";
-            this.Button8.Size = new System.Drawing.Size(104, 30);
-            this.Button8.TabIndex = 26;
-            this.Button8.Text = "云端同步";
-            this.Button8.UseVisualStyleBackColor = true;
-            this.Button8.Click += new System.EventHandler(this.LoginAndSync_Click);
+            this.CloudSyncButton.Location = new System.Drawing.Point(456, 84);
+            this.CloudSyncButton.Name = "CloudSyncButton";
+            this.CloudSyncButton.Size = new System.Drawing.Size(104, 30);
+            this.CloudSyncButton.TabIndex = 26;
+            this.CloudSyncButton.Text = "云端同步";
+            this.CloudSyncButton.UseVisualStyleBackColor = true;
+            this.CloudSyncButton.Click += new System.EventHandler(this.LoginAndSync_Click);
             // 
             // Button9
             // 
@@ -1032,15 +1032,15 @@ namespace K3Cloud数据接口
             this.Button9.UseVisualStyleBackColor = true;
             this.Button9.Click += new System.EventHandler(this.ImportFirstBatch);
             // 
-            // Button10
+            // SalesBillSyncButton
             // 
-            this.Button10.Location = new System.Drawing.Point(680, 84);
-            this.Button10.Name = "Button10";
-            this.Button10.Size = new System.Drawing.Size(104, 30);
-            this.Button10.TabIndex = 28;
-            this.Button10.Text = "销售单据同步";
-            this.Button10.UseVisualStyleBackColor = true;
-            this.Button10.Click += new System.EventHandler(this.ImportSecondBatch);
+            this.SalesBillSyncButton.Location = new System.Drawing.Point(680, 84);
+            this.SalesBillSyncButton.Name = "SalesBillSyncButton";
+            this.SalesBillSyncButton.Size = new System.Drawing.Size(104, 30);
+            this.SalesBillSyncButton.TabIndex = 28;
+            this.SalesBillSyncButton.Text = "销售单据同步";
+            this.SalesBillSyncButton.UseVisualStyleBackColor = true;
+            this.SalesBillSyncButton.Click += new System.EventHandler(this.ImportSecondBatch);
             // 
             // Btkh
             // 
@@ -1423,7 +1423,7 @@ namespace K3Cloud数据接口
             this.TabPage8.Controls.Add(this.BSave);
             this.TabPage8.Controls.Add(this.EnableCheck);
             this.TabPage8.Controls.Add(this.CheckLabel);
-            this.TabPage8.Controls.Add(this.OptionButtonOne);
+            this.TabPage8.Controls.Add(this.AccountLoginButton);
             this.TabPage8.Controls.Add(this.ModeGroup);
             this.TabPage8.Controls.Add(this.SearchBox);
             this.TabPage8.Controls.Add(this.SearchLabel);
@@ -1586,35 +1586,35 @@ namespace K3Cloud数据接口
             this.CheckLabel.TabIndex = 3;
             this.CheckLabel.Text = "登录时读取参数";
             // 
-            // OptionButtonOne
+            // AccountLoginButton
             // 
-            this.OptionButtonOne.Location = new System.Drawing.Point(120, 212);
-            this.OptionButtonOne.Name = "OptionButtonOne";
-            this.OptionButtonOne.Size = new System.Drawing.Size(104, 30);
-            this.OptionButtonOne.TabIndex = 4;
-            this.OptionButtonOne.Text = "账套登录";
-            this.OptionButtonOne.UseVisualStyleBackColor = true;
-            this.OptionButtonOne.Click += new System.EventHandler(this.FormLoginClick);
+            this.AccountLoginButton.Location = new System.Drawing.Point(120, 212);
+            this.AccountLoginButton.Name = "AccountLoginButton";
+            this.AccountLoginButton.Size = new System.Drawing.Size(104, 30);
+            this.AccountLoginButton.TabIndex = 4;
+            this.AccountLoginButton.Text = "账套登录";
+            this.AccountLoginButton.UseVisualStyleBackColor = true;
+            this.AccountLoginButton.Click += new System.EventHandler(this.FormLoginClick);
             // 
-            // OptionButtonTwo
+            // DirectBillSyncButton
             // 
-            this.OptionButtonTwo.Location = new System.Drawing.Point(8, 8);
-            this.OptionButtonTwo.Name = "OptionButtonTwo";
-            this.OptionButtonTwo.Size = new System.Drawing.Size(104, 30);
-            this.OptionButtonTwo.TabIndex = 0;
-            this.OptionButtonTwo.Text = "单据同步(直接)";
-            this.OptionButtonTwo.UseVisualStyleBackColor = true;
-            this.OptionButtonTwo.Click += new System.EventHandler(this.RunSync);
+            this.DirectBillSyncButton.Location = new System.Drawing.Point(8, 8);
+            this.DirectBillSyncButton.Name = "DirectBillSyncButton";
+            this.DirectBillSyncButton.Size = new System.Drawing.Size(104, 30);
+            this.DirectBillSyncButton.TabIndex = 0;
+            this.DirectBillSyncButton.Text = "单据同步(直接)";
+            this.DirectBillSyncButton.UseVisualStyleBackColor = true;
+            this.DirectBillSyncButton.Click += new System.EventHandler(this.RunSync);
             // 
-            // OptionButtonThree
+            // ReturnBillImportButton
             // 
-            this.OptionButtonThree.Location = new System.Drawing.Point(120, 8);
-            this.OptionButtonThree.Name = "OptionButtonThree";
-            this.OptionButtonThree.Size = new System.Drawing.Size(104, 30);
-            this.OptionButtonThree.TabIndex = 1;
-            this.OptionButtonThree.Text = "退货单导入";
-            this.OptionButtonThree.UseVisualStyleBackColor = true;
-            this.OptionButtonThree.Click += new System.EventHandler(this.ShowLoginAndImport);
+            this.ReturnBillImportButton.Location = new System.Drawing.Point(120, 8);
+            this.ReturnBillImportButton.Name = "ReturnBillImportButton";
+            this.ReturnBillImportButton.Size = new System.Drawing.Size(104, 30);
+            this.ReturnBillImportButton.TabIndex = 1;
+            this.ReturnBillImportButton.Text = "退货单导入";
+            this.ReturnBillImportButton.UseVisualStyleBackColor = true;
+            this.ReturnBillImportButton.Click += new System.EventHandler(this.ShowLoginAndImport);
             // 
             // BCgdd
             // 
@@ -1656,15 +1656,15 @@ namespace K3Cloud数据接口
             this.OptionButtonFive.UseVisualStyleBackColor = true;
             this.OptionButtonFive.Click += new System.EventHandler(this.RunPrimarySyncClick);
             // 
-            // OptionButtonSix
+            // AccountDataReleaseButton
             // 
-            this.OptionButtonSix.Location = new System.Drawing.Point(680, 8);
-            this.OptionButtonSix.Name = "OptionButtonSix";
-            this.OptionButtonSix.Size = new System.Drawing.Size(104, 30);
-            this.OptionButtonSix.TabIndex = 6;
-            this.OptionButtonSix.Text = "账套数据投放";
-            this.OptionButtonSix.UseVisualStyleBackColor = true;
-            this.OptionButtonSix.Click += new System.EventHandler(this.RunSecondarySyncClick);
+            this.AccountDataReleaseButton.Location = new System.Drawing.Point(680, 8);
+            this.AccountDataReleaseButton.Name = "AccountDataReleaseButton";
+            this.AccountDataReleaseButton.Size = new System.Drawing.Size(104, 30);
+            this.AccountDataReleaseButton.TabIndex = 6;
+            this.AccountDataReleaseButton.Text = "账套数据投放";
+            this.AccountDataReleaseButton.UseVisualStyleBackColor = true;
+            this.AccountDataReleaseButton.Click += new System.EventHandler(this.RunSecondarySyncClick);
             // 
             // BCust
             // 
@@ -1696,15 +1696,15 @@ namespace K3Cloud数据接口
             this.ActionButtonTwo.UseVisualStyleBackColor = true;
             this.ActionButtonTwo.Click += new System.EventHandler(this.RunSheetTaskClick);
             // 
-            // ActionButtonThree
+            // SalesBillUploadButton
             // 
-            this.ActionButtonThree.Location = new System.Drawing.Point(232, 44);
-            this.ActionButtonThree.Name = "ActionButtonThree";
-            this.ActionButtonThree.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonThree.TabIndex = 10;
-            this.ActionButtonThree.Text = "销售单据上传";
-            this.ActionButtonThree.UseVisualStyleBackColor = true;
-            this.ActionButtonThree.Click += new System.EventHandler(this.RunExportTask);
+            this.SalesBillUploadButton.Location = new System.Drawing.Point(232, 44);
+            this.SalesBillUploadButton.Name = "SalesBillUploadButton";
+            this.SalesBillUploadButton.Size = new System.Drawing.Size(104, 30);
+            this.SalesBillUploadButton.TabIndex = 10;
+            this.SalesBillUploadButton.Text = "销售单据上传";
+            this.SalesBillUploadButton.UseVisualStyleBackColor = true;
+            this.SalesBillUploadButton.Click += new System.EventHandler(this.RunExportTask);
             // 
             // ActionButtonFour
             // 
@@ -1796,15 +1796,15 @@ namespace K3Cloud数据接口
             this.ActionButtonSeven.UseVisualStyleBackColor = true;
             this.ActionButtonSeven.Click += new System.EventHandler(this.OpenSettingsAndSync);
             // 
-            // ActionButtonEight
+            // PurchaseBillUploadButton
             // 
-            this.ActionButtonEight.Location = new System.Drawing.Point(456, 80);
-            this.ActionButtonEight.Name = "ActionButtonEight";
-            this.ActionButtonEight.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonEight.TabIndex = 20;
-            this.ActionButtonEight.Text = "采购单据上传";
-            this.ActionButtonEight.UseVisualStyleBackColor = true;
-            this.ActionButtonEight.Click += new System.EventHandler(this.OpenFileButton_Click);
+            this.PurchaseBillUploadButton.Location = new System.Drawing.Point(456, 80);
+            this.PurchaseBillUploadButton.Name = "PurchaseBillUploadButton";
+            this.PurchaseBillUploadButton.Size = new System.Drawing.Size(104, 30);
+            this.PurchaseBillUploadButton.TabIndex = 20;
+            this.PurchaseBillUploadButton.Text = "采购单据上传";
+            this.PurchaseBillUploadButton.UseVisualStyleBackColor = true;
+            this.PurchaseBillUploadButton.Click += new System.EventHandler(this.OpenFileButton_Click);
             // 
             // BJdscll
             // 
@@ -1816,15 +1816,15 @@ namespace K3Cloud数据接口
             this.BJdscll.UseVisualStyleBackColor = true;
             this.BJdscll.Click += new System.EventHandler(this.OnExportFilteredClick);
             // 
-            // ActionButtonNine
+            // RequisitionSuggestionImportButton
             // 
-            this.ActionButtonNine.Location = new System.Drawing.Point(680, 80);
-            this.ActionButtonNine.Name = "ActionButtonNine";
-            this.ActionButtonNine.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonNine.TabIndex = 22;
-            this.ActionButtonNine.Text = "申请建议导入";
-            this.ActionButtonNine.UseVisualStyleBackColor = true;
-            this.ActionButtonNine.Click += new System.EventHandler(this.OnRunDataSyncClick);
+            this.RequisitionSuggestionImportButton.Location = new System.Drawing.Point(680, 80);
+            this.RequisitionSuggestionImportButton.Name = "RequisitionSuggestionImportButton";
+            this.RequisitionSuggestionImportButton.Size = new System.Drawing.Size(104, 30);
+            this.RequisitionSuggestionImportButton.TabIndex = 22;
+            this.RequisitionSuggestionImportButton.Text = "申请建议导入";
+            this.RequisitionSuggestionImportButton.UseVisualStyleBackColor = true;
+            this.RequisitionSuggestionImportButton.Click += new System.EventHandler(this.OnRunDataSyncClick);
             // 
             // BJdsctl
             // 
@@ -1846,15 +1846,15 @@ namespace K3Cloud数据接口
             this.BJdsctk.UseVisualStyleBackColor = true;
             this.BJdsctk.Click += new System.EventHandler(this.ExportDetailClick);
             // 
-            // ActionButtonTen
+            // PurchaseRequisitionImportButton
             // 
-            this.ActionButtonTen.Location = new System.Drawing.Point(120, 116);
-            this.ActionButtonTen.Name = "ActionButtonTen";
-            this.ActionButtonTen.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonTen.TabIndex = 25;
-            this.ActionButtonTen.Text = "采购申请导入";
-            this.ActionButtonTen.UseVisualStyleBackColor = true;
-            this.ActionButtonTen.Click += new System.EventHandler(this.OnRunPartSyncClick);
+            this.PurchaseRequisitionImportButton.Location = new System.Drawing.Point(120, 116);
+            this.PurchaseRequisitionImportButton.Name = "PurchaseRequisitionImportButton";
+            this.PurchaseRequisitionImportButton.Size = new System.Drawing.Size(104, 30);
+            this.PurchaseRequisitionImportButton.TabIndex = 25;
+            this.PurchaseRequisitionImportButton.Text = "采购申请导入";
+            this.PurchaseRequisitionImportButton.UseVisualStyleBackColor = true;
+            this.PurchaseRequisitionImportButton.Click += new System.EventHandler(this.OnRunPartSyncClick);
             // 
             // ActionButtonEleven
             // 
@@ -1946,35 +1946,35 @@ namespace K3Cloud数据接口
             this.ActionButtonFifteen.UseVisualStyleBackColor = true;
             this.ActionButtonFifteen.Click += new System.EventHandler(this.ExportBillsClick);
             // 
-            // ActionButtonSixteen
+            // SelectDataSourceButton
             // 
-            this.ActionButtonSixteen.Location = new System.Drawing.Point(344, 152);
-            this.ActionButtonSixteen.Name = "ActionButtonSixteen";
-            this.ActionButtonSixteen.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonSixteen.TabIndex = 35;
-            this.ActionButtonSixteen.Text = "选择数据源";
-            this.ActionButtonSixteen.UseVisualStyleBackColor = true;
-            this.ActionButtonSixteen.Click += new System.EventHandler(this.OpenLoginDialog);
+            this.SelectDataSourceButton.Location = new System.Drawing.Point(344, 152);
+            this.SelectDataSourceButton.Name = "SelectDataSourceButton";
+            this.SelectDataSourceButton.Size = new System.Drawing.Size(104, 30);
+            this.SelectDataSourceButton.TabIndex = 35;
+            this.SelectDataSourceButton.Text = "选择数据源";
+            this.SelectDataSourceButton.UseVisualStyleBackColor = true;
+            this.SelectDataSourceButton.Click += new System.EventHandler(this.OpenLoginDialog);
             // 
-            // ActionButtonSeventeen
+            // ExcelBillImportButton
             // 
-            this.ActionButtonSeventeen.Location = new System.Drawing.Point(456, 152);
-            this.ActionButtonSeventeen.Name = "ActionButtonSeventeen";
-            this.ActionButtonSeventeen.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonSeventeen.TabIndex = 36;
-            this.ActionButtonSeventeen.Text = "Excel单据导入";
-            this.ActionButtonSeventeen.UseVisualStyleBackColor = true;
-            this.ActionButtonSeventeen.Click += new System.EventHandler(this.OpenFileDialog);
+            this.ExcelBillImportButton.Location = new System.Drawing.Point(456, 152);
+            this.ExcelBillImportButton.Name = "ExcelBillImportButton";
+            this.ExcelBillImportButton.Size = new System.Drawing.Size(104, 30);
+            this.ExcelBillImportButton.TabIndex = 36;
+            this.ExcelBillImportButton.Text = "Excel单据导入";
+            this.ExcelBillImportButton.UseVisualStyleBackColor = true;
+            this.ExcelBillImportButton.Click += new System.EventHandler(this.OpenFileDialog);
             // 
-            // ActionButtonEighteen
+            // SalesBillImportButton
             // 
-            this.ActionButtonEighteen.Location = new System.Drawing.Point(568, 152);
-            this.ActionButtonEighteen.Name = "ActionButtonEighteen";
-            this.ActionButtonEighteen.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonEighteen.TabIndex = 37;
-            this.ActionButtonEighteen.Text = "销售单据导入";
-            this.ActionButtonEighteen.UseVisualStyleBackColor = true;
-            this.ActionButtonEighteen.Click += new System.EventHandler(this.LoginAndLoad);
+            this.SalesBillImportButton.Location = new System.Drawing.Point(568, 152);
+            this.SalesBillImportButton.Name = "SalesBillImportButton";
+            this.SalesBillImportButton.Size = new System.Drawing.Size(104, 30);
+            this.SalesBillImportButton.TabIndex = 37;
+            this.SalesBillImportButton.Text = "销售单据导入";
+            this.SalesBillImportButton.UseVisualStyleBackColor = true;
+            this.SalesBillImportButton.Click += new System.EventHandler(this.LoginAndLoad);
             // 
             // BSctkd
             // 
@@ -2126,15 +2126,15 @@ namespace K3Cloud数据接口
             this.button26.UseVisualStyleBackColor = true;
             this.button26.Click += new System.EventHandler(this.OpenClick);
             // 
-            // button25
+            // InitialImportButton
             // 
-            this.button25.Location = new System.Drawing.Point(792, 8);
-            this.button25.Name = "button25";
-            this.button25.Size = new System.Drawing.Size(104, 30);
-            this.button25.TabIndex = 7;
-            this.button25.Text = "初始化导入";
-            this.button25.UseVisualStyleBackColor = true;
-            this.button25.Click += new System.EventHandler(this.OpenLoginAndLoad);
+            this.InitialImportButton.Location = new System.Drawing.Point(792, 8);
+            this.InitialImportButton.Name = "InitialImportButton";
+            this.InitialImportButton.Size = new System.Drawing.Size(104, 30);
+            this.InitialImportButton.TabIndex = 7;
+            this.InitialImportButton.Text = "初始化导入";
+            this.InitialImportButton.UseVisualStyleBackColor = true;
+            this.InitialImportButton.Click += new System.EventHandler(this.OpenLoginAndLoad);
             // 
             // ModeGroup
             // 
@@ -2274,15 +2274,15 @@ namespace K3Cloud数据接口
             this.SearchButton.UseVisualStyleBackColor = true;
             this.SearchButton.Click += new System.EventHandler(this.ClearAccessRecords);
             // 
-            // button27
+            // AccountRestoreButton
             // 
-            this.button27.Location = new System.Drawing.Point(680, 44);
-            this.button27.Name = "button27";
-            this.button27.Size = new System.Drawing.Size(104, 30);
-            this.button27.TabIndex = 14;
-            this.button27.Text = "账套恢复";
-            this.button27.UseVisualStyleBackColor = true;
-            this.button27.Click += new System.EventHandler(this.ImportFirstSource);
+            this.AccountRestoreButton.Location = new System.Drawing.Point(680, 44);
+            this.AccountRestoreButton.Name = "AccountRestoreButton";
+            this.AccountRestoreButton.Size = new System.Drawing.Size(104, 30);
+            this.AccountRestoreButton.TabIndex = 14;
+            this.AccountRestoreButton.Text = "账套恢复";
+            this.AccountRestoreButton.UseVisualStyleBackColor = true;
+            this.AccountRestoreButton.Click += new System.EventHandler(this.ImportFirstSource);
             // 
             // button28
             // 
@@ -2304,15 +2304,15 @@ namespace K3Cloud数据接口
             this.button29.UseVisualStyleBackColor = true;
             this.button29.Click += new System.EventHandler(this.ImportThirdSource);
             // 
-            // button30
+            // WriteCommandSyncButton
             // 
-            this.button30.Location = new System.Drawing.Point(120, 80);
-            this.button30.Name = "button30";
-            this.button30.Size = new System.Drawing.Size(104, 30);
-            this.button30.TabIndex = 17;
-            this.button30.Text = "写入命令同步";
-            this.button30.UseVisualStyleBackColor = true;
-            this.button30.Click += new System.EventHandler(this.OpenAndSyncClick);
+            this.WriteCommandSyncButton.Location = new System.Drawing.Point(120, 80);
+            this.WriteCommandSyncButton.Name = "WriteCommandSyncButton";
+            this.WriteCommandSyncButton.Size = new System.Drawing.Size(104, 30);
+            this.WriteCommandSyncButton.TabIndex = 17;
+            this.WriteCommandSyncButton.Text = "写入命令同步";
+            this.WriteCommandSyncButton.UseVisualStyleBackColor = true;
+            this.WriteCommandSyncButton.Click += new System.EventHandler(this.OpenAndSyncClick);
             // 
             // ActionButtonNineteen
             // 
@@ -2334,25 +2334,25 @@ namespace K3Cloud数据接口
             this.ActionButtonTwenty.UseVisualStyleBackColor = true;
             this.ActionButtonTwenty.Click += new System.EventHandler(this.OpenDatabaseAndRunLoginWorker);
             // 
-            // ActionButtonTwentyOne
+            // DataUpdateButton
             // 
-            this.ActionButtonTwentyOne.Location = new System.Drawing.Point(456, 80);
-            this.ActionButtonTwentyOne.Name = "ActionButtonTwentyOne";
-            this.ActionButtonTwentyOne.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonTwentyOne.TabIndex = 20;
-            this.ActionButtonTwentyOne.Text = "数据更新";
-            this.ActionButtonTwentyOne.UseVisualStyleBackColor = true;
-            this.ActionButtonTwentyOne.Click += new System.EventHandler(this.OpenDataUpdate);
+            this.DataUpdateButton.Location = new System.Drawing.Point(456, 80);
+            this.DataUpdateButton.Name = "DataUpdateButton";
+            this.DataUpdateButton.Size = new System.Drawing.Size(104, 30);
+            this.DataUpdateButton.TabIndex = 20;
+            this.DataUpdateButton.Text = "数据更新";
+            this.DataUpdateButton.UseVisualStyleBackColor = true;
+            this.DataUpdateButton.Click += new System.EventHandler(this.OpenDataUpdate);
             // 
-            // ActionButtonTwentyTwo
+            // MaterialPrepListImportButton
             // 
-            this.ActionButtonTwentyTwo.Location = new System.Drawing.Point(568, 80);
-            this.ActionButtonTwentyTwo.Name = "ActionButtonTwentyTwo";
-            this.ActionButtonTwentyTwo.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonTwentyTwo.TabIndex = 21;
-            this.ActionButtonTwentyTwo.Text = "备料清单导入";
-            this.ActionButtonTwentyTwo.UseVisualStyleBackColor = true;
-            this.ActionButtonTwentyTwo.Click += new System.EventHandler(this.SelectDatabaseAndLoad);
+            this.MaterialPrepListImportButton.Location = new System.Drawing.Point(568, 80);
+            this.MaterialPrepListImportButton.Name = "MaterialPrepListImportButton";
+            this.MaterialPrepListImportButton.Size = new System.Drawing.Size(104, 30);
+            this.MaterialPrepListImportButton.TabIndex = 21;
+            this.MaterialPrepListImportButton.Text = "备料清单导入";
+            this.MaterialPrepListImportButton.UseVisualStyleBackColor = true;
+            this.MaterialPrepListImportButton.Click += new System.EventHandler(this.SelectDatabaseAndLoad);
             // 
             // DetailLabel
             // 
@@ -2370,15 +2370,15 @@ namespace K3Cloud数据接口
             this.DetailBox.Size = new System.Drawing.Size(120, 23);
             this.DetailBox.TabIndex = 10;
             // 
-            // ActionButtonTwentyThree
+            // AdoDataImportButton
             // 
-            this.ActionButtonTwentyThree.Location = new System.Drawing.Point(680, 80);
-            this.ActionButtonTwentyThree.Name = "ActionButtonTwentyThree";
-            this.ActionButtonTwentyThree.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonTwentyThree.TabIndex = 22;
-            this.ActionButtonTwentyThree.Text = "ADO数据导入";
-            this.ActionButtonTwentyThree.UseVisualStyleBackColor = true;
-            this.ActionButtonTwentyThree.Click += new System.EventHandler(this.ImportButtonClick);
+            this.AdoDataImportButton.Location = new System.Drawing.Point(680, 80);
+            this.AdoDataImportButton.Name = "AdoDataImportButton";
+            this.AdoDataImportButton.Size = new System.Drawing.Size(104, 30);
+            this.AdoDataImportButton.TabIndex = 22;
+            this.AdoDataImportButton.Text = "ADO数据导入";
+            this.AdoDataImportButton.UseVisualStyleBackColor = true;
+            this.AdoDataImportButton.Click += new System.EventHandler(this.ImportButtonClick);
             // 
             // ActionButtonTwentyFour
             // 
@@ -2505,45 +2505,45 @@ namespace K3Cloud数据接口
             this.ActionButtonThirtyTwo.UseVisualStyleBackColor = true;
             this.ActionButtonThirtyTwo.Click += new System.EventHandler(this.LoadItemDataClick);
             // 
-            // ActionButtonThirtyThree
+            // BasicDataImportButton
             // 
-            this.ActionButtonThirtyThree.Location = new System.Drawing.Point(8, 152);
-            this.ActionButtonThirtyThree.Name = "ActionButtonThirtyThree";
-            this.ActionButtonThirtyThree.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonThirtyThree.TabIndex = 32;
-            this.ActionButtonThirtyThree.Text = "基础资料导入";
-            this.ActionButtonThirtyThree.UseVisualStyleBackColor = true;
-            this.ActionButtonThirtyThree.Click += new System.EventHandler(this.ImportBasicDataClick);
+            this.BasicDataImportButton.Location = new System.Drawing.Point(8, 152);
+            this.BasicDataImportButton.Name = "BasicDataImportButton";
+            this.BasicDataImportButton.Size = new System.Drawing.Size(104, 30);
+            this.BasicDataImportButton.TabIndex = 32;
+            this.BasicDataImportButton.Text = "基础资料导入";
+            this.BasicDataImportButton.UseVisualStyleBackColor = true;
+            this.BasicDataImportButton.Click += new System.EventHandler(this.ImportBasicDataClick);
             // 
-            // ActionButtonThirtyFour
+            // DetailDataImportButton
             // 
-            this.ActionButtonThirtyFour.Location = new System.Drawing.Point(120, 152);
-            this.ActionButtonThirtyFour.Name = "ActionButtonThirtyFour";
-            this.ActionButtonThirtyFour.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonThirtyFour.TabIndex = 33;
-            this.ActionButtonThirtyFour.Text = "明细资料导入";
-            this.ActionButtonThirtyFour.UseVisualStyleBackColor = true;
-            this.ActionButtonThirtyFour.Click += new System.EventHandler(this.ImportDetailDataClick);
+            this.DetailDataImportButton.Location = new System.Drawing.Point(120, 152);
+            this.DetailDataImportButton.Name = "DetailDataImportButton";
+            this.DetailDataImportButton.Size = new System.Drawing.Size(104, 30);
+            this.DetailDataImportButton.TabIndex = 33;
+            this.DetailDataImportButton.Text = "明细资料导入";
+            this.DetailDataImportButton.UseVisualStyleBackColor = true;
+            this.DetailDataImportButton.Click += new System.EventHandler(this.ImportDetailDataClick);
             // 
-            // ActionButtonThirtyFive
+            // FlowWriteBackImportButton
             // 
-            this.ActionButtonThirtyFive.Location = new System.Drawing.Point(232, 152);
-            this.ActionButtonThirtyFive.Name = "ActionButtonThirtyFive";
-            this.ActionButtonThirtyFive.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonThirtyFive.TabIndex = 34;
-            this.ActionButtonThirtyFive.Text = "流程回写导入";
-            this.ActionButtonThirtyFive.UseVisualStyleBackColor = true;
-            this.ActionButtonThirtyFive.Click += new System.EventHandler(this.RecordImportClick);
+            this.FlowWriteBackImportButton.Location = new System.Drawing.Point(232, 152);
+            this.FlowWriteBackImportButton.Name = "FlowWriteBackImportButton";
+            this.FlowWriteBackImportButton.Size = new System.Drawing.Size(104, 30);
+            this.FlowWriteBackImportButton.TabIndex = 34;
+            this.FlowWriteBackImportButton.Text = "流程回写导入";
+            this.FlowWriteBackImportButton.UseVisualStyleBackColor = true;
+            this.FlowWriteBackImportButton.Click += new System.EventHandler(this.RecordImportClick);
             // 
-            // ActionButtonThirtySix
+            // DistributionOrderDownloadButton
             // 
-            this.ActionButtonThirtySix.Location = new System.Drawing.Point(344, 152);
-            this.ActionButtonThirtySix.Name = "ActionButtonThirtySix";
-            this.ActionButtonThirtySix.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonThirtySix.TabIndex = 35;
-            this.ActionButtonThirtySix.Text = "配送单下载";
-            this.ActionButtonThirtySix.UseVisualStyleBackColor = true;
-            this.ActionButtonThirtySix.Click += new System.EventHandler(this.DistributionImportClick);
+            this.DistributionOrderDownloadButton.Location = new System.Drawing.Point(344, 152);
+            this.DistributionOrderDownloadButton.Name = "DistributionOrderDownloadButton";
+            this.DistributionOrderDownloadButton.Size = new System.Drawing.Size(104, 30);
+            this.DistributionOrderDownloadButton.TabIndex = 35;
+            this.DistributionOrderDownloadButton.Text = "配送单下载";
+            this.DistributionOrderDownloadButton.UseVisualStyleBackColor = true;
+            this.DistributionOrderDownloadButton.Click += new System.EventHandler(this.DistributionImportClick);
             // 
             // BTlsqd
             // 
@@ -2565,15 +2565,15 @@ namespace K3Cloud数据接口
             this.bsubitem.UseVisualStyleBackColor = true;
             this.bsubitem.Click += new System.EventHandler(this.OnExportBillListClick);
             // 
-            // button42
+            // AccountNumberImportButton
             // 
-            this.button42.Location = new System.Drawing.Point(680, 152);
-            this.button42.Name = "button42";
-            this.button42.Size = new System.Drawing.Size(104, 30);
-            this.button42.TabIndex = 38;
-            this.button42.Text = "户号导入";
-            this.button42.UseVisualStyleBackColor = true;
-            this.button42.Click += new System.EventHandler(this.AccountImportClick);
+            this.AccountNumberImportButton.Location = new System.Drawing.Point(680, 152);
+            this.AccountNumberImportButton.Name = "AccountNumberImportButton";
+            this.AccountNumberImportButton.Size = new System.Drawing.Size(104, 30);
+            this.AccountNumberImportButton.TabIndex = 38;
+            this.AccountNumberImportButton.Text = "户号导入";
+            this.AccountNumberImportButton.UseVisualStyleBackColor = true;
+            this.AccountNumberImportButton.Click += new System.EventHandler(this.AccountImportClick);
             // 
             // button43
             // 
@@ -2585,35 +2585,35 @@ namespace K3Cloud数据接口
             this.button43.UseVisualStyleBackColor = true;
             this.button43.Click += new System.EventHandler(this.BillSyncerClick);
             // 
-            // button44
+            // StockBillSaveButton
             // 
-            this.button44.Location = new System.Drawing.Point(8, 188);
-            this.button44.Name = "button44";
-            this.button44.Size = new System.Drawing.Size(104, 30);
-            this.button44.TabIndex = 40;
-            this.button44.Text = "库存单保存";
-            this.button44.UseVisualStyleBackColor = true;
-            this.button44.Click += new System.EventHandler(this.CloudBridgeClick);
+            this.StockBillSaveButton.Location = new System.Drawing.Point(8, 188);
+            this.StockBillSaveButton.Name = "StockBillSaveButton";
+            this.StockBillSaveButton.Size = new System.Drawing.Size(104, 30);
+            this.StockBillSaveButton.TabIndex = 40;
+            this.StockBillSaveButton.Text = "库存单保存";
+            this.StockBillSaveButton.UseVisualStyleBackColor = true;
+            this.StockBillSaveButton.Click += new System.EventHandler(this.CloudBridgeClick);
             // 
-            // ActionButtonForty
+            // WorkCenterButton
             // 
-            this.ActionButtonForty.Location = new System.Drawing.Point(120, 188);
-            this.ActionButtonForty.Name = "ActionButtonForty";
-            this.ActionButtonForty.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonForty.TabIndex = 41;
-            this.ActionButtonForty.Text = "工作中心";
-            this.ActionButtonForty.UseVisualStyleBackColor = true;
-            this.ActionButtonForty.Click += new System.EventHandler(this.ExportBillDetail);
+            this.WorkCenterButton.Location = new System.Drawing.Point(120, 188);
+            this.WorkCenterButton.Name = "WorkCenterButton";
+            this.WorkCenterButton.Size = new System.Drawing.Size(104, 30);
+            this.WorkCenterButton.TabIndex = 41;
+            this.WorkCenterButton.Text = "工作中心";
+            this.WorkCenterButton.UseVisualStyleBackColor = true;
+            this.WorkCenterButton.Click += new System.EventHandler(this.ExportBillDetail);
             // 
-            // button46
+            // PurchaseReturnDetailButton
             // 
-            this.button46.Location = new System.Drawing.Point(232, 188);
-            this.button46.Name = "button46";
-            this.button46.Size = new System.Drawing.Size(104, 30);
-            this.button46.TabIndex = 42;
-            this.button46.Text = "采购退料(明细)";
-            this.button46.UseVisualStyleBackColor = true;
-            this.button46.Click += new System.EventHandler(this.QueryAndExportBills22Columns);
+            this.PurchaseReturnDetailButton.Location = new System.Drawing.Point(232, 188);
+            this.PurchaseReturnDetailButton.Name = "PurchaseReturnDetailButton";
+            this.PurchaseReturnDetailButton.Size = new System.Drawing.Size(104, 30);
+            this.PurchaseReturnDetailButton.TabIndex = 42;
+            this.PurchaseReturnDetailButton.Text = "采购退料(明细)";
+            this.PurchaseReturnDetailButton.UseVisualStyleBackColor = true;
+            this.PurchaseReturnDetailButton.Click += new System.EventHandler(this.QueryAndExportBills22Columns);
             // 
             // bsupgroup
             // 
@@ -2794,16 +2794,16 @@ namespace K3Cloud数据接口
             // 
             // PeriodTab
             // 
-            this.PeriodTab.Controls.Add(this.ActionButtonFortyThree);
-            this.PeriodTab.Controls.Add(this.ActionButtonFortyFour);
+            this.PeriodTab.Controls.Add(this.SalesReturnStatsButton);
+            this.PeriodTab.Controls.Add(this.CustomerOrderButton);
             this.PeriodTab.Controls.Add(this.ActionButtonFortyFive);
             this.PeriodTab.Controls.Add(this.ActionButtonFortySix);
-            this.PeriodTab.Controls.Add(this.button58);
-            this.PeriodTab.Controls.Add(this.ActionButtonFortyEight);
-            this.PeriodTab.Controls.Add(this.ActionButtonFortyNine);
-            this.PeriodTab.Controls.Add(this.ActionButtonFifty);
-            this.PeriodTab.Controls.Add(this.ActionButtonFiftyOne);
-            this.PeriodTab.Controls.Add(this.ActionButtonFiftyTwo);
+            this.PeriodTab.Controls.Add(this.LoadingListButton);
+            this.PeriodTab.Controls.Add(this.WipCostButton);
+            this.PeriodTab.Controls.Add(this.ContractProductDetailButton);
+            this.PeriodTab.Controls.Add(this.ProductionOrderExecutionButton);
+            this.PeriodTab.Controls.Add(this.InterfaceDataLogButton);
+            this.PeriodTab.Controls.Add(this.RdDemandButton);
             this.PeriodTab.Controls.Add(this.PeriodBoxOne);
             this.PeriodTab.Controls.Add(this.PeriodLabelOne);
             this.PeriodTab.Controls.Add(this.ItemNameTextBox);
@@ -2811,7 +2811,7 @@ namespace K3Cloud数据接口
             this.PeriodTab.Controls.Add(this.CustomerTextBox);
             this.PeriodTab.Controls.Add(this.PeriodLabelThree);
             this.PeriodTab.Controls.Add(this.PeriodEndDatePicker);
-            this.PeriodTab.Controls.Add(this.ActionButtonFiftyThree);
+            this.PeriodTab.Controls.Add(this.MaterialMasterDataButton);
             this.PeriodTab.Controls.Add(this.PeriodLabelFour);
             this.PeriodTab.Controls.Add(this.PeriodStartDatePicker);
             this.PeriodTab.Controls.Add(this.PeriodLabelFive);
@@ -2826,25 +2826,25 @@ namespace K3Cloud数据接口
             this.PeriodTab.Text = "数据库报表";
             this.PeriodTab.UseVisualStyleBackColor = true;
             // 
-            // ActionButtonFortyThree
+            // SalesReturnStatsButton
             // 
-            this.ActionButtonFortyThree.Location = new System.Drawing.Point(8, 78);
-            this.ActionButtonFortyThree.Name = "ActionButtonFortyThree";
-            this.ActionButtonFortyThree.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonFortyThree.TabIndex = 0;
-            this.ActionButtonFortyThree.Text = "退货统计";
-            this.ActionButtonFortyThree.UseVisualStyleBackColor = true;
-            this.ActionButtonFortyThree.Click += new System.EventHandler(this.QueryAndExport2);
+            this.SalesReturnStatsButton.Location = new System.Drawing.Point(8, 78);
+            this.SalesReturnStatsButton.Name = "SalesReturnStatsButton";
+            this.SalesReturnStatsButton.Size = new System.Drawing.Size(104, 30);
+            this.SalesReturnStatsButton.TabIndex = 0;
+            this.SalesReturnStatsButton.Text = "退货统计";
+            this.SalesReturnStatsButton.UseVisualStyleBackColor = true;
+            this.SalesReturnStatsButton.Click += new System.EventHandler(this.QueryAndExport2);
             // 
-            // ActionButtonFortyFour
+            // CustomerOrderButton
             // 
-            this.ActionButtonFortyFour.Location = new System.Drawing.Point(120, 78);
-            this.ActionButtonFortyFour.Name = "ActionButtonFortyFour";
-            this.ActionButtonFortyFour.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonFortyFour.TabIndex = 1;
-            this.ActionButtonFortyFour.Text = "客户订单";
-            this.ActionButtonFortyFour.UseVisualStyleBackColor = true;
-            this.ActionButtonFortyFour.Click += new System.EventHandler(this.ExportReport2);
+            this.CustomerOrderButton.Location = new System.Drawing.Point(120, 78);
+            this.CustomerOrderButton.Name = "CustomerOrderButton";
+            this.CustomerOrderButton.Size = new System.Drawing.Size(104, 30);
+            this.CustomerOrderButton.TabIndex = 1;
+            this.CustomerOrderButton.Text = "客户订单";
+            this.CustomerOrderButton.UseVisualStyleBackColor = true;
+            this.CustomerOrderButton.Click += new System.EventHandler(this.ExportReport2);
             // 
             // ActionButtonFortyFive
             // 
@@ -2866,65 +2866,65 @@ namespace K3Cloud数据接口
             this.ActionButtonFortySix.UseVisualStyleBackColor = true;
             this.ActionButtonFortySix.Click += new System.EventHandler(this.LoadReportClick);
             // 
-            // button58
+            // LoadingListButton
             // 
-            this.button58.Location = new System.Drawing.Point(456, 78);
-            this.button58.Name = "button58";
-            this.button58.Size = new System.Drawing.Size(104, 30);
-            this.button58.TabIndex = 4;
-            this.button58.Text = "装车单";
-            this.button58.UseVisualStyleBackColor = true;
-            this.button58.Click += new System.EventHandler(this.LoadResultsToGrid);
+            this.LoadingListButton.Location = new System.Drawing.Point(456, 78);
+            this.LoadingListButton.Name = "LoadingListButton";
+            this.LoadingListButton.Size = new System.Drawing.Size(104, 30);
+            this.LoadingListButton.TabIndex = 4;
+            this.LoadingListButton.Text = "装车单";
+            this.LoadingListButton.UseVisualStyleBackColor = true;
+            this.LoadingListButton.Click += new System.EventHandler(this.LoadResultsToGrid);
             // 
-            // ActionButtonFortyEight
+            // WipCostButton
             // 
-            this.ActionButtonFortyEight.Location = new System.Drawing.Point(8, 114);
-            this.ActionButtonFortyEight.Name = "ActionButtonFortyEight";
-            this.ActionButtonFortyEight.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonFortyEight.TabIndex = 5;
-            this.ActionButtonFortyEight.Text = "在制品成本";
-            this.ActionButtonFortyEight.UseVisualStyleBackColor = true;
-            this.ActionButtonFortyEight.Click += new System.EventHandler(this.ExportReportClick2);
+            this.WipCostButton.Location = new System.Drawing.Point(8, 114);
+            this.WipCostButton.Name = "WipCostButton";
+            this.WipCostButton.Size = new System.Drawing.Size(104, 30);
+            this.WipCostButton.TabIndex = 5;
+            this.WipCostButton.Text = "在制品成本";
+            this.WipCostButton.UseVisualStyleBackColor = true;
+            this.WipCostButton.Click += new System.EventHandler(this.ExportReportClick2);
             // 
-            // ActionButtonFortyNine
+            // ContractProductDetailButton
             // 
-            this.ActionButtonFortyNine.Location = new System.Drawing.Point(120, 114);
-            this.ActionButtonFortyNine.Name = "ActionButtonFortyNine";
-            this.ActionButtonFortyNine.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonFortyNine.TabIndex = 6;
-            this.ActionButtonFortyNine.Text = "合同产品明细";
-            this.ActionButtonFortyNine.UseVisualStyleBackColor = true;
-            this.ActionButtonFortyNine.Click += new System.EventHandler(this.ExportQueryResult);
+            this.ContractProductDetailButton.Location = new System.Drawing.Point(120, 114);
+            this.ContractProductDetailButton.Name = "ContractProductDetailButton";
+            this.ContractProductDetailButton.Size = new System.Drawing.Size(104, 30);
+            this.ContractProductDetailButton.TabIndex = 6;
+            this.ContractProductDetailButton.Text = "合同产品明细";
+            this.ContractProductDetailButton.UseVisualStyleBackColor = true;
+            this.ContractProductDetailButton.Click += new System.EventHandler(this.ExportQueryResult);
             // 
-            // ActionButtonFifty
+            // ProductionOrderExecutionButton
             // 
-            this.ActionButtonFifty.Location = new System.Drawing.Point(232, 114);
-            this.ActionButtonFifty.Name = "ActionButtonFifty";
-            this.ActionButtonFifty.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonFifty.TabIndex = 7;
-            this.ActionButtonFifty.Text = "生产订单执行";
-            this.ActionButtonFifty.UseVisualStyleBackColor = true;
-            this.ActionButtonFifty.Click += new System.EventHandler(this.ExportReport3);
+            this.ProductionOrderExecutionButton.Location = new System.Drawing.Point(232, 114);
+            this.ProductionOrderExecutionButton.Name = "ProductionOrderExecutionButton";
+            this.ProductionOrderExecutionButton.Size = new System.Drawing.Size(104, 30);
+            this.ProductionOrderExecutionButton.TabIndex = 7;
+            this.ProductionOrderExecutionButton.Text = "生产订单执行";
+            this.ProductionOrderExecutionButton.UseVisualStyleBackColor = true;
+            this.ProductionOrderExecutionButton.Click += new System.EventHandler(this.ExportReport3);
             // 
-            // ActionButtonFiftyOne
+            // InterfaceDataLogButton
             // 
-            this.ActionButtonFiftyOne.Location = new System.Drawing.Point(344, 114);
-            this.ActionButtonFiftyOne.Name = "ActionButtonFiftyOne";
-            this.ActionButtonFiftyOne.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonFiftyOne.TabIndex = 8;
-            this.ActionButtonFiftyOne.Text = "接口数据记录";
-            this.ActionButtonFiftyOne.UseVisualStyleBackColor = true;
-            this.ActionButtonFiftyOne.Click += new System.EventHandler(this.QueryAndExport);
+            this.InterfaceDataLogButton.Location = new System.Drawing.Point(344, 114);
+            this.InterfaceDataLogButton.Name = "InterfaceDataLogButton";
+            this.InterfaceDataLogButton.Size = new System.Drawing.Size(104, 30);
+            this.InterfaceDataLogButton.TabIndex = 8;
+            this.InterfaceDataLogButton.Text = "接口数据记录";
+            this.InterfaceDataLogButton.UseVisualStyleBackColor = true;
+            this.InterfaceDataLogButton.Click += new System.EventHandler(this.QueryAndExport);
             // 
-            // ActionButtonFiftyTwo
+            // RdDemandButton
             // 
-            this.ActionButtonFiftyTwo.Location = new System.Drawing.Point(456, 114);
-            this.ActionButtonFiftyTwo.Name = "ActionButtonFiftyTwo";
-            this.ActionButtonFiftyTwo.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonFiftyTwo.TabIndex = 9;
-            this.ActionButtonFiftyTwo.Text = "研发需求单";
-            this.ActionButtonFiftyTwo.UseVisualStyleBackColor = true;
-            this.ActionButtonFiftyTwo.Click += new System.EventHandler(this.QueryAndExport3);
+            this.RdDemandButton.Location = new System.Drawing.Point(456, 114);
+            this.RdDemandButton.Name = "RdDemandButton";
+            this.RdDemandButton.Size = new System.Drawing.Size(104, 30);
+            this.RdDemandButton.TabIndex = 9;
+            this.RdDemandButton.Text = "研发需求单";
+            this.RdDemandButton.UseVisualStyleBackColor = true;
+            this.RdDemandButton.Click += new System.EventHandler(this.QueryAndExport3);
             // 
             // PeriodBoxOne
             // 
@@ -2982,15 +2982,15 @@ namespace K3Cloud数据接口
             this.PeriodEndDatePicker.Size = new System.Drawing.Size(110, 23);
             this.PeriodEndDatePicker.TabIndex = 19;
             // 
-            // ActionButtonFiftyThree
+            // MaterialMasterDataButton
             // 
-            this.ActionButtonFiftyThree.Location = new System.Drawing.Point(8, 150);
-            this.ActionButtonFiftyThree.Name = "ActionButtonFiftyThree";
-            this.ActionButtonFiftyThree.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonFiftyThree.TabIndex = 17;
-            this.ActionButtonFiftyThree.Text = "物料基础资料";
-            this.ActionButtonFiftyThree.UseVisualStyleBackColor = true;
-            this.ActionButtonFiftyThree.Click += new System.EventHandler(this.LoadGridFromSql);
+            this.MaterialMasterDataButton.Location = new System.Drawing.Point(8, 150);
+            this.MaterialMasterDataButton.Name = "MaterialMasterDataButton";
+            this.MaterialMasterDataButton.Size = new System.Drawing.Size(104, 30);
+            this.MaterialMasterDataButton.TabIndex = 17;
+            this.MaterialMasterDataButton.Text = "物料基础资料";
+            this.MaterialMasterDataButton.UseVisualStyleBackColor = true;
+            this.MaterialMasterDataButton.Click += new System.EventHandler(this.LoadGridFromSql);
             // 
             // PeriodLabelFour
             // 
@@ -3135,16 +3135,16 @@ namespace K3Cloud数据接口
             this.ReturnTab.Controls.Add(this.ReturnLabelThree);
             this.ReturnTab.Controls.Add(this.ReturnLabelFour);
             this.ReturnTab.Controls.Add(this.ReturnLogoBox);
-            this.ReturnTab.Controls.Add(this.button84);
-            this.ReturnTab.Controls.Add(this.button85);
-            this.ReturnTab.Controls.Add(this.button86);
-            this.ReturnTab.Controls.Add(this.button87);
-            this.ReturnTab.Controls.Add(this.button88);
-            this.ReturnTab.Controls.Add(this.button89);
-            this.ReturnTab.Controls.Add(this.button90);
+            this.ReturnTab.Controls.Add(this.CustomerItemSqlReportButton);
+            this.ReturnTab.Controls.Add(this.ReceiptCostDetailButton);
+            this.ReturnTab.Controls.Add(this.XmlSqlQueryButton);
+            this.ReturnTab.Controls.Add(this.TransferBillExportButton);
+            this.ReturnTab.Controls.Add(this.LabTestOutboundButton);
+            this.ReturnTab.Controls.Add(this.LabTestOrderButton);
+            this.ReturnTab.Controls.Add(this.LabTestStatsButton);
             this.ReturnTab.Controls.Add(this.button91);
             this.ReturnTab.Controls.Add(this.ActionButtonSixtyThree);
-            this.ReturnTab.Controls.Add(this.button93);
+            this.ReturnTab.Controls.Add(this.SummaryExportButton);
             this.ReturnTab.Controls.Add(this.ActionButtonSixtyFive);
             this.ReturnTab.Controls.Add(this.ActionButtonSixtySix);
             this.ReturnTab.Controls.Add(this.button94);
@@ -3154,7 +3154,7 @@ namespace K3Cloud数据接口
             this.ReturnTab.Controls.Add(this.button98);
             this.ReturnTab.Controls.Add(this.button97);
             this.ReturnTab.Controls.Add(this.button99);
-            this.ReturnTab.Controls.Add(this.button100);
+            this.ReturnTab.Controls.Add(this.DetailExportButton);
             this.ReturnTab.Controls.Add(this.ActionButtonSeventyTwo);
             this.ReturnTab.Controls.Add(this.ActionButtonSeventyThree);
             this.ReturnTab.Controls.Add(this.button103);
@@ -3165,12 +3165,12 @@ namespace K3Cloud数据接口
             this.ReturnTab.Controls.Add(this.ActionButtonSeventySeven);
             this.ReturnTab.Controls.Add(this.ActionButtonSeventyEight);
             this.ReturnTab.Controls.Add(this.button106);
-            this.ReturnTab.Controls.Add(this.button107);
+            this.ReturnTab.Controls.Add(this.ExportByUserButton);
             this.ReturnTab.Controls.Add(this.ActionButtonEightyOne);
-            this.ReturnTab.Controls.Add(this.ActionButtonEightyTwo);
-            this.ReturnTab.Controls.Add(this.ActionButtonEightyThree);
-            this.ReturnTab.Controls.Add(this.ActionButtonEightyFour);
-            this.ReturnTab.Controls.Add(this.ActionButtonEightyFive);
+            this.ReturnTab.Controls.Add(this.ExportByNumberButton);
+            this.ReturnTab.Controls.Add(this.ExportByDateButton);
+            this.ReturnTab.Controls.Add(this.ExportByPeriodButton);
+            this.ReturnTab.Controls.Add(this.PostingStatusExportButton);
             this.ReturnTab.Controls.Add(this.ChoiceGroup);
             this.ReturnTab.Controls.Add(this.ActionButtonEightySix);
             this.ReturnTab.Controls.Add(this.BXscbld);
@@ -3180,28 +3180,28 @@ namespace K3Cloud数据接口
             this.ReturnTab.Controls.Add(this.ActionButtonEightyEight);
             this.ReturnTab.Controls.Add(this.ActionButtonEightyNine);
             this.ReturnTab.Controls.Add(this.ActionButtonNinety);
-            this.ReturnTab.Controls.Add(this.button54);
-            this.ReturnTab.Controls.Add(this.button56);
-            this.ReturnTab.Controls.Add(this.button57);
+            this.ReturnTab.Controls.Add(this.SalesOrderWebButton);
+            this.ReturnTab.Controls.Add(this.ReportExportButton);
+            this.ReturnTab.Controls.Add(this.BackupExportButton);
             this.ReturnTab.Controls.Add(this.ActionButtonNinetyFour);
-            this.ReturnTab.Controls.Add(this.ActionButtonNinetyFive);
+            this.ReturnTab.Controls.Add(this.PurchaseOrderQueryButton);
             this.ReturnTab.Controls.Add(this.BInitXsthd);
             this.ReturnTab.Controls.Add(this.BInitXsckd);
             this.ReturnTab.Controls.Add(this.BInitCgtld);
             this.ReturnTab.Controls.Add(this.BInitCgrkd);
-            this.ReturnTab.Controls.Add(this.button61);
-            this.ReturnTab.Controls.Add(this.button62);
-            this.ReturnTab.Controls.Add(this.button63);
-            this.ReturnTab.Controls.Add(this.button64);
+            this.ReturnTab.Controls.Add(this.BillListExportButton);
+            this.ReturnTab.Controls.Add(this.BillDetailExportButton);
+            this.ReturnTab.Controls.Add(this.StockReceiptDetailButton);
+            this.ReturnTab.Controls.Add(this.StockReceiptQueryButton);
             this.ReturnTab.Controls.Add(this.button65);
             this.ReturnTab.Controls.Add(this.button66);
-            this.ReturnTab.Controls.Add(this.button67);
-            this.ReturnTab.Controls.Add(this.button68);
-            this.ReturnTab.Controls.Add(this.button69);
-            this.ReturnTab.Controls.Add(this.button24);
-            this.ReturnTab.Controls.Add(this.button70);
-            this.ReturnTab.Controls.Add(this.button71);
-            this.ReturnTab.Controls.Add(this.ActionButtonOneHundredEight);
+            this.ReturnTab.Controls.Add(this.EngineeringPlanOrderButton);
+            this.ReturnTab.Controls.Add(this.PlanOrderButton);
+            this.ReturnTab.Controls.Add(this.ExpenseRequestButton);
+            this.ReturnTab.Controls.Add(this.ExpenseReimbursementButton);
+            this.ReturnTab.Controls.Add(this.FullBillReportButton);
+            this.ReturnTab.Controls.Add(this.BillSummaryReportButton);
+            this.ReturnTab.Controls.Add(this.BasicBillReportButton);
             this.ReturnTab.Location = new System.Drawing.Point(4, 4);
             this.ReturnTab.Name = "ReturnTab";
             this.ReturnTab.Padding = new System.Windows.Forms.Padding(3);
@@ -3276,75 +3276,75 @@ namespace K3Cloud数据接口
             this.ReturnLogoBox.TabIndex = 7;
             this.ReturnLogoBox.TabStop = false;
             // 
-            // button84
+            // CustomerItemSqlReportButton
             // 
-            this.button84.Location = new System.Drawing.Point(8, 50);
-            this.button84.Name = "button84";
-            this.button84.Size = new System.Drawing.Size(104, 30);
-            this.button84.TabIndex = 8;
-            this.button84.Text = "SQL报表3";
-            this.button84.UseVisualStyleBackColor = true;
-            this.button84.Click += new System.EventHandler(this.QueryAndExport6);
+            this.CustomerItemSqlReportButton.Location = new System.Drawing.Point(8, 50);
+            this.CustomerItemSqlReportButton.Name = "CustomerItemSqlReportButton";
+            this.CustomerItemSqlReportButton.Size = new System.Drawing.Size(104, 30);
+            this.CustomerItemSqlReportButton.TabIndex = 8;
+            this.CustomerItemSqlReportButton.Text = "SQL报表3";
+            this.CustomerItemSqlReportButton.UseVisualStyleBackColor = true;
+            this.CustomerItemSqlReportButton.Click += new System.EventHandler(this.QueryAndExport6);
             // 
-            // button85
+            // ReceiptCostDetailButton
             // 
-            this.button85.Location = new System.Drawing.Point(120, 50);
-            this.button85.Name = "button85";
-            this.button85.Size = new System.Drawing.Size(104, 30);
-            this.button85.TabIndex = 9;
-            this.button85.Text = "入库成本明细";
-            this.button85.UseVisualStyleBackColor = true;
-            this.button85.Click += new System.EventHandler(this.ExportButtonClick2);
+            this.ReceiptCostDetailButton.Location = new System.Drawing.Point(120, 50);
+            this.ReceiptCostDetailButton.Name = "ReceiptCostDetailButton";
+            this.ReceiptCostDetailButton.Size = new System.Drawing.Size(104, 30);
+            this.ReceiptCostDetailButton.TabIndex = 9;
+            this.ReceiptCostDetailButton.Text = "入库成本明细";
+            this.ReceiptCostDetailButton.UseVisualStyleBackColor = true;
+            this.ReceiptCostDetailButton.Click += new System.EventHandler(this.ExportButtonClick2);
             // 
-            // button86
+            // XmlSqlQueryButton
             // 
-            this.button86.Location = new System.Drawing.Point(232, 50);
-            this.button86.Name = "button86";
-            this.button86.Size = new System.Drawing.Size(104, 30);
-            this.button86.TabIndex = 10;
-            this.button86.Text = "SQL查询(XML)";
-            this.button86.UseVisualStyleBackColor = true;
-            this.button86.Click += new System.EventHandler(this.RunQueryClick);
+            this.XmlSqlQueryButton.Location = new System.Drawing.Point(232, 50);
+            this.XmlSqlQueryButton.Name = "XmlSqlQueryButton";
+            this.XmlSqlQueryButton.Size = new System.Drawing.Size(104, 30);
+            this.XmlSqlQueryButton.TabIndex = 10;
+            this.XmlSqlQueryButton.Text = "SQL查询(XML)";
+            this.XmlSqlQueryButton.UseVisualStyleBackColor = true;
+            this.XmlSqlQueryButton.Click += new System.EventHandler(this.RunQueryClick);
             // 
-            // button87
+            // TransferBillExportButton
             // 
-            this.button87.Location = new System.Drawing.Point(344, 50);
-            this.button87.Name = "button87";
-            this.button87.Size = new System.Drawing.Size(104, 30);
-            this.button87.TabIndex = 11;
-            this.button87.Text = "调拨单导出";
-            this.button87.UseVisualStyleBackColor = true;
-            this.button87.Click += new System.EventHandler(this.OpenExportForm);
+            this.TransferBillExportButton.Location = new System.Drawing.Point(344, 50);
+            this.TransferBillExportButton.Name = "TransferBillExportButton";
+            this.TransferBillExportButton.Size = new System.Drawing.Size(104, 30);
+            this.TransferBillExportButton.TabIndex = 11;
+            this.TransferBillExportButton.Text = "调拨单导出";
+            this.TransferBillExportButton.UseVisualStyleBackColor = true;
+            this.TransferBillExportButton.Click += new System.EventHandler(this.OpenExportForm);
             // 
-            // button88
+            // LabTestOutboundButton
             // 
-            this.button88.Location = new System.Drawing.Point(456, 50);
-            this.button88.Name = "button88";
-            this.button88.Size = new System.Drawing.Size(104, 30);
-            this.button88.TabIndex = 12;
-            this.button88.Text = "化验单(出库)";
-            this.button88.UseVisualStyleBackColor = true;
-            this.button88.Click += new System.EventHandler(this.ShowExportForSheetOne);
+            this.LabTestOutboundButton.Location = new System.Drawing.Point(456, 50);
+            this.LabTestOutboundButton.Name = "LabTestOutboundButton";
+            this.LabTestOutboundButton.Size = new System.Drawing.Size(104, 30);
+            this.LabTestOutboundButton.TabIndex = 12;
+            this.LabTestOutboundButton.Text = "化验单(出库)";
+            this.LabTestOutboundButton.UseVisualStyleBackColor = true;
+            this.LabTestOutboundButton.Click += new System.EventHandler(this.ShowExportForSheetOne);
             // 
-            // button89
+            // LabTestOrderButton
             // 
-            this.button89.Location = new System.Drawing.Point(568, 50);
-            this.button89.Name = "button89";
-            this.button89.Size = new System.Drawing.Size(104, 30);
-            this.button89.TabIndex = 13;
-            this.button89.Text = "化验单(订单)";
-            this.button89.UseVisualStyleBackColor = true;
-            this.button89.Click += new System.EventHandler(this.ShowExportForSheetTwo);
+            this.LabTestOrderButton.Location = new System.Drawing.Point(568, 50);
+            this.LabTestOrderButton.Name = "LabTestOrderButton";
+            this.LabTestOrderButton.Size = new System.Drawing.Size(104, 30);
+            this.LabTestOrderButton.TabIndex = 13;
+            this.LabTestOrderButton.Text = "化验单(订单)";
+            this.LabTestOrderButton.UseVisualStyleBackColor = true;
+            this.LabTestOrderButton.Click += new System.EventHandler(this.ShowExportForSheetTwo);
             // 
-            // button90
+            // LabTestStatsButton
             // 
-            this.button90.Location = new System.Drawing.Point(680, 50);
-            this.button90.Name = "button90";
-            this.button90.Size = new System.Drawing.Size(104, 30);
-            this.button90.TabIndex = 14;
-            this.button90.Text = "化验单统计";
-            this.button90.UseVisualStyleBackColor = true;
-            this.button90.Click += new System.EventHandler(this.ShowExportForSheetThree);
+            this.LabTestStatsButton.Location = new System.Drawing.Point(680, 50);
+            this.LabTestStatsButton.Name = "LabTestStatsButton";
+            this.LabTestStatsButton.Size = new System.Drawing.Size(104, 30);
+            this.LabTestStatsButton.TabIndex = 14;
+            this.LabTestStatsButton.Text = "化验单统计";
+            this.LabTestStatsButton.UseVisualStyleBackColor = true;
+            this.LabTestStatsButton.Click += new System.EventHandler(this.ShowExportForSheetThree);
             // 
             // button91
             // 
@@ -3366,15 +3366,15 @@ namespace K3Cloud数据接口
             this.ActionButtonSixtyThree.UseVisualStyleBackColor = true;
             this.ActionButtonSixtyThree.Click += new System.EventHandler(this.OnExportPlainClick);
             // 
-            // button93
+            // SummaryExportButton
             // 
-            this.button93.Location = new System.Drawing.Point(120, 86);
-            this.button93.Name = "button93";
-            this.button93.Size = new System.Drawing.Size(104, 30);
-            this.button93.TabIndex = 17;
-            this.button93.Text = "导出(汇总)";
-            this.button93.UseVisualStyleBackColor = true;
-            this.button93.Click += new System.EventHandler(this.OnExportSummaryClick);
+            this.SummaryExportButton.Location = new System.Drawing.Point(120, 86);
+            this.SummaryExportButton.Name = "SummaryExportButton";
+            this.SummaryExportButton.Size = new System.Drawing.Size(104, 30);
+            this.SummaryExportButton.TabIndex = 17;
+            this.SummaryExportButton.Text = "导出(汇总)";
+            this.SummaryExportButton.UseVisualStyleBackColor = true;
+            this.SummaryExportButton.Click += new System.EventHandler(this.OnExportSummaryClick);
             // 
             // ActionButtonSixtyFive
             // 
@@ -3466,15 +3466,15 @@ namespace K3Cloud数据接口
             this.button99.UseVisualStyleBackColor = true;
             this.button99.Click += new System.EventHandler(this.OpenExportWithFilters);
             // 
-            // button100
+            // DetailExportButton
             // 
-            this.button100.Location = new System.Drawing.Point(344, 122);
-            this.button100.Name = "button100";
-            this.button100.Size = new System.Drawing.Size(104, 30);
-            this.button100.TabIndex = 27;
-            this.button100.Text = "导出(明细)";
-            this.button100.UseVisualStyleBackColor = true;
-            this.button100.Click += new System.EventHandler(this.OpenExportWithDetail);
+            this.DetailExportButton.Location = new System.Drawing.Point(344, 122);
+            this.DetailExportButton.Name = "DetailExportButton";
+            this.DetailExportButton.Size = new System.Drawing.Size(104, 30);
+            this.DetailExportButton.TabIndex = 27;
+            this.DetailExportButton.Text = "导出(明细)";
+            this.DetailExportButton.UseVisualStyleBackColor = true;
+            this.DetailExportButton.Click += new System.EventHandler(this.OpenExportWithDetail);
             // 
             // ActionButtonSeventyTwo
             // 
@@ -3575,15 +3575,15 @@ namespace K3Cloud数据接口
             this.button106.UseVisualStyleBackColor = true;
             this.button106.Click += new System.EventHandler(this.ExportSeventhClick);
             // 
-            // button107
+            // ExportByUserButton
             // 
-            this.button107.Location = new System.Drawing.Point(568, 158);
-            this.button107.Name = "button107";
-            this.button107.Size = new System.Drawing.Size(104, 30);
-            this.button107.TabIndex = 38;
-            this.button107.Text = "按用户导出";
-            this.button107.UseVisualStyleBackColor = true;
-            this.button107.Click += new System.EventHandler(this.ExportFromDatabaseClick);
+            this.ExportByUserButton.Location = new System.Drawing.Point(568, 158);
+            this.ExportByUserButton.Name = "ExportByUserButton";
+            this.ExportByUserButton.Size = new System.Drawing.Size(104, 30);
+            this.ExportByUserButton.TabIndex = 38;
+            this.ExportByUserButton.Text = "按用户导出";
+            this.ExportByUserButton.UseVisualStyleBackColor = true;
+            this.ExportByUserButton.Click += new System.EventHandler(this.ExportFromDatabaseClick);
             // 
             // ActionButtonEightyOne
             // 
@@ -3595,45 +3595,45 @@ namespace K3Cloud数据接口
             this.ActionButtonEightyOne.UseVisualStyleBackColor = true;
             this.ActionButtonEightyOne.Click += new System.EventHandler(this.ExportFilteredClick);
             // 
-            // ActionButtonEightyTwo
+            // ExportByNumberButton
             // 
-            this.ActionButtonEightyTwo.Location = new System.Drawing.Point(792, 158);
-            this.ActionButtonEightyTwo.Name = "ActionButtonEightyTwo";
-            this.ActionButtonEightyTwo.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonEightyTwo.TabIndex = 40;
-            this.ActionButtonEightyTwo.Text = "按编号导出";
-            this.ActionButtonEightyTwo.UseVisualStyleBackColor = true;
-            this.ActionButtonEightyTwo.Click += new System.EventHandler(this.ExportByNumberClick);
+            this.ExportByNumberButton.Location = new System.Drawing.Point(792, 158);
+            this.ExportByNumberButton.Name = "ExportByNumberButton";
+            this.ExportByNumberButton.Size = new System.Drawing.Size(104, 30);
+            this.ExportByNumberButton.TabIndex = 40;
+            this.ExportByNumberButton.Text = "按编号导出";
+            this.ExportByNumberButton.UseVisualStyleBackColor = true;
+            this.ExportByNumberButton.Click += new System.EventHandler(this.ExportByNumberClick);
             // 
-            // ActionButtonEightyThree
+            // ExportByDateButton
             // 
-            this.ActionButtonEightyThree.Location = new System.Drawing.Point(8, 194);
-            this.ActionButtonEightyThree.Name = "ActionButtonEightyThree";
-            this.ActionButtonEightyThree.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonEightyThree.TabIndex = 41;
-            this.ActionButtonEightyThree.Text = "按日期导出";
-            this.ActionButtonEightyThree.UseVisualStyleBackColor = true;
-            this.ActionButtonEightyThree.Click += new System.EventHandler(this.ExportByDateClick);
+            this.ExportByDateButton.Location = new System.Drawing.Point(8, 194);
+            this.ExportByDateButton.Name = "ExportByDateButton";
+            this.ExportByDateButton.Size = new System.Drawing.Size(104, 30);
+            this.ExportByDateButton.TabIndex = 41;
+            this.ExportByDateButton.Text = "按日期导出";
+            this.ExportByDateButton.UseVisualStyleBackColor = true;
+            this.ExportByDateButton.Click += new System.EventHandler(this.ExportByDateClick);
             // 
-            // ActionButtonEightyFour
+            // ExportByPeriodButton
             // 
-            this.ActionButtonEightyFour.Location = new System.Drawing.Point(120, 194);
-            this.ActionButtonEightyFour.Name = "ActionButtonEightyFour";
-            this.ActionButtonEightyFour.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonEightyFour.TabIndex = 42;
-            this.ActionButtonEightyFour.Text = "按期间导出";
-            this.ActionButtonEightyFour.UseVisualStyleBackColor = true;
-            this.ActionButtonEightyFour.Click += new System.EventHandler(this.ExportByPeriodClick);
+            this.ExportByPeriodButton.Location = new System.Drawing.Point(120, 194);
+            this.ExportByPeriodButton.Name = "ExportByPeriodButton";
+            this.ExportByPeriodButton.Size = new System.Drawing.Size(104, 30);
+            this.ExportByPeriodButton.TabIndex = 42;
+            this.ExportByPeriodButton.Text = "按期间导出";
+            this.ExportByPeriodButton.UseVisualStyleBackColor = true;
+            this.ExportByPeriodButton.Click += new System.EventHandler(this.ExportByPeriodClick);
             // 
-            // ActionButtonEightyFive
+            // PostingStatusExportButton
             // 
-            this.ActionButtonEightyFive.Location = new System.Drawing.Point(232, 194);
-            this.ActionButtonEightyFive.Name = "ActionButtonEightyFive";
-            this.ActionButtonEightyFive.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonEightyFive.TabIndex = 43;
-            this.ActionButtonEightyFive.Text = "过账状态导出";
-            this.ActionButtonEightyFive.UseVisualStyleBackColor = true;
-            this.ActionButtonEightyFive.Click += new System.EventHandler(this.OnExportClick);
+            this.PostingStatusExportButton.Location = new System.Drawing.Point(232, 194);
+            this.PostingStatusExportButton.Name = "PostingStatusExportButton";
+            this.PostingStatusExportButton.Size = new System.Drawing.Size(104, 30);
+            this.PostingStatusExportButton.TabIndex = 43;
+            this.PostingStatusExportButton.Text = "过账状态导出";
+            this.PostingStatusExportButton.UseVisualStyleBackColor = true;
+            this.PostingStatusExportButton.Click += new System.EventHandler(this.OnExportClick);
             // 
             // ChoiceGroup
             // 
@@ -3746,35 +3746,35 @@ namespace K3Cloud数据接口
             this.ActionButtonNinety.UseVisualStyleBackColor = true;
             this.ActionButtonNinety.Click += new System.EventHandler(this.OnExportTwoClick);
             // 
-            // button54
+            // SalesOrderWebButton
             // 
-            this.button54.Location = new System.Drawing.Point(8, 230);
-            this.button54.Name = "button54";
-            this.button54.Size = new System.Drawing.Size(104, 30);
-            this.button54.TabIndex = 53;
-            this.button54.Text = "销售订单网页";
-            this.button54.UseVisualStyleBackColor = true;
-            this.button54.Click += new System.EventHandler(this.OpenK3Export);
+            this.SalesOrderWebButton.Location = new System.Drawing.Point(8, 230);
+            this.SalesOrderWebButton.Name = "SalesOrderWebButton";
+            this.SalesOrderWebButton.Size = new System.Drawing.Size(104, 30);
+            this.SalesOrderWebButton.TabIndex = 53;
+            this.SalesOrderWebButton.Text = "销售订单网页";
+            this.SalesOrderWebButton.UseVisualStyleBackColor = true;
+            this.SalesOrderWebButton.Click += new System.EventHandler(this.OpenK3Export);
             // 
-            // button56
+            // ReportExportButton
             // 
-            this.button56.Location = new System.Drawing.Point(120, 230);
-            this.button56.Name = "button56";
-            this.button56.Size = new System.Drawing.Size(104, 30);
-            this.button56.TabIndex = 54;
-            this.button56.Text = "导出(报表)";
-            this.button56.UseVisualStyleBackColor = true;
-            this.button56.Click += new System.EventHandler(this.OnExportReportClick);
+            this.ReportExportButton.Location = new System.Drawing.Point(120, 230);
+            this.ReportExportButton.Name = "ReportExportButton";
+            this.ReportExportButton.Size = new System.Drawing.Size(104, 30);
+            this.ReportExportButton.TabIndex = 54;
+            this.ReportExportButton.Text = "导出(报表)";
+            this.ReportExportButton.UseVisualStyleBackColor = true;
+            this.ReportExportButton.Click += new System.EventHandler(this.OnExportReportClick);
             // 
-            // button57
+            // BackupExportButton
             // 
-            this.button57.Location = new System.Drawing.Point(232, 230);
-            this.button57.Name = "button57";
-            this.button57.Size = new System.Drawing.Size(104, 30);
-            this.button57.TabIndex = 55;
-            this.button57.Text = "导出(备份)";
-            this.button57.UseVisualStyleBackColor = true;
-            this.button57.Click += new System.EventHandler(this.OnExportBackupClick);
+            this.BackupExportButton.Location = new System.Drawing.Point(232, 230);
+            this.BackupExportButton.Name = "BackupExportButton";
+            this.BackupExportButton.Size = new System.Drawing.Size(104, 30);
+            this.BackupExportButton.TabIndex = 55;
+            this.BackupExportButton.Text = "导出(备份)";
+            this.BackupExportButton.UseVisualStyleBackColor = true;
+            this.BackupExportButton.Click += new System.EventHandler(this.OnExportBackupClick);
             // 
             // ActionButtonNinetyFour
             // 
@@ -3786,15 +3786,15 @@ namespace K3Cloud数据接口
             this.ActionButtonNinetyFour.UseVisualStyleBackColor = true;
             this.ActionButtonNinetyFour.Click += new System.EventHandler(this.ExportClick);
             // 
-            // ActionButtonNinetyFive
+            // PurchaseOrderQueryButton
             // 
-            this.ActionButtonNinetyFive.Location = new System.Drawing.Point(456, 230);
-            this.ActionButtonNinetyFive.Name = "ActionButtonNinetyFive";
-            this.ActionButtonNinetyFive.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonNinetyFive.TabIndex = 57;
-            this.ActionButtonNinetyFive.Text = "采购订单查询";
-            this.ActionButtonNinetyFive.UseVisualStyleBackColor = true;
-            this.ActionButtonNinetyFive.Click += new System.EventHandler(this.ExportSummaryReportClick);
+            this.PurchaseOrderQueryButton.Location = new System.Drawing.Point(456, 230);
+            this.PurchaseOrderQueryButton.Name = "PurchaseOrderQueryButton";
+            this.PurchaseOrderQueryButton.Size = new System.Drawing.Size(104, 30);
+            this.PurchaseOrderQueryButton.TabIndex = 57;
+            this.PurchaseOrderQueryButton.Text = "采购订单查询";
+            this.PurchaseOrderQueryButton.UseVisualStyleBackColor = true;
+            this.PurchaseOrderQueryButton.Click += new System.EventHandler(this.ExportSummaryReportClick);
             // 
             // BInitXsthd
             // 
@@ -3832,45 +3832,45 @@ namespace K3Cloud数据接口
             this.BInitCgrkd.UseVisualStyleBackColor = true;
             this.BInitCgrkd.Visible = false;
             // 
-            // button61
+            // BillListExportButton
             // 
-            this.button61.Location = new System.Drawing.Point(568, 230);
-            this.button61.Name = "button61";
-            this.button61.Size = new System.Drawing.Size(104, 30);
-            this.button61.TabIndex = 62;
-            this.button61.Text = "单据列表导出";
-            this.button61.UseVisualStyleBackColor = true;
-            this.button61.Click += new System.EventHandler(this.ExportBillList2);
+            this.BillListExportButton.Location = new System.Drawing.Point(568, 230);
+            this.BillListExportButton.Name = "BillListExportButton";
+            this.BillListExportButton.Size = new System.Drawing.Size(104, 30);
+            this.BillListExportButton.TabIndex = 62;
+            this.BillListExportButton.Text = "单据列表导出";
+            this.BillListExportButton.UseVisualStyleBackColor = true;
+            this.BillListExportButton.Click += new System.EventHandler(this.ExportBillList2);
             // 
-            // button62
+            // BillDetailExportButton
             // 
-            this.button62.Location = new System.Drawing.Point(680, 230);
-            this.button62.Name = "button62";
-            this.button62.Size = new System.Drawing.Size(104, 30);
-            this.button62.TabIndex = 63;
-            this.button62.Text = "单据明细导出";
-            this.button62.UseVisualStyleBackColor = true;
-            this.button62.Click += new System.EventHandler(this.ExportBillDetailList);
+            this.BillDetailExportButton.Location = new System.Drawing.Point(680, 230);
+            this.BillDetailExportButton.Name = "BillDetailExportButton";
+            this.BillDetailExportButton.Size = new System.Drawing.Size(104, 30);
+            this.BillDetailExportButton.TabIndex = 63;
+            this.BillDetailExportButton.Text = "单据明细导出";
+            this.BillDetailExportButton.UseVisualStyleBackColor = true;
+            this.BillDetailExportButton.Click += new System.EventHandler(this.ExportBillDetailList);
             // 
-            // button63
+            // StockReceiptDetailButton
             // 
-            this.button63.Location = new System.Drawing.Point(792, 230);
-            this.button63.Name = "button63";
-            this.button63.Size = new System.Drawing.Size(104, 30);
-            this.button63.TabIndex = 64;
-            this.button63.Text = "入库单明细";
-            this.button63.UseVisualStyleBackColor = true;
-            this.button63.Click += new System.EventHandler(this.QueryAndExportBillsDetailed);
+            this.StockReceiptDetailButton.Location = new System.Drawing.Point(792, 230);
+            this.StockReceiptDetailButton.Name = "StockReceiptDetailButton";
+            this.StockReceiptDetailButton.Size = new System.Drawing.Size(104, 30);
+            this.StockReceiptDetailButton.TabIndex = 64;
+            this.StockReceiptDetailButton.Text = "入库单明细";
+            this.StockReceiptDetailButton.UseVisualStyleBackColor = true;
+            this.StockReceiptDetailButton.Click += new System.EventHandler(this.QueryAndExportBillsDetailed);
             // 
-            // button64
+            // StockReceiptQueryButton
             // 
-            this.button64.Location = new System.Drawing.Point(8, 266);
-            this.button64.Name = "button64";
-            this.button64.Size = new System.Drawing.Size(104, 30);
-            this.button64.TabIndex = 65;
-            this.button64.Text = "入库单查询";
-            this.button64.UseVisualStyleBackColor = true;
-            this.button64.Click += new System.EventHandler(this.QueryAndExportBills2);
+            this.StockReceiptQueryButton.Location = new System.Drawing.Point(8, 266);
+            this.StockReceiptQueryButton.Name = "StockReceiptQueryButton";
+            this.StockReceiptQueryButton.Size = new System.Drawing.Size(104, 30);
+            this.StockReceiptQueryButton.TabIndex = 65;
+            this.StockReceiptQueryButton.Text = "入库单查询";
+            this.StockReceiptQueryButton.UseVisualStyleBackColor = true;
+            this.StockReceiptQueryButton.Click += new System.EventHandler(this.QueryAndExportBills2);
             // 
             // button65
             // 
@@ -3892,75 +3892,75 @@ namespace K3Cloud数据接口
             this.button66.UseVisualStyleBackColor = true;
             this.button66.Click += new System.EventHandler(this.ExportBillsSecondaryClick);
             // 
-            // button67
+            // EngineeringPlanOrderButton
             // 
-            this.button67.Location = new System.Drawing.Point(344, 266);
-            this.button67.Name = "button67";
-            this.button67.Size = new System.Drawing.Size(104, 30);
-            this.button67.TabIndex = 68;
-            this.button67.Text = "工程计划订单";
-            this.button67.UseVisualStyleBackColor = true;
-            this.button67.Click += new System.EventHandler(this.ExportBillsClick2);
+            this.EngineeringPlanOrderButton.Location = new System.Drawing.Point(344, 266);
+            this.EngineeringPlanOrderButton.Name = "EngineeringPlanOrderButton";
+            this.EngineeringPlanOrderButton.Size = new System.Drawing.Size(104, 30);
+            this.EngineeringPlanOrderButton.TabIndex = 68;
+            this.EngineeringPlanOrderButton.Text = "工程计划订单";
+            this.EngineeringPlanOrderButton.UseVisualStyleBackColor = true;
+            this.EngineeringPlanOrderButton.Click += new System.EventHandler(this.ExportBillsClick2);
             // 
-            // button68
+            // PlanOrderButton
             // 
-            this.button68.Location = new System.Drawing.Point(456, 266);
-            this.button68.Name = "button68";
-            this.button68.Size = new System.Drawing.Size(104, 30);
-            this.button68.TabIndex = 69;
-            this.button68.Text = "计划订单";
-            this.button68.UseVisualStyleBackColor = true;
-            this.button68.Click += new System.EventHandler(this.ExportReportClick);
+            this.PlanOrderButton.Location = new System.Drawing.Point(456, 266);
+            this.PlanOrderButton.Name = "PlanOrderButton";
+            this.PlanOrderButton.Size = new System.Drawing.Size(104, 30);
+            this.PlanOrderButton.TabIndex = 69;
+            this.PlanOrderButton.Text = "计划订单";
+            this.PlanOrderButton.UseVisualStyleBackColor = true;
+            this.PlanOrderButton.Click += new System.EventHandler(this.ExportReportClick);
             // 
-            // button69
+            // ExpenseRequestButton
             // 
-            this.button69.Location = new System.Drawing.Point(568, 266);
-            this.button69.Name = "button69";
-            this.button69.Size = new System.Drawing.Size(104, 30);
-            this.button69.TabIndex = 70;
-            this.button69.Text = "费用申请";
-            this.button69.UseVisualStyleBackColor = true;
-            this.button69.Click += new System.EventHandler(this.ExportBillsByDate);
+            this.ExpenseRequestButton.Location = new System.Drawing.Point(568, 266);
+            this.ExpenseRequestButton.Name = "ExpenseRequestButton";
+            this.ExpenseRequestButton.Size = new System.Drawing.Size(104, 30);
+            this.ExpenseRequestButton.TabIndex = 70;
+            this.ExpenseRequestButton.Text = "费用申请";
+            this.ExpenseRequestButton.UseVisualStyleBackColor = true;
+            this.ExpenseRequestButton.Click += new System.EventHandler(this.ExportBillsByDate);
             // 
-            // button24
+            // ExpenseReimbursementButton
             // 
-            this.button24.Location = new System.Drawing.Point(680, 266);
-            this.button24.Name = "button24";
-            this.button24.Size = new System.Drawing.Size(104, 30);
-            this.button24.TabIndex = 71;
-            this.button24.Text = "费用申请(报销)";
-            this.button24.UseVisualStyleBackColor = true;
-            this.button24.Click += new System.EventHandler(this.ExportBillsByDateChecked);
+            this.ExpenseReimbursementButton.Location = new System.Drawing.Point(680, 266);
+            this.ExpenseReimbursementButton.Name = "ExpenseReimbursementButton";
+            this.ExpenseReimbursementButton.Size = new System.Drawing.Size(104, 30);
+            this.ExpenseReimbursementButton.TabIndex = 71;
+            this.ExpenseReimbursementButton.Text = "费用申请(报销)";
+            this.ExpenseReimbursementButton.UseVisualStyleBackColor = true;
+            this.ExpenseReimbursementButton.Click += new System.EventHandler(this.ExportBillsByDateChecked);
             // 
-            // button70
+            // FullBillReportButton
             // 
-            this.button70.Location = new System.Drawing.Point(792, 266);
-            this.button70.Name = "button70";
-            this.button70.Size = new System.Drawing.Size(104, 30);
-            this.button70.TabIndex = 72;
-            this.button70.Text = "单据报表3";
-            this.button70.UseVisualStyleBackColor = true;
-            this.button70.Click += new System.EventHandler(this.ExportFullReport);
+            this.FullBillReportButton.Location = new System.Drawing.Point(792, 266);
+            this.FullBillReportButton.Name = "FullBillReportButton";
+            this.FullBillReportButton.Size = new System.Drawing.Size(104, 30);
+            this.FullBillReportButton.TabIndex = 72;
+            this.FullBillReportButton.Text = "单据报表3";
+            this.FullBillReportButton.UseVisualStyleBackColor = true;
+            this.FullBillReportButton.Click += new System.EventHandler(this.ExportFullReport);
             // 
-            // button71
+            // BillSummaryReportButton
             // 
-            this.button71.Location = new System.Drawing.Point(8, 302);
-            this.button71.Name = "button71";
-            this.button71.Size = new System.Drawing.Size(104, 30);
-            this.button71.TabIndex = 73;
-            this.button71.Text = "单据汇总3";
-            this.button71.UseVisualStyleBackColor = true;
-            this.button71.Click += new System.EventHandler(this.ExportSummaryReport2);
+            this.BillSummaryReportButton.Location = new System.Drawing.Point(8, 302);
+            this.BillSummaryReportButton.Name = "BillSummaryReportButton";
+            this.BillSummaryReportButton.Size = new System.Drawing.Size(104, 30);
+            this.BillSummaryReportButton.TabIndex = 73;
+            this.BillSummaryReportButton.Text = "单据汇总3";
+            this.BillSummaryReportButton.UseVisualStyleBackColor = true;
+            this.BillSummaryReportButton.Click += new System.EventHandler(this.ExportSummaryReport2);
             // 
-            // ActionButtonOneHundredEight
+            // BasicBillReportButton
             // 
-            this.ActionButtonOneHundredEight.Location = new System.Drawing.Point(120, 302);
-            this.ActionButtonOneHundredEight.Name = "ActionButtonOneHundredEight";
-            this.ActionButtonOneHundredEight.Size = new System.Drawing.Size(104, 30);
-            this.ActionButtonOneHundredEight.TabIndex = 74;
-            this.ActionButtonOneHundredEight.Text = "单据报表4";
-            this.ActionButtonOneHundredEight.UseVisualStyleBackColor = true;
-            this.ActionButtonOneHundredEight.Click += new System.EventHandler(this.ExportBillsBasic);
+            this.BasicBillReportButton.Location = new System.Drawing.Point(120, 302);
+            this.BasicBillReportButton.Name = "BasicBillReportButton";
+            this.BasicBillReportButton.Size = new System.Drawing.Size(104, 30);
+            this.BasicBillReportButton.TabIndex = 74;
+            this.BasicBillReportButton.Text = "单据报表4";
+            this.BasicBillReportButton.UseVisualStyleBackColor = true;
+            this.BasicBillReportButton.Click += new System.EventHandler(this.ExportBillsBasic);
             // 
             // MainForm
             // 

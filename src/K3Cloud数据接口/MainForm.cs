@@ -49,9 +49,9 @@ namespace K3Cloud数据接口
 
 		public TextBox Txterr;
 
-		public Button Button22;
+		public Button DuplicateCheckImportButton;
 
-		public Button Button20;
+		public Button LocalBillImportButton;
 
 		public TextBox TxtEnd;
 
@@ -85,21 +85,21 @@ namespace K3Cloud数据接口
 
 		public Button Btwwdd;
 
-		public Button Button2;
+		public Button OrderSyncButton;
 
-		public Button Button4;
+		public Button DataSyncButton;
 
-		public Button Button5;
+		public Button StockReceiptImportButton;
 
-		public Button Button6;
+		public Button BankStatementImportButton;
 
-		public Button Button7;
+		public Button CollectionBillImportButton;
 
-		public Button Button8;
+		public Button CloudSyncButton;
 
 		public Button Button9;
 
-		public Button Button10;
+		public Button SalesBillSyncButton;
 
 		public Button Btkh;
 
@@ -241,11 +241,11 @@ namespace K3Cloud数据接口
 
 		private Label CheckLabel;
 
-		internal Button OptionButtonOne;
+		internal Button AccountLoginButton;
 
-		internal Button OptionButtonTwo;
+		internal Button DirectBillSyncButton;
 
-		internal Button OptionButtonThree;
+		internal Button ReturnBillImportButton;
 
 		public Button BCgdd;
 
@@ -255,7 +255,7 @@ namespace K3Cloud数据接口
 
 		internal Button OptionButtonFive;
 
-		internal Button OptionButtonSix;
+		internal Button AccountDataReleaseButton;
 
 		public Button BCust;
 
@@ -263,7 +263,7 @@ namespace K3Cloud数据接口
 
 		private Button ActionButtonTwo;
 
-		private Button ActionButtonThree;
+		private Button SalesBillUploadButton;
 
 		private Button ActionButtonFour;
 
@@ -283,17 +283,17 @@ namespace K3Cloud数据接口
 
 		internal Button ActionButtonSeven;
 
-		internal Button ActionButtonEight;
+		internal Button PurchaseBillUploadButton;
 
 		public Button BJdscll;
 
-		internal Button ActionButtonNine;
+		internal Button RequisitionSuggestionImportButton;
 
 		public Button BJdsctl;
 
 		public Button BJdsctk;
 
-		internal Button ActionButtonTen;
+		internal Button PurchaseRequisitionImportButton;
 
 		internal Button ActionButtonEleven;
 
@@ -313,11 +313,11 @@ namespace K3Cloud数据接口
 
 		internal Button ActionButtonFifteen;
 
-		internal Button ActionButtonSixteen;
+		internal Button SelectDataSourceButton;
 
-		internal Button ActionButtonSeventeen;
+		internal Button ExcelBillImportButton;
 
-		internal Button ActionButtonEighteen;
+		internal Button SalesBillImportButton;
 
 		public Button BSctkd;
 
@@ -349,7 +349,7 @@ namespace K3Cloud数据接口
 
 		public Button button26;
 
-		public Button button25;
+		public Button InitialImportButton;
 
 		private GroupBox ModeGroup;
 
@@ -384,27 +384,27 @@ namespace K3Cloud数据接口
 
 		private Button SearchButton;
 
-		public Button button27;
+		public Button AccountRestoreButton;
 
 		public Button button28;
 
 		public Button button29;
 
-		public Button button30;
+		public Button WriteCommandSyncButton;
 
 		internal Button ActionButtonNineteen;
 
 		internal Button ActionButtonTwenty;
 
-		internal Button ActionButtonTwentyOne;
+		internal Button DataUpdateButton;
 
-		internal Button ActionButtonTwentyTwo;
+		internal Button MaterialPrepListImportButton;
 
 		private Label DetailLabel;
 
 		private TextBox DetailBox;
 
-		internal Button ActionButtonTwentyThree;
+		internal Button AdoDataImportButton;
 
 		internal Button ActionButtonTwentyFour;
 
@@ -436,27 +436,27 @@ namespace K3Cloud数据接口
 
 		internal Button ActionButtonThirtyTwo;
 
-		internal Button ActionButtonThirtyThree;
+		internal Button BasicDataImportButton;
 
-		internal Button ActionButtonThirtyFour;
+		internal Button DetailDataImportButton;
 
-		internal Button ActionButtonThirtyFive;
+		internal Button FlowWriteBackImportButton;
 
-		internal Button ActionButtonThirtySix;
+		internal Button DistributionOrderDownloadButton;
 
 		public Button BTlsqd;
 
 		public Button bsubitem;
 
-		public Button button42;
+		public Button AccountNumberImportButton;
 
 		public Button button43;
 
-		public Button button44;
+		public Button StockBillSaveButton;
 
-		private Button ActionButtonForty;
+		private Button WorkCenterButton;
 
-		public Button button46;
+		public Button PurchaseReturnDetailButton;
 
 		public Button bsupgroup;
 
@@ -496,25 +496,25 @@ namespace K3Cloud数据接口
 
 		private TabPage PeriodTab;
 
-		internal Button ActionButtonFortyThree;
+		internal Button SalesReturnStatsButton;
 
-		internal Button ActionButtonFortyFour;
+		internal Button CustomerOrderButton;
 
 		internal Button ActionButtonFortyFive;
 
 		internal Button ActionButtonFortySix;
 
-		public Button button58;
+		public Button LoadingListButton;
 
-		internal Button ActionButtonFortyEight;
+		internal Button WipCostButton;
 
-		internal Button ActionButtonFortyNine;
+		internal Button ContractProductDetailButton;
 
-		internal Button ActionButtonFifty;
+		internal Button ProductionOrderExecutionButton;
 
-		internal Button ActionButtonFiftyOne;
+		internal Button InterfaceDataLogButton;
 
-		internal Button ActionButtonFiftyTwo;
+		internal Button RdDemandButton;
 
 		internal TextBox PeriodBoxOne;
 
@@ -530,7 +530,7 @@ namespace K3Cloud数据接口
 
 		internal DateTimePicker PeriodEndDatePicker;
 
-		internal Button ActionButtonFiftyThree;
+		internal Button MaterialMasterDataButton;
 
 		internal Label PeriodLabelFour;
 
@@ -589,25 +589,25 @@ namespace K3Cloud数据接口
 
 		internal PictureBox ReturnLogoBox;
 
-		public Button button84;
+		public Button CustomerItemSqlReportButton;
 
-		public Button button85;
+		public Button ReceiptCostDetailButton;
 
-		public Button button86;
+		public Button XmlSqlQueryButton;
 
-		public Button button87;
+		public Button TransferBillExportButton;
 
-		public Button button88;
+		public Button LabTestOutboundButton;
 
-		public Button button89;
+		public Button LabTestOrderButton;
 
-		public Button button90;
+		public Button LabTestStatsButton;
 
 		public Button button91;
 
 		internal Button ActionButtonSixtyThree;
 
-		public Button button93;
+		public Button SummaryExportButton;
 
 		internal Button ActionButtonSixtyFive;
 
@@ -627,7 +627,7 @@ namespace K3Cloud数据接口
 
 		public Button button99;
 
-		public Button button100;
+		public Button DetailExportButton;
 
 		internal Button ActionButtonSeventyTwo;
 
@@ -649,17 +649,17 @@ namespace K3Cloud数据接口
 
 		public Button button106;
 
-		public Button button107;
+		public Button ExportByUserButton;
 
 		internal Button ActionButtonEightyOne;
 
-		internal Button ActionButtonEightyTwo;
+		internal Button ExportByNumberButton;
 
-		internal Button ActionButtonEightyThree;
+		internal Button ExportByDateButton;
 
-		internal Button ActionButtonEightyFour;
+		internal Button ExportByPeriodButton;
 
-		internal Button ActionButtonEightyFive;
+		internal Button PostingStatusExportButton;
 
 		private GroupBox ChoiceGroup;
 
@@ -687,15 +687,15 @@ namespace K3Cloud数据接口
 
 		internal Button ActionButtonNinety;
 
-		public Button button54;
+		public Button SalesOrderWebButton;
 
-		public Button button56;
+		public Button ReportExportButton;
 
-		public Button button57;
+		public Button BackupExportButton;
 
 		internal Button ActionButtonNinetyFour;
 
-		private Button ActionButtonNinetyFive;
+		private Button PurchaseOrderQueryButton;
 
 		public Button BInitXsthd;
 
@@ -705,30 +705,30 @@ namespace K3Cloud数据接口
 
 		public Button BInitCgrkd;
 
-		public Button button61;
+		public Button BillListExportButton;
 
-		public Button button62;
+		public Button BillDetailExportButton;
 
-		public Button button63;
+		public Button StockReceiptDetailButton;
 
-		public Button button64;
+		public Button StockReceiptQueryButton;
 
 		public Button button65;
 
 		public Button button66;
 
-		public Button button67;
+		public Button EngineeringPlanOrderButton;
 
-		public Button button68;
+		public Button PlanOrderButton;
 
-		public Button button69;
+		public Button ExpenseRequestButton;
 
-		public Button button24;
+		public Button ExpenseReimbursementButton;
 
-		public Button button70;
+		public Button FullBillReportButton;
 
-		public Button button71;
+		public Button BillSummaryReportButton;
 
-		private Button ActionButtonOneHundredEight;
+		private Button BasicBillReportButton;
 	}
 }

@@ -120,7 +120,7 @@ namespace K3CloudInterface.Tests
                 + " (2, '2024-06-16', 'IN', 'B-002', 'I-9', 4, 'U1', 'Other', 'Steel', 'last');");
             string workbook = Path.Combine(folder, "interface.xls");
             SaveAs(workbook);
-            var grid = Ui.Run(() => Report("QueryAndExport", form => // ActionButtonFiftyOne
+            var grid = Ui.Run(() => Report("QueryAndExport", form => // InterfaceDataLogButton
             {
                 Reflect.Get<TextBox>(form, "FilterTextBox").Text = "U1";
                 Reflect.Get<TextBox>(form, "CustomerTextBox").Text = "Acme";
@@ -139,7 +139,7 @@ namespace K3CloudInterface.Tests
         [Fact]
         public void SqlServerMaterialQueryFillsItsGrid()
         {
-            // ActionButtonFiftyThree runs the customer and item boxes' text on the catalog the login boxes name.
+            // MaterialMasterDataButton runs the customer and item boxes' text on the catalog the login boxes name.
             string folder = Ui.NewFolder();
             Ui.Sql(Path.Combine(folder, "k3data.db"), "create table T_MATERIAL (编码, ID, 名称, 邮编, 系统, 是否出运仓库, 标准价, 金额, 是否启用SN, 是否启用批号,"
                 + " 是否启用保质期, 保质期, 是否系统仓库, 是否启用); insert into T_MATERIAL values ('M-01', 101, 'Bolt', 'ST1', 'K3', 0, 1.5, 3, 0, 1, 0, 0, 0, 1);");
@@ -161,9 +161,9 @@ namespace K3CloudInterface.Tests
                 using (var form = new MainForm())
                 {
                     // The connection opens; SQLite knows no EXEC of a stored procedure.
-                    Assert.Contains("near \"EXEC\": syntax error", Click(form, "QueryAndExport2").Message); // ActionButtonFortyThree
+                    Assert.Contains("near \"EXEC\": syntax error", Click(form, "QueryAndExport2").Message); // SalesReturnStatsButton
                     // The connection opens; the query is the customer and item boxes' text, as the start set them.
-                    Assert.Contains("near \"YOUR_SESSION_ID\": syntax error", Click(form, "LoadGridFromSql").Message); // ActionButtonFiftyThree
+                    Assert.Contains("near \"YOUR_SESSION_ID\": syntax error", Click(form, "LoadGridFromSql").Message); // MaterialMasterDataButton
                     // A hidden connection string.
                     Assert.Contains("initialization string", Click(form, "ExportReport").Message); // ActionButtonFortyFive
                     Assert.Equal(1, Reflect.Get<Grid>(form, "resultGrid").Rows);
