@@ -322,7 +322,7 @@ namespace BillImport
 				"提示（蓝桥工作室出品）");
 				MainForm.Lb.Text = "";
 				MainForm.Lb.Refresh();
-				MainForm.TabControl2.SelectedIndex = 2;
+				MainForm.MainTabControl.SelectedIndex = 2;
 				MainForm.Refresh();
 				return;
 			}
@@ -550,7 +550,7 @@ namespace BillImport
 						MainForm.Txterr.Text = MainForm.Txterr.Text + StringDecoder.Decode(unchecked(399096865 + -990121865) ^ -591027384);
 						MainForm.Txterr.Refresh();
 						MessageBox.Show(StringDecoder.Decode(unchecked(51857068 - 526615493) ^ -474755815), StringDecoder.Decode(unchecked(629256133 + -1749863140) ^ -1120607035));
-						MainForm.TabControl2.SelectedIndex = 2;
+						MainForm.MainTabControl.SelectedIndex = 2;
 						return;
 					}
 					// Disposed only on the success path. The early return above leaves it to the
@@ -637,7 +637,7 @@ namespace BillImport
 		{
 			MainForm.Txterr.Text = MainForm.Txterr.Text + text;
 			MainForm.Txterr.Refresh();
-			MainForm.TabControl2.SelectedIndex = 2;
+			MainForm.MainTabControl.SelectedIndex = 2;
 			MainForm.Txterr.Focus();
 			MainForm.Txterr.Select(MainForm.Txterr.TextLength, 0);
 			MainForm.Txterr.ScrollToCaret();
@@ -923,7 +923,7 @@ namespace BillImport
 							MainForm.txtlog.Focus();
 							MainForm.txtlog.Select(MainForm.txtlog.TextLength, 0);
 							MainForm.txtlog.ScrollToCaret();
-							MainForm.TabControl2.SelectedIndex = 1;
+							MainForm.MainTabControl.SelectedIndex = 1;
 						}
 						return true;
 					}
@@ -932,7 +932,7 @@ namespace BillImport
 				JArray errors = JArray.Parse(result[StringDecoder.Decode(-15295715 ^ -15295245)][StringDecoder.Decode(-1529850518 >> 1 ^ -764924597)][StringDecoder.Decode(unchecked(922480922 - -296287536) ^ 1218765902)].ToString());
 				string message = errors[0][StringDecoder.Decode(unchecked(-(718374578)) ^ -718376102)].ToString();
 				MainForm.Txterr.Text = MainForm.Txterr.Text + StringDecoder.Decode(unchecked(-(643147530)) ^ -643139546) + message + StringDecoder.Decode(990159936 >> 6 ^ 15470751);
-				MainForm.TabControl2.SelectedIndex = 2;
+				MainForm.MainTabControl.SelectedIndex = 2;
 				return false;
 			}
 			finally

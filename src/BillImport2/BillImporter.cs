@@ -359,10 +359,10 @@ namespace BillImport2
                                         "\"" + Convert.ToString(checkReader["序号"]) +
                                          "\",\"单据类型为“其他入库”的行内容" + "和EXCEL中其他类型的内容不匹配\"" + Environment.NewLine;
                                     ParentForm.Txterr.Refresh();
-                                    // Index 2 of TabControl2 is the tab that holds Txterr.
+                                    // Index 2 of MainTabControl is the tab that holds Txterr.
                                     // Switching to it and scrolling to the end shows the newest
                                     // error.
-                                    ParentForm.TabControl2.SelectedIndex = 2;
+                                    ParentForm.MainTabControl.SelectedIndex = 2;
                                     ParentForm.Txterr.Focus();
                                     ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                                     ParentForm.Txterr.ScrollToCaret();
@@ -398,7 +398,7 @@ namespace BillImport2
                                         "\"" + Convert.ToString(checkReader["序号"]) + "\"," +
                                         "\"" + "单据类型为“采购入库”的行内容" + "和EXCEL中其他类型的内容不匹配" + "\"" + Environment.NewLine;
                                     ParentForm.Txterr.Refresh();
-                                    ParentForm.TabControl2.SelectedIndex = 2;
+                                    ParentForm.MainTabControl.SelectedIndex = 2;
                                     ParentForm.Txterr.Focus();
                                     ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                                     ParentForm.Txterr.ScrollToCaret();
@@ -431,7 +431,7 @@ namespace BillImport2
                                         Convert.ToString(checkReader["序号"]) + "\"," +
                                         "\"单据类型为“其他出库”的行内容" + "和EXCEL中其他类型的内容不匹配\"" + Environment.NewLine;
                                     ParentForm.Txterr.Refresh();
-                                    ParentForm.TabControl2.SelectedIndex = 2;
+                                    ParentForm.MainTabControl.SelectedIndex = 2;
                                     ParentForm.Txterr.Focus();
                                     ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                                     ParentForm.Txterr.ScrollToCaret();
@@ -464,7 +464,7 @@ namespace BillImport2
                                         "\"" + Convert.ToString(checkReader["序号"]) + "\"," +
                                         "\"单据类型为“直接调拨单”的行内容" + "和EXCEL中其他类型的内容不匹配\"" + Environment.NewLine;
                                     ParentForm.Txterr.Refresh();
-                                    ParentForm.TabControl2.SelectedIndex = 2;
+                                    ParentForm.MainTabControl.SelectedIndex = 2;
                                     ParentForm.Txterr.Focus();
                                     ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                                     ParentForm.Txterr.ScrollToCaret();
@@ -497,7 +497,7 @@ namespace BillImport2
                                         "\"" + Convert.ToString(checkReader["序号"]) + "\"," +
                                         "\"单据类型为“销售出库”的行内容" + "和EXCEL中其他类型的内容不匹配\"" + Environment.NewLine;
                                     ParentForm.Txterr.Refresh();
-                                    ParentForm.TabControl2.SelectedIndex = 2;
+                                    ParentForm.MainTabControl.SelectedIndex = 2;
                                     ParentForm.Txterr.Focus();
                                     ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                                     ParentForm.Txterr.ScrollToCaret();
@@ -533,7 +533,7 @@ namespace BillImport2
                                         Convert.ToString(checkReader["序号"]) + "," +
                                         "\"单据类型为“预留 销售出库”的行内容" + "和EXCEL中其他类型的内容不匹配\"" + Environment.NewLine;
                                     ParentForm.Txterr.Refresh();
-                                    ParentForm.TabControl2.SelectedIndex = 2;
+                                    ParentForm.MainTabControl.SelectedIndex = 2;
                                     ParentForm.Txterr.Focus();
                                     ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                                     ParentForm.Txterr.ScrollToCaret();
@@ -551,7 +551,7 @@ namespace BillImport2
                                     Environment.NewLine;
                                 ParentForm.Txterr.Refresh();
                                 MessageBox.Show("存在报错信息，请查看确认", "温馨提示");
-                                ParentForm.TabControl2.SelectedIndex = 2;
+                                ParentForm.MainTabControl.SelectedIndex = 2;
                                 return;
                             }
                             // 开始执行导入操作
@@ -562,7 +562,7 @@ namespace BillImport2
                 // TxtAbort collects failures from this run's saves. SaveBill appends a line to it
                 // for each bill the API rejects.
                 ParentForm.TxtAbort.Text = "以下为导入失败的情况：" + Environment.NewLine;
-                ParentForm.TabControl2.SelectedIndex = 1;
+                ParentForm.MainTabControl.SelectedIndex = 1;
                 using (OleDbConnection importConnection =
                     new OleDbConnection(SessionState.ServerVersion))
                 {
@@ -965,7 +965,7 @@ namespace BillImport2
                             ParentForm.txtlog.Focus();
                             ParentForm.txtlog.Select(ParentForm.txtlog.TextLength, 0);
                             ParentForm.txtlog.ScrollToCaret();
-                            ParentForm.TabControl2.SelectedIndex = 1;
+                            ParentForm.MainTabControl.SelectedIndex = 1;
                         }
                         return true;
                     }
@@ -975,7 +975,7 @@ namespace BillImport2
                     JArray objAry = JArray.Parse(jsonResult["Result"]["ResponseStatus"]["Errors"].ToString());
                     string errorMessage = objAry[0]["Message"].ToString();
                     ParentForm.Txterr.Text = ParentForm.Txterr.Text + "" + errorMessage + "   ";
-                    ParentForm.TabControl2.SelectedIndex = 2;
+                    ParentForm.MainTabControl.SelectedIndex = 2;
                     return false;
                 }
                 return false;

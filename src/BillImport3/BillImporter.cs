@@ -356,7 +356,7 @@ namespace BillImport3
                         this.ParentForm.Lb.Text = "";
                         this.AppendError(StringDecoder.urBtFrITOD(unchecked(-(-1232592190)) ^ 1232589550), false);
                         Interaction.MsgBox(StringDecoder.urBtFrITOD(300211582 >> 5 ^ 9382165), MsgBoxStyle.OkOnly, StringDecoder.urBtFrITOD(unchecked(-(643147530)) ^ -643147566));
-                        this.ParentForm.TabControl2.SelectedIndex = 2;
+                        this.ParentForm.MainTabControl.SelectedIndex = 2;
                         return;
                     }
                     command1.Dispose();
@@ -455,7 +455,7 @@ namespace BillImport3
             this.ParentForm.Txterr.Refresh();
             if (showErrorTab)
             {
-                this.ParentForm.TabControl2.SelectedIndex = 2;
+                this.ParentForm.MainTabControl.SelectedIndex = 2;
             }
             // The caret must be at the end before ScrollToCaret, or the newest text may stay off
             // screen.
@@ -779,7 +779,7 @@ namespace BillImport3
                         this.ParentForm.txtlog.Focus();
                         this.ParentForm.txtlog.Select(this.ParentForm.txtlog.TextLength, 0);
                         this.ParentForm.txtlog.ScrollToCaret();
-                        this.ParentForm.TabControl2.SelectedIndex = 1;
+                        this.ParentForm.MainTabControl.SelectedIndex = 1;
                     }
                     return true;
                 }
@@ -792,7 +792,7 @@ namespace BillImport3
                 this.ParentForm.Txterr.Focus();
                 this.ParentForm.Txterr.Select(this.ParentForm.Txterr.TextLength, 0);
                 this.ParentForm.Txterr.ScrollToCaret();
-                this.ParentForm.TabControl2.SelectedIndex = 2;
+                this.ParentForm.MainTabControl.SelectedIndex = 2;
                 return false;
             }
             finally

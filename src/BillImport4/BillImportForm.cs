@@ -429,7 +429,7 @@ namespace BillImport4
                 Interaction.MsgBox(StringDecoder.Decode(-958320926 ^ -958324248), MsgBoxStyle.OkOnly, StringDecoder.Decode(unchecked(-(-1883824131)) ^ 1883824167));
                 ParentForm.Lb.Text = "";
                 ParentForm.Lb.Refresh();
-                ParentForm.TabControl2.SelectedIndex = 2;
+                ParentForm.MainTabControl.SelectedIndex = 2;
                 ParentForm.Refresh();
                 return;
             }
@@ -475,7 +475,7 @@ namespace BillImport4
                             // newest error is in view.
                             ParentForm.Txterr.Text += StringDecoder.Decode(unchecked(-(718374578)) ^ -718375762) + Convert.ToString(oleDbDataReader[StringDecoder.Decode(1251109136 >> 6 ^ 19530254)]) + StringDecoder.Decode(751647727 ^ 751680389);
                             ParentForm.Txterr.Refresh();
-                            ParentForm.TabControl2.SelectedIndex = 2;
+                            ParentForm.MainTabControl.SelectedIndex = 2;
                             ParentForm.Txterr.Focus();
                             ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                             ParentForm.Txterr.ScrollToCaret();
@@ -498,7 +498,7 @@ namespace BillImport4
                         {
                             ParentForm.Txterr.Text += StringDecoder.Decode(~971459849 ^ -971456746) + Convert.ToString(oleDbDataReader[StringDecoder.Decode(-810081490 ^ -810054598)]) + StringDecoder.Decode(990159936 >> 6 ^ 15507941);
                             ParentForm.Txterr.Refresh();
-                            ParentForm.TabControl2.SelectedIndex = 2;
+                            ParentForm.MainTabControl.SelectedIndex = 2;
                             ParentForm.Txterr.Focus();
                             ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                             ParentForm.Txterr.ScrollToCaret();
@@ -522,7 +522,7 @@ namespace BillImport4
                         {
                             ParentForm.Txterr.Text += Convert.ToString(oleDbDataReader[StringDecoder.Decode(unchecked(1057489755 - -204641045) ^ 1262126432)]) + StringDecoder.Decode(~1518635174 ^ -1518640957);
                             ParentForm.Txterr.Refresh();
-                            ParentForm.TabControl2.SelectedIndex = 2;
+                            ParentForm.MainTabControl.SelectedIndex = 2;
                             ParentForm.Txterr.Focus();
                             ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                             ParentForm.Txterr.ScrollToCaret();
@@ -544,7 +544,7 @@ namespace BillImport4
                         {
                             ParentForm.Txterr.Text += StringDecoder.Decode(149741408 ^ 149738112) + Convert.ToString(oleDbDataReader[StringDecoder.Decode(unchecked(-27575765 + -8800791) ^ -36413688)]) + StringDecoder.Decode(-1223389719 ^ -1223411347);
                             ParentForm.Txterr.Refresh();
-                            ParentForm.TabControl2.SelectedIndex = 2;
+                            ParentForm.MainTabControl.SelectedIndex = 2;
                             ParentForm.Txterr.Focus();
                             ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                             ParentForm.Txterr.ScrollToCaret();
@@ -570,7 +570,7 @@ namespace BillImport4
                         {
                             ParentForm.Txterr.Text += StringDecoder.Decode(unchecked(-(1487481694)) ^ -1487480510) + Convert.ToString(oleDbDataReader[StringDecoder.Decode(-891464673 ^ -891421897)]) + StringDecoder.Decode(1456900792 ^ 1456881548);
                             ParentForm.Txterr.Refresh();
-                            ParentForm.TabControl2.SelectedIndex = 2;
+                            ParentForm.MainTabControl.SelectedIndex = 2;
                             ParentForm.Txterr.Focus();
                             ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                             ParentForm.Txterr.ScrollToCaret();
@@ -595,7 +595,7 @@ namespace BillImport4
                         {
                             ParentForm.Txterr.Text += StringDecoder.Decode(-1644715538 ^ -1644712946) + Convert.ToString(oleDbDataReader[StringDecoder.Decode(-1576200930 >> 6 ^ -24634020)]) + StringDecoder.Decode(-459297281 ^ -459286199);
                             ParentForm.Txterr.Refresh();
-                            ParentForm.TabControl2.SelectedIndex = 2;
+                            ParentForm.MainTabControl.SelectedIndex = 2;
                             ParentForm.Txterr.Focus();
                             ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                             ParentForm.Txterr.ScrollToCaret();
@@ -640,7 +640,7 @@ namespace BillImport4
                                 array[5] = StringDecoder.Decode(1261092703 ^ -1175760163 ^ -222204748);
                                 ParentForm.Txterr.Text = string.Concat(array);
                                 ParentForm.Txterr.Refresh();
-                                ParentForm.TabControl2.SelectedIndex = 2;
+                                ParentForm.MainTabControl.SelectedIndex = 2;
                                 ParentForm.Txterr.Focus();
                                 ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                                 ParentForm.Txterr.ScrollToCaret();
@@ -667,7 +667,7 @@ namespace BillImport4
                                 array[5] = StringDecoder.Decode(1560397665 ^ 1560364631);
                                 ParentForm.Txterr.Text = string.Concat(array);
                                 ParentForm.Txterr.Refresh();
-                                ParentForm.TabControl2.SelectedIndex = 2;
+                                ParentForm.MainTabControl.SelectedIndex = 2;
                                 ParentForm.Txterr.Focus();
                                 ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                                 ParentForm.Txterr.ScrollToCaret();
@@ -689,7 +689,7 @@ namespace BillImport4
                                 array[5] = StringDecoder.Decode(unchecked(-1386725872 + -1758807913) ^ 1149400977);
                                 ParentForm.Txterr.Text = string.Concat(array);
                                 ParentForm.Txterr.Refresh();
-                                ParentForm.TabControl2.SelectedIndex = 2;
+                                ParentForm.MainTabControl.SelectedIndex = 2;
                                 ParentForm.Txterr.Focus();
                                 ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                                 ParentForm.Txterr.ScrollToCaret();
@@ -709,7 +709,7 @@ namespace BillImport4
                         ParentForm.Txterr.Text = (ParentForm.Txterr.Text + StringDecoder.Decode(378943817 ^ 378943129));
                         ParentForm.Txterr.Refresh();
                         MessageBox.Show(StringDecoder.Decode(unchecked(-877505358 - 1572050924) ^ 1845408568), StringDecoder.Decode(1050486580 ^ 1050486544));
-                        ParentForm.TabControl2.SelectedIndex = 2;
+                        ParentForm.MainTabControl.SelectedIndex = 2;
                         return;
                     }
                     oleDbCommand2.Dispose();
@@ -795,13 +795,13 @@ namespace BillImport4
                         ParentForm.Txterr.Focus();
                         ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                         ParentForm.Txterr.ScrollToCaret();
-                        ParentForm.TabControl2.SelectedIndex = 2;
+                        ParentForm.MainTabControl.SelectedIndex = 2;
                     }
                     else
                     {
                         // On success the log tab is selected, so the tab left showing reflects the
                         // outcome of the last document only.
-                        ParentForm.TabControl2.SelectedIndex = 1;
+                        ParentForm.MainTabControl.SelectedIndex = 1;
                     }
                     ParentForm.Refresh();
                     // The counter advances for successes and failures alike, so the label counts
@@ -1271,13 +1271,13 @@ namespace BillImport4
                         string submitResult = k3CloudApiClient.Submit(text2, StringDecoder.Decode(unchecked(-666112423 - -1298223318) ^ 632108907) + savedNumber + StringDecoder.Decode(1508635977 ^ 1508638155));
                         if (!Newtonsoft.Json.Linq.Extensions.Value<bool>(JObject.Parse(submitResult)[StringDecoder.Decode(378943817 ^ 378945191)][StringDecoder.Decode(-1410744610 ^ -735728021 ^ 2144081739)][StringDecoder.Decode(-1537909915 ^ -979340434 ^ 1643454485)]))
                         {
-                            ParentForm.TabControl2.SelectedIndex = 2;
+                            ParentForm.MainTabControl.SelectedIndex = 2;
                             return false;
                         }
                         string auditResult = k3CloudApiClient.Audit(text2, StringDecoder.Decode(unchecked(-(1535323844)) ^ -1535321736) + savedNumber + StringDecoder.Decode(~1518635174 ^ -1518633405));
                         if (!Newtonsoft.Json.Linq.Extensions.Value<bool>(JObject.Parse(auditResult)[StringDecoder.Decode(378943817 ^ 378945191)][StringDecoder.Decode(-1410744610 ^ -735728021 ^ 2144081739)][StringDecoder.Decode(-1537909915 ^ -979340434 ^ 1643454485)]))
                         {
-                            ParentForm.TabControl2.SelectedIndex = 2;
+                            ParentForm.MainTabControl.SelectedIndex = 2;
                             return false;
                         }
                         ParentForm.txtlog.Text = ParentForm.txtlog.Text + StringDecoder.Decode(-549623992 << 4 ^ -204046434) + billId + StringDecoder.Decode(-570659787 ^ -570661115) + savedNumber + StringDecoder.Decode(unchecked(47627905 + -1307333367) ^ -1259705980);
@@ -1289,7 +1289,7 @@ namespace BillImport4
                             ParentForm.txtlog.Focus();
                             ParentForm.txtlog.Select(ParentForm.txtlog.TextLength, 0);
                             ParentForm.txtlog.ScrollToCaret();
-                            ParentForm.TabControl2.SelectedIndex = 1;
+                            ParentForm.MainTabControl.SelectedIndex = 1;
                         }
                         return true;
                     }
@@ -1300,7 +1300,7 @@ namespace BillImport4
                     string value7;
                     value7 = jarray8[0][StringDecoder.Decode(564799343 ^ 564800891)].ToString();
                     ParentForm.Txterr.Text = ParentForm.Txterr.Text + StringDecoder.Decode(550157192 - 516962601 ^ 33202831) + value7 + StringDecoder.Decode(unchecked(2006814897 - -619221261) ^ -1668930640);
-                    ParentForm.TabControl2.SelectedIndex = 2;
+                    ParentForm.MainTabControl.SelectedIndex = 2;
                     return false;
                 }
                 return false;

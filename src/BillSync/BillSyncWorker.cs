@@ -395,14 +395,14 @@ namespace BillSync
                     Interaction.MsgBox("表缺少必备字段，请按模板生成上传表。", MsgBoxStyle.OkOnly, "错误");
                     OwnerForm.Lb.Text = "";
                     OwnerForm.Lb.Refresh();
-                    OwnerForm.TabControl2.SelectedIndex = 2;
+                    OwnerForm.MainTabControl.SelectedIndex = 2;
                     OwnerForm.Refresh();
                 }
                 else
                 {
                     allValid = true;
                     OwnerForm.TxtAbort.Text = "开始【操作记录】" + "\r\n";
-                    OwnerForm.TabControl2.SelectedIndex = 1;
+                    OwnerForm.MainTabControl.SelectedIndex = 1;
                     // When IsApproved is false, all per-row ERP checks are skipped and rows go
                     // straight to UploadBill.
                     if (App.Records.SessionState.IsApproved)
@@ -433,7 +433,7 @@ namespace BillSync
                                 {
                                     OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + ("正在检查【销售中心代码 + 京东单号】是否重复。" + "\r\n" + "ID：" + Convert.ToString(reader["ID"]) + "【销售中心代码 + 京东单号】重复" + "\r\n");
                                     OwnerForm.Txterr.Refresh();
-                                    OwnerForm.TabControl2.SelectedIndex = 2;
+                                    OwnerForm.MainTabControl.SelectedIndex = 2;
                                     OwnerForm.Txterr.Focus();
                                     OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
                                     OwnerForm.Txterr.ScrollToCaret();
@@ -460,7 +460,7 @@ namespace BillSync
                                 {
                                     OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + ("正在检查【逆向创建组织】和【销售中心代码】是否同方式售。" + "\r\n" + "ID：" + Convert.ToString(reader["ID"]) + "【逆向创建组织】和【销售中心代码】非同方式售" + "\r\n");
                                     OwnerForm.Txterr.Refresh();
-                                    OwnerForm.TabControl2.SelectedIndex = 2;
+                                    OwnerForm.MainTabControl.SelectedIndex = 2;
                                     OwnerForm.Txterr.Focus();
                                     OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
                                     OwnerForm.Txterr.ScrollToCaret();
@@ -481,7 +481,7 @@ namespace BillSync
                                 {
                                     OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + (Convert.ToString(reader["ID"]) + "【SalOrg】和【销售中心代码】不正确" + "\r\n");
                                     OwnerForm.Txterr.Refresh();
-                                    OwnerForm.TabControl2.SelectedIndex = 2;
+                                    OwnerForm.MainTabControl.SelectedIndex = 2;
                                     OwnerForm.Txterr.Focus();
                                     OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
                                     OwnerForm.Txterr.ScrollToCaret();
@@ -502,7 +502,7 @@ namespace BillSync
                                 {
                                     OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + ("ID：" + Convert.ToString(reader["ID"]) + "物料编号使用未审核状态的编码" + "\r\n");
                                     OwnerForm.Txterr.Refresh();
-                                    OwnerForm.TabControl2.SelectedIndex = 2;
+                                    OwnerForm.MainTabControl.SelectedIndex = 2;
                                     OwnerForm.Txterr.Focus();
                                     OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
                                     OwnerForm.Txterr.ScrollToCaret();
@@ -525,7 +525,7 @@ namespace BillSync
                                 {
                                     OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + ("正在检查【计价单位编号】是否存在于基础资料" + "\r\n" + "ID：" + Convert.ToString(reader["ID"]) + "【计价单位编号】为空" + "\r\n");
                                     OwnerForm.Txterr.Refresh();
-                                    OwnerForm.TabControl2.SelectedIndex = 2;
+                                    OwnerForm.MainTabControl.SelectedIndex = 2;
                                     OwnerForm.Txterr.Focus();
                                     OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
                                     OwnerForm.Txterr.ScrollToCaret();
@@ -548,7 +548,7 @@ namespace BillSync
                                 {
                                     OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + ("正在转换客户编码是否存在编码列表。" + "\r\n" + "ID：" + Convert.ToString(reader["ID"]) + "仓库代码使用未审核状态的编码" + "\r\n");
                                     OwnerForm.Txterr.Refresh();
-                                    OwnerForm.TabControl2.SelectedIndex = 2;
+                                    OwnerForm.MainTabControl.SelectedIndex = 2;
                                     OwnerForm.Txterr.Focus();
                                     OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
                                     OwnerForm.Txterr.ScrollToCaret();
@@ -564,7 +564,7 @@ namespace BillSync
                                 OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + ("已终止导入数据。");
                                 OwnerForm.Txterr.Refresh();
                                 MessageBox.Show("已终止导入数据。", "提示");
-                                OwnerForm.TabControl2.SelectedIndex = 2;
+                                OwnerForm.MainTabControl.SelectedIndex = 2;
                                 return;
                             }
                             cmd.Dispose();
@@ -616,11 +616,11 @@ namespace BillSync
                                 OwnerForm.Txterr.Focus();
                                 OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
                                 OwnerForm.Txterr.ScrollToCaret();
-                                OwnerForm.TabControl2.SelectedIndex = 2;
+                                OwnerForm.MainTabControl.SelectedIndex = 2;
                             }
                             else
                             {
-                                OwnerForm.TabControl2.SelectedIndex = 1;
+                                OwnerForm.MainTabControl.SelectedIndex = 1;
                             }
                             OwnerForm.Refresh();
                             rowIndex = rowIndex + 1;
@@ -1059,7 +1059,7 @@ namespace BillSync
                             OwnerForm.txtlog.Focus();
                             OwnerForm.txtlog.Select(OwnerForm.txtlog.TextLength, 0);
                             OwnerForm.txtlog.ScrollToCaret();
-                            OwnerForm.TabControl2.SelectedIndex = 1;
+                            OwnerForm.MainTabControl.SelectedIndex = 1;
                         }
                         return true;
                     }
@@ -1072,7 +1072,7 @@ namespace BillSync
                         JArray errors = JArray.Parse(result[Resources.StringDecoder.urBtFrITOD(unchecked(-(1487481694)) ^ -1487482036)][Resources.StringDecoder.urBtFrITOD(1251109136 >> 6 ^ 19549786)][Resources.StringDecoder.urBtFrITOD(~-2086189176 ^ 2086187635)].ToString());
                         string errorMessage = errors[0][Resources.StringDecoder.urBtFrITOD(unchecked(2006814897 - -619221261) ^ -1668928598)].ToString();
                         OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + "未生成成功,生成异常信息：" + errorMessage + "。" + "\r\n";
-                        OwnerForm.TabControl2.SelectedIndex = 2;
+                        OwnerForm.MainTabControl.SelectedIndex = 2;
                         return false;
                     }
                 }

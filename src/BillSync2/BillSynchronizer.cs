@@ -289,7 +289,7 @@ internal sealed class BillSynchronizer
 			Interaction.MsgBox(StringDecoder.Decode(unchecked(-27575765 + -8800791) ^ -36372706), MsgBoxStyle.OkOnly, StringDecoder.Decode(1340944928 ^ 1340944900));
 			Owner.Lb.Text = "";
 			Owner.Lb.Refresh();
-			Owner.TabControl2.SelectedIndex = 2;
+			Owner.MainTabControl.SelectedIndex = 2;
 			Owner.Refresh();
 			return;
 		}
@@ -438,7 +438,7 @@ internal sealed class BillSynchronizer
 						};
 						errorBox.Text = string.Concat(parts);
 						Owner.Txterr.Refresh();
-						Owner.TabControl2.SelectedIndex = 2;
+						Owner.MainTabControl.SelectedIndex = 2;
 						Owner.Txterr.Focus();
 						Owner.Txterr.Select(Owner.Txterr.TextLength, 0);
 						Owner.Txterr.ScrollToCaret();
@@ -456,7 +456,7 @@ internal sealed class BillSynchronizer
 					Owner.Txterr.Select(Owner.Txterr.TextLength, 0);
 					Owner.Txterr.ScrollToCaret();
 					Interaction.MsgBox(StringDecoder.Decode(unchecked(-(247494372)) ^ -247494942), MsgBoxStyle.OkOnly, StringDecoder.Decode(-12474357 ^ -12474321));
-					Owner.TabControl2.SelectedIndex = 2;
+					Owner.MainTabControl.SelectedIndex = 2;
 					return;
 				}
 				command.Dispose();
@@ -772,7 +772,7 @@ internal sealed class BillSynchronizer
 							Owner.txtlog.Focus();
 							Owner.txtlog.Select(Owner.txtlog.TextLength, 0);
 							Owner.txtlog.ScrollToCaret();
-							Owner.TabControl2.SelectedIndex = 1;
+							Owner.MainTabControl.SelectedIndex = 1;
 						}
 						return true;
 					}
@@ -785,7 +785,7 @@ internal sealed class BillSynchronizer
 				Owner.Txterr.Focus();
 				Owner.Txterr.Select(Owner.Txterr.TextLength, 0);
 				Owner.Txterr.ScrollToCaret();
-				Owner.TabControl2.SelectedIndex = 2;
+				Owner.MainTabControl.SelectedIndex = 2;
 				return false;
 			}
 			return false;

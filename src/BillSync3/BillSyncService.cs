@@ -265,7 +265,7 @@ namespace BillSync3
 					Interaction.MsgBox("表头的字段不正确，或是列的前后顺序不正确，请联系系统管理员，端口R-A7", MsgBoxStyle.OkOnly, "M04");
 					this.OwnerForm.Lb.Text = "";
 					this.OwnerForm.Lb.Refresh();
-					this.OwnerForm.TabControl2.SelectedIndex = 2;
+					this.OwnerForm.MainTabControl.SelectedIndex = 2;
 					this.OwnerForm.Refresh();
 				}
 				else
@@ -299,7 +299,7 @@ namespace BillSync3
 								{
 									this.OwnerForm.Txterr.Text = this.OwnerForm.Txterr.Text + "配比" + System.Convert.ToString(oleDbDataReader["FMATERIALID"]) + "不存在";
 									this.OwnerForm.Txterr.Refresh();
-									this.OwnerForm.TabControl2.SelectedIndex = 2;
+									this.OwnerForm.MainTabControl.SelectedIndex = 2;
 									this.OwnerForm.Txterr.Focus();
 									this.OwnerForm.Txterr.Select(this.OwnerForm.Txterr.TextLength, 0);
 									this.OwnerForm.Txterr.ScrollToCaret();
@@ -320,7 +320,7 @@ namespace BillSync3
 								{
 									this.OwnerForm.Txterr.Text = this.OwnerForm.Txterr.Text + "车类型" + System.Convert.ToString(oleDbDataReader["FDate"]) + "不存在";
 									this.OwnerForm.Txterr.Refresh();
-									this.OwnerForm.TabControl2.SelectedIndex = 2;
+									this.OwnerForm.MainTabControl.SelectedIndex = 2;
 									this.OwnerForm.Txterr.Focus();
 									this.OwnerForm.Txterr.Select(this.OwnerForm.Txterr.TextLength, 0);
 									this.OwnerForm.Txterr.ScrollToCaret();
@@ -341,7 +341,7 @@ namespace BillSync3
 								{
 									this.OwnerForm.Txterr.Text = this.OwnerForm.Txterr.Text + System.Convert.ToString(oleDbDataReader["F_BRILAREX_Operator"]) + "行--物流号不存在\r\n";
 									this.OwnerForm.Txterr.Refresh();
-									this.OwnerForm.TabControl2.SelectedIndex = 2;
+									this.OwnerForm.MainTabControl.SelectedIndex = 2;
 									this.OwnerForm.Txterr.Focus();
 									this.OwnerForm.Txterr.Select(this.OwnerForm.Txterr.TextLength, 0);
 									this.OwnerForm.Txterr.ScrollToCaret();
@@ -362,7 +362,7 @@ namespace BillSync3
 								{
 									this.OwnerForm.Txterr.Text = this.OwnerForm.Txterr.Text + "当前已入库尺码在" + System.Convert.ToString(oleDbDataReader["FOrgId"]) + "订单不存在";
 									this.OwnerForm.Txterr.Refresh();
-									this.OwnerForm.TabControl2.SelectedIndex = 2;
+									this.OwnerForm.MainTabControl.SelectedIndex = 2;
 									this.OwnerForm.Txterr.Focus();
 									this.OwnerForm.Txterr.Select(this.OwnerForm.Txterr.TextLength, 0);
 									this.OwnerForm.Txterr.ScrollToCaret();
@@ -383,7 +383,7 @@ namespace BillSync3
 								{
 									this.OwnerForm.Txterr.Text = this.OwnerForm.Txterr.Text + "物料编码" + System.Convert.ToString(oleDbDataReader["FInStockDate1"]) + "不存在\r\n";
 									this.OwnerForm.Txterr.Refresh();
-									this.OwnerForm.TabControl2.SelectedIndex = 2;
+									this.OwnerForm.MainTabControl.SelectedIndex = 2;
 									this.OwnerForm.Txterr.Focus();
 									this.OwnerForm.Txterr.Select(this.OwnerForm.Txterr.TextLength, 0);
 									this.OwnerForm.Txterr.ScrollToCaret();
@@ -406,7 +406,7 @@ namespace BillSync3
 								{
 									this.OwnerForm.Txterr.Text = this.OwnerForm.Txterr.Text + "单位编码" + System.Convert.ToString(oleDbDataReader["FItemNo"]) + "不存在\r\n";
 									this.OwnerForm.Txterr.Refresh();
-									this.OwnerForm.TabControl2.SelectedIndex = 2;
+									this.OwnerForm.MainTabControl.SelectedIndex = 2;
 									this.OwnerForm.Txterr.Focus();
 									this.OwnerForm.Txterr.Select(this.OwnerForm.Txterr.TextLength, 0);
 									this.OwnerForm.Txterr.ScrollToCaret();
@@ -428,7 +428,7 @@ namespace BillSync3
 								{
 									this.OwnerForm.Txterr.Text = this.OwnerForm.Txterr.Text + "操作员代码" + System.Convert.ToString(oleDbDataReader["FMaterialNo"]) + ":必须有<生面操作岗>，但操作员未加入<生面操作岗>\r\n";
 									this.OwnerForm.Txterr.Refresh();
-									this.OwnerForm.TabControl2.SelectedIndex = 2;
+									this.OwnerForm.MainTabControl.SelectedIndex = 2;
 									this.OwnerForm.Txterr.Focus();
 									this.OwnerForm.Txterr.Select(this.OwnerForm.Txterr.TextLength, 0);
 									this.OwnerForm.Txterr.ScrollToCaret();
@@ -449,7 +449,7 @@ namespace BillSync3
 								{
 									this.OwnerForm.Txterr.Text = this.OwnerForm.Txterr.Text + "批号" + System.Convert.ToString(oleDbDataReader["FBillNo"]) + "所在的行批号日期范围和订单完成的行业务验货日期不符\r\n";
 									this.OwnerForm.Txterr.Refresh();
-									this.OwnerForm.TabControl2.SelectedIndex = 2;
+									this.OwnerForm.MainTabControl.SelectedIndex = 2;
 									this.OwnerForm.Txterr.Focus();
 									this.OwnerForm.Txterr.Select(this.OwnerForm.Txterr.TextLength, 0);
 									this.OwnerForm.Txterr.ScrollToCaret();
@@ -470,7 +470,7 @@ namespace BillSync3
 								{
 									this.OwnerForm.Txterr.Text = this.OwnerForm.Txterr.Text + "订单" + System.Convert.ToString(oleDbDataReader["FInStockDate"]) + "相关源不正常\r\n";
 									this.OwnerForm.Txterr.Refresh();
-									this.OwnerForm.TabControl2.SelectedIndex = 2;
+									this.OwnerForm.MainTabControl.SelectedIndex = 2;
 									this.OwnerForm.Txterr.Focus();
 									this.OwnerForm.Txterr.Select(this.OwnerForm.Txterr.TextLength, 0);
 									this.OwnerForm.Txterr.ScrollToCaret();
@@ -486,7 +486,7 @@ namespace BillSync3
 								this.OwnerForm.Txterr.Text += "已完成面DDL23";
 								this.OwnerForm.Txterr.Refresh();
 								System.Windows.Forms.MessageBox.Show("检查完成，存在不符合情况，请阅读错误信息", "异常消息4");
-								this.OwnerForm.TabControl2.SelectedIndex = 2;
+								this.OwnerForm.MainTabControl.SelectedIndex = 2;
 								// Returning inside try still disposes the connection in finally.
 								// oleDbCommand.Dispose below is skipped on this path.
 								return;
@@ -567,13 +567,13 @@ namespace BillSync3
 								this.OwnerForm.Txterr.Focus();
 								this.OwnerForm.Txterr.Select(this.OwnerForm.Txterr.TextLength, 0);
 								this.OwnerForm.Txterr.ScrollToCaret();
-								this.OwnerForm.TabControl2.SelectedIndex = 2;
+								this.OwnerForm.MainTabControl.SelectedIndex = 2;
 							}
 							else
 							{
 								// On success the log tab is shown. On failure the error tab is
 								// shown and the loop carries on with the next row.
-								this.OwnerForm.TabControl2.SelectedIndex = 1;
+								this.OwnerForm.MainTabControl.SelectedIndex = 1;
 							}
 							this.OwnerForm.Refresh();
 							num++;
@@ -869,7 +869,7 @@ namespace BillSync3
 							this.OwnerForm.txtlog.Focus();
 							this.OwnerForm.txtlog.Select(this.OwnerForm.txtlog.TextLength, 0);
 							this.OwnerForm.txtlog.ScrollToCaret();
-							this.OwnerForm.TabControl2.SelectedIndex = 1;
+							this.OwnerForm.MainTabControl.SelectedIndex = 1;
 						}
 						return true;
 					}
@@ -877,7 +877,7 @@ namespace BillSync3
 					JArray NCGoodIDs2 = JArray.Parse(jsonStringtoMap["Result"]["ResponseStatus"]["Errors"].ToString());
 					string num4 = NCGoodIDs2[0]["Message"].ToString();
 					this.OwnerForm.Txterr.Text = this.OwnerForm.Txterr.Text + "生面底明细异常：" + num4 + "\r\n";
-					this.OwnerForm.TabControl2.SelectedIndex = 2;
+					this.OwnerForm.MainTabControl.SelectedIndex = 2;
 					return false;
 				}
 				#endregion

@@ -312,7 +312,7 @@ namespace BillSync4
                 Interaction.MsgBox("请重新设置上传表的开关打开:(接口的选择项).", MsgBoxStyle.OkOnly, "提示");
                 this.ParentForm.Lb.Text = "";
                 this.ParentForm.Lb.Refresh();
-                this.ParentForm.TabControl2.SelectedIndex = 2;
+                this.ParentForm.MainTabControl.SelectedIndex = 2;
                 this.ParentForm.Refresh();
                 return;
             }
@@ -342,7 +342,7 @@ namespace BillSync4
                         {
                             ParentForm.Txterr.Text += StringDecoder.Decode(629784192 >> 5 ^ 19677204) + Convert.ToString(reader[StringDecoder.Decode(-224897777 ^ -224867503)]) + StringDecoder.Decode(-1967494588 ^ -1967458938);
                             ParentForm.Txterr.Refresh();
-                            ParentForm.TabControl2.SelectedIndex = 2;
+                            ParentForm.MainTabControl.SelectedIndex = 2;
                             ParentForm.Txterr.Focus();
                             ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                             ParentForm.Txterr.ScrollToCaret();
@@ -469,7 +469,7 @@ namespace BillSync4
                             {
                                 this.ParentForm.Txterr.Text = this.ParentForm.Txterr.Text + StringDecoder.Decode(1251109136 >> 6 ^ 19543010) + Convert.ToString(reader[StringDecoder.Decode(unchecked(-381761763 - -242876505) ^ -138887888)]) + StringDecoder.Decode(1879443545 ^ 1879536245) + Convert.ToString(reader[StringDecoder.Decode(-1410744610 ^ -735728021 ^ 2144103117)]) + StringDecoder.Decode(-1025690180 ^ -1025749114) + Convert.ToString(reader[StringDecoder.Decode(565976776 ^ 565994572)]) + StringDecoder.Decode(1050486580 ^ 1050519042);
                                 this.ParentForm.Txterr.Refresh();
-                                this.ParentForm.TabControl2.SelectedIndex = 2;
+                                this.ParentForm.MainTabControl.SelectedIndex = 2;
                                 this.ParentForm.Txterr.Focus();
                                 this.ParentForm.Txterr.Select(this.ParentForm.Txterr.TextLength, 0);
                                 this.ParentForm.Txterr.ScrollToCaret();
@@ -485,7 +485,7 @@ namespace BillSync4
                             {
                                 this.ParentForm.Txterr.Text = this.ParentForm.Txterr.Text + StringDecoder.Decode(479456805 ^ -2061691597 ^ -1718714032) + Convert.ToString(reader[StringDecoder.Decode(~-836359424 ^ 836349625)]) + StringDecoder.Decode(-1770644296 ^ -1770625344) + Convert.ToString(reader[StringDecoder.Decode(564799343 ^ 564813079)]) + StringDecoder.Decode(1560397665 ^ 1560364617) + Convert.ToString(reader[StringDecoder.Decode(unchecked(1642778868 - -1699258887) ^ -952956801)]) + StringDecoder.Decode(unchecked(51857068 - 526615493) ^ -474790959);
                                 this.ParentForm.Txterr.Refresh();
-                                this.ParentForm.TabControl2.SelectedIndex = 2;
+                                this.ParentForm.MainTabControl.SelectedIndex = 2;
                                 this.ParentForm.Txterr.Focus();
                                 this.ParentForm.Txterr.Select(this.ParentForm.Txterr.TextLength, 0);
                                 this.ParentForm.Txterr.ScrollToCaret();
@@ -509,7 +509,7 @@ namespace BillSync4
                         ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                         ParentForm.Txterr.ScrollToCaret();
                         Interaction.MsgBox("请先处理基础资料重复问题!", MsgBoxStyle.OkOnly, "提示");
-                        this.ParentForm.TabControl2.SelectedIndex = 2;
+                        this.ParentForm.MainTabControl.SelectedIndex = 2;
                         return;
                     }
                     cmd.Dispose();
@@ -522,7 +522,7 @@ namespace BillSync4
             }
             // The abort box is reset and the log tab is shown before uploading starts.
             this.ParentForm.TxtAbort.Text = StringDecoder.Decode(-12474357 ^ -12461713);
-            this.ParentForm.TabControl2.SelectedIndex = 1;
+            this.ParentForm.MainTabControl.SelectedIndex = 1;
             conn = new OleDbConnection(SessionState.ServerVersion);
             try
             {
@@ -969,7 +969,7 @@ namespace BillSync4
                             this.ParentForm.txtlog.Focus();
                             this.ParentForm.txtlog.Select(this.ParentForm.txtlog.TextLength, 0);
                             this.ParentForm.txtlog.ScrollToCaret();
-                            this.ParentForm.TabControl2.SelectedIndex = 1;
+                            this.ParentForm.MainTabControl.SelectedIndex = 1;
                         }
                         return true;
                     }
@@ -988,7 +988,7 @@ namespace BillSync4
                         this.ParentForm.Txterr.Focus();
                         this.ParentForm.Txterr.Select(this.ParentForm.Txterr.TextLength, 0);
                         this.ParentForm.Txterr.ScrollToCaret();
-                        this.ParentForm.TabControl2.SelectedIndex = 2;
+                        this.ParentForm.MainTabControl.SelectedIndex = 2;
                         return false;
                     }
                 }

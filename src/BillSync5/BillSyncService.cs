@@ -138,7 +138,7 @@ namespace BillSync5
             if (IfGoon == false)
             {
                 Interaction.MsgBox(StringDecoder.urBtFrITOD(unchecked(-2039083828 + 1938528375) ^ -100554167), MsgBoxStyle.OkOnly, StringDecoder.urBtFrITOD(-908130927 ^ -908130891));
-                ownerForm.Lb.Text = ""; ownerForm.Lb.Refresh(); ownerForm.TabControl2.SelectedIndex = 2; ownerForm.Refresh();
+                ownerForm.Lb.Text = ""; ownerForm.Lb.Refresh(); ownerForm.MainTabControl.SelectedIndex = 2; ownerForm.Refresh();
             }
             else
             {
@@ -161,7 +161,7 @@ namespace BillSync5
                             if (OkGo == false)
                             {
                                 ownerForm.Txterr.Text = ownerForm.Txterr.Text + StringDecoder.urBtFrITOD(-1014904730 ^ -1014905466) + Convert.ToString(myRd2[StringDecoder.urBtFrITOD(-(-551428635) ^ 551468101)]) + StringDecoder.urBtFrITOD(unchecked(-2094072618 - 505633302) ^ 1695235330);
-                                ownerForm.Txterr.Refresh(); ownerForm.TabControl2.SelectedIndex = 2; ownerForm.Txterr.Focus(); ownerForm.Txterr.Select(ownerForm.Txterr.TextLength, 0); ownerForm.Txterr.ScrollToCaret(); IfGoon = false;
+                                ownerForm.Txterr.Refresh(); ownerForm.MainTabControl.SelectedIndex = 2; ownerForm.Txterr.Focus(); ownerForm.Txterr.Select(ownerForm.Txterr.TextLength, 0); ownerForm.Txterr.ScrollToCaret(); IfGoon = false;
                                 System.Windows.Forms.Application.DoEvents();
                             }
                         }
@@ -233,7 +233,7 @@ namespace BillSync5
                             if (OkGo == false)
                             {
                                 ownerForm.Txterr.Text = ownerForm.Txterr.Text + StringDecoder.urBtFrITOD(-140707255 ^ -140738511) + Convert.ToString(myRd2[StringDecoder.urBtFrITOD(-(247494372) ^ -247467164)]) + StringDecoder.urBtFrITOD(1879443545 ^ 1879476593) + Convert.ToString(myRd2[StringDecoder.urBtFrITOD(-758617702 ^ -758639842)]) + StringDecoder.urBtFrITOD(~1518635174 ^ -1518602641);
-                                ownerForm.Txterr.Refresh(); ownerForm.TabControl2.SelectedIndex = 2; ownerForm.Txterr.Focus(); ownerForm.Txterr.Select(ownerForm.Txterr.TextLength, 0); ownerForm.Txterr.ScrollToCaret(); IfGoon = false;
+                                ownerForm.Txterr.Refresh(); ownerForm.MainTabControl.SelectedIndex = 2; ownerForm.Txterr.Focus(); ownerForm.Txterr.Select(ownerForm.Txterr.TextLength, 0); ownerForm.Txterr.ScrollToCaret(); IfGoon = false;
                                 System.Windows.Forms.Application.DoEvents();
                             }
                         }
@@ -243,7 +243,7 @@ namespace BillSync5
                             ownerForm.Lb.Text = "";
                             ownerForm.Txterr.Text = ownerForm.Txterr.Text + StringDecoder.urBtFrITOD(479456805 ^ -2061691597 ^ -1718684474); ownerForm.Txterr.Refresh(); ownerForm.Txterr.Focus(); ownerForm.Txterr.Select(ownerForm.Txterr.TextLength, 0); ownerForm.Txterr.ScrollToCaret();
                             Interaction.MsgBox(StringDecoder.urBtFrITOD(1241922757 ^ 1241920315), MsgBoxStyle.OkOnly, StringDecoder.urBtFrITOD(1241922757 ^ 1241922785));
-                            ownerForm.TabControl2.SelectedIndex = 2; return;
+                            ownerForm.MainTabControl.SelectedIndex = 2; return;
                         }
 
                         myCmd2.Dispose();
@@ -253,7 +253,7 @@ namespace BillSync5
                         if (TMyCon != null) ((IDisposable)TMyCon).Dispose();
                     }
                 }
-                ownerForm.TxtAbort.Text = StringDecoder.urBtFrITOD(463176879 ^ 463205835); ownerForm.TabControl2.SelectedIndex = 1;
+                ownerForm.TxtAbort.Text = StringDecoder.urBtFrITOD(463176879 ^ 463205835); ownerForm.MainTabControl.SelectedIndex = 1;
                 TMyCon = new OleDbConnection(SessionState.ServerVersion);
                 try
                 {
@@ -484,7 +484,7 @@ namespace BillSync5
                     if (SessionState.IsPosted)
                     {
                         ownerForm.txtlog.Focus(); ownerForm.txtlog.Select(ownerForm.txtlog.TextLength, 0); ownerForm.txtlog.ScrollToCaret();
-                        ownerForm.TabControl2.SelectedIndex = 1;
+                        ownerForm.MainTabControl.SelectedIndex = 1;
                     }
                     return true;
                 }
@@ -494,7 +494,7 @@ namespace BillSync5
                 string ErrorMessage = Errors[0][StringDecoder.urBtFrITOD(-1076029917 ^ -1076028361)].ToString();
                 ownerForm.Txterr.Text = ownerForm.Txterr.Text + StringDecoder.urBtFrITOD(-1401177042 ^ -1401185026) + ErrorMessage + StringDecoder.urBtFrITOD(unchecked(-2039083828 + 1938528375) ^ -100554931);
                 ownerForm.Txterr.Focus(); ownerForm.Txterr.Select(ownerForm.Txterr.TextLength, 0); ownerForm.Txterr.ScrollToCaret();
-                ownerForm.TabControl2.SelectedIndex = 2;
+                ownerForm.MainTabControl.SelectedIndex = 2;
                 return false;
             }
             finally

@@ -402,7 +402,7 @@ namespace BillSync6
 				Host.Lb.Text = "";
 				Host.Lb.Refresh();
 
-				Host.TabControl2.SelectedIndex = 2;
+				Host.MainTabControl.SelectedIndex = 2;
 
 				Host.Refresh();
 
@@ -450,7 +450,7 @@ namespace BillSync6
 
 							Host.Txterr.Refresh();
 
-							Host.TabControl2.SelectedIndex = 2;
+							Host.MainTabControl.SelectedIndex = 2;
 
 							Host.Txterr.Focus();
 							Host.Txterr.Select(Host.Txterr.TextLength, 0);
@@ -645,7 +645,7 @@ namespace BillSync6
 								Host.Txterr.Text = string.Concat(parts);
 
 								Host.Txterr.Refresh();
-								Host.TabControl2.SelectedIndex = 2;
+								Host.MainTabControl.SelectedIndex = 2;
 
 								Host.Txterr.Focus();
 								Host.Txterr.Select(Host.Txterr.TextLength, 0);
@@ -676,7 +676,7 @@ namespace BillSync6
 								Host.Txterr.Text = string.Concat(parts);
 
 								Host.Txterr.Refresh();
-								Host.TabControl2.SelectedIndex = 2;
+								Host.MainTabControl.SelectedIndex = 2;
 
 								Host.Txterr.Focus();
 								Host.Txterr.Select(Host.Txterr.TextLength, 0);
@@ -708,7 +708,7 @@ namespace BillSync6
 
 						Interaction.MsgBox(StringDecoder.urBtFrITOD(2141654226 << 4 ^ -93273378), MsgBoxStyle.OkOnly, StringDecoder.urBtFrITOD(2141654226 << 4 ^ -93270780));
 
-						Host.TabControl2.SelectedIndex = 2;
+						Host.MainTabControl.SelectedIndex = 2;
 
 						return;
 					}
@@ -727,7 +727,7 @@ namespace BillSync6
 			// Reached only when every enabled check has passed.
 			Host.TxtAbort.Text = StringDecoder.urBtFrITOD(1164646136 << 4 ^ 1454448356);
 
-			Host.TabControl2.SelectedIndex = 1;
+			Host.MainTabControl.SelectedIndex = 1;
 
 			connection = new OleDbConnection(SessionState.ServerVersion);
 
@@ -1407,7 +1407,7 @@ namespace BillSync6
 							Host.txtlog.Select(Host.txtlog.TextLength, 0);
 							Host.txtlog.ScrollToCaret();
 
-							Host.TabControl2.SelectedIndex = 1;
+							Host.MainTabControl.SelectedIndex = 1;
 						}
 
 						return true;
@@ -1426,7 +1426,7 @@ namespace BillSync6
 					Host.Txterr.Select(Host.Txterr.TextLength, 0);
 					Host.Txterr.ScrollToCaret();
 
-					Host.TabControl2.SelectedIndex = 2;
+					Host.MainTabControl.SelectedIndex = 2;
 
 					return false;
 				}

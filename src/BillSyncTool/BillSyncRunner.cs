@@ -390,13 +390,13 @@ namespace BillSyncTool
                 System.Windows.Forms.MessageBox.Show(StringDecoder.Decode(-9192908 >> 6 ^ -146974), StringDecoder.Decode(1822474088 ^ 219201099 ^ 1638924551));
                 Form.Lb.Text = "";
                 Form.Lb.Refresh();
-                Form.TabControl2.SelectedIndex = 2;
+                Form.MainTabControl.SelectedIndex = 2;
                 Form.Refresh();
                 return;
             }
             lb = true;
             Form.TxtAbort.Text = StringDecoder.Decode(-853083340 ^ -853112240);
-            Form.TabControl2.SelectedIndex = 1;
+            Form.MainTabControl.SelectedIndex = 1;
             // The lookup pass runs only when SecondPassEnabled is set. Otherwise rows go straight
             // to posting with no ERP validation.
             if (SessionState.SecondPassEnabled)
@@ -451,7 +451,7 @@ namespace BillSyncTool
                             {
                                 Form.Txterr.Text = Form.Txterr.Text + StringDecoder.Decode(308656770 ^ 308655970) + Convert.ToString(dr[StringDecoder.Decode(unchecked(-678514653 - -1189823497) ^ 511310478)]) + StringDecoder.Decode(-140707255 ^ -140736465);
                                 Form.Txterr.Refresh();
-                                Form.TabControl2.SelectedIndex = 2;
+                                Form.MainTabControl.SelectedIndex = 2;
                                 Form.Txterr.Focus();
                                 // Moves the caret to the end of the error box so the newest
                                 // message is scrolled into view.
@@ -481,7 +481,7 @@ namespace BillSyncTool
                             {
                                 Form.Txterr.Text = Form.Txterr.Text + StringDecoder.Decode(-983556502 ^ -1990073587 ^ 1275195527) + Convert.ToString(dr[StringDecoder.Decode(unchecked(-35452886 - -1769654514) ^ 1734153024)]) + StringDecoder.Decode(479456805 ^ -2061691597 ^ -1718731178);
                                 Form.Txterr.Refresh();
-                                Form.TabControl2.SelectedIndex = 2;
+                                Form.MainTabControl.SelectedIndex = 2;
                                 Form.Txterr.Focus();
                                 Form.Txterr.Select(Form.Txterr.TextLength, 0);
                                 Form.Txterr.ScrollToCaret();
@@ -521,7 +521,7 @@ namespace BillSyncTool
                             {
                                 Form.Txterr.Text = Form.Txterr.Text + StringDecoder.Decode(-122797193 ^ -122794345) + Convert.ToString(dr[StringDecoder.Decode(-908130927 ^ -908120935)]) + StringDecoder.Decode(-1644715538 ^ -1644702376);
                                 Form.Txterr.Refresh();
-                                Form.TabControl2.SelectedIndex = 2;
+                                Form.MainTabControl.SelectedIndex = 2;
                                 Form.Txterr.Focus();
                                 Form.Txterr.Select(Form.Txterr.TextLength, 0);
                                 Form.Txterr.ScrollToCaret();
@@ -546,7 +546,7 @@ namespace BillSyncTool
                             {
                                 Form.Txterr.Text = Form.Txterr.Text + Convert.ToString(dr[StringDecoder.Decode(~-2086189176 ^ 2086196873)]) + StringDecoder.Decode(1560397665 ^ 1560393113);
                                 Form.Txterr.Refresh();
-                                Form.TabControl2.SelectedIndex = 2;
+                                Form.MainTabControl.SelectedIndex = 2;
                                 Form.Txterr.Focus();
                                 Form.Txterr.Select(Form.Txterr.TextLength, 0);
                                 Form.Txterr.ScrollToCaret();
@@ -570,7 +570,7 @@ namespace BillSyncTool
                             {
                                 Form.Txterr.Text = Form.Txterr.Text + StringDecoder.Decode(425400566 ^ 425399574) + Convert.ToString(dr[StringDecoder.Decode(unchecked(780298172 - -225344164) ^ 1005697884)]) + StringDecoder.Decode(-1576200930 >> 6 ^ -24547340);
                                 Form.Txterr.Refresh();
-                                Form.TabControl2.SelectedIndex = 2;
+                                Form.MainTabControl.SelectedIndex = 2;
                                 Form.Txterr.Focus();
                                 Form.Txterr.Select(Form.Txterr.TextLength, 0);
                                 Form.Txterr.ScrollToCaret();
@@ -596,7 +596,7 @@ namespace BillSyncTool
                             {
                                 Form.Txterr.Text = Form.Txterr.Text + StringDecoder.Decode(-15295715 ^ -15296771) + Convert.ToString(dr[StringDecoder.Decode(~-1508531829 ^ 1508520132)]) + StringDecoder.Decode(-1944616155 ^ -1944588157);
                                 Form.Txterr.Refresh();
-                                Form.TabControl2.SelectedIndex = 2;
+                                Form.MainTabControl.SelectedIndex = 2;
                                 Form.Txterr.Focus();
                                 Form.Txterr.Select(Form.Txterr.TextLength, 0);
                                 Form.Txterr.ScrollToCaret();
@@ -620,7 +620,7 @@ namespace BillSyncTool
                             {
                                 Form.Txterr.Text = unchecked(Form.Txterr.Text + StringDecoder.Decode(-678514653 - -1189823497 ^ 511310284) + Convert.ToString(dr[StringDecoder.Decode(1506986634 ^ 1506998236)]) + StringDecoder.Decode(-2094072618 - 505633302 ^ 1695267468));
                                 Form.Txterr.Refresh();
-                                Form.TabControl2.SelectedIndex = 2;
+                                Form.MainTabControl.SelectedIndex = 2;
                                 Form.Txterr.Focus();
                                 Form.Txterr.Select(Form.Txterr.TextLength, 0);
                                 Form.Txterr.ScrollToCaret();
@@ -669,7 +669,7 @@ namespace BillSyncTool
                                 {
                                     Form.Txterr.Text = Form.Txterr.Text + StringDecoder.Decode(245029868 ^ 245014932) + Convert.ToString(dr[StringDecoder.Decode(unchecked(1057489755 - -204641045) ^ 1262152712)]) + StringDecoder.Decode(-1576200930 >> 6 ^ -24595076) + Convert.ToString(dr[StringDecoder.Decode(586015962 ^ 585997918)]) + StringDecoder.Decode(1456900792 ^ 1456868238);
                                     Form.Txterr.Refresh();
-                                    Form.TabControl2.SelectedIndex = 2;
+                                    Form.MainTabControl.SelectedIndex = 2;
                                     Form.Txterr.Focus();
                                     Form.Txterr.Select(Form.Txterr.TextLength, 0);
                                     Form.Txterr.ScrollToCaret();
@@ -687,7 +687,7 @@ namespace BillSyncTool
                                 {
                                     Form.Txterr.Text = Form.Txterr.Text + StringDecoder.Decode(1314915865 ^ 1314946145) + Convert.ToString(dr[StringDecoder.Decode(unchecked(-(-551428635)) ^ 551442531)]) + StringDecoder.Decode(149741408 ^ 149708360) + Convert.ToString(dr[StringDecoder.Decode(1437600474 ^ -1894121271 ^ -626364265)]) + StringDecoder.Decode(300211582 >> 5 ^ 9414621);
                                     Form.Txterr.Refresh();
-                                    Form.TabControl2.SelectedIndex = 2;
+                                    Form.MainTabControl.SelectedIndex = 2;
                                     Form.Txterr.Focus();
                                     Form.Txterr.Select(Form.Txterr.TextLength, 0);
                                     Form.Txterr.ScrollToCaret();
@@ -702,7 +702,7 @@ namespace BillSyncTool
                                 {
                                     Form.Txterr.Text = Form.Txterr.Text + StringDecoder.Decode(~1518635174 ^ -1518662367) + Convert.ToString(dr[StringDecoder.Decode(-908130927 ^ -908099607)]) + StringDecoder.Decode(unchecked(-381761763 - -242876505) ^ -138918306) + Convert.ToString(dr[StringDecoder.Decode(-15295715 ^ -15277671)]) + StringDecoder.Decode(-1833269755 ^ -1833302221);
                                     Form.Txterr.Refresh();
-                                    Form.TabControl2.SelectedIndex = 2;
+                                    Form.MainTabControl.SelectedIndex = 2;
                                     Form.Txterr.Focus();
                                     Form.Txterr.Select(Form.Txterr.TextLength, 0);
                                     Form.Txterr.ScrollToCaret();
@@ -721,7 +721,7 @@ namespace BillSyncTool
                             Form.Txterr.Text = Form.Txterr.Text + StringDecoder.Decode(1506986634 ^ 1506985306);
                             Form.Txterr.Refresh();
                             System.Windows.Forms.MessageBox.Show(StringDecoder.Decode(-1967494588 ^ -1967495750), StringDecoder.Decode(-1384095688 ^ -1384095716));
-                            Form.TabControl2.SelectedIndex = 2;
+                            Form.MainTabControl.SelectedIndex = 2;
                             return;
                         }
                         // Reached only on the success path; the early return above skips it.
@@ -730,7 +730,7 @@ namespace BillSyncTool
                 }
             }
             Form.TxtAbort.Text = StringDecoder.Decode(unchecked(-678514653 - -1189823497) ^ 511280456);
-            Form.TabControl2.SelectedIndex = 1;
+            Form.MainTabControl.SelectedIndex = 1;
             using (OleDbConnection Conn = new OleDbConnection(SessionState.ConnectionString))
             {
                 Conn.Open();
@@ -820,7 +820,7 @@ namespace BillSyncTool
             JArray errcolumns = JArray.Parse(res[StringDecoder.Decode(-1482642865 ^ -1482642015)][StringDecoder.Decode(-1967494588 ^ -1967493702)][StringDecoder.Decode(-958320926 ^ -958323482)].ToString());
             string errMsg = errcolumns[0][StringDecoder.Decode(unchecked(-(-222785620)) ^ 222788160)].ToString();
             Form.Txterr.Text = Form.Txterr.Text + StringDecoder.Decode(unchecked(-(-222785620)) ^ 222777476) + errMsg + StringDecoder.Decode(539804118 ^ 539804632);
-            Form.TabControl2.SelectedIndex = 2;
+            Form.MainTabControl.SelectedIndex = 2;
             return false;
         }
 
@@ -1186,7 +1186,7 @@ namespace BillSyncTool
                             Form.txtlog.Focus();
                             Form.txtlog.Select(Form.txtlog.TextLength, 0);
                             Form.txtlog.ScrollToCaret();
-                            Form.TabControl2.SelectedIndex = 1;
+                            Form.MainTabControl.SelectedIndex = 1;
                         }
 
                         return true;
@@ -1200,7 +1200,7 @@ namespace BillSyncTool
                         string CBMsg = successcolumns[0][StringDecoder.Decode(unchecked(-(-222785620)) ^ 222788160)].ToString();
 
                         Form.Txterr.Text = Form.Txterr.Text + StringDecoder.Decode(unchecked(-(-222785620)) ^ 222777476) + CBMsg + StringDecoder.Decode(539804118 ^ 539804632);
-                        Form.TabControl2.SelectedIndex = 2;
+                        Form.MainTabControl.SelectedIndex = 2;
 
                         return false;
 

@@ -180,13 +180,13 @@ namespace CloudSync
 			}
 
 			// The run stops here before any ERP call is made, because the save step would fail on
-			// a missing column. Index 2 of TabControl2 is the tab that shows the error text.
+			// a missing column. Index 2 of MainTabControl is the tab that shows the error text.
 			if (!allOk)
 			{
 				Microsoft.VisualBasic.Interaction.MsgBox(StringDecoder.Decode(-908130927 ^ -908129637), Microsoft.VisualBasic.MsgBoxStyle.OkOnly, StringDecoder.Decode(564799343 ^ 564799307));
 				mainForm.Lb.Text = "";
 				mainForm.Lb.Refresh();
-				mainForm.TabControl2.SelectedIndex = 2;
+				mainForm.MainTabControl.SelectedIndex = 2;
 				mainForm.Refresh();
 				return;
 			}
@@ -220,7 +220,7 @@ namespace CloudSync
 							mainForm.Txterr.Refresh();
 							// Only this first check switches to the error tab itself. The checks
 							// after it leave the tab as it is until the summary step below.
-							mainForm.TabControl2.SelectedIndex = 2;
+							mainForm.MainTabControl.SelectedIndex = 2;
 							mainForm.Txterr.Focus();
 							mainForm.Txterr.Select(mainForm.Txterr.TextLength, 0);
 							mainForm.Txterr.ScrollToCaret();
@@ -313,7 +313,7 @@ namespace CloudSync
 						mainForm.Txterr.Select(mainForm.Txterr.TextLength, 0);
 						mainForm.Txterr.ScrollToCaret();
 						Microsoft.VisualBasic.Interaction.MsgBox(StringDecoder.Decode(-1482642865 ^ -1482644047), Microsoft.VisualBasic.MsgBoxStyle.OkOnly, StringDecoder.Decode(479456805 ^ -2061691597 ^ -1718682830));
-						mainForm.TabControl2.SelectedIndex = 2;
+						mainForm.MainTabControl.SelectedIndex = 2;
 						return;
 					}
 					// This is reached only on success. On the early-return path the using block
@@ -324,7 +324,7 @@ namespace CloudSync
 			}
 
 			mainForm.TxtAbort.Text = StringDecoder.Decode(-958320926 ^ -958308474);
-			mainForm.TabControl2.SelectedIndex = 1;
+			mainForm.MainTabControl.SelectedIndex = 1;
 			using (OleDbConnection conn = new OleDbConnection(SessionState.ServerVersion))
 			{
 				conn.Open();
@@ -704,7 +704,7 @@ namespace CloudSync
                             txtlog.Focus();
                             txtlog.Select(txtlog.TextLength, 0);
                             txtlog.ScrollToCaret();
-                            mainForm.TabControl2.SelectedIndex = 1;
+                            mainForm.MainTabControl.SelectedIndex = 1;
                         }
                         return true;
                     }
@@ -718,7 +718,7 @@ namespace CloudSync
                 mainForm.Txterr.Focus();
                 mainForm.Txterr.Select(mainForm.Txterr.TextLength, 0);
                 mainForm.Txterr.ScrollToCaret();
-                mainForm.TabControl2.SelectedIndex = 2;
+                mainForm.MainTabControl.SelectedIndex = 2;
 
                 return false;
             }

@@ -284,7 +284,7 @@ internal sealed class ImportForm
 			Interaction.MsgBox("存在EXCEL文件格式问题，请阅读错误提示内容，\r\n修正后，重新导出EXCEL文件，\r\n再运行本程序", MsgBoxStyle.OkOnly, "错误提示内容");
 			HostForm.Lb.Text = "";
 			HostForm.Lb.Refresh();
-			HostForm.TabControl2.SelectedIndex = 2;
+			HostForm.MainTabControl.SelectedIndex = 2;
 			HostForm.Refresh();
 			return;
 		}
@@ -312,7 +312,7 @@ internal sealed class ImportForm
 						TextBox txterr21 = HostForm.Txterr;
 						txterr21.Text = txterr21.Text + "第" + Convert.ToString(oleDbDataReader["BX预提报销抬头"]) + "条数据不符合要求并修改表格,原因:";
 						HostForm.Txterr.Refresh();
-						HostForm.TabControl2.SelectedIndex = 2;
+						HostForm.MainTabControl.SelectedIndex = 2;
 						HostForm.Txterr.Focus();
 						HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
 						HostForm.Txterr.ScrollToCaret();
@@ -337,7 +337,7 @@ internal sealed class ImportForm
 						TextBox txterr22 = HostForm.Txterr;
 						txterr22.Text = txterr22.Text + Convert.ToString(oleDbDataReader["BX转出分录业务单号"]) + "条数据不符合要求并修改表格,原因:";
 						HostForm.Txterr.Refresh();
-						HostForm.TabControl2.SelectedIndex = 2;
+						HostForm.MainTabControl.SelectedIndex = 2;
 						HostForm.Txterr.Focus();
 						HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
 						HostForm.Txterr.ScrollToCaret();
@@ -361,7 +361,7 @@ internal sealed class ImportForm
 						TextBox txterr28 = HostForm.Txterr;
 						txterr28.Text = txterr28.Text + "第" + Convert.ToString(oleDbDataReader["BX转出分录付款日期"]) + "条数据不符合要求并修改表格,原因:";
 						HostForm.Txterr.Refresh();
-						HostForm.TabControl2.SelectedIndex = 2;
+						HostForm.MainTabControl.SelectedIndex = 2;
 						HostForm.Txterr.Focus();
 						HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
 						HostForm.Txterr.ScrollToCaret();
@@ -384,7 +384,7 @@ internal sealed class ImportForm
 						TextBox txterr23 = HostForm.Txterr;
 						txterr23.Text = txterr23.Text + "第" + Convert.ToString(oleDbDataReader["BX调入报销业务单号"]) + "条数据不符合要求并修改表格,原因:";
 						HostForm.Txterr.Refresh();
-						HostForm.TabControl2.SelectedIndex = 2;
+						HostForm.MainTabControl.SelectedIndex = 2;
 						HostForm.Txterr.Focus();
 						HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
 						HostForm.Txterr.ScrollToCaret();
@@ -407,7 +407,7 @@ internal sealed class ImportForm
 						TextBox txterr24 = HostForm.Txterr;
 						txterr24.Text = txterr24.Text + "第" + Convert.ToString(oleDbDataReader["BX预提日期"]) + "条数据不符合要求并修改表格,原因:";
 						HostForm.Txterr.Refresh();
-						HostForm.TabControl2.SelectedIndex = 2;
+						HostForm.MainTabControl.SelectedIndex = 2;
 						HostForm.Txterr.Focus();
 						HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
 						HostForm.Txterr.ScrollToCaret();
@@ -424,7 +424,7 @@ internal sealed class ImportForm
 					txterr25.Text = txterr25.Text + DateTime.Now.ToString() + ":" + "程序已经宕机";
 					HostForm.Txterr.Refresh();
 					Interaction.MsgBox("存在EXCEL文件内容问题，请阅读错误提示内容，\r\n修正后，重新导出EXCEL文件，\r\n再运行本程序", MsgBoxStyle.OkOnly, "会计凭证号约束检测");
-					HostForm.TabControl2.SelectedIndex = 2;
+					HostForm.MainTabControl.SelectedIndex = 2;
 					return;
 				}
 				// The command is disposed only on this success path. The connection itself is
@@ -771,7 +771,7 @@ internal sealed class ImportForm
 							HostForm.txtlog.Focus();
 							HostForm.txtlog.Select(HostForm.txtlog.TextLength, 0);
 							HostForm.txtlog.ScrollToCaret();
-							HostForm.TabControl2.SelectedIndex = 1;
+							HostForm.MainTabControl.SelectedIndex = 1;
 						}
 						return true;
 					}
@@ -781,7 +781,7 @@ internal sealed class ImportForm
 				JArray jArray5 = JArray.Parse(jObject34["Result"]["ResponseStatus"]["Errors"].ToString());
 				string text26 = jArray5[0]["Message"].ToString();
 				HostForm.Txterr.Text = HostForm.Txterr.Text + "\r\npost,导入失败,原因：" + text26 + "\r\n";
-				HostForm.TabControl2.SelectedIndex = 2;
+				HostForm.MainTabControl.SelectedIndex = 2;
 				return false;
 			}
 			return false;

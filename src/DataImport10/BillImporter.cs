@@ -192,7 +192,7 @@ namespace DataImport10
 
 				Window.Lb.Text = "";
 				Window.Lb.Refresh();
-				Window.TabControl2.SelectedIndex = 2;
+				Window.MainTabControl.SelectedIndex = 2;
 				Window.Refresh();
 				return;
 			}
@@ -201,7 +201,7 @@ namespace DataImport10
 				passed = true;
 
 				Window.TxtAbort.Text = Resources.StringDecoder.Decode(-810081490 ^ -810069430);
-				Window.TabControl2.SelectedIndex = 1;
+				Window.MainTabControl.SelectedIndex = 1;
 
 				if (App.Records.SessionState.IsApproved)
 				{
@@ -228,7 +228,7 @@ namespace DataImport10
 							{
 								Window.Txterr.Text = Window.Txterr.Text + Resources.StringDecoder.Decode(1557292096 ^ 1557293472) + System.Convert.ToString(reader2[Resources.StringDecoder.Decode(-1458983880 ^ -1983958851 ^ 548835879)]) + Resources.StringDecoder.Decode(-1014904730 ^ -1014908416);
 								Window.Txterr.Refresh();
-								Window.TabControl2.SelectedIndex = 2;
+								Window.MainTabControl.SelectedIndex = 2;
 								Window.Txterr.Focus();
 								Window.Txterr.Select(Window.Txterr.TextLength, 0);
 								Window.Txterr.ScrollToCaret();
@@ -253,7 +253,7 @@ namespace DataImport10
 							{
 								Window.Txterr.Text = Window.Txterr.Text + Resources.StringDecoder.Decode(-15295715 ^ -15296771) + System.Convert.ToString(reader2[Resources.StringDecoder.Decode(-1076029917 ^ -1075981185)]) + Resources.StringDecoder.Decode(1456900792 ^ 1456885752);
 								Window.Txterr.Refresh();
-								Window.TabControl2.SelectedIndex = 2;
+								Window.MainTabControl.SelectedIndex = 2;
 								Window.Txterr.Focus();
 								Window.Txterr.Select(Window.Txterr.TextLength, 0);
 								Window.Txterr.ScrollToCaret();
@@ -277,7 +277,7 @@ namespace DataImport10
 							{
 								Window.Txterr.Text = Window.Txterr.Text + Resources.StringDecoder.Decode(~1518635174 ^ -1518634311) + System.Convert.ToString(reader2[Resources.StringDecoder.Decode(-845747266 ^ -845696278)]) + Resources.StringDecoder.Decode(unchecked(-(-1035356050)) ^ 1035137540);
 								Window.Txterr.Refresh();
-								Window.TabControl2.SelectedIndex = 2;
+								Window.MainTabControl.SelectedIndex = 2;
 								Window.Txterr.Focus();
 								Window.Txterr.Select(Window.Txterr.TextLength, 0);
 								Window.Txterr.ScrollToCaret();
@@ -302,7 +302,7 @@ namespace DataImport10
 							{
 								Window.Txterr.Text = Window.Txterr.Text + System.Convert.ToString(reader2[Resources.StringDecoder.Decode(-1576200930 >> 6 ^ -24618326)]) + Resources.StringDecoder.Decode(-982309192 ^ -982297536);
 								Window.Txterr.Refresh();
-								Window.TabControl2.SelectedIndex = 2;
+								Window.MainTabControl.SelectedIndex = 2;
 								Window.Txterr.Focus();
 								Window.Txterr.Select(Window.Txterr.TextLength, 0);
 								Window.Txterr.ScrollToCaret();
@@ -327,7 +327,7 @@ namespace DataImport10
 							{
 								Window.Txterr.Text = Window.Txterr.Text + Resources.StringDecoder.Decode(-1644715538 ^ -1644712946) + System.Convert.ToString(reader2[Resources.StringDecoder.Decode(-1461891257 ^ -1461968845)]) + Resources.StringDecoder.Decode(~-1307809919 ^ 1307764870);
 								Window.Txterr.Refresh();
-								Window.TabControl2.SelectedIndex = 2;
+								Window.MainTabControl.SelectedIndex = 2;
 								Window.Txterr.Focus();
 								Window.Txterr.Select(Window.Txterr.TextLength, 0);
 								Window.Txterr.ScrollToCaret();
@@ -353,7 +353,7 @@ namespace DataImport10
 							{
 								Window.Txterr.Text = Window.Txterr.Text + Resources.StringDecoder.Decode(unchecked(-(718374578)) ^ -718375762) + System.Convert.ToString(reader2[Resources.StringDecoder.Decode(2141654226 << 4 ^ -93219776)]) + Resources.StringDecoder.Decode(990159936 >> 6 ^ 15557433);
 								Window.Txterr.Refresh();
-								Window.TabControl2.SelectedIndex = 2;
+								Window.MainTabControl.SelectedIndex = 2;
 								Window.Txterr.Focus();
 								Window.Txterr.Select(Window.Txterr.TextLength, 0);
 								Window.Txterr.ScrollToCaret();
@@ -380,7 +380,7 @@ namespace DataImport10
 							{
 								Window.Txterr.Text = Window.Txterr.Text + Resources.StringDecoder.Decode(-516919413 ^ -516922773) + System.Convert.ToString(reader2[Resources.StringDecoder.Decode(~-1186437358 ^ 1186443749)]) + Resources.StringDecoder.Decode(751647727 ^ 751652697);
 								Window.Txterr.Refresh();
-								Window.TabControl2.SelectedIndex = 2;
+								Window.MainTabControl.SelectedIndex = 2;
 								Window.Txterr.Focus();
 								Window.Txterr.Select(Window.Txterr.TextLength, 0);
 								Window.Txterr.ScrollToCaret();
@@ -396,7 +396,7 @@ namespace DataImport10
 							Window.Txterr.Text = Window.Txterr.Text + Resources.StringDecoder.Decode(unchecked(399096865 + -990121865) ^ -591027384);
 							Window.Txterr.Refresh();
 							MessageBox.Show(Resources.StringDecoder.Decode(1879443545 ^ 1879443367), Resources.StringDecoder.Decode(1295153676 ^ 1295153704));
-							Window.TabControl2.SelectedIndex = 2;
+							Window.MainTabControl.SelectedIndex = 2;
 							return;
 						}
 
@@ -406,7 +406,7 @@ namespace DataImport10
 
 				// 开始上传
 				Window.TxtAbort.Text = Resources.StringDecoder.Decode(1889502137 ^ 1889508117);
-				Window.TabControl2.SelectedIndex = 1;
+				Window.MainTabControl.SelectedIndex = 1;
 
 				using (OleDbConnection connection3 = new OleDbConnection(App.Records.SessionState.ServerVersion))
 				{
@@ -455,7 +455,7 @@ namespace DataImport10
 							Window.Txterr.Focus();
 							Window.Txterr.Select(Window.Txterr.TextLength, 0);
 							Window.Txterr.ScrollToCaret();
-							Window.TabControl2.SelectedIndex = 2;
+							Window.MainTabControl.SelectedIndex = 2;
 						}
 
 						Window.Refresh();
@@ -807,7 +807,7 @@ namespace DataImport10
 							Window.txtlog.Focus();
 							Window.txtlog.Select(Window.txtlog.TextLength, 0);
 							Window.txtlog.ScrollToCaret();
-							Window.TabControl2.SelectedIndex = 1;
+							Window.MainTabControl.SelectedIndex = 1;
 						}
 
 						return true;
@@ -819,7 +819,7 @@ namespace DataImport10
 					var errMsg = arrValues[0][Resources.StringDecoder.Decode(1651179206 ^ 1651176658)].ToString();
 
 					Window.Txterr.Text = Window.Txterr.Text + Resources.StringDecoder.Decode(-1529850518 >> 1 ^ -764933531) + errMsg + Resources.StringDecoder.Decode(378943817 ^ 378944327);
-					Window.TabControl2.SelectedIndex = 2;
+					Window.MainTabControl.SelectedIndex = 2;
 					return false;
 				}
 				else

@@ -179,7 +179,7 @@ namespace DataImport11
 				Interaction.MsgBox(StringDecoder.urBtFrITOD(1241922757 ^ 1241920463), MsgBoxStyle.OkOnly, StringDecoder.urBtFrITOD(565976776 ^ 565976812));
 				OwnerForm.Lb.Text = "";
 				OwnerForm.Lb.Refresh();
-				OwnerForm.TabControl2.SelectedIndex = 2;
+				OwnerForm.MainTabControl.SelectedIndex = 2;
 				OwnerForm.Refresh();
 				return;
 			}
@@ -316,7 +316,7 @@ namespace DataImport11
 							parts[5] = StringDecoder.urBtFrITOD(378943817 ^ 378976383);
 							errors.Text = string.Concat(parts);
 							OwnerForm.Txterr.Refresh();
-							OwnerForm.TabControl2.SelectedIndex = 2;
+							OwnerForm.MainTabControl.SelectedIndex = 2;
 							OwnerForm.Txterr.Focus();
 							OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
 							OwnerForm.Txterr.ScrollToCaret();
@@ -332,7 +332,7 @@ namespace DataImport11
 						OwnerForm.Lb.Text = "";
 						AppendError(StringDecoder.urBtFrITOD(437428798 ^ 437431790));
 						Interaction.MsgBox(StringDecoder.urBtFrITOD(-12474357 ^ -12474379), MsgBoxStyle.OkOnly, StringDecoder.urBtFrITOD(-74199989 ^ -74199953));
-						OwnerForm.TabControl2.SelectedIndex = 2;
+						OwnerForm.MainTabControl.SelectedIndex = 2;
 						return;
 					}
 					command.Dispose();
@@ -346,7 +346,7 @@ namespace DataImport11
 				}
 			}
 			OwnerForm.TxtAbort.Text = StringDecoder.urBtFrITOD(unchecked(-(-551428635)) ^ 551441279);
-			OwnerForm.TabControl2.SelectedIndex = 1;
+			OwnerForm.MainTabControl.SelectedIndex = 1;
 			connection = new OleDbConnection(SessionState.ServerVersion);
 			try
 			{
@@ -752,7 +752,7 @@ namespace DataImport11
 							OwnerForm.txtlog.Focus();
 							OwnerForm.txtlog.Select(OwnerForm.txtlog.TextLength, 0);
 							OwnerForm.txtlog.ScrollToCaret();
-							OwnerForm.TabControl2.SelectedIndex = 1;
+							OwnerForm.MainTabControl.SelectedIndex = 1;
 						}
 						return true;
 					}
@@ -766,7 +766,7 @@ namespace DataImport11
 					OwnerForm.Txterr.Focus();
 					OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
 					OwnerForm.Txterr.ScrollToCaret();
-					OwnerForm.TabControl2.SelectedIndex = 2;
+					OwnerForm.MainTabControl.SelectedIndex = 2;
 					return false;
 				}
 				return false;

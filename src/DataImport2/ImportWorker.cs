@@ -90,7 +90,7 @@ namespace DataImport2
                             ParentForm.Txterr.Focus();
                             ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                             ParentForm.Txterr.ScrollToCaret();
-                            ParentForm.TabControl2.SelectedIndex = 2; //插入显示日志到"数据日志"的table让用户看
+                            ParentForm.MainTabControl.SelectedIndex = 2; //插入显示日志到"数据日志"的table让用户看
                         }
                         else
                         {
@@ -98,7 +98,7 @@ namespace DataImport2
                             ParentForm.txtlog.Focus();
                             ParentForm.txtlog.Select(ParentForm.txtlog.TextLength, 0);
                             ParentForm.txtlog.ScrollToCaret();
-                            ParentForm.TabControl2.SelectedIndex = 1;
+                            ParentForm.MainTabControl.SelectedIndex = 1;
                         }
                     }
                     /*循环体*/

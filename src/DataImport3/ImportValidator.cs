@@ -126,7 +126,7 @@ namespace DataImport3 {
             if (!Flag)
             {
                 System.Windows.Forms.MessageBox.Show(Resources.StringDecoder.Decode(378943817 ^ 378943043), Resources.StringDecoder.Decode(1057489755 - -204641045 ^ 1262130772));
-                this.HostForm.TabControl2.SelectedIndex = 2;
+                this.HostForm.MainTabControl.SelectedIndex = 2;
                 this.HostForm.Lb.Text    = "";
                 this.HostForm.Lb.Refresh();
                 this.HostForm.Refresh();
@@ -209,7 +209,7 @@ namespace DataImport3 {
                             // line visible.
                             this.HostForm.Txterr.Select(this.HostForm.Txterr.TextLength, 0);
                             this.HostForm.Txterr.ScrollToCaret();
-                            this.HostForm.TabControl2.SelectedIndex = 2;
+                            this.HostForm.MainTabControl.SelectedIndex = 2;
                         }
                         else
                         {
@@ -228,7 +228,7 @@ namespace DataImport3 {
                             // line visible.
                             this.HostForm.txtlog.Select(this.HostForm.txtlog.TextLength, 0);
                             this.HostForm.txtlog.ScrollToCaret();
-                            this.HostForm.TabControl2.SelectedIndex = 1;
+                            this.HostForm.MainTabControl.SelectedIndex = 1;
                         }
                     }
                     // Elapsed time is recalculated after every row, so the status label updates

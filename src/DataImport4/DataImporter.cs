@@ -225,13 +225,13 @@ namespace DataImport4
                     Microsoft.VisualBasic.Interaction.MsgBox(Resources.StringDecoder.urBtFrITOD(-1944616155 ^ -1944613841), Microsoft.VisualBasic.MsgBoxStyle.OkOnly, Resources.StringDecoder.urBtFrITOD(-599119846 ^ -148132951 ^ 727810967));
                     HostForm.Lb.Text = "";
                     HostForm.Lb.Refresh();
-                    HostForm.TabControl2.SelectedIndex = 2;
+                    HostForm.MainTabControl.SelectedIndex = 2;
                     HostForm.Refresh();
                 }
                 else
                 {
                     HostForm.TxtAbort.Text = Resources.StringDecoder.urBtFrITOD((-(-1883824131)) ^ 1883804007);
-                    HostForm.TabControl2.SelectedIndex = 1;
+                    HostForm.MainTabControl.SelectedIndex = 1;
                     if (App.Records.SessionState.SecondPassEnabled)
                     {
                         allValid = true;
@@ -252,7 +252,7 @@ namespace DataImport4
                                 {
                                     HostForm.Txterr.Text = HostForm.Txterr.Text + Resources.StringDecoder.urBtFrITOD((-666112423 - -1298223318) ^ 632107727) + System.Convert.ToString(reader[Resources.StringDecoder.urBtFrITOD((425400566 ^ 425424424))]) + Resources.StringDecoder.urBtFrITOD(-217439239 ^ -217427433);
                                     HostForm.Txterr.Refresh();
-                                    HostForm.TabControl2.SelectedIndex = 2;
+                                    HostForm.MainTabControl.SelectedIndex = 2;
                                     HostForm.Txterr.Focus();
                                     HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                     HostForm.Txterr.ScrollToCaret();
@@ -275,7 +275,7 @@ namespace DataImport4
                                 {
                                     HostForm.Txterr.Text = HostForm.Txterr.Text + Resources.StringDecoder.urBtFrITOD((-553220053 ^ -553220661)) + System.Convert.ToString(reader[Resources.StringDecoder.urBtFrITOD((1456900792 ^ 1456899098))]) + Resources.StringDecoder.urBtFrITOD(1787225619 ^ 1787204725);
                                     HostForm.Txterr.Refresh();
-                                    HostForm.TabControl2.SelectedIndex = 2;
+                                    HostForm.MainTabControl.SelectedIndex = 2;
                                     HostForm.Txterr.Focus();
                                     HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                     HostForm.Txterr.ScrollToCaret();
@@ -298,7 +298,7 @@ namespace DataImport4
                                 {
                                     HostForm.Txterr.Text = HostForm.Txterr.Text + System.Convert.ToString(reader[Resources.StringDecoder.urBtFrITOD(245029868 ^ 245019922)]) + Resources.StringDecoder.urBtFrITOD(unchecked(-35452886 - -1769654514) ^ 1734190052);
                                     HostForm.Txterr.Refresh();
-                                    HostForm.TabControl2.SelectedIndex = 2;
+                                    HostForm.MainTabControl.SelectedIndex = 2;
                                     HostForm.Txterr.Focus();
                                     HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                     HostForm.Txterr.ScrollToCaret();
@@ -321,7 +321,7 @@ namespace DataImport4
                                 {
                                     HostForm.Txterr.Text = HostForm.Txterr.Text + Resources.StringDecoder.urBtFrITOD((-1384095688 ^ -1384092200)) + System.Convert.ToString(reader[Resources.StringDecoder.urBtFrITOD((-958320926 ^ -958316462))]) + Resources.StringDecoder.urBtFrITOD((300211582 >> 5) ^ 9393485);
                                     HostForm.Txterr.Refresh();
-                                    HostForm.TabControl2.SelectedIndex = 2;
+                                    HostForm.MainTabControl.SelectedIndex = 2;
                                     HostForm.Txterr.Focus();
                                     HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                     HostForm.Txterr.ScrollToCaret();
@@ -344,7 +344,7 @@ namespace DataImport4
                                 {
                                     HostForm.Txterr.Text = HostForm.Txterr.Text + Resources.StringDecoder.urBtFrITOD((-(-1035356050) ^ 1035356786)) + System.Convert.ToString(reader[Resources.StringDecoder.urBtFrITOD((300211582 >> 5) ^ 9378749)]) + Resources.StringDecoder.urBtFrITOD(-891464673 ^ -891466669);
                                     HostForm.Txterr.Refresh();
-                                    HostForm.TabControl2.SelectedIndex = 2;
+                                    HostForm.MainTabControl.SelectedIndex = 2;
                                     HostForm.Txterr.Focus();
                                     HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                     HostForm.Txterr.ScrollToCaret();
@@ -367,7 +367,7 @@ namespace DataImport4
                                 {
                                     HostForm.Txterr.Text = HostForm.Txterr.Text + Resources.StringDecoder.urBtFrITOD(1879443545 ^ 1879442873) + System.Convert.ToString(reader[Resources.StringDecoder.urBtFrITOD(2131130859 << 2 ^ -65417564)]) + Resources.StringDecoder.urBtFrITOD((479456805 ^ -2061691597) ^ -1718710368);
                                     HostForm.Txterr.Refresh();
-                                    HostForm.TabControl2.SelectedIndex = 2;
+                                    HostForm.MainTabControl.SelectedIndex = 2;
                                     HostForm.Txterr.Focus();
                                     HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                     HostForm.Txterr.ScrollToCaret();
@@ -382,7 +382,7 @@ namespace DataImport4
                                 HostForm.Txterr.Text = HostForm.Txterr.Text + Resources.StringDecoder.urBtFrITOD((1740485071 ^ 1740488223));
                                 HostForm.Txterr.Refresh();
                                 Microsoft.VisualBasic.Interaction.MsgBox(Resources.StringDecoder.urBtFrITOD(1822474088 ^ 219201099 ^ 1638928093), Microsoft.VisualBasic.MsgBoxStyle.OkOnly, Resources.StringDecoder.urBtFrITOD(1822474088 ^ 219201099 ^ 1638924551));
-                                HostForm.TabControl2.SelectedIndex = 2;
+                                HostForm.MainTabControl.SelectedIndex = 2;
                                 return;
                             }
                             command.Dispose();
@@ -687,7 +687,7 @@ namespace DataImport4
                                 HostForm.txtlog.Focus();
                                 HostForm.txtlog.Select(HostForm.txtlog.TextLength, 0);
                                 HostForm.txtlog.ScrollToCaret();
-                                HostForm.TabControl2.SelectedIndex = 1;
+                                HostForm.MainTabControl.SelectedIndex = 1;
                             }
                             return true;
                         }
@@ -700,7 +700,7 @@ namespace DataImport4
                     HostForm.Txterr.Focus();
                     HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                     HostForm.Txterr.ScrollToCaret();
-                    HostForm.TabControl2.SelectedIndex = 2;
+                    HostForm.MainTabControl.SelectedIndex = 2;
                     return false;
                 }
                 else

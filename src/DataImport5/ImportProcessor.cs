@@ -143,7 +143,7 @@ namespace DataImport5
 				MessageBox.Show(StringDecoder.Decode(unchecked(2006814897 - -619221261) ^ -1668927820), StringDecoder.Decode(1411227564 ^ 1411227528));
 				// Tab 2 holds the error box and tab 1 the log. Every failure path in this class
 				// switches to tab 2.
-				HostForm.TabControl2.SelectedIndex = 2;
+				HostForm.MainTabControl.SelectedIndex = 2;
 				HostForm.Lb.Text = "";
 				HostForm.Lb.Refresh();
 				HostForm.Refresh();
@@ -227,7 +227,7 @@ namespace DataImport5
 					if (!allValid)
 					{
 						MessageBox.Show(StringDecoder.Decode(unchecked(-877505358 - 1572050924) ^ 1845404858), StringDecoder.Decode(2131130859 << 2 ^ -65411192));
-						HostForm.TabControl2.SelectedIndex = 2;
+						HostForm.MainTabControl.SelectedIndex = 2;
 						HostForm.Lb.Text = "";
 						HostForm.Lb.Refresh();
 						HostForm.Refresh();
@@ -237,7 +237,7 @@ namespace DataImport5
 			}
 
 			HostForm.TxtAbort.Text = StringDecoder.Decode(-140707255 ^ -140713243);
-			HostForm.TabControl2.SelectedIndex = 1;
+			HostForm.MainTabControl.SelectedIndex = 1;
 			using (OleDbConnection connection = new OleDbConnection(Convert.ToString(SessionState.ConnectionString)))
 			{
 				connection.Open();
@@ -287,7 +287,7 @@ namespace DataImport5
 					{
 						HostForm.Txterr.Text = string.Concat(HostForm.Txterr.Text, StringDecoder.Decode(1456900792 ^ 1456899928), Convert.ToString(reader[StringDecoder.Decode(1261092703 ^ -1175760163 ^ -222169882)]), StringDecoder.Decode(1513663460 ^ 1513665170));
 						HostForm.Txterr.Refresh();
-						HostForm.TabControl2.SelectedIndex = 2;
+						HostForm.MainTabControl.SelectedIndex = 2;
 						HostForm.Txterr.Focus();
 						// Moves the caret to the end so the newest error scrolls into view.
 						HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
@@ -295,7 +295,7 @@ namespace DataImport5
 					}
 					else
 					{
-						HostForm.TabControl2.SelectedIndex = 1;
+						HostForm.MainTabControl.SelectedIndex = 1;
 					}
 					HostForm.Refresh();
 					index++;
@@ -545,7 +545,7 @@ namespace DataImport5
 							HostForm.txtlog.Focus();
 							HostForm.txtlog.Select(HostForm.txtlog.TextLength, 0);
 							HostForm.txtlog.ScrollToCaret();
-							HostForm.TabControl2.SelectedIndex = 1;
+							HostForm.MainTabControl.SelectedIndex = 1;
 						}
 						return true;
 					}
@@ -558,7 +558,7 @@ namespace DataImport5
 				JArray errors = JArray.Parse(response[StringDecoder.Decode(unchecked(-2039083828 + 1938528375) ^ -100556115)][StringDecoder.Decode(951930285 ^ 951929427)][StringDecoder.Decode(1897733698 << 4 ^ 298970660)].ToString());
 				string message = errors[0][StringDecoder.Decode(unchecked(-(-1922514242)) ^ 1922512726)].ToString();
 				HostForm.Txterr.Text = HostForm.Txterr.Text + StringDecoder.Decode(-1482642865 ^ -1482650977) + message + StringDecoder.Decode(1612404971 ^ 1612405477);
-				HostForm.TabControl2.SelectedIndex = 2;
+				HostForm.MainTabControl.SelectedIndex = 2;
 				return false;
 			}
 		}

@@ -120,7 +120,7 @@ namespace DataImport6
 			if (!flag)
 			{
 				MessageBox.Show(Resources.StringDecoder.Decode(unchecked(-553220053 ^ -553220319)), Resources.StringDecoder.Decode(936446317 << 2 ^ -549182064));
-				ParentForm.TabControl2.SelectedIndex = 2;
+				ParentForm.MainTabControl.SelectedIndex = 2;
 				ParentForm.Lb.Text = "";
 				ParentForm.Lb.Refresh();
 				ParentForm.Refresh();
@@ -198,7 +198,7 @@ namespace DataImport6
 							// Moves the caret to the end so the newest line is scrolled into view.
 							ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
 							ParentForm.Txterr.ScrollToCaret();
-							ParentForm.TabControl2.SelectedIndex = 2;
+							ParentForm.MainTabControl.SelectedIndex = 2;
 						}
 						else
 						{
@@ -214,7 +214,7 @@ namespace DataImport6
 							ParentForm.txtlog.Focus();
 							ParentForm.txtlog.Select(ParentForm.txtlog.TextLength, 0);
 							ParentForm.txtlog.ScrollToCaret();
-							ParentForm.TabControl2.SelectedIndex = 1;
+							ParentForm.MainTabControl.SelectedIndex = 1;
 						}
 					}
 					// The elapsed DateDiff value is divided by 60 for display, so 90 shows as 1.5.

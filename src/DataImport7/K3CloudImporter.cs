@@ -396,13 +396,13 @@ if (!ok)
 Interaction.MsgBox(StringDecoder.Decode(1437600474 ^ -1894121271 ^ -626391783), MsgBoxStyle.OkOnly, StringDecoder.Decode(-516919413 ^ -516919377));
 ParentForm.Lb.Text = "";
 ParentForm.Lb.Refresh();
-ParentForm.TabControl2.SelectedIndex = 2;
+ParentForm.MainTabControl.SelectedIndex = 2;
 ParentForm.Refresh();
 return;
 }
 ok = true;
 ParentForm.TxtAbort.Text = StringDecoder.Decode(unchecked(922480922 - -296287536) ^ 1218748206);
-ParentForm.TabControl2.SelectedIndex = 1;
+ParentForm.MainTabControl.SelectedIndex = 1;
 if (SessionState.IsApproved)
 {
 using (OleDbConnection conn = new OleDbConnection(Convert.ToString(SessionState.ServerVersion)))
@@ -424,7 +424,7 @@ if (!found)
 {
 ParentForm.Txterr.Text = ParentForm.Txterr.Text + StringDecoder.Decode(unchecked(-2039083828 + 1938528375) ^ -100554589) + Convert.ToString(reader[StringDecoder.Decode(-(247494372) ^ -247494722)]) + StringDecoder.Decode(1314915865 ^ 1314944127);
 ParentForm.Txterr.Refresh();
-ParentForm.TabControl2.SelectedIndex = 2;
+ParentForm.MainTabControl.SelectedIndex = 2;
 ParentForm.Txterr.Focus();
 ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
 ParentForm.Txterr.ScrollToCaret();
@@ -448,7 +448,7 @@ if (!found)
 {
 ParentForm.Txterr.Text = ParentForm.Txterr.Text + StringDecoder.Decode(539804118 ^ 539806774) + Convert.ToString(reader[StringDecoder.Decode(-599119846 ^ -148132951 ^ 727794159)]) + StringDecoder.Decode(420268606 << 5 ^ 563708544);
 ParentForm.Txterr.Refresh();
-ParentForm.TabControl2.SelectedIndex = 2;
+ParentForm.MainTabControl.SelectedIndex = 2;
 ParentForm.Txterr.Focus();
 ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
 ParentForm.Txterr.ScrollToCaret();
@@ -472,7 +472,7 @@ if (!found)
 {
 ParentForm.Txterr.Text = ParentForm.Txterr.Text + Convert.ToString(reader[StringDecoder.Decode(unchecked(-666112423 - -1298223318) ^ 632115665)]) + StringDecoder.Decode(-1549443950 ^ -1549455766);
 ParentForm.Txterr.Refresh();
-ParentForm.TabControl2.SelectedIndex = 2;
+ParentForm.MainTabControl.SelectedIndex = 2;
 ParentForm.Txterr.Focus();
 ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
 ParentForm.Txterr.ScrollToCaret();
@@ -496,7 +496,7 @@ if (!found)
 {
 ParentForm.Txterr.Text = ParentForm.Txterr.Text + StringDecoder.Decode(unchecked(-35452886 - -1769654514) ^ 1734204668) + Convert.ToString(reader[StringDecoder.Decode(1651179206 ^ 1651216818)]) + StringDecoder.Decode(300211582 >> 5 ^ 9328147);
 ParentForm.Txterr.Refresh();
-ParentForm.TabControl2.SelectedIndex = 2;
+ParentForm.MainTabControl.SelectedIndex = 2;
 ParentForm.Txterr.Focus();
 ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
 ParentForm.Txterr.ScrollToCaret();
@@ -520,7 +520,7 @@ if (value == "")
 {
 ParentForm.Txterr.Text = ParentForm.Txterr.Text + StringDecoder.Decode(1277692173 << 3 ^ 1631602056) + Convert.ToString(reader[StringDecoder.Decode(990159936 >> 6 ^ 15551473)]) + StringDecoder.Decode(1651179206 ^ 1651216238);
 ParentForm.Txterr.Refresh();
-ParentForm.TabControl2.SelectedIndex = 2;
+ParentForm.MainTabControl.SelectedIndex = 2;
 ParentForm.Txterr.Focus();
 ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
 ParentForm.Txterr.ScrollToCaret();
@@ -545,7 +545,7 @@ if (!found)
 {
 ParentForm.Txterr.Text = ParentForm.Txterr.Text + StringDecoder.Decode(1241922757 ^ 1241919781) + Convert.ToString(reader[StringDecoder.Decode(~-1186437358 ^ 1186443749)]) + StringDecoder.Decode(unchecked(399096865 + -990121865) ^ -591013842);
 ParentForm.Txterr.Refresh();
-ParentForm.TabControl2.SelectedIndex = 2;
+ParentForm.MainTabControl.SelectedIndex = 2;
 ParentForm.Txterr.Focus();
 ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
 ParentForm.Txterr.ScrollToCaret();
@@ -559,7 +559,7 @@ ParentForm.Lb.Text = "";
 ParentForm.Txterr.Text = ParentForm.Txterr.Text + StringDecoder.Decode(245029868 ^ 245027900);
 ParentForm.Txterr.Refresh();
 System.Windows.Forms.MessageBox.Show(StringDecoder.Decode(-983556502 ^ -1990073587 ^ 1275196057), StringDecoder.Decode(936446317 << 2 ^ -549182064));
-ParentForm.TabControl2.SelectedIndex = 2;
+ParentForm.MainTabControl.SelectedIndex = 2;
 return;
 }
 cmd.Dispose();
@@ -604,7 +604,7 @@ ParentForm.Txterr.Refresh();
 ParentForm.Txterr.Focus();
 ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
 ParentForm.Txterr.ScrollToCaret();
-ParentForm.TabControl2.SelectedIndex = 2;
+ParentForm.MainTabControl.SelectedIndex = 2;
 }
 ParentForm.Refresh();
 processed = processed + 1;
@@ -937,7 +937,7 @@ string billNumber = successEntities[0][StringDecoder.Decode(936446317 << 2 ^ -54
 if (!IsResultSuccess(client.Submit(formId, StringDecoder.Decode(2141654226 << 4 ^ -93272732) + billNumber + StringDecoder.Decode(unchecked(-2039083828 + 1938528375) ^ -100553279))) || !IsResultSuccess(client.Audit(formId, StringDecoder.Decode(425400566 ^ 425398450) + billNumber + StringDecoder.Decode(-976626665 ^ -976628467))))
 {
 ParentForm.TxtAbort.Text = ParentForm.TxtAbort.Text + billNo + StringDecoder.Decode(1557292096 ^ 1557292622);
-ParentForm.TabControl2.SelectedIndex = 2;
+ParentForm.MainTabControl.SelectedIndex = 2;
 return false;
 }
 log.Text = log.Text + StringDecoder.Decode(1164646136 << 4 ^ 1454466206) + newBillId + StringDecoder.Decode(1241922757 ^ 1241921525) + billNumber + StringDecoder.Decode(-1461891257 ^ -1461891767);
@@ -946,7 +946,7 @@ if (SessionState.IsPosted)
 ParentForm.txtlog.Focus();
 ParentForm.txtlog.Select(ParentForm.txtlog.TextLength, 0);
 ParentForm.txtlog.ScrollToCaret();
-ParentForm.TabControl2.SelectedIndex = 1;
+ParentForm.MainTabControl.SelectedIndex = 1;
 }
 return true;
 }
@@ -956,7 +956,7 @@ ParentForm.TxtAbort.Text = ParentForm.TxtAbort.Text + billNo + StringDecoder.Dec
 JArray errors = JArray.Parse(response[StringDecoder.Decode(-1932141800 ^ -1443146268 ^ 623806738)][StringDecoder.Decode(-599119846 ^ -148132951 ^ 727811149) ][StringDecoder.Decode(1241922757 ^ 1241921217)].ToString());
 string message = errors[0][StringDecoder.Decode(unchecked(1057489755 - -204641045) ^ 1262132324)].ToString();
 ParentForm.Txterr.Text = ParentForm.Txterr.Text + StringDecoder.Decode(unchecked(47627905 + -1307333367) ^ -1259713702) + message + StringDecoder.Decode(245029868 ^ 245029346);
-ParentForm.TabControl2.SelectedIndex = 2;
+ParentForm.MainTabControl.SelectedIndex = 2;
 return false;
 }
 }

@@ -92,7 +92,7 @@ namespace DataImport8
                             this.OwnerForm.Txterr.Focus();
                             this.OwnerForm.Txterr.Select(this.OwnerForm.Txterr.TextLength, 0);
                             this.OwnerForm.Txterr.ScrollToCaret();
-                            this.OwnerForm.TabControl2.SelectedIndex = 2;
+                            this.OwnerForm.MainTabControl.SelectedIndex = 2;
                         }
                         else
                         {
@@ -101,7 +101,7 @@ namespace DataImport8
                             this.OwnerForm.txtlog.Focus();
                             this.OwnerForm.txtlog.Select(this.OwnerForm.txtlog.TextLength, 0);
                             this.OwnerForm.txtlog.ScrollToCaret();
-                            this.OwnerForm.TabControl2.SelectedIndex = 1;
+                            this.OwnerForm.MainTabControl.SelectedIndex = 1;
                         }
                     }
                     // The "n" interval counts whole minute boundaries crossed since the start.

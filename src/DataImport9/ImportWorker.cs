@@ -393,7 +393,7 @@ namespace DataImport9
           Interaction.MsgBox((object) StringDecoder.urBtFrITOD(unchecked (-(718374578)) ^ -718375356), MsgBoxStyle.OkOnly, (object) StringDecoder.urBtFrITOD(-122797193 ^ -122797229));
           this.ParentForm.Lb.Text = "";
           this.ParentForm.Lb.Refresh();
-          this.ParentForm.TabControl2.SelectedIndex = 2;
+          this.ParentForm.MainTabControl.SelectedIndex = 2;
           this.ParentForm.Refresh();
         }
         else
@@ -587,7 +587,7 @@ namespace DataImport9
                   TextBox textBox1 = this.ParentForm.Txterr;
                   textBox1.Text = this.ParentForm.Txterr.Text + StringDecoder.urBtFrITOD(~-1186437358 ^ 1186456213) + Convert.ToString(oleDbDataReader1[StringDecoder.urBtFrITOD(446273902 ^ 446255382)]) + StringDecoder.urBtFrITOD(unchecked (-(224897777)) ^ -224865241) + Convert.ToString(oleDbDataReader1[StringDecoder.urBtFrITOD(unchecked (780298172 - -225344164) ^ 1005595380)]) + StringDecoder.urBtFrITOD(unchecked (1057489755 - -204641045) ^ 1262098246);
                   this.ParentForm.Txterr.Refresh();
-                  this.ParentForm.TabControl2.SelectedIndex = 2;
+                  this.ParentForm.MainTabControl.SelectedIndex = 2;
                   this.ParentForm.Txterr.Focus();
                   this.ParentForm.Txterr.Select(this.ParentForm.Txterr.TextLength, 0);
                   this.ParentForm.Txterr.ScrollToCaret();
@@ -609,7 +609,7 @@ namespace DataImport9
                 this.ParentForm.Txterr.Text = this.ParentForm.Txterr.Text + StringDecoder.urBtFrITOD(~1518635174 ^ -1518634871);
                 this.ParentForm.Txterr.Refresh();
                 Interaction.MsgBox((object) StringDecoder.urBtFrITOD(-58953222 ^ 1222188845 ^ -1264230103), MsgBoxStyle.OkOnly, (object) StringDecoder.urBtFrITOD(-1025690180 ^ -1025690216));
-                this.ParentForm.TabControl2.SelectedIndex = 2;
+                this.ParentForm.MainTabControl.SelectedIndex = 2;
                 return;
               }
               oleDbCommand1.Dispose();
@@ -623,7 +623,7 @@ namespace DataImport9
           // TxtAbort is reset before saving because SaveBill appends one line to it for each bill
           // the ERP rejects.
           this.ParentForm.TxtAbort.Text = StringDecoder.urBtFrITOD(1340944928 ^ 1340949316);
-          this.ParentForm.TabControl2.SelectedIndex = 1;
+          this.ParentForm.MainTabControl.SelectedIndex = 1;
           OleDbConnection oleDbConnection3 = new OleDbConnection(SessionState.ServerVersion);
           try
           {
@@ -668,7 +668,7 @@ namespace DataImport9
                 this.ParentForm.Txterr.Focus();
                 this.ParentForm.Txterr.Select(this.ParentForm.Txterr.TextLength, 0);
                 this.ParentForm.Txterr.ScrollToCaret();
-                this.ParentForm.TabControl2.SelectedIndex = 2;
+                this.ParentForm.MainTabControl.SelectedIndex = 2;
               }
               number = DateAndTime.DateDiff(StringDecoder.urBtFrITOD(1164646136 << 4 ^ 1454465458), (object) dateTime, (object) DateTime.Now, FirstDayOfWeek.Sunday, FirstWeekOfYear.Jan1);
               this.ParentForm.StatusLabel.Text = StringDecoder.urBtFrITOD(1456900792 ^ 1456899200) + Strings.Format((object) (number / 60.0), StringDecoder.urBtFrITOD(-1932141800 ^ -1443146268 ^ 623804606)) + StringDecoder.urBtFrITOD(-1932141800 ^ -1443146268 ^ 623804582);
@@ -998,7 +998,7 @@ namespace DataImport9
                 this.ParentForm.txtlog.Focus();
                 this.ParentForm.txtlog.Select(this.ParentForm.txtlog.TextLength, 0);
                 this.ParentForm.txtlog.ScrollToCaret();
-                this.ParentForm.TabControl2.SelectedIndex = 1;
+                this.ParentForm.MainTabControl.SelectedIndex = 1;
               }
               return true;
             }
@@ -1014,7 +1014,7 @@ namespace DataImport9
           this.ParentForm.Txterr.Focus();
           this.ParentForm.Txterr.Select(this.ParentForm.Txterr.TextLength, 0);
           this.ParentForm.Txterr.ScrollToCaret();
-          this.ParentForm.TabControl2.SelectedIndex = 2;
+          this.ParentForm.MainTabControl.SelectedIndex = 2;
           return false;
         }
         return false;

@@ -311,7 +311,7 @@ namespace DataLoading
                 Interaction.MsgBox("表结构有缺失字段，请检查! " + Environment.NewLine + "字段名区分（大小写），不能有空行。请。", Constants.vbOKOnly, "表结构校验错误" + Environment.NewLine + Environment.NewLine + "接口将终止！");
                 HostForm.Lb.Text = "";
                 HostForm.Lb.Refresh();
-                HostForm.TabControl2.SelectedIndex = 2;
+                HostForm.MainTabControl.SelectedIndex = 2;
                 HostForm.Refresh();
                 return;
             }
@@ -357,7 +357,7 @@ namespace DataLoading
                             {
                                 HostForm.Txterr.Text = HostForm.Txterr.Text + "不存在的物料代码" + Convert.ToString(dr["X17"]) + " !" + Environment.NewLine;
                                 HostForm.Txterr.Refresh();
-                                HostForm.TabControl2.SelectedIndex = 2;
+                                HostForm.MainTabControl.SelectedIndex = 2;
                                 HostForm.Txterr.Focus();
                                 HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                 HostForm.Txterr.ScrollToCaret();
@@ -389,7 +389,7 @@ namespace DataLoading
                             {
                                 HostForm.Txterr.Text = HostForm.Txterr.Text + "不存在的客户代码" + Convert.ToString(dr["X10"]) + " !" + Environment.NewLine;
                                 HostForm.Txterr.Refresh();
-                                HostForm.TabControl2.SelectedIndex = 2;
+                                HostForm.MainTabControl.SelectedIndex = 2;
                                 HostForm.Txterr.Focus();
                                 HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                 HostForm.Txterr.ScrollToCaret();
@@ -419,7 +419,7 @@ namespace DataLoading
                             {
                                 HostForm.Txterr.Text = HostForm.Txterr.Text + "不存在的销售组织代码" + Convert.ToString(dr["X8"]) + " !" + Environment.NewLine;
                                 HostForm.Txterr.Refresh();
-                                HostForm.TabControl2.SelectedIndex = 2;
+                                HostForm.MainTabControl.SelectedIndex = 2;
                                 HostForm.Txterr.Focus();
                                 HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                 HostForm.Txterr.ScrollToCaret();
@@ -449,7 +449,7 @@ namespace DataLoading
                             {
                                 HostForm.Txterr.Text = HostForm.Txterr.Text + Convert.ToString(dr["X9"]) + " 不存在的创建组织代码 !" + Environment.NewLine;
                                 HostForm.Txterr.Refresh();
-                                HostForm.TabControl2.SelectedIndex = 2;
+                                HostForm.MainTabControl.SelectedIndex = 2;
                                 HostForm.Txterr.Focus();
                                 HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                 HostForm.Txterr.ScrollToCaret();
@@ -481,7 +481,7 @@ namespace DataLoading
                             {
                                 HostForm.Txterr.Text = HostForm.Txterr.Text + "不存在的结算组织代码" + Convert.ToString(dr["X11"]) + " !" + Environment.NewLine;
                                 HostForm.Txterr.Refresh();
-                                HostForm.TabControl2.SelectedIndex = 2;
+                                HostForm.MainTabControl.SelectedIndex = 2;
                                 HostForm.Txterr.Focus();
                                 HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                 HostForm.Txterr.ScrollToCaret();
@@ -512,7 +512,7 @@ namespace DataLoading
                             {
                                 HostForm.Txterr.Text = HostForm.Txterr.Text + "不存在的收货组织代码" + Convert.ToString(dr["X12"]) + " !" + Environment.NewLine;
                                 HostForm.Txterr.Refresh();
-                                HostForm.TabControl2.SelectedIndex = 2;
+                                HostForm.MainTabControl.SelectedIndex = 2;
                                 HostForm.Txterr.Focus();
                                 HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                 HostForm.Txterr.ScrollToCaret();
@@ -543,7 +543,7 @@ namespace DataLoading
                             {
                                 HostForm.Txterr.Text = HostForm.Txterr.Text + "不存在的仓库代码" + Convert.ToString(dr["X19"]) + " !" + Environment.NewLine;
                                 HostForm.Txterr.Refresh();
-                                HostForm.TabControl2.SelectedIndex = 2;
+                                HostForm.MainTabControl.SelectedIndex = 2;
                                 HostForm.Txterr.Focus();
                                 HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                 HostForm.Txterr.ScrollToCaret();
@@ -602,7 +602,7 @@ namespace DataLoading
                         {
                             HostForm.Txterr.Text = HostForm.Txterr.Text + "不存在的源单,单号" + Convert.ToString(dr["X2"]) + " 物料" + Convert.ToString(dr["X17"]) + " !" + Environment.NewLine;
                             HostForm.Txterr.Refresh();
-                            HostForm.TabControl2.SelectedIndex = 2;
+                            HostForm.MainTabControl.SelectedIndex = 2;
                             HostForm.Txterr.Focus();
                             HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                             HostForm.Txterr.ScrollToCaret();
@@ -623,14 +623,14 @@ namespace DataLoading
                 HostForm.Txterr.Text = HostForm.Txterr.Text + "接口终止.";
                 HostForm.Txterr.Refresh();
                 Interaction.MsgBox("检查数据有错误，请查阅日志！" + Environment.NewLine + Environment.NewLine + "接口将终止！", Constants.vbOKOnly, "检查数据");
-                HostForm.TabControl2.SelectedIndex = 2;
+                HostForm.MainTabControl.SelectedIndex = 2;
                 return;
             }
 
             //执行导入
 
             HostForm.TxtAbort.Text = "接口终止:" + Environment.NewLine;
-            HostForm.TabControl2.SelectedIndex = 1;
+            HostForm.MainTabControl.SelectedIndex = 1;
 
             using (OleDbConnection cNW = new OleDbConnection(SessionState.ServerVersion))
             {
@@ -709,7 +709,7 @@ namespace DataLoading
             HostForm.StatusLabel.Text = "共耗时" + Strings.Format((timeUsed / 60), "0.00") + "分钟";
             HostForm.Lb.Text = "操作完成!";
             HostForm.Lb.Refresh();
-            HostForm.TabControl2.SelectedIndex = 1;
+            HostForm.MainTabControl.SelectedIndex = 1;
         }
 
 
@@ -1180,7 +1180,7 @@ namespace DataLoading
                                 HostForm.txtlog.Focus();
                                 HostForm.txtlog.Select(HostForm.txtlog.TextLength, 0);
                                 HostForm.txtlog.ScrollToCaret();
-                                HostForm.TabControl2.SelectedIndex = 1;
+                                HostForm.MainTabControl.SelectedIndex = 1;
                             }
 
                             return true;
@@ -1195,7 +1195,7 @@ namespace DataLoading
                     string ch = c[0]["FieldName"].ToString();
 
                     HostForm.Txterr.Text = HostForm.Txterr.Text + "保存失败，发生错误.错误字段：" + ch + Environment.NewLine;
-                    HostForm.TabControl2.SelectedIndex = 2;
+                    HostForm.MainTabControl.SelectedIndex = 2;
 
                     return false;
 

@@ -336,14 +336,14 @@ namespace DataSync
 				Interaction.MsgBox((object)StringDecoder.Decode(-1944616155 ^ -1944613841), MsgBoxStyle.OkOnly, (object)StringDecoder.Decode(1604961519 ^ 1604961483));
 				MainForm.Lb.Text = "";
 				MainForm.Lb.Refresh();
-				MainForm.TabControl2.SelectedIndex = 2;
+				MainForm.MainTabControl.SelectedIndex = 2;
 				MainForm.Refresh();
 				return;
 			}
 			// isValid is reset so the reference checks below start from a clean state.
 			isValid = true;
 			MainForm.TxtAbort.Text = StringDecoder.Decode(751647727 ^ 751651467);
-			MainForm.TabControl2.SelectedIndex = 1;
+			MainForm.MainTabControl.SelectedIndex = 1;
 			// The reference checks run only when IsApproved is set. Without it, bills go straight
 			// to upload with no master-data check.
 			if (SessionState.IsApproved)
@@ -375,7 +375,7 @@ namespace DataSync
 							TextBox txterr = MainForm.Txterr;
 							txterr.Text = txterr.Text + StringDecoder.Decode(1314915865 ^ 1314917369) + Convert.ToString(reader[StringDecoder.Decode(672908641 ^ 672910275)]) + StringDecoder.Decode(unchecked(-2039083828 + 1938528375) ^ -100542683);
 							MainForm.Txterr.Refresh();
-							MainForm.TabControl2.SelectedIndex = 2;
+							MainForm.MainTabControl.SelectedIndex = 2;
 							MainForm.Txterr.Focus();
 							// Moving the caret to the end and scrolling keeps the newest error in
 							// view.
@@ -402,7 +402,7 @@ namespace DataSync
 							TextBox txterr = MainForm.Txterr;
 							txterr.Text = txterr.Text + StringDecoder.Decode(-891464673 ^ -891463169) + Convert.ToString(reader[StringDecoder.Decode(629784192 >> 5 ^ 19697576)]) + StringDecoder.Decode(-936252426 ^ -936300874);
 							MainForm.Txterr.Refresh();
-							MainForm.TabControl2.SelectedIndex = 2;
+							MainForm.MainTabControl.SelectedIndex = 2;
 							MainForm.Txterr.Focus();
 							MainForm.Txterr.Select(MainForm.Txterr.TextLength, 0);
 							MainForm.Txterr.ScrollToCaret();
@@ -425,7 +425,7 @@ namespace DataSync
 							TextBox txterr = MainForm.Txterr;
 							txterr.Text = txterr.Text + Convert.ToString(reader[StringDecoder.Decode(1251109136 >> 6 ^ 19539802)]) + StringDecoder.Decode(1295153676 ^ 1295124724);
 							MainForm.Txterr.Refresh();
-							MainForm.TabControl2.SelectedIndex = 2;
+							MainForm.MainTabControl.SelectedIndex = 2;
 							MainForm.Txterr.Focus();
 							MainForm.Txterr.Select(MainForm.Txterr.TextLength, 0);
 							MainForm.Txterr.ScrollToCaret();
@@ -448,7 +448,7 @@ namespace DataSync
 							TextBox txterr = MainForm.Txterr;
 							txterr.Text = txterr.Text + StringDecoder.Decode(unchecked(2006814897 - -619221261) ^ -1668928418) + Convert.ToString(reader[StringDecoder.Decode(1508635977 ^ 1508547133)]) + StringDecoder.Decode(-908130927 ^ -908167831);
 							MainForm.Txterr.Refresh();
-							MainForm.TabControl2.SelectedIndex = 2;
+							MainForm.MainTabControl.SelectedIndex = 2;
 							MainForm.Txterr.Focus();
 							MainForm.Txterr.Select(MainForm.Txterr.TextLength, 0);
 							MainForm.Txterr.ScrollToCaret();
@@ -473,7 +473,7 @@ namespace DataSync
 							TextBox txterr = MainForm.Txterr;
 							txterr.Text = txterr.Text + StringDecoder.Decode(1740485071 ^ 1740487727) + Convert.ToString(reader[StringDecoder.Decode(unchecked(-678514653 - -1189823497) ^ 511225164)]) + StringDecoder.Decode(437428798 ^ 437506966);
 							MainForm.Txterr.Refresh();
-							MainForm.TabControl2.SelectedIndex = 2;
+							MainForm.MainTabControl.SelectedIndex = 2;
 							MainForm.Txterr.Focus();
 							MainForm.Txterr.Select(MainForm.Txterr.TextLength, 0);
 							MainForm.Txterr.ScrollToCaret();
@@ -497,7 +497,7 @@ namespace DataSync
 							TextBox txterr = MainForm.Txterr;
 							txterr.Text = txterr.Text + StringDecoder.Decode(-1025690180 ^ -1025689508) + Convert.ToString(reader[StringDecoder.Decode(unchecked(-35452886 - -1769654514) ^ 1734211604)]) + StringDecoder.Decode(-1401177042 ^ -1401173864);
 							MainForm.Txterr.Refresh();
-							MainForm.TabControl2.SelectedIndex = 2;
+							MainForm.MainTabControl.SelectedIndex = 2;
 							MainForm.Txterr.Focus();
 							MainForm.Txterr.Select(MainForm.Txterr.TextLength, 0);
 							MainForm.Txterr.ScrollToCaret();
@@ -513,7 +513,7 @@ namespace DataSync
 						MainForm.Txterr.Text = MainForm.Txterr.Text + StringDecoder.Decode(-553220053 ^ -553220101);
 						MainForm.Txterr.Refresh();
 						MessageBox.Show(StringDecoder.Decode(unchecked(629256133 + -1749863140) ^ -1120605409), StringDecoder.Decode(unchecked(-(224897777)) ^ -224897749));
-						MainForm.TabControl2.SelectedIndex = 2;
+						MainForm.MainTabControl.SelectedIndex = 2;
 						return;
 					}
 					command.Dispose();
@@ -575,7 +575,7 @@ namespace DataSync
 						MainForm.Txterr.Focus();
 						MainForm.Txterr.Select(MainForm.Txterr.TextLength, 0);
 						MainForm.Txterr.ScrollToCaret();
-						MainForm.TabControl2.SelectedIndex = 2;
+						MainForm.MainTabControl.SelectedIndex = 2;
 					}
 					MainForm.Refresh();
 					rowIndex++;
@@ -974,7 +974,7 @@ namespace DataSync
 						{
 							TextBox failedAbort = MainForm.TxtAbort;
 							failedAbort.Text = failedAbort.Text + billNo + StringDecoder.Decode(1787225619 ^ 1787225117);
-							MainForm.TabControl2.SelectedIndex = 2;
+							MainForm.MainTabControl.SelectedIndex = 2;
 							return false;
 						}
 						TextBox txtlog = MainForm.txtlog;
@@ -985,7 +985,7 @@ namespace DataSync
 							MainForm.txtlog.Focus();
 							MainForm.txtlog.Select(MainForm.txtlog.TextLength, 0);
 							MainForm.txtlog.ScrollToCaret();
-							MainForm.TabControl2.SelectedIndex = 1;
+							MainForm.MainTabControl.SelectedIndex = 1;
 						}
 						return true;
 					}
@@ -995,7 +995,7 @@ namespace DataSync
 					JArray errors = JArray.Parse(response[StringDecoder.Decode(936446317 << 2 ^ -549182886)][StringDecoder.Decode(271989741 << 2 ^ 1087957066)][StringDecoder.Decode(-553220053 ^ -553221585)].ToString());
 					string errorMessage = errors[0][StringDecoder.Decode(unchecked(-140405765 - 410958854) ^ -551363103)].ToString();
 					MainForm.Txterr.Text = MainForm.Txterr.Text + StringDecoder.Decode(-1025690180 ^ -1025698452) + errorMessage + StringDecoder.Decode(unchecked(-(-1035356050)) ^ 1035355548);
-					MainForm.TabControl2.SelectedIndex = 2;
+					MainForm.MainTabControl.SelectedIndex = 2;
 					return false;
 				}
 				return false;

@@ -385,7 +385,7 @@ namespace DataSync2
 				if (!flag)
 				{
 					MessageBox.Show("表格与字段检查发现错误", "表格错误提醒");
-					this.ParentForm.TabControl2.SelectedIndex = 2;
+					this.ParentForm.MainTabControl.SelectedIndex = 2;
 					this.ParentForm.Lb.Text = "";
 					this.ParentForm.Lb.Refresh();
 					this.ParentForm.Refresh();
@@ -433,7 +433,7 @@ namespace DataSync2
 										"[FENTRYSEQ]是否填写一致" + Environment.NewLine
 									});
 									this.ParentForm.Txterr.Refresh();
-									this.ParentForm.TabControl2.SelectedIndex = 2;
+									this.ParentForm.MainTabControl.SelectedIndex = 2;
 									this.ParentForm.Txterr.Focus();
 									this.ParentForm.Txterr.Select(this.ParentForm.Txterr.TextLength, 0);
 									this.ParentForm.Txterr.ScrollToCaret();
@@ -470,7 +470,7 @@ namespace DataSync2
 										"[FENTRYSEQ]是否填写一致" + Environment.NewLine
 									});
 									this.ParentForm.Txterr.Refresh();
-									this.ParentForm.TabControl2.SelectedIndex = 2;
+									this.ParentForm.MainTabControl.SelectedIndex = 2;
 									this.ParentForm.Txterr.Focus();
 									this.ParentForm.Txterr.Select(this.ParentForm.Txterr.TextLength, 0);
 									this.ParentForm.Txterr.ScrollToCaret();
@@ -507,7 +507,7 @@ namespace DataSync2
 										"字节不符合要求" + Environment.NewLine
 									});
 									this.ParentForm.Txterr.Refresh();
-									this.ParentForm.TabControl2.SelectedIndex = 2;
+									this.ParentForm.MainTabControl.SelectedIndex = 2;
 									this.ParentForm.Txterr.Focus();
 									this.ParentForm.Txterr.Select(this.ParentForm.Txterr.TextLength, 0);
 									this.ParentForm.Txterr.ScrollToCaret();
@@ -544,7 +544,7 @@ namespace DataSync2
 										"字节不符合要求" + Environment.NewLine
 									});
 									this.ParentForm.Txterr.Refresh();
-									this.ParentForm.TabControl2.SelectedIndex = 2;
+									this.ParentForm.MainTabControl.SelectedIndex = 2;
 									this.ParentForm.Txterr.Focus();
 									this.ParentForm.Txterr.Select(this.ParentForm.Txterr.TextLength, 0);
 									this.ParentForm.Txterr.ScrollToCaret();
@@ -577,7 +577,7 @@ namespace DataSync2
 										"字节不符合要求" + Environment.NewLine
 									});
 									this.ParentForm.Txterr.Refresh();
-									this.ParentForm.TabControl2.SelectedIndex = 2;
+									this.ParentForm.MainTabControl.SelectedIndex = 2;
 									this.ParentForm.Txterr.Focus();
 									this.ParentForm.Txterr.Select(this.ParentForm.Txterr.TextLength, 0);
 									this.ParentForm.Txterr.ScrollToCaret();
@@ -614,7 +614,7 @@ namespace DataSync2
 										"字节不符合要求" + Environment.NewLine
 									});
 									this.ParentForm.Txterr.Refresh();
-									this.ParentForm.TabControl2.SelectedIndex = 2;
+									this.ParentForm.MainTabControl.SelectedIndex = 2;
 									this.ParentForm.Txterr.Focus();
 									this.ParentForm.Txterr.Select(this.ParentForm.Txterr.TextLength, 0);
 									this.ParentForm.Txterr.ScrollToCaret();
@@ -647,7 +647,7 @@ namespace DataSync2
 										"字节不符合要求" + Environment.NewLine
 									});
 									this.ParentForm.Txterr.Refresh();
-									this.ParentForm.TabControl2.SelectedIndex = 2;
+									this.ParentForm.MainTabControl.SelectedIndex = 2;
 									this.ParentForm.Txterr.Focus();
 									this.ParentForm.Txterr.Select(this.ParentForm.Txterr.TextLength, 0);
 									this.ParentForm.Txterr.ScrollToCaret();
@@ -683,7 +683,7 @@ namespace DataSync2
 										"字节不符合要求" + Environment.NewLine
 									});
 									this.ParentForm.Txterr.Refresh();
-									this.ParentForm.TabControl2.SelectedIndex = 2;
+									this.ParentForm.MainTabControl.SelectedIndex = 2;
 									this.ParentForm.Txterr.Focus();
 									this.ParentForm.Txterr.Select(this.ParentForm.Txterr.TextLength, 0);
 									this.ParentForm.Txterr.ScrollToCaret();
@@ -716,7 +716,7 @@ namespace DataSync2
 										"字节不符合要求" + Environment.NewLine
 									});
 									this.ParentForm.Txterr.Refresh();
-									this.ParentForm.TabControl2.SelectedIndex = 2;
+									this.ParentForm.MainTabControl.SelectedIndex = 2;
 									this.ParentForm.Txterr.Focus();
 									this.ParentForm.Txterr.Select(this.ParentForm.Txterr.TextLength, 0);
 									this.ParentForm.Txterr.ScrollToCaret();
@@ -749,7 +749,7 @@ namespace DataSync2
 										"字节不符合要求" + Environment.NewLine
 									});
 									this.ParentForm.Txterr.Refresh();
-									this.ParentForm.TabControl2.SelectedIndex = 2;
+									this.ParentForm.MainTabControl.SelectedIndex = 2;
 									this.ParentForm.Txterr.Focus();
 									this.ParentForm.Txterr.Select(this.ParentForm.Txterr.TextLength, 0);
 									this.ParentForm.Txterr.ScrollToCaret();
@@ -782,7 +782,7 @@ namespace DataSync2
 										"字节不符合要求" + Environment.NewLine
 									});
 									this.ParentForm.Txterr.Refresh();
-									this.ParentForm.TabControl2.SelectedIndex = 2;
+									this.ParentForm.MainTabControl.SelectedIndex = 2;
 									this.ParentForm.Txterr.Focus();
 									this.ParentForm.Txterr.Select(this.ParentForm.Txterr.TextLength, 0);
 									this.ParentForm.Txterr.ScrollToCaret();
@@ -815,7 +815,7 @@ namespace DataSync2
 										"字节不符合要求" + Environment.NewLine
 									});
 									this.ParentForm.Txterr.Refresh();
-									this.ParentForm.TabControl2.SelectedIndex = 2;
+									this.ParentForm.MainTabControl.SelectedIndex = 2;
 									this.ParentForm.Txterr.Focus();
 									this.ParentForm.Txterr.Select(this.ParentForm.Txterr.TextLength, 0);
 									this.ParentForm.Txterr.ScrollToCaret();
@@ -848,7 +848,7 @@ namespace DataSync2
 										"字节不符合要求" + Environment.NewLine
 									});
 									this.ParentForm.Txterr.Refresh();
-									this.ParentForm.TabControl2.SelectedIndex = 2;
+									this.ParentForm.MainTabControl.SelectedIndex = 2;
 									this.ParentForm.Txterr.Focus();
 									this.ParentForm.Txterr.Select(this.ParentForm.Txterr.TextLength, 0);
 									this.ParentForm.Txterr.ScrollToCaret();
@@ -884,7 +884,7 @@ namespace DataSync2
 										"字节不符合要求" + Environment.NewLine
 									});
 									this.ParentForm.Txterr.Refresh();
-									this.ParentForm.TabControl2.SelectedIndex = 2;
+									this.ParentForm.MainTabControl.SelectedIndex = 2;
 									this.ParentForm.Txterr.Focus();
 									this.ParentForm.Txterr.Select(this.ParentForm.Txterr.TextLength, 0);
 									this.ParentForm.Txterr.ScrollToCaret();
@@ -920,7 +920,7 @@ namespace DataSync2
 										"不存在" + Environment.NewLine
 									});
 									this.ParentForm.Txterr.Refresh();
-									this.ParentForm.TabControl2.SelectedIndex = 2;
+									this.ParentForm.MainTabControl.SelectedIndex = 2;
 									this.ParentForm.Txterr.Focus();
 									this.ParentForm.Txterr.Select(this.ParentForm.Txterr.TextLength, 0);
 									this.ParentForm.Txterr.ScrollToCaret();
@@ -942,7 +942,7 @@ namespace DataSync2
 						if (!flag)
 						{
 							MessageBox.Show("数据检查发现错误", "数据错误提醒");
-							this.ParentForm.TabControl2.SelectedIndex = 2;
+							this.ParentForm.MainTabControl.SelectedIndex = 2;
 							this.ParentForm.Lb.Text = "";
 							this.ParentForm.Lb.Refresh();
 							this.ParentForm.Refresh();
@@ -1499,7 +1499,7 @@ namespace DataSync2
 								value53,
 								Environment.NewLine
 							});
-							this.ParentForm.TabControl2.SelectedIndex = 1;
+							this.ParentForm.MainTabControl.SelectedIndex = 1;
 							this.ParentForm.txtlog.Focus();
 							this.ParentForm.txtlog.Select(this.ParentForm.txtlog.TextLength, 0);
 							this.ParentForm.txtlog.ScrollToCaret();
@@ -1539,7 +1539,7 @@ namespace DataSync2
 						text2,
 						" ." + Environment.NewLine
 					});
-					this.ParentForm.TabControl2.SelectedIndex = 2;
+					this.ParentForm.MainTabControl.SelectedIndex = 2;
 					this.ParentForm.Txterr.Focus();
 					this.ParentForm.Txterr.Select(this.ParentForm.Txterr.TextLength, 0);
 					this.ParentForm.Txterr.ScrollToCaret();
@@ -1549,7 +1549,7 @@ namespace DataSync2
 				// This is reached only when the login was not accepted. The reader opened above is
 				// not closed here; it goes away when the connection is disposed.
 				this.ParentForm.Txterr.Text = this.ParentForm.Txterr.Text + "ID:" + Convert.ToString(id) + " 登录失败" + Environment.NewLine;
-				this.ParentForm.TabControl2.SelectedIndex = 2;
+				this.ParentForm.MainTabControl.SelectedIndex = 2;
 				result = false;
 			}
 			finally

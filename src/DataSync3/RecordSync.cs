@@ -166,7 +166,7 @@ namespace DataSync3
 									this.MainWindow.txtlog.Focus();
 									this.MainWindow.txtlog.Select(this.MainWindow.txtlog.TextLength, 0);
 									this.MainWindow.txtlog.ScrollToCaret();
-									this.MainWindow.TabControl2.SelectedIndex = 1;
+									this.MainWindow.MainTabControl.SelectedIndex = 1;
 								}
 							}
 						}
@@ -178,7 +178,7 @@ namespace DataSync3
 							string value12 = jarray3[0][StringDecoder.Decode(~-2086189176 ^ 2086187619)].ToString();
 							this.MainWindow.Txterr.Text = this.MainWindow.Txterr.Text + StringDecoder.Decode(-1804364295 ^ -1804361761) + value12 + StringDecoder.Decode((-666112423 + 1298223318) ^ 632110369);
 							// Tab index 2 holds the error box, and index 1 holds the log.
-							this.MainWindow.TabControl2.SelectedIndex = 2;
+							this.MainWindow.MainTabControl.SelectedIndex = 2;
 							this.MainWindow.Txterr.Focus();
 							this.MainWindow.Txterr.Select(this.MainWindow.Txterr.TextLength, 0);
 							this.MainWindow.Txterr.ScrollToCaret();

@@ -232,7 +232,7 @@ namespace DataSync4
                     Interaction.MsgBox("您的源表设置不正确,请检查!", MsgBoxStyle.OkOnly, "信息");
                     form.Lb.Text = "";
                     form.Lb.Refresh();
-                    form.TabControl2.SelectedIndex = 2;
+                    form.MainTabControl.SelectedIndex = 2;
                     form.Refresh();
                 }
                 else
@@ -268,7 +268,7 @@ namespace DataSync4
                                     TextBox txterr = form.Txterr;
                                     txterr.Text = txterr.Text + StringDecoder.urBtFrITOD(~-836359424 ^ 836360479) + Convert.ToString(reader[StringDecoder.urBtFrITOD(-1578886959 ^ -1578858865)]) + StringDecoder.urBtFrITOD(-958320926 ^ -958287584);
                                     form.Txterr.Refresh();
-                                    form.TabControl2.SelectedIndex = 2;
+                                    form.MainTabControl.SelectedIndex = 2;
                                     form.Txterr.Focus();
                                     form.Txterr.Select(form.Txterr.TextLength, 0);
                                     form.Txterr.ScrollToCaret();
@@ -295,7 +295,7 @@ namespace DataSync4
                                     TextBox box = form.Txterr;
                                     box.Text = box.Text + Convert.ToString(reader[StringDecoder.urBtFrITOD(1340944928 ^ 1340955870)]) + StringDecoder.urBtFrITOD(unchecked(1877634282 - -681587196) ^ -1735726050);
                                     form.Txterr.Refresh();
-                                    form.TabControl2.SelectedIndex = 2;
+                                    form.MainTabControl.SelectedIndex = 2;
                                     form.Txterr.Focus();
                                     form.Txterr.Select(form.Txterr.TextLength, 0);
                                     form.Txterr.ScrollToCaret();
@@ -322,7 +322,7 @@ namespace DataSync4
                                     TextBox txterr = form.Txterr;
                                     txterr.Text = txterr.Text + StringDecoder.urBtFrITOD(1879443545 ^ 1879442873) + Convert.ToString(reader[StringDecoder.urBtFrITOD(-12474357 ^ -12466501)]) + StringDecoder.urBtFrITOD(unchecked(-2094072618 - 505633302) ^ 1695273318);
                                     form.Txterr.Refresh();
-                                    form.TabControl2.SelectedIndex = 2;
+                                    form.MainTabControl.SelectedIndex = 2;
                                     form.Txterr.Focus();
                                     form.Txterr.Select(form.Txterr.TextLength, 0);
                                     form.Txterr.ScrollToCaret();
@@ -346,7 +346,7 @@ namespace DataSync4
                                     TextBox box3 = form.Txterr;
                                     box3.Text = box3.Text + StringDecoder.urBtFrITOD(1314915865 ^ 1314917369) + Convert.ToString(reader[StringDecoder.urBtFrITOD(-1458983880 ^ -1983958851 ^ 548798987)]) + StringDecoder.urBtFrITOD(~-2086189176 ^ 2086148271);
                                     form.Txterr.Refresh();
-                                    form.TabControl2.SelectedIndex = 2;
+                                    form.MainTabControl.SelectedIndex = 2;
                                     form.Txterr.Focus();
                                     form.Txterr.Select(form.Txterr.TextLength, 0);
                                     form.Txterr.ScrollToCaret();
@@ -370,7 +370,7 @@ namespace DataSync4
                                     TextBox box4 = form.Txterr;
                                     box4.Text = box4.Text + StringDecoder.urBtFrITOD(-1401177042 ^ -1401179698) + Convert.ToString(reader[StringDecoder.urBtFrITOD(-1410744610 ^ -735728021 ^ 2144087523)]) + StringDecoder.urBtFrITOD(unchecked(550157192 - 516962601) ^ 33200659);
                                     form.Txterr.Refresh();
-                                    form.TabControl2.SelectedIndex = 2;
+                                    form.MainTabControl.SelectedIndex = 2;
                                     form.Txterr.Focus();
                                     form.Txterr.Select(form.Txterr.TextLength, 0);
                                     form.Txterr.ScrollToCaret();
@@ -394,7 +394,7 @@ namespace DataSync4
                                     TextBox box5 = form.Txterr;
                                     box5.Text = box5.Text + StringDecoder.urBtFrITOD(unchecked(550157192 - 516962601) ^ 33198015) + Convert.ToString(reader[StringDecoder.urBtFrITOD(378943817 ^ 378933313)]) + StringDecoder.urBtFrITOD(1787225619 ^ 1787204261);
                                     form.Txterr.Refresh();
-                                    form.TabControl2.SelectedIndex = 2;
+                                    form.MainTabControl.SelectedIndex = 2;
                                     form.Txterr.Focus();
                                     form.Txterr.Select(form.Txterr.TextLength, 0);
                                     form.Txterr.ScrollToCaret();
@@ -411,7 +411,7 @@ namespace DataSync4
                                 form.Txterr.Text = form.Txterr.Text + "校验完成!";
                                 form.Txterr.Refresh();
                                 Interaction.MsgBox("您的数据格式设置不正确,请检查与我公司标准格式不符的地方!", MsgBoxStyle.OkOnly, "信息");
-                                form.TabControl2.SelectedIndex = 2;
+                                form.MainTabControl.SelectedIndex = 2;
                                 return;
                             }
                             command.Dispose();
@@ -427,7 +427,7 @@ namespace DataSync4
                     // The abort box is cleared here so it only lists bills that fail to save in
                     // this run.
                     form.TxtAbort.Text = "";
-                    form.TabControl2.SelectedIndex = 1;
+                    form.MainTabControl.SelectedIndex = 1;
                     conn = new System.Data.OleDb.OleDbConnection(SessionState.ServerVersion);
                     try
                     {
@@ -823,7 +823,7 @@ namespace DataSync4
                                 this.MainWindow.txtlog.Focus();
                                 this.MainWindow.txtlog.Select(this.MainWindow.txtlog.TextLength, 0);
                                 this.MainWindow.txtlog.ScrollToCaret();
-                                this.MainWindow.TabControl2.SelectedIndex = 1;
+                                this.MainWindow.MainTabControl.SelectedIndex = 1;
                             }
                             return true;
                         }
@@ -835,7 +835,7 @@ namespace DataSync4
                     JArray array3 = JArray.Parse(obj8["Result"]["ResponseStatus"]["Errors"].ToString());
                     string str17 = array3[0]["Message"].ToString();
                     this.MainWindow.Txterr.Text = this.MainWindow.Txterr.Text + StringDecoder.urBtFrITOD(unchecked(-1743631504 + -263379106) ^ -2007018978) + str17 + StringDecoder.urBtFrITOD(unchecked(-(1535323844)) ^ -1535323342);
-                    this.MainWindow.TabControl2.SelectedIndex = 2;
+                    this.MainWindow.MainTabControl.SelectedIndex = 2;
                     return false;
                 }
                 return false;

@@ -142,7 +142,7 @@ namespace DataSyncBridge
 				Interaction.MsgBox(Resources.StringDecoder.urBtFrITOD(-1458983880 ^ -1983958851 ^ 548836239), MsgBoxStyle.OkOnly, Resources.StringDecoder.urBtFrITOD(unchecked(1057489755 - -204641045) ^ 1262130772));
 				OwnerForm.Lb.Text = "";
 				OwnerForm.Lb.Refresh();
-				OwnerForm.TabControl2.SelectedIndex = 2;
+				OwnerForm.MainTabControl.SelectedIndex = 2;
 				OwnerForm.Refresh();
 				return;
 			}
@@ -293,14 +293,14 @@ namespace DataSyncBridge
 						OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + Resources.StringDecoder.urBtFrITOD(~971459849 ^ -971457242);
 						OwnerForm.Txterr.Refresh();
 						Interaction.MsgBox(Resources.StringDecoder.urBtFrITOD(unchecked(-140405765 - 410958854) ^ -551364597), MsgBoxStyle.OkOnly, Resources.StringDecoder.urBtFrITOD(1164646136 << 4 ^ 1454469028));
-						OwnerForm.TabControl2.SelectedIndex = 2;
+						OwnerForm.MainTabControl.SelectedIndex = 2;
 						return;
 					}
 					cmd.Dispose();
 				}
 			}
 			OwnerForm.TxtAbort.Text = Resources.StringDecoder.urBtFrITOD(149741408 ^ 149728772);
-			OwnerForm.TabControl2.SelectedIndex = 1;
+			OwnerForm.MainTabControl.SelectedIndex = 1;
 			double cdd;
 			using (OleDbConnection conn = new OleDbConnection(SessionState.ServerVersion))
 			{
@@ -365,7 +365,7 @@ namespace DataSyncBridge
 			TextBox txterr = OwnerForm.Txterr;
 			txterr.Text = txterr.Text + text;
 			OwnerForm.Txterr.Refresh();
-			OwnerForm.TabControl2.SelectedIndex = 2;
+			OwnerForm.MainTabControl.SelectedIndex = 2;
 			OwnerForm.Txterr.Focus();
 			OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
 			OwnerForm.Txterr.ScrollToCaret();
@@ -687,7 +687,7 @@ namespace DataSyncBridge
 							OwnerForm.txtlog.Focus();
 							OwnerForm.txtlog.Select(OwnerForm.txtlog.TextLength, 0);
 							OwnerForm.txtlog.ScrollToCaret();
-							OwnerForm.TabControl2.SelectedIndex = 1;
+							OwnerForm.MainTabControl.SelectedIndex = 1;
 						}
 						return true;
 					}
@@ -697,7 +697,7 @@ namespace DataSyncBridge
 				JArray errors = JArray.Parse(result[Resources.StringDecoder.urBtFrITOD(-459297281 ^ -459298287)][Resources.StringDecoder.urBtFrITOD(-891464673 ^ -891464735)][Resources.StringDecoder.urBtFrITOD(-1804364295 ^ -1804361731)].ToString());
 				string errorMessage = errors[0][Resources.StringDecoder.urBtFrITOD(-9192908 >> 6 ^ -146180)].ToString();
 				OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + Resources.StringDecoder.urBtFrITOD(51857068 - 526615493 ^ -474750409) + errorMessage + Resources.StringDecoder.urBtFrITOD(922480922 - -296287536 ^ 1218767940);
-				OwnerForm.TabControl2.SelectedIndex = 2;
+				OwnerForm.MainTabControl.SelectedIndex = 2;
 				return false;
 			}
 		}

@@ -340,7 +340,7 @@ namespace DataSyncTool
 					{
 						MessageBox.Show(message, StringDecoder.urBtFrITOD(-381761763 - -242876505 ^ -138885294));
 					}
-					MainWindow.TabControl2.SelectedIndex = 2;
+					MainWindow.MainTabControl.SelectedIndex = 2;
 					MainWindow.Lb.Text = "";
 					MainWindow.Lb.Refresh();
 					MainWindow.Refresh();
@@ -432,7 +432,7 @@ namespace DataSyncTool
 							if (flag == false)
 							{
 								MessageBox.Show(StringDecoder.urBtFrITOD(-1770644296 ^ -1770650428), StringDecoder.urBtFrITOD(unchecked(-2094072618 - 505633302) ^ 1695261412));
-								MainWindow.TabControl2.SelectedIndex = 2;
+								MainWindow.MainTabControl.SelectedIndex = 2;
 								MainWindow.Lb.Text = "";
 								MainWindow.Lb.Refresh();
 								MainWindow.Refresh();
@@ -495,14 +495,14 @@ namespace DataSyncTool
 								TextBox txterr4 = MainWindow.Txterr;
 								txterr4.Text = txterr4.Text + StringDecoder.urBtFrITOD(1897733698 << 4 ^ 298969536) + Convert.ToString(oleDbDataReader[StringDecoder.urBtFrITOD(1889502137 ^ 1889508061)]) + StringDecoder.urBtFrITOD(672908641 ^ 672894793);
 								MainWindow.Txterr.Refresh();
-								MainWindow.TabControl2.SelectedIndex = 2;
+								MainWindow.MainTabControl.SelectedIndex = 2;
 								MainWindow.Txterr.Focus();
 								MainWindow.Txterr.Select(MainWindow.Txterr.TextLength, 0);
 								MainWindow.Txterr.ScrollToCaret();
 							}
 							else
 							{
-								MainWindow.TabControl2.SelectedIndex = 1;
+								MainWindow.MainTabControl.SelectedIndex = 1;
 							}
 							MainWindow.Refresh();
 							// Checked arithmetic makes an overflow of the counter throw instead of
@@ -742,7 +742,7 @@ namespace DataSyncTool
 							MainWindow.txtlog.Focus();
 							MainWindow.txtlog.Select(MainWindow.txtlog.TextLength, 0);
 							MainWindow.txtlog.ScrollToCaret();
-							MainWindow.TabControl2.SelectedIndex = 1;
+							MainWindow.MainTabControl.SelectedIndex = 1;
 						}
 						result = true;
 					}
@@ -753,7 +753,7 @@ namespace DataSyncTool
 						JArray jArray5 = JArray.Parse(jObject14[StringDecoder.urBtFrITOD(-1944616155 ^ -1944615733)][StringDecoder.urBtFrITOD(564799343 ^ 564797585)][StringDecoder.urBtFrITOD(378943817 ^ 378942285)].ToString());
 						string value10 = jArray5[0][StringDecoder.urBtFrITOD(1879443545 ^ 1879441997)].ToString();
 						MainWindow.Txterr.Text = MainWindow.Txterr.Text + StringDecoder.urBtFrITOD(unchecked(-(247494372)) ^ -247486004) + value10 + StringDecoder.urBtFrITOD(-1482642865 ^ -1482643391);
-						MainWindow.TabControl2.SelectedIndex = 2;
+						MainWindow.MainTabControl.SelectedIndex = 2;
 						result = false;
 					}
 				}

@@ -158,7 +158,7 @@ namespace ErpDataImport
 								MainForm.Txterr.Focus();
 								MainForm.Txterr.Select(MainForm.Txterr.TextLength, 0);
 								MainForm.Txterr.ScrollToCaret();
-								MainForm.TabControl2.SelectedIndex = 2;
+								MainForm.MainTabControl.SelectedIndex = 2;
 							}
 							else
 							{
@@ -167,7 +167,7 @@ namespace ErpDataImport
 								MainForm.txtlog.Focus();
 								MainForm.txtlog.Select(MainForm.txtlog.TextLength, 0);
 								MainForm.txtlog.ScrollToCaret();
-								MainForm.TabControl2.SelectedIndex = 1;
+								MainForm.MainTabControl.SelectedIndex = 1;
 							}
 						}
 						else
@@ -200,7 +200,7 @@ namespace ErpDataImport
 			else
 			{
 				MessageBox.Show("因不能满足高低值导入接口规则，程序将终止！", "异常");
-				MainForm.TabControl2.SelectedIndex = 2;
+				MainForm.MainTabControl.SelectedIndex = 2;
 				MainForm.Lb.Text = "";
 				MainForm.Lb.Refresh();
 				MainForm.Refresh();

@@ -91,7 +91,7 @@ namespace ErpDataImport2
                             this.Form.Txterr.ScrollToCaret();
                             // Switches to the tab showing the box just written: tab 2 for success,
                             // tab 1 for errors.
-                            this.Form.TabControl2.SelectedIndex = 2;
+                            this.Form.MainTabControl.SelectedIndex = 2;
                         }
                         else
                         {
@@ -100,7 +100,7 @@ namespace ErpDataImport2
                             this.Form.txtlog.Focus();
                             this.Form.txtlog.Select(this.Form.txtlog.TextLength, 0);
                             this.Form.txtlog.ScrollToCaret();
-                            this.Form.TabControl2.SelectedIndex = 1;
+                            this.Form.MainTabControl.SelectedIndex = 1;
                         }
                     }
                     // The "n" interval counts minute boundaries crossed, so any run under one

@@ -32,7 +32,7 @@ namespace ErpDataRefresh
             this.Form.Refresh();
             // The connection string is built from four form text boxes: user, catalog, server and
             // password. A semicolon typed into any box would change the string's structure.
-            string connectionString = "User ID=" + this.Form.AccountFilterBox.Text + ";Initial Catalog=" + this.Form.CompanyFilterBox.Text + ";Data Source=" + this.Form.ConditionBoxTwo.Text + ";Password=" + this.Form.ConditionBoxOne.Text;
+            string connectionString = "User ID=" + this.Form.AccountFilterBox.Text + ";Initial Catalog=" + this.Form.CompanyFilterBox.Text + ";Data Source=" + this.Form.MiddleDbUserNameBox.Text + ";Password=" + this.Form.MiddleDbPasswordBox.Text;
             using (SqlConnection connection = new SqlConnection(connectionString))
             {
                 connection.Open();

@@ -340,7 +340,7 @@ namespace ErpDataSync
                 Interaction.MsgBox("投放账套标题表数据中存在缺少的字段！", MsgBoxStyle.OkOnly, StringDecoder.urBtFrITOD(~-1307809919 ^ 1307809882));
                 MainForm.Lb.Text = "";
                 MainForm.Lb.Refresh();
-                MainForm.TabControl2.SelectedIndex = 2;
+                MainForm.MainTabControl.SelectedIndex = 2;
                 MainForm.Refresh();
             }
             else
@@ -371,7 +371,7 @@ namespace ErpDataSync
                             {
                                 MainForm.Txterr.Text = MainForm.Txterr.Text + "单据编号 " + Convert.ToString(rsD["单据编码"]) + " 编码核对失败：不存在编码对应的名称！" + Environment.NewLine;
                                 MainForm.Txterr.Refresh();
-                                MainForm.TabControl2.SelectedIndex = 2;
+                                MainForm.MainTabControl.SelectedIndex = 2;
                                 //选中编码输入框
                                 MainForm.Txterr.Focus();
                                 //移动焦点到编码框的最后位置
@@ -485,7 +485,7 @@ namespace ErpDataSync
                             {
                                 MainForm.Txterr.Text = MainForm.Txterr.Text + StringDecoder.urBtFrITOD(-(1535323844) ^ -1535320868) + Convert.ToString(rsD[StringDecoder.urBtFrITOD(-1743631504 + -263379106 ^ -2007016506)]) + StringDecoder.urBtFrITOD(1321775076 ^ 1321786194);
                                 MainForm.Txterr.Refresh();
-                                MainForm.TabControl2.SelectedIndex = 2;
+                                MainForm.MainTabControl.SelectedIndex = 2;
                                 //选中编码输入框
                                 MainForm.Txterr.Focus();
                                 //移动焦点到编码框的最后位置
@@ -517,7 +517,7 @@ namespace ErpDataSync
                             {
                                 MainForm.Txterr.Text = MainForm.Txterr.Text + "供应商编码 " + Convert.ToString(rsD["供应商编码"]) + StringDecoder.urBtFrITOD(~-1508531829 ^ 1508780630) + Convert.ToString(rsD[StringDecoder.urBtFrITOD(446273902 ^ 446414548)]) + " 编码核对失败：不存在编码对应的名称！" + Environment.NewLine;
                                 MainForm.Txterr.Refresh();
-                                MainForm.TabControl2.SelectedIndex = 2;
+                                MainForm.MainTabControl.SelectedIndex = 2;
                                 //选中编码输入框
                                 MainForm.Txterr.Focus();
                                 //移动焦点到编码框的最后位置
@@ -540,14 +540,14 @@ namespace ErpDataSync
                             //滚动到当前行
                             MainForm.Txterr.ScrollToCaret();
                             Interaction.MsgBox("投放数据中存在没有的编码，不能继续执行！", MsgBoxStyle.OkOnly, StringDecoder.urBtFrITOD(-459297281 ^ -459297317));
-                            MainForm.TabControl2.SelectedIndex = 2;
+                            MainForm.MainTabControl.SelectedIndex = 2;
                             return;
                         }
                         cmD.Dispose();
                     }
                 }
                 MainForm.TxtAbort.Text = "============= 数据投放日志 =================" + Environment.NewLine;
-                MainForm.TabControl2.SelectedIndex = 1;
+                MainForm.MainTabControl.SelectedIndex = 1;
                 using (OleDbConnection cnD = new OleDbConnection(SessionState.ServerVersion))
                 {
                     //数据库连接对象
@@ -841,7 +841,7 @@ namespace ErpDataSync
                             || !JObject.Parse(client.Audit(formId, StringDecoder.urBtFrITOD(-1944616155 ^ -1944614047) + savedNumber + StringDecoder.urBtFrITOD(unchecked(922480922 - -296287536) ^ 1218769302)))[StringDecoder.urBtFrITOD(-976626665 ^ -976626695)][StringDecoder.urBtFrITOD(-1576200930 >> 6 ^ -24628310)][StringDecoder.urBtFrITOD(1897733698 << 4 ^ 298970174)].Value<bool>())
                         {
                             MainForm.TxtAbort.Text = MainForm.TxtAbort.Text + billNo + StringDecoder.urBtFrITOD(245029868 ^ 245029346);
-                            MainForm.TabControl2.SelectedIndex = 2;
+                            MainForm.MainTabControl.SelectedIndex = 2;
                             return false;
                         }
                         MainForm.txtlog.Text = MainForm.txtlog.Text + StringDecoder.urBtFrITOD(unchecked(-(1136617759)) ^ -1136615937) + savedId + StringDecoder.urBtFrITOD(1264330365 ^ 1264332109) + savedNumber + StringDecoder.urBtFrITOD(-976626665 ^ -976626151);
@@ -850,7 +850,7 @@ namespace ErpDataSync
                             MainForm.txtlog.Focus();
                             MainForm.txtlog.Select(MainForm.txtlog.TextLength, 0);
                             MainForm.txtlog.ScrollToCaret();
-                            MainForm.TabControl2.SelectedIndex = 1;
+                            MainForm.MainTabControl.SelectedIndex = 1;
                         }
                         return true;
                     }
@@ -861,7 +861,7 @@ namespace ErpDataSync
                     MainForm.Txterr.Focus();
                     MainForm.Txterr.Select(MainForm.Txterr.TextLength, 0);
                     MainForm.Txterr.ScrollToCaret();
-                    MainForm.TabControl2.SelectedIndex = 2;
+                    MainForm.MainTabControl.SelectedIndex = 2;
                     return false;
                 }
                 return false;

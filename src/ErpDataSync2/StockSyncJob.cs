@@ -32,7 +32,7 @@ namespace ErpDataSync2
             OwnerForm.txtlog.Refresh();
             OwnerForm.Lb.Refresh();
             OwnerForm.Refresh();
-            string strcON = "Data Source=" + OwnerForm.AccountFilterBox.Text + ";Initial Catalog=" + OwnerForm.CompanyFilterBox.Text + ";User ID=" + OwnerForm.ConditionBoxTwo.Text + "; Password=" + OwnerForm.ConditionBoxOne.Text;
+            string strcON = "Data Source=" + OwnerForm.AccountFilterBox.Text + ";Initial Catalog=" + OwnerForm.CompanyFilterBox.Text + ";User ID=" + OwnerForm.MiddleDbUserNameBox.Text + "; Password=" + OwnerForm.MiddleDbPasswordBox.Text;
 
             //创建数据源的连接
             SqlConnection sqlcon = new SqlConnection(strcON);

@@ -256,7 +256,7 @@ namespace ErpSync
         if (!Flag1)
         {
           MessageBox.Show(StringDecoder.Decode(-1458983880 ^ -1983958851 ^ 548836239), StringDecoder.Decode(1277692173 << 3 ^ 1631602764));
-          this.hostForm.TabControl2.SelectedIndex = 2;
+          this.hostForm.MainTabControl.SelectedIndex = 2;
           this.hostForm.Lb.Text = "";
           this.hostForm.Lb.Refresh();
           this.hostForm.Refresh();
@@ -287,7 +287,7 @@ namespace ErpSync
                 TextBox txterr = this.hostForm.Txterr;
                 txterr.Text = txterr.Text + StringDecoder.Decode(unchecked(-140405765 - 410958854) ^ -551364075) + Convert.ToString(oleDbDataReader[StringDecoder.Decode(1314915865 ^ 1314926353)]) + StringDecoder.Decode(unchecked(1877634282 - -681587196) ^ -1735740116);
                 this.hostForm.Txterr.Refresh();
-                this.hostForm.TabControl2.SelectedIndex = 2;
+                this.hostForm.MainTabControl.SelectedIndex = 2;
                 this.hostForm.Txterr.Focus();
                 // Moves the caret to the end and scrolls, so the newest duplicate message is
                 // visible.
@@ -306,7 +306,7 @@ namespace ErpSync
               this.hostForm.Txterr.Text = this.hostForm.Txterr.Text + StringDecoder.Decode(-1537909915 ^ -979340434 ^ 1643456475);
               this.hostForm.Txterr.Refresh();
               MessageBox.Show(StringDecoder.Decode(-810081490 ^ -810079024), StringDecoder.Decode(-1529850518 >> 1 ^ -764925295));
-              this.hostForm.TabControl2.SelectedIndex = 2;
+              this.hostForm.MainTabControl.SelectedIndex = 2;
               // The return still runs the finally block, so the second connection is disposed. The
               // third pass never starts.
               return;
@@ -676,11 +676,11 @@ namespace ErpSync
                   // Tab 1 is shown after a successful save and tab 2 after a failure, so the tab
                   // shows the outcome of the last row.
                   if (audited)
-                    this.hostForm.TabControl2.SelectedIndex = 1;
+                    this.hostForm.MainTabControl.SelectedIndex = 1;
                   else
                   {
                     this.hostForm.Txterr.Text = this.hostForm.Txterr.Text + StringDecoder.Decode(245029868 ^ 245027274) + billNumber + " " + (submitted ? auditResult : submitResult) + StringDecoder.Decode(1612404971 ^ 1612405477);
-                    this.hostForm.TabControl2.SelectedIndex = 2;
+                    this.hostForm.MainTabControl.SelectedIndex = 2;
                   }
                 }
                 else
@@ -690,13 +690,13 @@ namespace ErpSync
                   JArray errors = JArray.Parse(saveResponse[StringDecoder.Decode(~971459849 ^ -971459304)][StringDecoder.Decode(1824279551 ^ 1824279553)][StringDecoder.Decode(-853083340 ^ -853085904)].ToString());
                   string errorText = errors[0][StringDecoder.Decode(-1375058067 ^ -1375056519)].ToString();
                   this.hostForm.Txterr.Text = this.hostForm.Txterr.Text + StringDecoder.Decode(245029868 ^ 245027274) + errorText + StringDecoder.Decode(1612404971 ^ 1612405477);
-                  this.hostForm.TabControl2.SelectedIndex = 2;
+                  this.hostForm.MainTabControl.SelectedIndex = 2;
                 }
               }
               else
               {
                 this.hostForm.Txterr.Text = this.hostForm.Txterr.Text + StringDecoder.Decode(245029868 ^ 245027274) + loginResult + StringDecoder.Decode(1612404971 ^ 1612405477);
-                this.hostForm.TabControl2.SelectedIndex = 2;
+                this.hostForm.MainTabControl.SelectedIndex = 2;
               }
               // Runs for every row, including rows skipped because login failed.
               this.hostForm.Refresh();

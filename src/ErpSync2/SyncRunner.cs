@@ -369,7 +369,7 @@ namespace ErpSync2
 					Interaction.MsgBox(Resources.StringDecoder.Decode(-908130927 ^ -908129637), MsgBoxStyle.OkOnly, Resources.StringDecoder.Decode(990159936 >> 6 ^ 15471285));
 					MainForm.Lb.Text = "";
 					MainForm.Lb.Refresh();
-					MainForm.TabControl2.SelectedIndex = 2;
+					MainForm.MainTabControl.SelectedIndex = 2;
 					MainForm.Refresh();
 				}
 				else
@@ -403,7 +403,7 @@ namespace ErpSync2
 								{
 									MainForm.Txterr.Text = MainForm.Txterr.Text + Resources.StringDecoder.Decode(-1537909915 ^ -979340434 ^ 1643455979) + Convert.ToString(oleDbDataReader[Resources.StringDecoder.Decode(-570659787 ^ -570677345)]) + Resources.StringDecoder.Decode(unchecked(629256133 + -1749863140) ^ -1120639861);
 									MainForm.Txterr.Refresh();
-									MainForm.TabControl2.SelectedIndex = 2;
+									MainForm.MainTabControl.SelectedIndex = 2;
 									MainForm.Txterr.Focus();
 									MainForm.Txterr.Select(MainForm.Txterr.TextLength, 0);
 									MainForm.Txterr.ScrollToCaret();
@@ -431,7 +431,7 @@ namespace ErpSync2
 								{
 									MainForm.Txterr.Text = MainForm.Txterr.Text + Resources.StringDecoder.Decode(-549623992 << 4 ^ -204048032) + Convert.ToString(oleDbDataReader[Resources.StringDecoder.Decode(unchecked(-(-551428635)) ^ 551477319)]) + Resources.StringDecoder.Decode(-1375058067 ^ -1375043027);
 									MainForm.Txterr.Refresh();
-									MainForm.TabControl2.SelectedIndex = 2;
+									MainForm.MainTabControl.SelectedIndex = 2;
 									MainForm.Txterr.Focus();
 									MainForm.Txterr.Select(MainForm.Txterr.TextLength, 0);
 									MainForm.Txterr.ScrollToCaret();
@@ -454,7 +454,7 @@ namespace ErpSync2
 								{
 									MainForm.Txterr.Text = MainForm.Txterr.Text + Convert.ToString(oleDbDataReader[Resources.StringDecoder.Decode(-678514653 - -1189823497 ^ 511285970)]) + Resources.StringDecoder.Decode(-2039083828 + 1938528375 ^ -100542533);
 									MainForm.Txterr.Refresh();
-									MainForm.TabControl2.SelectedIndex = 2;
+									MainForm.MainTabControl.SelectedIndex = 2;
 									MainForm.Txterr.Focus();
 									MainForm.Txterr.Select(MainForm.Txterr.TextLength, 0);
 									MainForm.Txterr.ScrollToCaret();
@@ -477,7 +477,7 @@ namespace ErpSync2
 								{
 									MainForm.Txterr.Text = MainForm.Txterr.Text + Resources.StringDecoder.Decode(1251109136 >> 6 ^ 19547204) + Convert.ToString(oleDbDataReader[Resources.StringDecoder.Decode(-1576200930 >> 6 ^ -24578338)]) + Resources.StringDecoder.Decode(-599119846 ^ -148132951 ^ 727795111);
 									MainForm.Txterr.Refresh();
-									MainForm.TabControl2.SelectedIndex = 2;
+									MainForm.MainTabControl.SelectedIndex = 2;
 									MainForm.Txterr.Focus();
 									MainForm.Txterr.Select(MainForm.Txterr.TextLength, 0);
 									MainForm.Txterr.ScrollToCaret();
@@ -500,7 +500,7 @@ namespace ErpSync2
 								{
 									MainForm.Txterr.Text = MainForm.Txterr.Text + Resources.StringDecoder.Decode(1437600474 ^ -1894121271 ^ -626391053) + Convert.ToString(oleDbDataReader[Resources.StringDecoder.Decode(unchecked(-2094072618 - 505633302) ^ 1695223260)]) + Resources.StringDecoder.Decode(550157192 - 516962601 ^ 33175259);
 									MainForm.Txterr.Refresh();
-									MainForm.TabControl2.SelectedIndex = 2;
+									MainForm.MainTabControl.SelectedIndex = 2;
 									MainForm.Txterr.Focus();
 									MainForm.Txterr.Select(MainForm.Txterr.TextLength, 0);
 									MainForm.Txterr.ScrollToCaret();
@@ -525,7 +525,7 @@ namespace ErpSync2
 								{
 									MainForm.Txterr.Text = MainForm.Txterr.Text + Resources.StringDecoder.Decode(-1644715538 ^ -1644712946) + Convert.ToString(oleDbDataReader[Resources.StringDecoder.Decode(unchecked(1057489755 - -204641045) ^ 1262155968)]) + Resources.StringDecoder.Decode(-516919413 ^ -516940755);
 									MainForm.Txterr.Refresh();
-									MainForm.TabControl2.SelectedIndex = 2;
+									MainForm.MainTabControl.SelectedIndex = 2;
 									MainForm.Txterr.Focus();
 									MainForm.Txterr.Select(MainForm.Txterr.TextLength, 0);
 									MainForm.Txterr.ScrollToCaret();
@@ -571,7 +571,7 @@ namespace ErpSync2
 								{
 									MainForm.Txterr.Text = MainForm.Txterr.Text + Resources.StringDecoder.Decode(-1529850518 >> 1 ^ -764926123) + Convert.ToString(oleDbDataReader[Resources.StringDecoder.Decode(1889502137 ^ 1889517295)]) + Resources.StringDecoder.Decode(-976626665 ^ -976632741);
 									MainForm.Txterr.Refresh();
-									MainForm.TabControl2.SelectedIndex = 2;
+									MainForm.MainTabControl.SelectedIndex = 2;
 									MainForm.Txterr.Focus();
 									MainForm.Txterr.Select(MainForm.Txterr.TextLength, 0);
 									MainForm.Txterr.ScrollToCaret();
@@ -594,7 +594,7 @@ namespace ErpSync2
 								{
 									MainForm.Txterr.Text = MainForm.Txterr.Text + Resources.StringDecoder.Decode(760075001 >> 2 ^ 190019934) + Convert.ToString(oleDbDataReader[Resources.StringDecoder.Decode(300211582 >> 5 ^ 9375715)]) + Resources.StringDecoder.Decode(-2018711621 ^ -145001115 ^ 1895294568);
 									MainForm.Txterr.Refresh();
-									MainForm.TabControl2.SelectedIndex = 2;
+									MainForm.MainTabControl.SelectedIndex = 2;
 									MainForm.Txterr.Focus();
 									MainForm.Txterr.Select(MainForm.Txterr.TextLength, 0);
 									MainForm.Txterr.ScrollToCaret();
@@ -628,7 +628,7 @@ namespace ErpSync2
 											Resources.StringDecoder.Decode(unchecked(-(1136617759)) ^ -1136650281)
 										});
 										MainForm.Txterr.Refresh();
-										MainForm.TabControl2.SelectedIndex = 2;
+										MainForm.MainTabControl.SelectedIndex = 2;
 										MainForm.Txterr.Focus();
 										MainForm.Txterr.Select(MainForm.Txterr.TextLength, 0);
 										MainForm.Txterr.ScrollToCaret();
@@ -668,7 +668,7 @@ namespace ErpSync2
 								MainForm.Txterr.Text = MainForm.Txterr.Text + Resources.StringDecoder.Decode(425400566 ^ 425400102);
 								MainForm.Txterr.Refresh();
 								Interaction.MsgBox(Resources.StringDecoder.Decode(unchecked(-(643147530)) ^ -643148024), MsgBoxStyle.OkOnly, Resources.StringDecoder.Decode(2131130859 << 2 ^ -65411192));
-								MainForm.TabControl2.SelectedIndex = 2;
+								MainForm.MainTabControl.SelectedIndex = 2;
 								return;
 							}
 							// Skipped on the early return; the command goes with the connection
@@ -685,7 +685,7 @@ namespace ErpSync2
 					}
 					MainForm.TxtAbort.Text = Resources.StringDecoder.Decode(-810081490 ^ -810069430);
 					// Tab 1 holds the log that SyncBill writes to.
-					MainForm.TabControl2.SelectedIndex = 1;
+					MainForm.MainTabControl.SelectedIndex = 1;
 					oleDbConnection = new OleDbConnection(SessionState.ServerVersion);
 					try
 					{
@@ -1165,7 +1165,7 @@ namespace ErpSync2
 							|| !Extensions.Value<bool>(JObject.Parse(k3CloudApiClient.Audit(formId, Resources.StringDecoder.Decode(751647727 ^ 751645611) + billNumber + Resources.StringDecoder.Decode(308656770 ^ 308651358)))[Resources.StringDecoder.Decode(-140707255 ^ -140706393)][Resources.StringDecoder.Decode(1295153676 ^ 1295154674)][Resources.StringDecoder.Decode(1560397665 ^ 1560399743)]))
 						{
 							MainForm.TxtAbort.Text = MainForm.TxtAbort.Text + billKey + Resources.StringDecoder.Decode(-936252426 ^ -936252936);
-							MainForm.TabControl2.SelectedIndex = 2;
+							MainForm.MainTabControl.SelectedIndex = 2;
 							return false;
 						}
 						TextBox txtlog2 = MainForm.txtlog;
@@ -1186,7 +1186,7 @@ namespace ErpSync2
 							MainForm.txtlog.Focus();
 							MainForm.txtlog.Select(MainForm.txtlog.TextLength, 0);
 							MainForm.txtlog.ScrollToCaret();
-							MainForm.TabControl2.SelectedIndex = 1;
+							MainForm.MainTabControl.SelectedIndex = 1;
 						}
 						return true;
 					}
@@ -1198,7 +1198,7 @@ namespace ErpSync2
 					JArray errorArray = JArray.Parse(response[Resources.StringDecoder.Decode(-1529850518 >> 1 ^ -764924581)][Resources.StringDecoder.Decode(~1518635174 ^ -1518636889)][Resources.StringDecoder.Decode(-1804364295 ^ -1804361731)].ToString());
 					string message = errorArray[0][Resources.StringDecoder.Decode(unchecked(-1743631504 + -263379106) ^ -2007009062)].ToString();
 					MainForm.Txterr.Text = MainForm.Txterr.Text + Resources.StringDecoder.Decode(unchecked(-35452886 - -1769654514) ^ 1734209996) + message + Resources.StringDecoder.Decode(437428798 ^ 437428272);
-					MainForm.TabControl2.SelectedIndex = 2;
+					MainForm.MainTabControl.SelectedIndex = 2;
 					return false;
 				}
 				// Reached only when login does not return result type 1.

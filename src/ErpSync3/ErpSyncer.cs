@@ -292,7 +292,7 @@ namespace ErpSync3
 						Owner.Txterr.Text = Owner.Txterr.Text + Decode(1241922757 ^ 1241920277);
 						Owner.Txterr.Refresh();
 						MessageBox.Show(Decode(629784192 >> 5 ^ 19677706), Decode(-217439239 ^ -217439267));
-						Owner.TabControl2.SelectedIndex = 2;
+						Owner.MainTabControl.SelectedIndex = 2;
 						return;
 					}
 					command.Dispose();
@@ -300,7 +300,7 @@ namespace ErpSync3
 			}
 
 			Owner.TxtAbort.Text = Decode(unchecked(550157192 - 516962601) ^ 33223483);
-			Owner.TabControl2.SelectedIndex = 1;
+			Owner.MainTabControl.SelectedIndex = 1;
 			using (OleDbConnection connection = new OleDbConnection(SessionState.ConnectionString))
 			{
 				connection.Open();
@@ -397,7 +397,7 @@ namespace ErpSync3
 					Owner.Txterr.Refresh();
 					// The error tab is brought forward and scrolled to the end on each failure, so
 					// the newest message stays visible while the scan goes on.
-					Owner.TabControl2.SelectedIndex = 2;
+					Owner.MainTabControl.SelectedIndex = 2;
 					Owner.Txterr.Focus();
 					Owner.Txterr.Select(Owner.Txterr.TextLength, 0);
 					Owner.Txterr.ScrollToCaret();
@@ -705,7 +705,7 @@ namespace ErpSync3
 						|| !JObject.Parse(client.Audit(formId, Decode(1787225619 ^ 1787227735) + savedNumber + Decode(2131130859 << 2 ^ -65409354)))[Decode(1824279551 ^ 1824279569)][Decode(unchecked(51857068 - 526615493) ^ -474757863)][Decode(unchecked(-(224897777)) ^ -224895727)].Value<bool>())
 					{
 						Owner.TxtAbort.Text = Owner.TxtAbort.Text + returnNo + Decode(-810081490 ^ -810082016);
-						Owner.TabControl2.SelectedIndex = 2;
+						Owner.MainTabControl.SelectedIndex = 2;
 						return false;
 					}
 					TextBox txtlog = Owner.txtlog;
@@ -717,7 +717,7 @@ namespace ErpSync3
 						Owner.txtlog.Focus();
 						Owner.txtlog.Select(Owner.txtlog.TextLength, 0);
 						Owner.txtlog.ScrollToCaret();
-						Owner.TabControl2.SelectedIndex = 1;
+						Owner.MainTabControl.SelectedIndex = 1;
 					}
 					return true;
 				}
@@ -728,7 +728,7 @@ namespace ErpSync3
 				JArray errors = JArray.Parse(result[Decode(-1967494588 ^ -1967493718)][Decode(unchecked(1057489755 - -204641045) ^ 1262129550)][Decode(2131130859 << 2 ^ -65409624)].ToString());
 				string errorMessage = errors[0][Decode(1560397665 ^ 1560399221)].ToString();
 				Owner.Txterr.Text = Owner.Txterr.Text + Decode(-570659787 ^ -570667803) + errorMessage + Decode(420268606 << 5 ^ 563693006);
-				Owner.TabControl2.SelectedIndex = 2;
+				Owner.MainTabControl.SelectedIndex = 2;
 				return false;
 			}
 		}

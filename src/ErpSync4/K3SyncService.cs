@@ -864,7 +864,7 @@ namespace ErpSync4
 
 									Window.Txterr.Refresh();
 
-									Window.TabControl2.SelectedIndex = 2;
+									Window.MainTabControl.SelectedIndex = 2;
 
 									Window.Txterr.Focus();
 
@@ -913,7 +913,7 @@ namespace ErpSync4
 
 									Window.Txterr.Refresh();
 
-									Window.TabControl2.SelectedIndex = 2;
+									Window.MainTabControl.SelectedIndex = 2;
 
 									Window.Txterr.Focus();
 
@@ -974,7 +974,7 @@ namespace ErpSync4
 
 								Window.Txterr.Refresh();
 
-								Window.TabControl2.SelectedIndex = 2;
+								Window.MainTabControl.SelectedIndex = 2;
 
 								Window.Txterr.Focus();
 
@@ -1009,7 +1009,7 @@ namespace ErpSync4
 
 							Interaction.MsgBox(Resources.StringDecoder.urBtFrITOD(1411227564 ^ 1411223634), MsgBoxStyle.OkOnly, Resources.StringDecoder.urBtFrITOD(-459297281 ^ -459297317));
 
-							Window.TabControl2.SelectedIndex = 2;
+							Window.MainTabControl.SelectedIndex = 2;
 
 							return;
 
@@ -1023,7 +1023,7 @@ namespace ErpSync4
 
 				Window.TxtAbort.Text = Resources.StringDecoder.urBtFrITOD(unchecked(550157192 - 516962601) ^ 33223483);
 
-				Window.TabControl2.SelectedIndex = 1;
+				Window.MainTabControl.SelectedIndex = 1;
 
 				using (OleDbConnection oleDbConnection3 = new OleDbConnection(App.Records.SessionState.ServerVersion))
 				{
@@ -1992,7 +1992,7 @@ namespace ErpSync4
 
 							Window.txtlog.ScrollToCaret();
 
-							Window.TabControl2.SelectedIndex = 1;
+							Window.MainTabControl.SelectedIndex = 1;
 
 						}
 
@@ -2016,7 +2016,7 @@ namespace ErpSync4
 
 					Window.Txterr.ScrollToCaret();
 
-					Window.TabControl2.SelectedIndex = 2;
+					Window.MainTabControl.SelectedIndex = 2;
 
 					return false;
 

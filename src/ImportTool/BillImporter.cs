@@ -367,7 +367,7 @@ namespace ImportTool
                     Resources.StringDecoder.Decode(1314915865 ^ 1314915901));
                 HostForm.Lb.Text = "";
                 HostForm.Lb.Refresh();
-                HostForm.TabControl2.SelectedIndex = 2;
+                HostForm.MainTabControl.SelectedIndex = 2;
                 HostForm.Refresh();
             }
             else
@@ -413,7 +413,7 @@ namespace ImportTool
                                                        Resources.StringDecoder.Decode(
                                                            -2018711621 ^ -145001115 ^ 1895293744);
                                 HostForm.Txterr.Refresh();
-                                HostForm.TabControl2.SelectedIndex = 2;
+                                HostForm.MainTabControl.SelectedIndex = 2;
                                 HostForm.Txterr.Focus();
                                 HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                 HostForm.Txterr.ScrollToCaret();
@@ -450,7 +450,7 @@ namespace ImportTool
                                                            751647727 ^ 751661125)]) +
                                                        Resources.StringDecoder.Decode(1513663460 ^ 1513630606);
                                 HostForm.Txterr.Refresh();
-                                HostForm.TabControl2.SelectedIndex = 2;
+                                HostForm.MainTabControl.SelectedIndex = 2;
                                 HostForm.Txterr.Focus();
                                 HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                 HostForm.Txterr.ScrollToCaret();
@@ -484,7 +484,7 @@ namespace ImportTool
                                                            1506986634 ^ 1506976884)]) +
                                                        Resources.StringDecoder.Decode(1264330365 ^ 1264342149);
                                 HostForm.Txterr.Refresh();
-                                HostForm.TabControl2.SelectedIndex = 2;
+                                HostForm.MainTabControl.SelectedIndex = 2;
                                 HostForm.Txterr.Focus();
                                 HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                 HostForm.Txterr.ScrollToCaret();
@@ -519,7 +519,7 @@ namespace ImportTool
                                                            -549623992 << 4 ^ -204072400)]) +
                                                        Resources.StringDecoder.Decode(437428798 ^ 437440920);
                                 HostForm.Txterr.Refresh();
-                                HostForm.TabControl2.SelectedIndex = 2;
+                                HostForm.MainTabControl.SelectedIndex = 2;
                                 HostForm.Txterr.Focus();
                                 HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                 HostForm.Txterr.ScrollToCaret();
@@ -554,7 +554,7 @@ namespace ImportTool
                                                            -810081490 ^ -810082696)]) +
                                                        Resources.StringDecoder.Decode(-15295715 ^ -15301807);
                                 HostForm.Txterr.Refresh();
-                                HostForm.TabControl2.SelectedIndex = 2;
+                                HostForm.MainTabControl.SelectedIndex = 2;
                                 HostForm.Txterr.Focus();
                                 HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                 HostForm.Txterr.ScrollToCaret();
@@ -626,7 +626,7 @@ namespace ImportTool
                                     Resources.StringDecoder.Decode(
                                         unchecked(-678514653 - -1189823497) ^ 511276314));
                                 HostForm.Txterr.Refresh();
-                                HostForm.TabControl2.SelectedIndex = 2;
+                                HostForm.MainTabControl.SelectedIndex = 2;
                                 HostForm.Txterr.Focus();
                                 HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                 HostForm.Txterr.ScrollToCaret();
@@ -662,7 +662,7 @@ namespace ImportTool
                                                            unchecked(-(643147530)) ^ -643141122)]) +
                                                        Resources.StringDecoder.Decode(1508635977 ^ 1508606463);
                                 HostForm.Txterr.Refresh();
-                                HostForm.TabControl2.SelectedIndex = 2;
+                                HostForm.MainTabControl.SelectedIndex = 2;
                                 HostForm.Txterr.Focus();
                                 HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                 HostForm.Txterr.ScrollToCaret();
@@ -684,7 +684,7 @@ namespace ImportTool
                                 Resources.StringDecoder.Decode(unchecked(-2094072618 - 505633302) ^ 1695264062),
                                 MsgBoxStyle.OkOnly,
                                 Resources.StringDecoder.Decode(271989741 << 2 ^ 1087958928));
-                            HostForm.TabControl2.SelectedIndex = 2;
+                            HostForm.MainTabControl.SelectedIndex = 2;
                             return;
                         }
 
@@ -697,7 +697,7 @@ namespace ImportTool
                 // Txterr is not cleared here, so the column and lookup messages stay visible
                 // during the import.
                 HostForm.TxtAbort.Text = Resources.StringDecoder.Decode(1513663460 ^ 1513675392);
-                HostForm.TabControl2.SelectedIndex = 1;
+                HostForm.MainTabControl.SelectedIndex = 1;
                 using (OleDbConnection connection = new OleDbConnection(SessionState.ServerVersion))
                 {
                     connection.Open();
@@ -1163,7 +1163,7 @@ namespace ImportTool
                             HostForm.txtlog.Focus();
                             HostForm.txtlog.Select(HostForm.txtlog.TextLength, 0);
                             HostForm.txtlog.ScrollToCaret();
-                            HostForm.TabControl2.SelectedIndex = 1;
+                            HostForm.MainTabControl.SelectedIndex = 1;
                         }
 
                         return true;
@@ -1188,7 +1188,7 @@ namespace ImportTool
                     HostForm.Txterr.Focus();
                     HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                     HostForm.Txterr.ScrollToCaret();
-                    HostForm.TabControl2.SelectedIndex = 2;
+                    HostForm.MainTabControl.SelectedIndex = 2;
                     return false;
                 }
 

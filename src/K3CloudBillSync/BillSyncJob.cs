@@ -163,7 +163,7 @@ namespace K3CloudBillSync
                 Interaction.MsgBox(StringDecoder.Decode(1824279551 ^ 1824277749), MsgBoxStyle.OkOnly, StringDecoder.Decode(~1518635174 ^ -1518635139));
                 OwnerForm.Lb.Text = "";
                 OwnerForm.Lb.Refresh();
-                OwnerForm.TabControl2.SelectedIndex = 2;
+                OwnerForm.MainTabControl.SelectedIndex = 2;
                 OwnerForm.Refresh();
                 return;
             }
@@ -374,7 +374,7 @@ namespace K3CloudBillSync
                         OwnerForm.Txterr.Text += StringDecoder.Decode(-1458983880 ^ -1983958851 ^ 548836181);
                         OwnerForm.Txterr.Refresh();
                         MessageBox.Show(StringDecoder.Decode(-758617702 ^ -758618524), StringDecoder.Decode(1651179206 ^ 1651179234));
-                        OwnerForm.TabControl2.SelectedIndex = 2;
+                        OwnerForm.MainTabControl.SelectedIndex = 2;
                         return;
                     }
                     command.Dispose();
@@ -430,11 +430,11 @@ namespace K3CloudBillSync
                         OwnerForm.Txterr.Focus();
                         OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
                         OwnerForm.Txterr.ScrollToCaret();
-                        OwnerForm.TabControl2.SelectedIndex = 2;
+                        OwnerForm.MainTabControl.SelectedIndex = 2;
                     }
                     else
                     {
-                        OwnerForm.TabControl2.SelectedIndex = 1;
+                        OwnerForm.MainTabControl.SelectedIndex = 1;
                     }
                     OwnerForm.Refresh();
                     processed++;
@@ -464,7 +464,7 @@ namespace K3CloudBillSync
         {
             OwnerForm.Txterr.Text += message;
             OwnerForm.Txterr.Refresh();
-            OwnerForm.TabControl2.SelectedIndex = 2;
+            OwnerForm.MainTabControl.SelectedIndex = 2;
             OwnerForm.Txterr.Focus();
             OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
             OwnerForm.Txterr.ScrollToCaret();
@@ -764,7 +764,7 @@ namespace K3CloudBillSync
                         OwnerForm.txtlog.Focus();
                         OwnerForm.txtlog.Select(OwnerForm.txtlog.TextLength, 0);
                         OwnerForm.txtlog.ScrollToCaret();
-                        OwnerForm.TabControl2.SelectedIndex = 1;
+                        OwnerForm.MainTabControl.SelectedIndex = 1;
                     }
                     return true;
                 }
@@ -772,7 +772,7 @@ namespace K3CloudBillSync
                 JArray errors = JArray.Parse(response[StringDecoder.Decode(~-1307809919 ^ 1307811728)][StringDecoder.Decode(1740485071 ^ 1740486193)][StringDecoder.Decode(unchecked(-1743631504 + -263379106) ^ -2007009078)].ToString());
                 string errorMessage = errors[0][StringDecoder.Decode(245029868 ^ 245027320)].ToString();
                 OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + StringDecoder.Decode(-15295715 ^ -15287347) + errorMessage + StringDecoder.Decode(-1576200930 >> 6 ^ -24627622);
-                OwnerForm.TabControl2.SelectedIndex = 2;
+                OwnerForm.MainTabControl.SelectedIndex = 2;
                 return false;
             }
         }

@@ -189,7 +189,7 @@ namespace K3CloudBridge
                         this.OwnerForm.txtlog.Focus();
                         this.OwnerForm.txtlog.Select(OwnerForm.txtlog.TextLength, 0);//不选中文本    
                         this.OwnerForm.txtlog.ScrollToCaret();
-                        OwnerForm.TabControl2.SelectedIndex = 1;
+                        OwnerForm.MainTabControl.SelectedIndex = 1;
                     }
                     return true;
                 }
@@ -200,7 +200,7 @@ namespace K3CloudBridge
                     // here.
                     string Message = SuccessDataStores[0]["Message"].ToString();
                     OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + "\n" + "保存失败!" + Message + "\n";
-                    OwnerForm.TabControl2.SelectedIndex = 2;
+                    OwnerForm.MainTabControl.SelectedIndex = 2;
                     return false;
                 }
 

@@ -274,7 +274,7 @@ namespace K3CloudDataImport
                     MessageBox.Show("红字数据表字段缺失,请检查!", "提示");
                     Form.Lb.Text = "";
                     Form.Lb.Refresh();
-                    Form.TabControl2.SelectedIndex = 2;
+                    Form.MainTabControl.SelectedIndex = 2;
                     Form.Refresh();
                     return;
                 }
@@ -329,7 +329,7 @@ namespace K3CloudDataImport
                                 TextBox txterr = Form.Txterr;
                                 txterr.Text = txterr.Text + "数据关联错误,单据编码:" + Convert.ToString(reader["F0_0"]) + " 请修正" + "\n";
                                 Form.Txterr.Refresh();
-                                Form.TabControl2.SelectedIndex = 2;
+                                Form.MainTabControl.SelectedIndex = 2;
                                 Form.Txterr.Focus();
                                 // Moving the caret to the end of Txterr and scrolling keeps the
                                 // newest error visible as messages pile up.
@@ -358,7 +358,7 @@ namespace K3CloudDataImport
                                 TextBox txterr = Form.Txterr;
                                 txterr.Text = txterr.Text + StringDecoder.Decode(unchecked(-2094072618 - 505633302) ^ 1695264544) + Convert.ToString(reader[StringDecoder.Decode(-(247494372) ^ -247510208)]) + StringDecoder.Decode(-(247494372) ^ -247509924);
                                 Form.Txterr.Refresh();
-                                Form.TabControl2.SelectedIndex = 2;
+                                Form.MainTabControl.SelectedIndex = 2;
                                 Form.Txterr.Focus();
                                 Form.Txterr.Select(Form.Txterr.TextLength, 0);
                                 Form.Txterr.ScrollToCaret();
@@ -397,7 +397,7 @@ namespace K3CloudDataImport
                                 TextBox txterr = Form.Txterr;
                                 txterr.Text = txterr.Text + StringDecoder.Decode(-1384095688 ^ -1384092200) + Convert.ToString(reader[StringDecoder.Decode(-1804364295 ^ -1804354319)]) + StringDecoder.Decode(unchecked(-(1487481694)) ^ -1487495148);
                                 Form.Txterr.Refresh();
-                                Form.TabControl2.SelectedIndex = 2;
+                                Form.MainTabControl.SelectedIndex = 2;
                                 Form.Txterr.Focus();
                                 Form.Txterr.Select(Form.Txterr.TextLength, 0);
                                 Form.Txterr.ScrollToCaret();
@@ -422,7 +422,7 @@ namespace K3CloudDataImport
                                 TextBox txterr = Form.Txterr;
                                 txterr.Text = txterr.Text + Convert.ToString(reader[StringDecoder.Decode(~-1186437358 ^ 1186461203)]) + StringDecoder.Decode(-1537909915 ^ -979340434 ^ 1643469555);
                                 Form.Txterr.Refresh();
-                                Form.TabControl2.SelectedIndex = 2;
+                                Form.MainTabControl.SelectedIndex = 2;
                                 Form.Txterr.Focus();
                                 Form.Txterr.Select(Form.Txterr.TextLength, 0);
                                 Form.Txterr.ScrollToCaret();
@@ -446,7 +446,7 @@ namespace K3CloudDataImport
                                 TextBox txterr = Form.Txterr;
                                 txterr.Text = txterr.Text + StringDecoder.Decode(-(224897777) ^ -224896785) + Convert.ToString(reader[StringDecoder.Decode(-(-1922514242) ^ 1922456796)]) + StringDecoder.Decode(-(224897777) ^ -224839843);
                                 Form.Txterr.Refresh();
-                                Form.TabControl2.SelectedIndex = 2;
+                                Form.MainTabControl.SelectedIndex = 2;
                                 Form.Txterr.Focus();
                                 Form.Txterr.Select(Form.Txterr.TextLength, 0);
                                 Form.Txterr.ScrollToCaret();
@@ -472,7 +472,7 @@ namespace K3CloudDataImport
                                 TextBox txterr = Form.Txterr;
                                 txterr.Text = txterr.Text + StringDecoder.Decode(-958320926 ^ -958323966) + Convert.ToString(reader[StringDecoder.Decode(-1932141800 ^ -1443146268 ^ 623829068)]) + StringDecoder.Decode(446273902 ^ 446294728);
                                 Form.Txterr.Refresh();
-                                Form.TabControl2.SelectedIndex = 2;
+                                Form.MainTabControl.SelectedIndex = 2;
                                 Form.Txterr.Focus();
                                 Form.Txterr.Select(Form.Txterr.TextLength, 0);
                                 Form.Txterr.ScrollToCaret();
@@ -496,7 +496,7 @@ namespace K3CloudDataImport
                                 TextBox txterr = Form.Txterr;
                                 txterr.Text = txterr.Text + StringDecoder.Decode(-1066751833 ^ -1066752697) + Convert.ToString(reader[StringDecoder.Decode(unchecked(-1743631504 + -263379106) ^ -2007019624)]) + StringDecoder.Decode(-(247494372) ^ -247492272);
                                 Form.Txterr.Refresh();
-                                Form.TabControl2.SelectedIndex = 2;
+                                Form.MainTabControl.SelectedIndex = 2;
                                 Form.Txterr.Focus();
                                 Form.Txterr.Select(Form.Txterr.TextLength, 0);
                                 Form.Txterr.ScrollToCaret();
@@ -549,7 +549,7 @@ namespace K3CloudDataImport
                                     parts[5] = StringDecoder.Decode(unchecked(-140405765 - 410958854) ^ -551397693);
                                     txterr.Text = string.Concat(parts);
                                     Form.Txterr.Refresh();
-                                    Form.TabControl2.SelectedIndex = 2;
+                                    Form.MainTabControl.SelectedIndex = 2;
                                     Form.Txterr.Focus();
                                     Form.Txterr.Select(Form.Txterr.TextLength, 0);
                                     Form.Txterr.ScrollToCaret();
@@ -578,7 +578,7 @@ namespace K3CloudDataImport
                                     parts[5] = StringDecoder.Decode(1889502137 ^ 1889469071);
                                     txterr.Text = string.Concat(parts);
                                     Form.Txterr.Refresh();
-                                    Form.TabControl2.SelectedIndex = 2;
+                                    Form.MainTabControl.SelectedIndex = 2;
                                     Form.Txterr.Focus();
                                     Form.Txterr.Select(Form.Txterr.TextLength, 0);
                                     Form.Txterr.ScrollToCaret();
@@ -597,7 +597,7 @@ namespace K3CloudDataImport
                             Form.Txterr.Text += "销售退货单数据校验未通过,未上传数据,请检查修改!\n";
                             Form.Txterr.Refresh();
                             MessageBox.Show("销售退货单数据校验未通过,未上传数据,请检查修改!", "提示");
-                            Form.TabControl2.SelectedIndex = 2;
+                            Form.MainTabControl.SelectedIndex = 2;
                             return;
                         }
                         command.Dispose();
@@ -1021,14 +1021,14 @@ namespace K3CloudDataImport
                         if (!Extensions.Value<bool>(submitResult[StringDecoder.Decode(-1549443950 ^ -1549444228)][StringDecoder.Decode(-1770644296 ^ -1770644666)][StringDecoder.Decode(1340944928 ^ 1340947006)]))
                         {
                             Form.Txterr.Text = Form.Txterr.Text + "销退单已保存,提交失败,单据号:" + number + "\n";
-                            Form.TabControl2.SelectedIndex = 2;
+                            Form.MainTabControl.SelectedIndex = 2;
                             return false;
                         }
                         JObject auditResult = JObject.Parse(client.Audit(formId, StringDecoder.Decode(unchecked(-27575765 + -8800791) ^ -36374448) + number + StringDecoder.Decode(-1833269755 ^ -1833264679)));
                         if (!Extensions.Value<bool>(auditResult[StringDecoder.Decode(-1549443950 ^ -1549444228)][StringDecoder.Decode(-1770644296 ^ -1770644666)][StringDecoder.Decode(1340944928 ^ 1340947006)]))
                         {
                             Form.Txterr.Text = Form.Txterr.Text + "销退单已保存并提交,审核失败,单据号:" + number + "\n";
-                            Form.TabControl2.SelectedIndex = 2;
+                            Form.MainTabControl.SelectedIndex = 2;
                             return false;
                         }
                         TextBox log = Form.txtlog;
@@ -1048,7 +1048,7 @@ namespace K3CloudDataImport
                             Form.txtlog.Focus();
                             Form.txtlog.Select(Form.txtlog.TextLength, 0);
                             Form.txtlog.ScrollToCaret();
-                            Form.TabControl2.SelectedIndex = 1;
+                            Form.MainTabControl.SelectedIndex = 1;
                         }
                         return true;
                     }
@@ -1056,7 +1056,7 @@ namespace K3CloudDataImport
                     JArray errors = JArray.Parse(result[StringDecoder.Decode(-1025690180 ^ -1025691054)][StringDecoder.Decode(unchecked(-(-1035356050)) ^ 1035354220)][StringDecoder.Decode(1879443545 ^ 1879442013)].ToString());
                     string message = errors[0][StringDecoder.Decode(1560397665 ^ 1560399221)].ToString();
                     Form.Txterr.Text = Form.Txterr.Text + StringDecoder.Decode(-1482642865 ^ -1482650977) + message + StringDecoder.Decode(unchecked(47627905 + -1307333367) ^ -1259705980);
-                    Form.TabControl2.SelectedIndex = 2;
+                    Form.MainTabControl.SelectedIndex = 2;
                     return false;
                 }
                 return false;

@@ -224,7 +224,7 @@ namespace K3CloudDataImport2
                 Microsoft.VisualBasic.Interaction.MsgBox(Resources.StringDecoder.Decode(-1014904730 ^ -1014904980), Microsoft.VisualBasic.MsgBoxStyle.OkOnly, Resources.StringDecoder.Decode(-1770644296 ^ -1770644324));
                 OwnerForm.Lb.Text = "";
                 OwnerForm.Lb.Refresh();
-                OwnerForm.TabControl2.SelectedIndex = 2;
+                OwnerForm.MainTabControl.SelectedIndex = 2;
                 OwnerForm.Refresh();
                 return;
             }
@@ -423,7 +423,7 @@ namespace K3CloudDataImport2
 
 
                             OwnerForm.Txterr.Refresh();
-                            OwnerForm.TabControl2.SelectedIndex = 2;
+                            OwnerForm.MainTabControl.SelectedIndex = 2;
                             OwnerForm.Txterr.Focus();
                             OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
                             OwnerForm.Txterr.ScrollToCaret();
@@ -445,7 +445,7 @@ namespace K3CloudDataImport2
                         OwnerForm.Txterr.Refresh();
                         Microsoft.VisualBasic.Interaction.MsgBox(Resources.StringDecoder.Decode(-983556502 ^ -1990073587 ^ 1275196057), Microsoft.VisualBasic.MsgBoxStyle.OkOnly, Resources.StringDecoder.Decode(-1458983880 ^ -1983958851 ^ 548838561));
 
-                        OwnerForm.TabControl2.SelectedIndex = 2;
+                        OwnerForm.MainTabControl.SelectedIndex = 2;
                         return;
                     }
 
@@ -839,7 +839,7 @@ namespace K3CloudDataImport2
                                 OwnerForm.txtlog.Focus();
                                 OwnerForm.txtlog.Select(OwnerForm.txtlog.TextLength, 0);
                                 OwnerForm.txtlog.ScrollToCaret();
-                                OwnerForm.TabControl2.SelectedIndex = 1;
+                                OwnerForm.MainTabControl.SelectedIndex = 1;
                             }
                             return true;
                         }
@@ -851,7 +851,7 @@ namespace K3CloudDataImport2
                     OwnerForm.Txterr.Focus();
                     OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
                     OwnerForm.Txterr.ScrollToCaret();
-                    OwnerForm.TabControl2.SelectedIndex = 2;
+                    OwnerForm.MainTabControl.SelectedIndex = 2;
                     return false;
                 }
 

@@ -304,7 +304,7 @@ namespace K3CloudDataImport3
                                     var errorBox = this.OwnerForm.Txterr;
                                     errorBox.Text = errorBox.Text + StringDecoder.Decode(unchecked(-2094072618 - 505633302) ^ 1695264544) + Convert.ToString(checkReader[StringDecoder.Decode(-976626665 ^ -976629067)]) + StringDecoder.Decode(446273902 ^ 446294792);
                                     this.OwnerForm.Txterr.Refresh();
-                                    this.OwnerForm.TabControl2.SelectedIndex = 2;
+                                    this.OwnerForm.MainTabControl.SelectedIndex = 2;
                                     this.OwnerForm.Txterr.Focus();
                                     this.OwnerForm.Txterr.Select(this.OwnerForm.Txterr.TextLength, 0);
                                     this.OwnerForm.Txterr.ScrollToCaret();
@@ -326,7 +326,7 @@ namespace K3CloudDataImport3
                                     var errorBox = this.OwnerForm.Txterr;
                                     errorBox.Text = errorBox.Text + StringDecoder.Decode(-599119846 ^ -148132951 ^ 727813715) + Convert.ToString(checkReader[StringDecoder.Decode(-758617702 ^ -758600762)]) + StringDecoder.Decode(unchecked(-(718374578)) ^ -718357490);
                                     this.OwnerForm.Txterr.Refresh();
-                                    this.OwnerForm.TabControl2.SelectedIndex = 2;
+                                    this.OwnerForm.MainTabControl.SelectedIndex = 2;
                                     this.OwnerForm.Txterr.Focus();
                                     this.OwnerForm.Txterr.Select(this.OwnerForm.Txterr.TextLength, 0);
                                     this.OwnerForm.Txterr.ScrollToCaret();
@@ -348,7 +348,7 @@ namespace K3CloudDataImport3
                                     var errorBox = this.OwnerForm.Txterr;
                                     errorBox.Text = errorBox.Text + StringDecoder.Decode(-599119846 ^ -148132951 ^ 727813715) + Convert.ToString(checkReader[StringDecoder.Decode(-553220053 ^ -553213661)]) + StringDecoder.Decode(unchecked(51857068 - 526615493) ^ -474761647);
                                     this.OwnerForm.Txterr.Refresh();
-                                    this.OwnerForm.TabControl2.SelectedIndex = 2;
+                                    this.OwnerForm.MainTabControl.SelectedIndex = 2;
                                     this.OwnerForm.Txterr.Focus();
                                     this.OwnerForm.Txterr.Select(this.OwnerForm.Txterr.TextLength, 0);
                                     this.OwnerForm.Txterr.ScrollToCaret();
@@ -370,7 +370,7 @@ namespace K3CloudDataImport3
                                     var errorBox = this.OwnerForm.Txterr;
                                     errorBox.Text = errorBox.Text + Convert.ToString(checkReader[StringDecoder.Decode(-1014904730 ^ -1014913384)]) + StringDecoder.Decode(-58953222 ^ 1222188845 ^ -1264247761);
                                     this.OwnerForm.Txterr.Refresh();
-                                    this.OwnerForm.TabControl2.SelectedIndex = 2;
+                                    this.OwnerForm.MainTabControl.SelectedIndex = 2;
                                     this.OwnerForm.Txterr.Focus();
                                     this.OwnerForm.Txterr.Select(this.OwnerForm.Txterr.TextLength, 0);
                                     this.OwnerForm.Txterr.ScrollToCaret();
@@ -393,7 +393,7 @@ namespace K3CloudDataImport3
                                     var errorBox = this.OwnerForm.Txterr;
                                     errorBox.Text = errorBox.Text + StringDecoder.Decode(271989741 << 2 ^ 1087955540) + Convert.ToString(checkReader[StringDecoder.Decode(~-1307809919 ^ 1307834062)]) + StringDecoder.Decode(1050486580 ^ 1050498194);
                                     this.OwnerForm.Txterr.Refresh();
-                                    this.OwnerForm.TabControl2.SelectedIndex = 2;
+                                    this.OwnerForm.MainTabControl.SelectedIndex = 2;
                                     this.OwnerForm.Txterr.Focus();
                                     this.OwnerForm.Txterr.Select(this.OwnerForm.Txterr.TextLength, 0);
                                     this.OwnerForm.Txterr.ScrollToCaret();
@@ -415,7 +415,7 @@ namespace K3CloudDataImport3
                                     var errorBox = this.OwnerForm.Txterr;
                                     errorBox.Text = errorBox.Text + StringDecoder.Decode(-1223389719 ^ -1223393271) + Convert.ToString(checkReader[StringDecoder.Decode(1269474787 ^ 1269471413)]) + StringDecoder.Decode(1269474787 ^ 1269480879);
                                     this.OwnerForm.Txterr.Refresh();
-                                    this.OwnerForm.TabControl2.SelectedIndex = 2;
+                                    this.OwnerForm.MainTabControl.SelectedIndex = 2;
                                     this.OwnerForm.Txterr.Focus();
                                     this.OwnerForm.Txterr.Select(this.OwnerForm.Txterr.TextLength, 0);
                                     this.OwnerForm.Txterr.ScrollToCaret();
@@ -461,7 +461,7 @@ namespace K3CloudDataImport3
                                         values[5] = StringDecoder.Decode(1604961519 ^ 1604928985);
                                         errorBox.Text = string.Concat(values);
                                         this.OwnerForm.Txterr.Refresh();
-                                        this.OwnerForm.TabControl2.SelectedIndex = 2;
+                                        this.OwnerForm.MainTabControl.SelectedIndex = 2;
                                         this.OwnerForm.Txterr.Focus();
                                         this.OwnerForm.Txterr.Select(this.OwnerForm.Txterr.TextLength, 0);
                                         this.OwnerForm.Txterr.ScrollToCaret();
@@ -484,7 +484,7 @@ namespace K3CloudDataImport3
                                         values2[5] = StringDecoder.Decode(-976626665 ^ -976659167);
                                         errorBox.Text = string.Concat(values2);
                                         this.OwnerForm.Txterr.Refresh();
-                                        this.OwnerForm.TabControl2.SelectedIndex = 2;
+                                        this.OwnerForm.MainTabControl.SelectedIndex = 2;
                                         this.OwnerForm.Txterr.Focus();
                                         this.OwnerForm.Txterr.Select(this.OwnerForm.Txterr.TextLength, 0);
                                         this.OwnerForm.Txterr.ScrollToCaret();
@@ -507,7 +507,7 @@ namespace K3CloudDataImport3
                                         values3[5] = StringDecoder.Decode(unchecked(-1386725872 + -1758807913) ^ 1149400977);
                                         errorBox.Text = string.Concat(values3);
                                         this.OwnerForm.Txterr.Refresh();
-                                        this.OwnerForm.TabControl2.SelectedIndex = 2;
+                                        this.OwnerForm.MainTabControl.SelectedIndex = 2;
                                         this.OwnerForm.Txterr.Focus();
                                         this.OwnerForm.Txterr.Select(this.OwnerForm.Txterr.TextLength, 0);
                                         this.OwnerForm.Txterr.ScrollToCaret();
@@ -524,14 +524,14 @@ namespace K3CloudDataImport3
                                 this.OwnerForm.Txterr.Text = this.OwnerForm.Txterr.Text + StringDecoder.Decode(unchecked(-140405765 - 410958854) ^ -551364571);
                                 this.OwnerForm.Txterr.Refresh();
                                 MessageBox.Show(StringDecoder.Decode(unchecked(1642778868 - -1699258887) ^ -952926971), StringDecoder.Decode(1604961519 ^ 1604961483));
-                                this.OwnerForm.TabControl2.SelectedIndex = 2;
+                                this.OwnerForm.MainTabControl.SelectedIndex = 2;
                                 return;
                             }
                             checkCommand.Dispose();
                         }
                     }
                     this.OwnerForm.TxtAbort.Text = StringDecoder.Decode(-958320926 ^ -958308474);
-                    this.OwnerForm.TabControl2.SelectedIndex = 1;
+                    this.OwnerForm.MainTabControl.SelectedIndex = 1;
                     using (var importConnection = new OleDbConnection(SessionState.ServerVersion))
                     {
                         importConnection.Open();
@@ -967,7 +967,7 @@ namespace K3CloudDataImport3
                             var abortBox = this.OwnerForm.TxtAbort;
                             abortBox.Text = abortBox.Text + billNo +
                                             StringDecoder.Decode(245029868 ^ 245029346);
-                            this.OwnerForm.TabControl2.SelectedIndex = 2;
+                            this.OwnerForm.MainTabControl.SelectedIndex = 2;
                             return false;
                         }
                         var resultLogBox = this.OwnerForm.txtlog;
@@ -986,7 +986,7 @@ namespace K3CloudDataImport3
                             this.OwnerForm.txtlog.Focus();
                             this.OwnerForm.txtlog.Select(this.OwnerForm.txtlog.TextLength, 0);
                             this.OwnerForm.txtlog.ScrollToCaret();
-                            this.OwnerForm.TabControl2.SelectedIndex = 1;
+                            this.OwnerForm.MainTabControl.SelectedIndex = 1;
                         }
 
                         result = true;
@@ -1005,7 +1005,7 @@ namespace K3CloudDataImport3
                                                      StringDecoder.Decode(-983556502 ^ -1990073587 ^
                                                                           1275190711) + errorMessage +
                                                      StringDecoder.Decode(-982309192 ^ -982309706);
-                        this.OwnerForm.TabControl2.SelectedIndex = 2;
+                        this.OwnerForm.MainTabControl.SelectedIndex = 2;
                         result = false;
                     }
 

@@ -301,7 +301,7 @@ namespace K3CloudDataSync
 					Interaction.MsgBox(StringDecoder.Decode(3850), MsgBoxStyle.OkOnly, StringDecoder.Decode(36));
 					mainForm.Lb.Text = "";
 					mainForm.Lb.Refresh();
-					mainForm.TabControl2.SelectedIndex = 2;
+					mainForm.MainTabControl.SelectedIndex = 2;
 					mainForm.Refresh();
 				}
 				else
@@ -337,7 +337,7 @@ namespace K3CloudDataSync
 								{
 									mainForm.Txterr.Text = mainForm.Txterr.Text + StringDecoder.Decode(3552) + Convert.ToString(oleDbDataReader[StringDecoder.Decode(19370)]) + StringDecoder.Decode(32874);
 									mainForm.Txterr.Refresh();
-									mainForm.TabControl2.SelectedIndex = 2;
+									mainForm.MainTabControl.SelectedIndex = 2;
 									mainForm.Txterr.Focus();
 									mainForm.Txterr.Select(mainForm.Txterr.TextLength, 0);
 									mainForm.Txterr.ScrollToCaret();
@@ -362,7 +362,7 @@ namespace K3CloudDataSync
 								{
 									mainForm.Txterr.Text = mainForm.Txterr.Text + Convert.ToString(oleDbDataReader[StringDecoder.Decode(28414)]) + StringDecoder.Decode(29432);
 									mainForm.Txterr.Refresh();
-									mainForm.TabControl2.SelectedIndex = 2;
+									mainForm.MainTabControl.SelectedIndex = 2;
 									mainForm.Txterr.Focus();
 									mainForm.Txterr.Select(mainForm.Txterr.TextLength, 0);
 									mainForm.Txterr.ScrollToCaret();
@@ -385,7 +385,7 @@ namespace K3CloudDataSync
 								{
 									mainForm.Txterr.Text = mainForm.Txterr.Text + StringDecoder.Decode(3552) + Convert.ToString(oleDbDataReader[StringDecoder.Decode(35132)]) + StringDecoder.Decode(35814);
 									mainForm.Txterr.Refresh();
-									mainForm.TabControl2.SelectedIndex = 2;
+									mainForm.MainTabControl.SelectedIndex = 2;
 									mainForm.Txterr.Focus();
 									mainForm.Txterr.Select(mainForm.Txterr.TextLength, 0);
 									mainForm.Txterr.ScrollToCaret();
@@ -409,7 +409,7 @@ namespace K3CloudDataSync
 								{
 									mainForm.Txterr.Text = mainForm.Txterr.Text + StringDecoder.Decode(3552) + Convert.ToString(oleDbDataReader[StringDecoder.Decode(10504)]) + StringDecoder.Decode(29878);
 									mainForm.Txterr.Refresh();
-									mainForm.TabControl2.SelectedIndex = 2;
+									mainForm.MainTabControl.SelectedIndex = 2;
 									mainForm.Txterr.Focus();
 									mainForm.Txterr.Select(mainForm.Txterr.TextLength, 0);
 									mainForm.Txterr.ScrollToCaret();
@@ -428,7 +428,7 @@ namespace K3CloudDataSync
 								mainForm.Txterr.Refresh();
 								Interaction.MsgBox(StringDecoder.Decode(4094), MsgBoxStyle.OkOnly, StringDecoder.Decode(36));
 								mainForm.Txterr.Refresh();
-								mainForm.TabControl2.SelectedIndex = 2;
+								mainForm.MainTabControl.SelectedIndex = 2;
 								mainForm.Txterr.Focus();
 								mainForm.Txterr.Select(mainForm.Txterr.TextLength, 0);
 								mainForm.Txterr.ScrollToCaret();
@@ -442,7 +442,7 @@ namespace K3CloudDataSync
 						}
 					}
 					mainForm.TxtAbort.Text = StringDecoder.Decode(29028);
-					mainForm.TabControl2.SelectedIndex = 1;
+					mainForm.MainTabControl.SelectedIndex = 1;
 					// This third connection feeds the save loop. It stays open while every
 					// document is sent.
 					oleDbConnection = new OleDbConnection(SessionState.ServerVersion);
@@ -513,7 +513,7 @@ namespace K3CloudDataSync
 					mainForm.StatusLabel.Text = StringDecoder.Decode(3640) + Strings.Format(elapsedSeconds / 60.0, StringDecoder.Decode(3650)) + StringDecoder.Decode(3674);
 					mainForm.Lb.Text = StringDecoder.Decode(36134);
 					mainForm.Lb.Refresh();
-					mainForm.TabControl2.SelectedIndex = 1;
+					mainForm.MainTabControl.SelectedIndex = 1;
 				}
 			}
 		}
@@ -786,7 +786,7 @@ namespace K3CloudDataSync
 							|| !JObject.Parse(k3CloudApiClient.Audit(formId, StringDecoder.Decode(2116) + savedNumber + StringDecoder.Decode(2330)))[StringDecoder.Decode(2030)][StringDecoder.Decode(2046)][StringDecoder.Decode(2078)].Value<bool>())
 						{
 							mainForm.TxtAbort.Text = mainForm.TxtAbort.Text + sourceNo + StringDecoder.Decode(526);
-							mainForm.TabControl2.SelectedIndex = 2;
+							mainForm.MainTabControl.SelectedIndex = 2;
 							return false;
 						}
 						TextBox logBox = mainForm.txtlog;
@@ -798,7 +798,7 @@ namespace K3CloudDataSync
 							mainForm.txtlog.Focus();
 							mainForm.txtlog.Select(mainForm.txtlog.TextLength, 0);
 							mainForm.txtlog.ScrollToCaret();
-							mainForm.TabControl2.SelectedIndex = 1;
+							mainForm.MainTabControl.SelectedIndex = 1;
 						}
 						return true;
 					}
@@ -813,7 +813,7 @@ namespace K3CloudDataSync
 					mainForm.Txterr.Focus();
 					mainForm.Txterr.Select(mainForm.Txterr.TextLength, 0);
 					mainForm.Txterr.ScrollToCaret();
-					mainForm.TabControl2.SelectedIndex = 2;
+					mainForm.MainTabControl.SelectedIndex = 2;
 					return false;
 				}
 				return false;

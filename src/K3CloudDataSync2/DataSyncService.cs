@@ -250,7 +250,7 @@ namespace K3CloudDataSync2
                 Interaction.MsgBox("未设置【写入命令】请在【写入命令】双击模板页签中设置写入命令后运行", MsgBoxStyle.OkOnly, "警告");
                 MainForm.Lb.Text = "";
                 MainForm.Lb.Refresh();
-                MainForm.TabControl2.SelectedIndex = 2;
+                MainForm.MainTabControl.SelectedIndex = 2;
                 MainForm.Refresh();
                 return;
             }
@@ -259,7 +259,7 @@ namespace K3CloudDataSync2
             // The abort-log box is seeded with a file name. WriteBill appends the bill type of
             // each rejected save to it.
             MainForm.TxtAbort.Text = "Abort_Enq.Txt";
-            MainForm.TabControl2.SelectedIndex = 1;
+            MainForm.MainTabControl.SelectedIndex = 1;
             // The six null or lookup checks run only when IsApproved is set. Otherwise processing
             // goes straight to writing bills.
             if (SessionState.IsApproved)
@@ -393,7 +393,7 @@ namespace K3CloudDataSync2
                         MainForm.Txterr.Text = MainForm.Txterr.Text + "数据库链接出错!或，非空检查等级表有数据为null…";
                         MainForm.Txterr.Refresh();
                         Interaction.MsgBox("非空检查有问题，已在日志窗口显示，请查阅修改!操作被取消!", MsgBoxStyle.OkOnly, "警告");
-                        MainForm.TabControl2.SelectedIndex = 2;
+                        MainForm.MainTabControl.SelectedIndex = 2;
                         return;
                     }
                     oleDbcmd.Dispose();
@@ -474,7 +474,7 @@ namespace K3CloudDataSync2
         private void ShowCheckError()
         {
             MainForm.Txterr.Refresh();
-            MainForm.TabControl2.SelectedIndex = 2;
+            MainForm.MainTabControl.SelectedIndex = 2;
             MainForm.Txterr.Focus();
             MainForm.Txterr.Select(MainForm.Txterr.TextLength, 0);
             MainForm.Txterr.ScrollToCaret();
@@ -738,7 +738,7 @@ namespace K3CloudDataSync2
                         || !JObject.Parse(client.Audit(StringDecoder.Decode(unchecked(-27575765 + -8800791) ^ -36407742), "{\"CreateOrgId\":0,\"Numbers\":[\"" + number + "\"],\"Ids\":\"\",\"InterationFlags\":\"\",\"NetworkCtrl\":\"\",\"IsVerifyProcInst\":\"\",\"NetworkCtrl\":\"\",\"IgnoreInterationFlag\":\"\"}"))[StringDecoder.Decode(unchecked(-(1136617759)) ^ -1136619249)][StringDecoder.Decode(1264330365 ^ 1264329091)][StringDecoder.Decode(unchecked(51857068 - 526615493) ^ -474756359)].Value<bool>())
                     {
                         MainForm.TxtAbort.Text = MainForm.TxtAbort.Text + billType + StringDecoder.Decode(-1076029917 ^ -1076030419);
-                        MainForm.TabControl2.SelectedIndex = 2;
+                        MainForm.MainTabControl.SelectedIndex = 2;
                         return false;
                     }
                     MainForm.txtlog.Text = MainForm.txtlog.Text + StringDecoder.Decode(1264330365 ^ 1264332131) + id + StringDecoder.Decode(446273902 ^ 446272094) + number + StringDecoder.Decode(-936252426 ^ -936252936);
@@ -749,7 +749,7 @@ namespace K3CloudDataSync2
                         MainForm.txtlog.Focus();
                         MainForm.txtlog.Select(MainForm.txtlog.TextLength, 0);
                         MainForm.txtlog.ScrollToCaret();
-                        MainForm.TabControl2.SelectedIndex = 1;
+                        MainForm.MainTabControl.SelectedIndex = 1;
                     }
                     return true;
                 }
@@ -762,7 +762,7 @@ namespace K3CloudDataSync2
                 MainForm.Txterr.Focus();
                 MainForm.Txterr.Select(MainForm.Txterr.TextLength, 0);
                 MainForm.Txterr.ScrollToCaret();
-                MainForm.TabControl2.SelectedIndex = 2;
+                MainForm.MainTabControl.SelectedIndex = 2;
                 return false;
             }
         }

@@ -282,7 +282,7 @@ namespace K3CloudDataSync3
 				ownerForm.Lb.Text = "";
 				TextBox lb2 = ownerForm.Lb;
 				lb2.Refresh();
-				ownerForm.TabControl2.SelectedIndex = 2;
+				ownerForm.MainTabControl.SelectedIndex = 2;
 				Form form = ownerForm;
 				form.Refresh();
 			}
@@ -405,7 +405,7 @@ namespace K3CloudDataSync3
 							ownerForm.Txterr.Select(ownerForm.Txterr.TextLength, 0);
 							ownerForm.Txterr.ScrollToCaret();
 							Interaction.MsgBox("在数据表中发现错误,请修正后重试", MsgBoxStyle.OkOnly, "提示");
-							ownerForm.TabControl2.SelectedIndex = 2;
+							ownerForm.MainTabControl.SelectedIndex = 2;
 							return;
 						}
 						OleDbcmd1.Dispose();
@@ -473,7 +473,7 @@ namespace K3CloudDataSync3
 							ownerForm.Txterr.Focus();
 							ownerForm.Txterr.Select(ownerForm.Txterr.TextLength, 0);
 							ownerForm.Txterr.ScrollToCaret();
-							ownerForm.TabControl2.SelectedIndex = 2;
+							ownerForm.MainTabControl.SelectedIndex = 2;
 						}
 						// Elapsed time is refreshed after every row, so the status bar shows
 						// progress even when a single ERP call is slow.
@@ -738,7 +738,7 @@ namespace K3CloudDataSync3
 							ownerForm.txtlog.Focus();
 							ownerForm.txtlog.Select(ownerForm.txtlog.TextLength, 0);
 							ownerForm.txtlog.ScrollToCaret();
-							ownerForm.TabControl2.SelectedIndex = 1;
+							ownerForm.MainTabControl.SelectedIndex = 1;
 						}
 						return true;
 					}
@@ -752,7 +752,7 @@ namespace K3CloudDataSync3
 					ownerForm.Txterr.Focus();
 					ownerForm.Txterr.Select(ownerForm.Txterr.TextLength, 0);
 					ownerForm.Txterr.ScrollToCaret();
-					ownerForm.TabControl2.SelectedIndex = 2;
+					ownerForm.MainTabControl.SelectedIndex = 2;
 					return false;
 				}
 				return false;

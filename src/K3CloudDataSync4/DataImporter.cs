@@ -270,7 +270,7 @@ namespace K3CloudDataSync4
                     // the loops keep going so that every bad value gets listed.
                     flag = true;
                     mainForm.TxtAbort.Text = "";
-                    mainForm.TabControl2.SelectedIndex = 1;
+                    mainForm.MainTabControl.SelectedIndex = 1;
                     // The lookup checks against the ERP run only when SessionState.IsApproved is
                     // set. Otherwise the import goes straight to saving.
                     if (SessionState.IsApproved)
@@ -305,7 +305,7 @@ namespace K3CloudDataSync4
                                     mainForm.Txterr.Refresh();
                                     // The index is selected by number. Index 2 is the third tab
                                     // page.
-                                    mainForm.TabControl2.SelectedIndex = 2;
+                                    mainForm.MainTabControl.SelectedIndex = 2;
                                     mainForm.Txterr.Focus();
                                     mainForm.Txterr.Select(mainForm.Txterr.TextLength, 0);
                                     mainForm.Txterr.ScrollToCaret();
@@ -332,7 +332,7 @@ namespace K3CloudDataSync4
                                     TextBox txterr = mainForm.Txterr;
                                     txterr.Text = txterr.Text + "系统里面没有如下对应的业务组织：" + Convert.ToString(reader["业务组织"]) + "," + "请核实后，进行转换..." + "\r\n";
                                     mainForm.Txterr.Refresh();
-                                    mainForm.TabControl2.SelectedIndex = 2;
+                                    mainForm.MainTabControl.SelectedIndex = 2;
                                     mainForm.Txterr.Focus();
                                     mainForm.Txterr.Select(mainForm.Txterr.TextLength, 0);
                                     mainForm.Txterr.ScrollToCaret();
@@ -356,7 +356,7 @@ namespace K3CloudDataSync4
                                     TextBox txterr = mainForm.Txterr;
                                     txterr.Text = txterr.Text + "系统里面没有如下对应的客户：" + Convert.ToString(reader["微信"]) + "," + "请核实后，进行转换..." + "\r\n";
                                     mainForm.Txterr.Refresh();
-                                    mainForm.TabControl2.SelectedIndex = 2;
+                                    mainForm.MainTabControl.SelectedIndex = 2;
                                     mainForm.Txterr.Focus();
                                     mainForm.Txterr.Select(mainForm.Txterr.TextLength, 0);
                                     mainForm.Txterr.ScrollToCaret();
@@ -377,7 +377,7 @@ namespace K3CloudDataSync4
                                     TextBox txterr = mainForm.Txterr;
                                     txterr.Text = txterr.Text + "系统里面没有如下对应的收款方式：" + Convert.ToString(reader["收款方式"]) + "," + "请核实后，进行转换..." + "\r\n";
                                     mainForm.Txterr.Refresh();
-                                    mainForm.TabControl2.SelectedIndex = 2;
+                                    mainForm.MainTabControl.SelectedIndex = 2;
                                     mainForm.Txterr.Focus();
                                     mainForm.Txterr.Select(mainForm.Txterr.TextLength, 0);
                                     mainForm.Txterr.ScrollToCaret();
@@ -399,7 +399,7 @@ namespace K3CloudDataSync4
                                     TextBox txterr = mainForm.Txterr;
                                     txterr.Text = txterr.Text + "系统里面没有如下对应的商品：" + Convert.ToString(reader["商品名称"]) + "," + "请核实后，进行转换..." + "\r\n";
                                     mainForm.Txterr.Refresh();
-                                    mainForm.TabControl2.SelectedIndex = 2;
+                                    mainForm.MainTabControl.SelectedIndex = 2;
                                     mainForm.Txterr.Focus();
                                     mainForm.Txterr.Select(mainForm.Txterr.TextLength, 0);
                                     mainForm.Txterr.ScrollToCaret();
@@ -421,7 +421,7 @@ namespace K3CloudDataSync4
                                     TextBox txterr = mainForm.Txterr;
                                     txterr.Text = txterr.Text + "系统里面没有如下对应的仓库：" + Convert.ToString(reader["仓库"]) + "," + "请核实后，进行转换..." + "\r\n";
                                     mainForm.Txterr.Refresh();
-                                    mainForm.TabControl2.SelectedIndex = 2;
+                                    mainForm.MainTabControl.SelectedIndex = 2;
                                     mainForm.Txterr.Focus();
                                     mainForm.Txterr.Select(mainForm.Txterr.TextLength, 0);
                                     mainForm.Txterr.ScrollToCaret();
@@ -445,7 +445,7 @@ namespace K3CloudDataSync4
                                     TextBox txterr = mainForm.Txterr;
                                     txterr.Text = txterr.Text + "系统里面没有如下对应的业务组织：" + Convert.ToString(reader["商品"]) + "," + "请核实后，进行转换..." + "\r\n";
                                     mainForm.Txterr.Refresh();
-                                    mainForm.TabControl2.SelectedIndex = 2;
+                                    mainForm.MainTabControl.SelectedIndex = 2;
                                     mainForm.Txterr.Focus();
                                     mainForm.Txterr.Select(mainForm.Txterr.TextLength, 0);
                                     mainForm.Txterr.ScrollToCaret();
@@ -467,7 +467,7 @@ namespace K3CloudDataSync4
                                     TextBox txterr = mainForm.Txterr;
                                     txterr.Text = txterr.Text + Convert.ToString(reader["物料"]) + "," + "请核实后，进行转换..." + "\r\n";
                                     mainForm.Txterr.Refresh();
-                                    mainForm.TabControl2.SelectedIndex = 2;
+                                    mainForm.MainTabControl.SelectedIndex = 2;
                                     mainForm.Txterr.Focus();
                                     mainForm.Txterr.Select(mainForm.Txterr.TextLength, 0);
                                     mainForm.Txterr.ScrollToCaret();
@@ -501,7 +501,7 @@ namespace K3CloudDataSync4
                                             TextBox txterr = mainForm.Txterr;
                                             txterr.Text = string.Concat(new string[] { mainForm.Txterr.Text, "系统里面没有如下对应的物料：", Convert.ToString(reader["物料号"]), "，物料ID：", Convert.ToString(reader["物料id"]), "，请核实后，进行转换..." + "\r\n" });
                                             mainForm.Txterr.Refresh();
-                                            mainForm.TabControl2.SelectedIndex = 2;
+                                            mainForm.MainTabControl.SelectedIndex = 2;
                                             mainForm.Txterr.Focus();
                                             mainForm.Txterr.Select(mainForm.Txterr.TextLength, 0);
                                             mainForm.Txterr.ScrollToCaret();
@@ -516,7 +516,7 @@ namespace K3CloudDataSync4
                                             TextBox txterr = mainForm.Txterr;
                                             txterr.Text = string.Concat(new string[] { mainForm.Txterr.Text, "系统里面没有如下对应的商品：", Convert.ToString(reader["商品"]), "，商品ID：", Convert.ToString(reader["商品id"]), "，请核实后，进行转换..." + "\r\n" });
                                             mainForm.Txterr.Refresh();
-                                            mainForm.TabControl2.SelectedIndex = 2;
+                                            mainForm.MainTabControl.SelectedIndex = 2;
                                             mainForm.Txterr.Focus();
                                             mainForm.Txterr.Select(mainForm.Txterr.TextLength, 0);
                                             mainForm.Txterr.ScrollToCaret();
@@ -535,7 +535,7 @@ namespace K3CloudDataSync4
                                 mainForm.Txterr.Text = mainForm.Txterr.Text + "解决上述报错信息后，请再开始转换！" + "\r\n";
                                 mainForm.Txterr.Refresh();
                                 MessageBox.Show("解决上述报错信息后，请再开始转换！", "转换提示");
-                                mainForm.TabControl2.SelectedIndex = 2;
+                                mainForm.MainTabControl.SelectedIndex = 2;
                                 return;
                             }
                             // Skipped on the early return above. The using block still closes the
@@ -594,11 +594,11 @@ namespace K3CloudDataSync4
                                 mainForm.Txterr.Focus();
                                 mainForm.Txterr.Select(mainForm.Txterr.TextLength, 0);
                                 mainForm.Txterr.ScrollToCaret();
-                                mainForm.TabControl2.SelectedIndex = 2;
+                                mainForm.MainTabControl.SelectedIndex = 2;
                             }
                             else
                             {
-                                mainForm.TabControl2.SelectedIndex = 1;
+                                mainForm.MainTabControl.SelectedIndex = 1;
                             }
                             mainForm.Refresh();
                         }
@@ -873,7 +873,7 @@ namespace K3CloudDataSync4
                         if (!Convert.ToBoolean(obj28["Result"]["ResponseStatus"]["IsSuccess"]))
                         {
                             mainForm.TxtAbort.Text = mainForm.TxtAbort.Text + orderType + "\r\n";
-                            mainForm.TabControl2.SelectedIndex = 2;
+                            mainForm.MainTabControl.SelectedIndex = 2;
                             return false;
                         }
                         TextBox textBox = mainForm.txtlog;
@@ -885,7 +885,7 @@ namespace K3CloudDataSync4
                             mainForm.txtlog.Focus();
                             mainForm.txtlog.Select(mainForm.txtlog.TextLength, 0);
                             mainForm.txtlog.ScrollToCaret();
-                            mainForm.TabControl2.SelectedIndex = 1;
+                            mainForm.MainTabControl.SelectedIndex = 1;
                         }
                         return true;
                     }
@@ -896,7 +896,7 @@ namespace K3CloudDataSync4
                     JArray array9 = JArray.Parse(obj27["Result"]["ResponseStatus"]["Errors"].ToString());
                     string str21 = array9[0]["Message"].ToString();
                     mainForm.Txterr.Text = mainForm.Txterr.Text + "单号 " + str21 + "\r\n";
-                    mainForm.TabControl2.SelectedIndex = 2;
+                    mainForm.MainTabControl.SelectedIndex = 2;
                     mainForm.Txterr.Focus();
                     mainForm.Txterr.Select(mainForm.Txterr.TextLength, 0);
                     mainForm.Txterr.ScrollToCaret();

@@ -292,7 +292,7 @@ namespace K3CloudDataSync5
                     StringDecoder.urBtFrITOD(1508635977 ^ 1508636013));
                 ParentForm.Lb.Text = "";
                 ParentForm.Lb.Refresh();
-                ParentForm.TabControl2.SelectedIndex = 2;
+                ParentForm.MainTabControl.SelectedIndex = 2;
                 ParentForm.Refresh();
                 return;
             }
@@ -334,7 +334,7 @@ namespace K3CloudDataSync5
                             txterr29.Text += Convert.ToString(oleDbDataReader[StringDecoder.urBtFrITOD(unchecked(-(247494372)) ^ -247470110)]);
                             txterr29.Text += StringDecoder.urBtFrITOD(-1025690180 ^ -1025685692);
                             ParentForm.Txterr.Refresh();
-                            ParentForm.TabControl2.SelectedIndex = 2;
+                            ParentForm.MainTabControl.SelectedIndex = 2;
                             ParentForm.Txterr.Focus();
                             // The caret is moved to the end and scrolled into view so the newest
                             // error line is visible.
@@ -365,7 +365,7 @@ namespace K3CloudDataSync5
                             txterr30.Text += Convert.ToString(oleDbDataReader[StringDecoder.urBtFrITOD(unchecked(-(-1922514242)) ^ 1922519996)]);
                             txterr30.Text += StringDecoder.urBtFrITOD(1277692173 << 3 ^ 1631599248);
                             ParentForm.Txterr.Refresh();
-                            ParentForm.TabControl2.SelectedIndex = 2;
+                            ParentForm.MainTabControl.SelectedIndex = 2;
                             ParentForm.Txterr.Focus();
                             ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                             ParentForm.Txterr.ScrollToCaret();
@@ -399,7 +399,7 @@ namespace K3CloudDataSync5
                             txterr31.Text += Convert.ToString(oleDbDataReader[StringDecoder.urBtFrITOD(-1537909915 ^ -979340434 ^ 1643464379)]);
                             txterr31.Text += StringDecoder.urBtFrITOD(-1482642865 ^ -1482630679);
                             ParentForm.Txterr.Refresh();
-                            ParentForm.TabControl2.SelectedIndex = 2;
+                            ParentForm.MainTabControl.SelectedIndex = 2;
                             ParentForm.Txterr.Focus();
                             ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                             ParentForm.Txterr.ScrollToCaret();
@@ -432,7 +432,7 @@ namespace K3CloudDataSync5
                             txterr32.Text += Convert.ToString(oleDbDataReader[StringDecoder.urBtFrITOD(unchecked(47627905 + -1307333367) ^ -1259668712)]);
                             txterr32.Text += StringDecoder.urBtFrITOD(~-1186437358 ^ 1186431137);
                             ParentForm.Txterr.Refresh();
-                            ParentForm.TabControl2.SelectedIndex = 2;
+                            ParentForm.MainTabControl.SelectedIndex = 2;
                             ParentForm.Txterr.Focus();
                             ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                             ParentForm.Txterr.ScrollToCaret();
@@ -463,7 +463,7 @@ namespace K3CloudDataSync5
                             txterr33.Text += Convert.ToString(oleDbDataReader[StringDecoder.urBtFrITOD(378943817 ^ 378973511)]);
                             txterr33.Text += StringDecoder.urBtFrITOD(1824279551 ^ 1824281523);
                             ParentForm.Txterr.Refresh();
-                            ParentForm.TabControl2.SelectedIndex = 2;
+                            ParentForm.MainTabControl.SelectedIndex = 2;
                             ParentForm.Txterr.Focus();
                             ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                             ParentForm.Txterr.ScrollToCaret();
@@ -497,7 +497,7 @@ namespace K3CloudDataSync5
                             txterr34.Text += Convert.ToString(oleDbDataReader[StringDecoder.urBtFrITOD(550157192 - 516962601 ^ 33205079)]);
                             txterr34.Text += StringDecoder.urBtFrITOD(-12474357 ^ -12460867);
                             ParentForm.Txterr.Refresh();
-                            ParentForm.TabControl2.SelectedIndex = 2;
+                            ParentForm.MainTabControl.SelectedIndex = 2;
                             ParentForm.Txterr.Focus();
                             ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                             ParentForm.Txterr.ScrollToCaret();
@@ -528,7 +528,7 @@ namespace K3CloudDataSync5
                             txterr35.Text += Convert.ToString(oleDbDataReader[StringDecoder.urBtFrITOD(~-2086189176 ^ 2086179199)]);
                             txterr35.Text += StringDecoder.urBtFrITOD(unchecked(1057489755 - -204641045) ^ 1262150342);
                             ParentForm.Txterr.Refresh();
-                            ParentForm.TabControl2.SelectedIndex = 2;
+                            ParentForm.MainTabControl.SelectedIndex = 2;
                             ParentForm.Txterr.Focus();
                             ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                             ParentForm.Txterr.ScrollToCaret();
@@ -593,7 +593,7 @@ namespace K3CloudDataSync5
                                                 Convert.ToString(oleDbDataReader[StringDecoder.urBtFrITOD(-758617702 ^ -758639842)]) +
                                                 StringDecoder.urBtFrITOD(1456900792 ^ 1456868238);
                                 ParentForm.Txterr.Refresh();
-                                ParentForm.TabControl2.SelectedIndex = 2;
+                                ParentForm.MainTabControl.SelectedIndex = 2;
                                 ParentForm.Txterr.Focus();
                                 ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                                 ParentForm.Txterr.ScrollToCaret();
@@ -619,7 +619,7 @@ namespace K3CloudDataSync5
                                                 Convert.ToString(oleDbDataReader[StringDecoder.urBtFrITOD(1269474787 ^ 1269489511)]) +
                                                 StringDecoder.urBtFrITOD(1321775076 ^ 1321742034);
                                 ParentForm.Txterr.Refresh();
-                                ParentForm.TabControl2.SelectedIndex = 2;
+                                ParentForm.MainTabControl.SelectedIndex = 2;
                                 ParentForm.Txterr.Focus();
                                 ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                                 ParentForm.Txterr.ScrollToCaret();
@@ -639,7 +639,7 @@ namespace K3CloudDataSync5
                         ParentForm.Txterr.Refresh();
                         Interaction.MsgBox(StringDecoder.urBtFrITOD(1883824131 ^ 1883828221), MsgBoxStyle.OkOnly,
                             StringDecoder.urBtFrITOD(-2039083828 + 1938528375 ^ -100555417));
-                        ParentForm.TabControl2.SelectedIndex = 2;
+                        ParentForm.MainTabControl.SelectedIndex = 2;
                         return;
                     }
 
@@ -655,7 +655,7 @@ namespace K3CloudDataSync5
 
             ParentForm.TxtAbort.Text = StringDecoder.urBtFrITOD(-1410744610 ^ -735728021 ^ 2144077849);
             // Tab 1 is shown for posting, and tab 2 for errors.
-            ParentForm.TabControl2.SelectedIndex = 1;
+            ParentForm.MainTabControl.SelectedIndex = 1;
             oleDbConnection2 = new OleDbConnection(SessionState.ServerVersion);
             try
             {
@@ -1192,7 +1192,7 @@ namespace K3CloudDataSync5
                         {
                             var txtAbort2 = ParentForm.TxtAbort;
                             txtAbort2.Text = txtAbort2.Text + billNo + StringDecoder.urBtFrITOD(-12474357 ^ -12473851);
-                            ParentForm.TabControl2.SelectedIndex = 2;
+                            ParentForm.MainTabControl.SelectedIndex = 2;
                             return false;
                         }
 
@@ -1207,7 +1207,7 @@ namespace K3CloudDataSync5
                             ParentForm.txtlog.Focus();
                             ParentForm.txtlog.Select(ParentForm.txtlog.TextLength, 0);
                             ParentForm.txtlog.ScrollToCaret();
-                            ParentForm.TabControl2.SelectedIndex = 1;
+                            ParentForm.MainTabControl.SelectedIndex = 1;
                         }
 
                         return true;
@@ -1225,7 +1225,7 @@ namespace K3CloudDataSync5
                     ParentForm.Txterr.Text = ParentForm.Txterr.Text +
                                              StringDecoder.urBtFrITOD(unchecked(1057489755 - -204641045) ^ 1262139040) +
                                              text15 + StringDecoder.urBtFrITOD(-845747266 ^ -845747792);
-                    ParentForm.TabControl2.SelectedIndex = 2;
+                    ParentForm.MainTabControl.SelectedIndex = 2;
                     return false;
                 }
 

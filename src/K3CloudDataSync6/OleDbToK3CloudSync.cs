@@ -257,7 +257,7 @@ namespace K3CloudDataSync6
                     Microsoft.VisualBasic.Interaction.MsgBox("数据检查失败!", Microsoft.VisualBasic.MsgBoxStyle.OkOnly, "正式物料");
                     Host.Lb.Text = "";
                     Host.Lb.Refresh();
-                    Host.TabControl2.SelectedIndex = 2;
+                    Host.MainTabControl.SelectedIndex = 2;
                     Host.Refresh();
                 }
                 else
@@ -287,7 +287,7 @@ namespace K3CloudDataSync6
                                 {
                                     Host.Txterr.Text = Host.Txterr.Text + Resources.StringDecoder.urBtFrITOD(1251109136 >> 6 ^ 19547204) + System.Convert.ToString(reader[Resources.StringDecoder.urBtFrITOD(~-1508531829 ^ 1508513246)]) + Resources.StringDecoder.urBtFrITOD(-516919413 ^ -516886559);
                                     Host.Txterr.Refresh();
-                                    Host.TabControl2.SelectedIndex = 2;
+                                    Host.MainTabControl.SelectedIndex = 2;
                                     Host.Txterr.Focus();
                                     Host.Txterr.Select(Host.Txterr.TextLength, 0);
                                     Host.Txterr.ScrollToCaret();
@@ -309,7 +309,7 @@ namespace K3CloudDataSync6
                                 {
                                     Host.Txterr.Text = Host.Txterr.Text + Resources.StringDecoder.urBtFrITOD(308656770 ^ 308655970) + System.Convert.ToString(reader[Resources.StringDecoder.urBtFrITOD(unchecked(2006814897 - -619221261) ^ -1668881438)]) + Resources.StringDecoder.urBtFrITOD(-891464673 ^ -891448993);
                                     Host.Txterr.Refresh();
-                                    Host.TabControl2.SelectedIndex = 2;
+                                    Host.MainTabControl.SelectedIndex = 2;
                                     Host.Txterr.Focus();
                                     Host.Txterr.Select(Host.Txterr.TextLength, 0);
                                     Host.Txterr.ScrollToCaret();
@@ -331,7 +331,7 @@ namespace K3CloudDataSync6
                                 {
                                     Host.Txterr.Text = Host.Txterr.Text + System.Convert.ToString(reader[Resources.StringDecoder.urBtFrITOD(-845747266 ^ -845773504)]) + Resources.StringDecoder.urBtFrITOD(unchecked(-(-1232592190)) ^ 1232580550);
                                     Host.Txterr.Refresh();
-                                    Host.TabControl2.SelectedIndex = 2;
+                                    Host.MainTabControl.SelectedIndex = 2;
                                     Host.Txterr.Focus();
                                     Host.Txterr.Select(Host.Txterr.TextLength, 0);
                                     Host.Txterr.ScrollToCaret();
@@ -351,7 +351,7 @@ namespace K3CloudDataSync6
                                 {
                                     Host.Txterr.Text = Host.Txterr.Text + Resources.StringDecoder.urBtFrITOD(-58953222 ^ 1222188845 ^ -1264229577) + System.Convert.ToString(reader[Resources.StringDecoder.urBtFrITOD(-1549443950 ^ -1549427176)]) + Resources.StringDecoder.urBtFrITOD(1560397665 ^ 1560346997);
                                     Host.Txterr.Refresh();
-                                    Host.TabControl2.SelectedIndex = 2;
+                                    Host.MainTabControl.SelectedIndex = 2;
                                     Host.Txterr.Focus();
                                     Host.Txterr.Select(Host.Txterr.TextLength, 0);
                                     Host.Txterr.ScrollToCaret();
@@ -373,7 +373,7 @@ namespace K3CloudDataSync6
                                 {
                                     Host.Txterr.Text = Host.Txterr.Text + Resources.StringDecoder.urBtFrITOD(unchecked(-877505358 - 1572050924) ^ 1845408038) + System.Convert.ToString(reader[Resources.StringDecoder.urBtFrITOD(unchecked(-(247494372)) ^ -247519744)]) + Resources.StringDecoder.urBtFrITOD(unchecked(-(643147530)) ^ -643109774);
                                     Host.Txterr.Refresh();
-                                    Host.TabControl2.SelectedIndex = 2;
+                                    Host.MainTabControl.SelectedIndex = 2;
                                     Host.Txterr.Focus();
                                     Host.Txterr.Select(Host.Txterr.TextLength, 0);
                                     Host.Txterr.ScrollToCaret();
@@ -394,7 +394,7 @@ namespace K3CloudDataSync6
                                 {
                                     Host.Txterr.Text = Host.Txterr.Text + Resources.StringDecoder.urBtFrITOD(1437600474 ^ -1894121271 ^ -626391053) + System.Convert.ToString(reader[Resources.StringDecoder.urBtFrITOD(1321775076 ^ 1321758092)]) + Resources.StringDecoder.urBtFrITOD(271989741 << 2 ^ 1087908184);
                                     Host.Txterr.Refresh();
-                                    Host.TabControl2.SelectedIndex = 2;
+                                    Host.MainTabControl.SelectedIndex = 2;
                                     Host.Txterr.Focus();
                                     Host.Txterr.Select(Host.Txterr.TextLength, 0);
                                     Host.Txterr.ScrollToCaret();
@@ -417,7 +417,7 @@ namespace K3CloudDataSync6
                                 {
                                     Host.Txterr.Text = Host.Txterr.Text + Resources.StringDecoder.urBtFrITOD(1411227564 ^ 1411224140) + System.Convert.ToString(reader[Resources.StringDecoder.urBtFrITOD(unchecked(-(1136617759)) ^ -1136641591)]) + Resources.StringDecoder.urBtFrITOD(~971459849 ^ -971503678);
                                     Host.Txterr.Refresh();
-                                    Host.TabControl2.SelectedIndex = 2;
+                                    Host.MainTabControl.SelectedIndex = 2;
                                     Host.Txterr.Focus();
                                     Host.Txterr.Select(Host.Txterr.TextLength, 0);
                                     Host.Txterr.ScrollToCaret();
@@ -440,7 +440,7 @@ namespace K3CloudDataSync6
                                 {
                                     Host.Txterr.Text = Host.Txterr.Text + Resources.StringDecoder.urBtFrITOD(-758617702 ^ -758619014) + System.Convert.ToString(reader[Resources.StringDecoder.urBtFrITOD(1411227564 ^ 1411228410)]) + Resources.StringDecoder.urBtFrITOD(1456900792 ^ 1456902900);
                                     Host.Txterr.Refresh();
-                                    Host.TabControl2.SelectedIndex = 2;
+                                    Host.MainTabControl.SelectedIndex = 2;
                                     Host.Txterr.Focus();
                                     Host.Txterr.Select(Host.Txterr.TextLength, 0);
                                     Host.Txterr.ScrollToCaret();
@@ -463,7 +463,7 @@ namespace K3CloudDataSync6
                                 {
                                     Host.Txterr.Text = Host.Txterr.Text + Resources.StringDecoder.urBtFrITOD(~-836359424 ^ 836360479) + System.Convert.ToString(reader[Resources.StringDecoder.urBtFrITOD(unchecked(-381761763 - -242876505) ^ -138875266)]) + Resources.StringDecoder.urBtFrITOD(1456900792 ^ 1456930318);
                                     Host.Txterr.Refresh();
-                                    Host.TabControl2.SelectedIndex = 2;
+                                    Host.MainTabControl.SelectedIndex = 2;
                                     Host.Txterr.Focus();
                                     Host.Txterr.Select(Host.Txterr.TextLength, 0);
                                     Host.Txterr.ScrollToCaret();
@@ -486,7 +486,7 @@ namespace K3CloudDataSync6
                                 {
                                     Host.Txterr.Text = Host.Txterr.Text + Resources.StringDecoder.urBtFrITOD(1241922757 ^ 1241972407) + System.Convert.ToString(reader[Resources.StringDecoder.urBtFrITOD(751647727 ^ 751694743)]) + Resources.StringDecoder.urBtFrITOD(-1944616155 ^ -1944630377) + System.Convert.ToString(reader[Resources.StringDecoder.urBtFrITOD(-74199989 ^ -74251041)]) + Resources.StringDecoder.urBtFrITOD(1651179206 ^ 1651146736);
                                     Host.Txterr.Refresh();
-                                    Host.TabControl2.SelectedIndex = 2;
+                                    Host.MainTabControl.SelectedIndex = 2;
                                     Host.Txterr.Focus();
                                     Host.Txterr.Select(Host.Txterr.TextLength, 0);
                                     Host.Txterr.ScrollToCaret();
@@ -501,14 +501,14 @@ namespace K3CloudDataSync6
                                 Host.Txterr.Text = Host.Txterr.Text + "数据检查失败!" + ("!" + "!").Substring(0, 1);
                                 Host.Txterr.Refresh();
                                 Microsoft.VisualBasic.Interaction.MsgBox("数据检查失败!", Microsoft.VisualBasic.MsgBoxStyle.OkOnly, "正式物料");
-                                Host.TabControl2.SelectedIndex = 2;
+                                Host.MainTabControl.SelectedIndex = 2;
                                 return;
                             }
                             command.Dispose();
                         }
                     }
                     Host.TxtAbort.Text = "物料=-" + ("!" + "!").Substring(0, 1);
-                    Host.TabControl2.SelectedIndex = 1;
+                    Host.MainTabControl.SelectedIndex = 1;
 
                     using (System.Data.OleDb.OleDbConnection connection = new System.Data.OleDb.OleDbConnection(App.Records.SessionState.ServerVersion))
                     {
@@ -867,7 +867,7 @@ namespace K3CloudDataSync6
                         if (!Newtonsoft.Json.Linq.Extensions.Value<bool>(stepResponse[Resources.StringDecoder.urBtFrITOD(1241922757 ^ 1241922347)][Resources.StringDecoder.urBtFrITOD(unchecked(1057489755 - -204641045) ^ 1262129550)][Resources.StringDecoder.urBtFrITOD(539804118 ^ 539806152)]))
                         {
                             Host.TxtAbort.Text = Host.TxtAbort.Text + batch + Resources.StringDecoder.urBtFrITOD(1513663460 ^ 1513662954);
-                            Host.TabControl2.SelectedIndex = 2;
+                            Host.MainTabControl.SelectedIndex = 2;
                             return false;
                         }
                         Host.txtlog.Text = Host.txtlog.Text + Resources.StringDecoder.urBtFrITOD(420268606 << 5 ^ 563694814) + savedId + Resources.StringDecoder.urBtFrITOD(~-1186437358 ^ 1186436061) + billNumber + Resources.StringDecoder.urBtFrITOD(unchecked(-666112423 - -1298223318) ^ 632110369);
@@ -876,7 +876,7 @@ namespace K3CloudDataSync6
                             Host.txtlog.Focus();
                             Host.txtlog.Select(Host.txtlog.TextLength, 0);
                             Host.txtlog.ScrollToCaret();
-                            Host.TabControl2.SelectedIndex = 1;
+                            Host.MainTabControl.SelectedIndex = 1;
                         }
                         return true;
                     }
@@ -884,7 +884,7 @@ namespace K3CloudDataSync6
                     Newtonsoft.Json.Linq.JArray errors = Newtonsoft.Json.Linq.JArray.Parse(saveResponse[Resources.StringDecoder.urBtFrITOD(1740485071 ^ 1740486177)][Resources.StringDecoder.urBtFrITOD(-845747266 ^ -845747136)][Resources.StringDecoder.urBtFrITOD(-1932141800 ^ -1443146268 ^ 623805688)].ToString());
                     string message = errors[0][Resources.StringDecoder.urBtFrITOD(-1410744610 ^ -735728021 ^ 2144082593)].ToString();
                     Host.Txterr.Text = Host.Txterr.Text + Resources.StringDecoder.urBtFrITOD(1506986634 ^ 1506994778) + message + Resources.StringDecoder.urBtFrITOD(-599119846 ^ -148132951 ^ 727810493);
-                    Host.TabControl2.SelectedIndex = 2;
+                    Host.MainTabControl.SelectedIndex = 2;
                     return false;
                 }
                 return false;

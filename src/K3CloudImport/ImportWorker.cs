@@ -96,7 +96,7 @@ namespace K3CloudImport
             // that lacks required columns.
             if (核心性检测无误 == false)
             {
-                MessageBox.Show(Resources.StringDecoder.urBtFrITOD(unchecked(-(1487481694)) ^ -1487479896), Resources.StringDecoder.urBtFrITOD(-1804364295 ^ -1804364323)); OwnerForm.TabControl2.SelectedIndex = 2;
+                MessageBox.Show(Resources.StringDecoder.urBtFrITOD(unchecked(-(1487481694)) ^ -1487479896), Resources.StringDecoder.urBtFrITOD(-1804364295 ^ -1804364323)); OwnerForm.MainTabControl.SelectedIndex = 2;
                 OwnerForm.Lb.Text = ""; OwnerForm.Lb.Refresh(); OwnerForm.Refresh(); return;
             }
 
@@ -120,7 +120,7 @@ namespace K3CloudImport
                     if (exists)
                     {
                         OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + Resources.StringDecoder.urBtFrITOD(~-1508531829 ^ 1508529044) + Convert.ToString(odr[Resources.StringDecoder.urBtFrITOD(2141654226 << 4 ^ -93261706)]) + Resources.StringDecoder.urBtFrITOD(760075001 >> 2 ^ 190007982);
-                        OwnerForm.Txterr.Refresh(); OwnerForm.TabControl2.SelectedIndex = 2;
+                        OwnerForm.Txterr.Refresh(); OwnerForm.MainTabControl.SelectedIndex = 2;
                         OwnerForm.Txterr.Focus();
                         // Moving the caret to the end and scrolling keeps the newest duplicate
                         // message visible as the list grows.
@@ -136,7 +136,7 @@ namespace K3CloudImport
                 if (核心性检测无误 == false)
                 {
                     OwnerForm.Lb.Text = ""; OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + Resources.StringDecoder.urBtFrITOD(unchecked(-(643147530)) ^ -643147994); OwnerForm.Txterr.Refresh();
-                    MessageBox.Show(Resources.StringDecoder.urBtFrITOD(~-836359424 ^ 836360961), Resources.StringDecoder.urBtFrITOD(unchecked(-(-788213537)) ^ 788213509)); OwnerForm.TabControl2.SelectedIndex = 2;
+                    MessageBox.Show(Resources.StringDecoder.urBtFrITOD(~-836359424 ^ 836360961), Resources.StringDecoder.urBtFrITOD(unchecked(-(-788213537)) ^ 788213509)); OwnerForm.MainTabControl.SelectedIndex = 2;
                     return;
                 }
                 // Reached only when no duplicates were found; the early return above leaves odc to
@@ -277,11 +277,11 @@ namespace K3CloudImport
                             String submitResult = client.Submit(formId, Resources.StringDecoder.urBtFrITOD(-1644715538 ^ -1644713558) + sEntryNumber1 + Resources.StringDecoder.urBtFrITOD(-983556502 ^ -1990073587 ^ 1275196901));
                             bool submitted = JObject.Parse(submitResult)[Resources.StringDecoder.urBtFrITOD(-122797193 ^ -122796903)][Resources.StringDecoder.urBtFrITOD(unchecked(-2039083828 + 1938528375) ^ -100556099)][Resources.StringDecoder.urBtFrITOD(unchecked(-1743631504 + -263379106) ^ -2007008560)].Value<bool>();
                             String auditResult = submitted ? client.Audit(formId, Resources.StringDecoder.urBtFrITOD(1508635977 ^ 1508637965) + sEntryNumber1 + Resources.StringDecoder.urBtFrITOD(1879443545 ^ 1879441731)) : null;
-                            OwnerForm.TabControl2.SelectedIndex = 1;
+                            OwnerForm.MainTabControl.SelectedIndex = 1;
                             if (!submitted || !JObject.Parse(auditResult)[Resources.StringDecoder.urBtFrITOD(-122797193 ^ -122796903)][Resources.StringDecoder.urBtFrITOD(unchecked(-2039083828 + 1938528375) ^ -100556099)][Resources.StringDecoder.urBtFrITOD(unchecked(-1743631504 + -263379106) ^ -2007008560)].Value<bool>())
                             {
                                 OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + "提交或审核失败：" + sEntryNumber1 + "\r\n";
-                                OwnerForm.TabControl2.SelectedIndex = 2;
+                                OwnerForm.MainTabControl.SelectedIndex = 2;
                             }
                         }
                         else
@@ -291,13 +291,13 @@ namespace K3CloudImport
                             JArray jj2 = JArray.Parse(value02[Resources.StringDecoder.urBtFrITOD(unchecked(-2039083828 + 1938528375) ^ -100556115)][Resources.StringDecoder.urBtFrITOD(1321775076 ^ 1321773082)][Resources.StringDecoder.urBtFrITOD(565976776 ^ 565974220)].ToString());
                             String sEntryNumber1 = jj2[0][Resources.StringDecoder.urBtFrITOD(unchecked(-27575765 + -8800791) ^ -36374016)].ToString();
                             OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + Resources.StringDecoder.urBtFrITOD(1604961519 ^ 1604964041) + sEntryNumber1 + Resources.StringDecoder.urBtFrITOD(-1066751833 ^ -1066751319);
-                            OwnerForm.TabControl2.SelectedIndex = 2;
+                            OwnerForm.MainTabControl.SelectedIndex = 2;
                         }
                     }
                     else
                     {
                         OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + "登录失败：" + System.Convert.ToString(odr[Resources.StringDecoder.urBtFrITOD(-1932141800 ^ -1443146268 ^ 623817630)]) + "\r\n";
-                        OwnerForm.TabControl2.SelectedIndex = 2;
+                        OwnerForm.MainTabControl.SelectedIndex = 2;
                     }
 
                     OwnerForm.Refresh();

@@ -435,7 +435,7 @@ namespace K3CloudSync
                     MessageBox.Show("恢复失败，备份账套科目表字段有不同的字段。", "提示");
                     HostForm.Lb.Text = "";
                     HostForm.Lb.Refresh();
-                    HostForm.TabControl2.SelectedIndex = 2;
+                    HostForm.MainTabControl.SelectedIndex = 2;
                     HostForm.Refresh();
                     break;
                 }
@@ -491,7 +491,7 @@ namespace K3CloudSync
                             {
                                 HostForm.Txterr.Text = HostForm.Txterr.Text + System.Environment.NewLine + Convert.ToString(rest[19]) + "项目必须要新建!";
                                 HostForm.Txterr.Refresh();
-                                HostForm.TabControl2.SelectedIndex = 2;
+                                HostForm.MainTabControl.SelectedIndex = 2;
                                 HostForm.Txterr.Focus();
                                 HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                 HostForm.Txterr.ScrollToCaret();
@@ -535,7 +535,7 @@ namespace K3CloudSync
                             {
                                 HostForm.Txterr.Text = HostForm.Txterr.Text + System.Environment.NewLine + Convert.ToString(rest[2]) + '-' + "存在发生额，请先反结账至月初期后，再进行恢复！";
                                 HostForm.Txterr.Refresh();
-                                HostForm.TabControl2.SelectedIndex = 2;
+                                HostForm.MainTabControl.SelectedIndex = 2;
                                 HostForm.Txterr.Focus();
                                 HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                 HostForm.Txterr.ScrollToCaret();
@@ -563,7 +563,7 @@ namespace K3CloudSync
                                 // Txterr.
                                 HostForm.Txterr.Text = HostForm.Txterr.Text + Convert.ToString(rest[3]) + "-" + "科目余额应该初始化为0，请在业务系统中检查初始余额是否时为0，否则这样会导致初始区间取数为0，无法结转损益科目！";
                                 HostForm.Txterr.Refresh();
-                                HostForm.TabControl2.SelectedIndex = 2;
+                                HostForm.MainTabControl.SelectedIndex = 2;
                                 HostForm.Txterr.Focus();
                                 HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                 HostForm.Txterr.ScrollToCaret();
@@ -583,7 +583,7 @@ namespace K3CloudSync
                             {
                                 HostForm.Txterr.Text = HostForm.Txterr.Text + Convert.ToString(rest[""]);
                                 HostForm.Txterr.Refresh();
-                                HostForm.TabControl2.SelectedIndex = 2;
+                                HostForm.MainTabControl.SelectedIndex = 2;
                                 HostForm.Txterr.Focus();
                                 HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                 HostForm.Txterr.ScrollToCaret();
@@ -604,7 +604,7 @@ namespace K3CloudSync
                             {
                                 HostForm.Txterr.Text = HostForm.Txterr.Text + Convert.ToString(rest[""]);
                                 HostForm.Txterr.Refresh();
-                                HostForm.TabControl2.SelectedIndex = 2;
+                                HostForm.MainTabControl.SelectedIndex = 2;
                                 HostForm.Txterr.Focus();
                                 HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                 HostForm.Txterr.ScrollToCaret();
@@ -624,7 +624,7 @@ namespace K3CloudSync
                             {
                                 HostForm.Txterr.Text = HostForm.Txterr.Text + Convert.ToString(rest[""]);
                                 HostForm.Txterr.Refresh();
-                                HostForm.TabControl2.SelectedIndex = 2;
+                                HostForm.MainTabControl.SelectedIndex = 2;
                                 HostForm.Txterr.Focus();
                                 HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                 HostForm.Txterr.ScrollToCaret();
@@ -649,7 +649,7 @@ namespace K3CloudSync
                             {
                                 HostForm.Txterr.Text = HostForm.Txterr.Text + System.Environment.NewLine + Convert.ToString(rest[3]) + '-' + "科目余额应该为空或期初调整为0！";
                                 HostForm.Txterr.Refresh();
-                                HostForm.TabControl2.SelectedIndex = 2;
+                                HostForm.MainTabControl.SelectedIndex = 2;
                                 HostForm.Txterr.Focus();
                                 HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                 HostForm.Txterr.ScrollToCaret();
@@ -696,7 +696,7 @@ namespace K3CloudSync
                                         {
                                             HostForm.Txterr.Text = HostForm.Txterr.Text + System.Environment.NewLine + Convert.ToString(rest[3]) + '-' + Convert.ToString(rest[6]) + '-' + "核准状态凭证，未审先保存！";
                                             HostForm.Txterr.Refresh();
-                                            HostForm.TabControl2.SelectedIndex = 2;
+                                            HostForm.MainTabControl.SelectedIndex = 2;
                                             HostForm.Txterr.Focus();
                                             HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                             HostForm.Txterr.ScrollToCaret();
@@ -724,7 +724,7 @@ namespace K3CloudSync
                             HostForm.Txterr.Text = HostForm.Txterr.Text + '\n' + "-------------------------------------------";
                             HostForm.Txterr.Refresh();
                             MessageBox.Show("根账套数据有异常，程序退出", "提示");
-                            HostForm.TabControl2.SelectedIndex = 2;
+                            HostForm.MainTabControl.SelectedIndex = 2;
                             return;
                         }
                         // The command is disposed only on the success path. The early return above
@@ -1073,7 +1073,7 @@ namespace K3CloudSync
                             HostForm.txtlog.Focus();
                             HostForm.txtlog.Select(HostForm.txtlog.TextLength, 0);
                             HostForm.txtlog.ScrollToCaret();
-                            HostForm.TabControl2.SelectedIndex = 1;
+                            HostForm.MainTabControl.SelectedIndex = 1;
                         }
                         return true;
                     }
@@ -1084,7 +1084,7 @@ namespace K3CloudSync
                         var js = Newtonsoft.Json.Linq.JArray.Parse(js4["Result"]["ResponseStatus"]["Errors"].ToString());
                         Results = js[0]["Message"].ToString();
                         HostForm.Txterr.Text = HostForm.Txterr.Text + "、同步帐套" + Results + "恢复失败！";
-                        HostForm.TabControl2.SelectedIndex = 2;
+                        HostForm.MainTabControl.SelectedIndex = 2;
                         return false;
                     }
                 }

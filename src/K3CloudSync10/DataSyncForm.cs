@@ -254,7 +254,7 @@ namespace K3CloudSync10
           Interaction.MsgBox("源表字段严重不匹配,请检查！", MsgBoxStyle.OkOnly, "测试失败");
           this.MainForm.Lb.Text = "";
           this.MainForm.Lb.Refresh();
-          this.MainForm.TabControl2.SelectedIndex = 2;
+          this.MainForm.MainTabControl.SelectedIndex = 2;
           this.MainForm.Refresh();
         }
         else
@@ -290,7 +290,7 @@ namespace K3CloudSync10
                   TextBox txterr = this.MainForm.Txterr;
                   txterr.Text = txterr.Text + "主表:接口中uuid重复--" + Convert.ToString(dataReader2["uuid"]) + Convert.ToString(Strings.Chr(13));
                   this.MainForm.Txterr.Refresh();
-                  this.MainForm.TabControl2.SelectedIndex = 2;
+                  this.MainForm.MainTabControl.SelectedIndex = 2;
                   this.MainForm.Txterr.Focus();
                   this.MainForm.Txterr.Select(this.MainForm.Txterr.TextLength, 0);
                   this.MainForm.Txterr.ScrollToCaret();
@@ -316,7 +316,7 @@ namespace K3CloudSync10
                   TextBox txterr = this.MainForm.Txterr;
                   txterr.Text = txterr.Text + "主表:接口中materialno数值不正确--" + Convert.ToString(dataReader3["materialno"]) + Convert.ToString(Strings.Chr(13));
                   this.MainForm.Txterr.Refresh();
-                  this.MainForm.TabControl2.SelectedIndex = 2;
+                  this.MainForm.MainTabControl.SelectedIndex = 2;
                   this.MainForm.Txterr.Focus();
                   this.MainForm.Txterr.Select(this.MainForm.Txterr.TextLength, 0);
                   this.MainForm.Txterr.ScrollToCaret();
@@ -342,7 +342,7 @@ namespace K3CloudSync10
                   // passes, which put the value after it.
                   txterr.Text = txterr.Text + Convert.ToString(dataReader4["orderno"]) + " 主表:接口中orderno数值不正确" + Convert.ToString(Strings.Chr(13));
                   this.MainForm.Txterr.Refresh();
-                  this.MainForm.TabControl2.SelectedIndex = 2;
+                  this.MainForm.MainTabControl.SelectedIndex = 2;
                   this.MainForm.Txterr.Focus();
                   this.MainForm.Txterr.Select(this.MainForm.Txterr.TextLength, 0);
                   this.MainForm.Txterr.ScrollToCaret();
@@ -366,7 +366,7 @@ namespace K3CloudSync10
                   TextBox txterr = this.MainForm.Txterr;
                   txterr.Text = txterr.Text + "主表:接口中orderseq数值不正确--" + Convert.ToString(dataReader6["orderseq"]) + Convert.ToString(Strings.Chr(13));
                   this.MainForm.Txterr.Refresh();
-                  this.MainForm.TabControl2.SelectedIndex = 2;
+                  this.MainForm.MainTabControl.SelectedIndex = 2;
                   this.MainForm.Txterr.Focus();
                   this.MainForm.Txterr.Select(this.MainForm.Txterr.TextLength, 0);
                   this.MainForm.Txterr.ScrollToCaret();
@@ -390,7 +390,7 @@ namespace K3CloudSync10
                   TextBox txterr = this.MainForm.Txterr;
                   txterr.Text = txterr.Text + "主表:接口中submaterialno数值不正确--" + Convert.ToString(dataReader7["submaterialno"]) + Convert.ToString(Strings.Chr(13));
                   this.MainForm.Txterr.Refresh();
-                  this.MainForm.TabControl2.SelectedIndex = 2;
+                  this.MainForm.MainTabControl.SelectedIndex = 2;
                   this.MainForm.Txterr.Focus();
                   this.MainForm.Txterr.Select(this.MainForm.Txterr.TextLength, 0);
                   this.MainForm.Txterr.ScrollToCaret();
@@ -415,7 +415,7 @@ namespace K3CloudSync10
                   TextBox txterr = this.MainForm.Txterr;
                   txterr.Text = txterr.Text + "主表:接口中required_date数值不正确--" + Convert.ToString(dataReader8["required_date"]) + Convert.ToString(Strings.Chr(13));
                   this.MainForm.Txterr.Refresh();
-                  this.MainForm.TabControl2.SelectedIndex = 2;
+                  this.MainForm.MainTabControl.SelectedIndex = 2;
                   this.MainForm.Txterr.Focus();
                   this.MainForm.Txterr.Select(this.MainForm.Txterr.TextLength, 0);
                   this.MainForm.Txterr.ScrollToCaret();
@@ -451,7 +451,7 @@ namespace K3CloudSync10
                   };
                   txterr.Text = string.Concat(strArray);
                   this.MainForm.Txterr.Refresh();
-                  this.MainForm.TabControl2.SelectedIndex = 2;
+                  this.MainForm.MainTabControl.SelectedIndex = 2;
                   this.MainForm.Txterr.Focus();
                   this.MainForm.Txterr.Select(this.MainForm.Txterr.TextLength, 0);
                   this.MainForm.Txterr.ScrollToCaret();
@@ -534,7 +534,7 @@ namespace K3CloudSync10
                 this.MainForm.Txterr.Focus();
                 this.MainForm.Txterr.Select(this.MainForm.Txterr.TextLength, 0);
                 this.MainForm.Txterr.ScrollToCaret();
-                this.MainForm.TabControl2.SelectedIndex = 2;
+                this.MainForm.MainTabControl.SelectedIndex = 2;
               }
               this.MainForm.Refresh();
               ++num1;
@@ -806,7 +806,7 @@ namespace K3CloudSync10
               this.MainForm.txtlog.Focus();
               this.MainForm.txtlog.Select(this.MainForm.txtlog.TextLength, 0);
               this.MainForm.txtlog.ScrollToCaret();
-              this.MainForm.TabControl2.SelectedIndex = 1;
+              this.MainForm.MainTabControl.SelectedIndex = 1;
             }
             return true;
           }
@@ -818,7 +818,7 @@ namespace K3CloudSync10
           this.MainForm.Txterr.Focus();
           this.MainForm.Txterr.Select(this.MainForm.Txterr.TextLength, 0);
           this.MainForm.Txterr.ScrollToCaret();
-          this.MainForm.TabControl2.SelectedIndex = 2;
+          this.MainForm.MainTabControl.SelectedIndex = 2;
           return false;
         }
         return false;

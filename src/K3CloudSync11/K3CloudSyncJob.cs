@@ -243,7 +243,7 @@ namespace K3CloudSync11
                 Interaction.MsgBox(StringDecoder.Decode(1164412270 ^ 1164413540), MsgBoxStyle.OkOnly, StringDecoder.Decode(-516919413 ^ -516919377));
                 this.Owner.Lb.Text = "";
                 this.Owner.Lb.Refresh();
-                this.Owner.TabControl2.SelectedIndex = 2;
+                this.Owner.MainTabControl.SelectedIndex = 2;
                 this.Owner.Refresh();
                 return;
             }
@@ -284,7 +284,7 @@ namespace K3CloudSync11
                             // while the loop goes on.
                             this.Owner.Txterr.Text = this.Owner.Txterr.Text + StringDecoder.Decode(565976776 ^ 565973800) + Convert.ToString(checkReader[StringDecoder.Decode(unchecked(-(1136617759)) ^ -1136654145)]) + StringDecoder.Decode(1897733698 << 4 ^ 298941410);
                             this.Owner.Txterr.Refresh();
-                            this.Owner.TabControl2.SelectedIndex = 2;
+                            this.Owner.MainTabControl.SelectedIndex = 2;
                             this.Owner.Txterr.Focus();
                             this.Owner.Txterr.Select(this.Owner.Txterr.TextLength, 0);
                             this.Owner.Txterr.ScrollToCaret();
@@ -307,7 +307,7 @@ namespace K3CloudSync11
                         {
                             this.Owner.Txterr.Text = this.Owner.Txterr.Text + Convert.ToString(checkReader[StringDecoder.Decode(990159936 >> 6 ^ 15498351)]) + StringDecoder.Decode(308656770 ^ 308660346);
                             this.Owner.Txterr.Refresh();
-                            this.Owner.TabControl2.SelectedIndex = 2;
+                            this.Owner.MainTabControl.SelectedIndex = 2;
                             this.Owner.Txterr.Focus();
                             this.Owner.Txterr.Select(this.Owner.Txterr.TextLength, 0);
                             this.Owner.Txterr.ScrollToCaret();
@@ -332,7 +332,7 @@ namespace K3CloudSync11
                         {
                             this.Owner.Txterr.Text = this.Owner.Txterr.Text + StringDecoder.Decode(~-836359424 ^ 836360479) + Convert.ToString(checkReader[StringDecoder.Decode(unchecked(-(1591876197)) ^ -1591899349)]) + StringDecoder.Decode(-1076029917 ^ -1076009595);
                             this.Owner.Txterr.Refresh();
-                            this.Owner.TabControl2.SelectedIndex = 2;
+                            this.Owner.MainTabControl.SelectedIndex = 2;
                             this.Owner.Txterr.Focus();
                             this.Owner.Txterr.Select(this.Owner.Txterr.TextLength, 0);
                             this.Owner.Txterr.ScrollToCaret();
@@ -355,7 +355,7 @@ namespace K3CloudSync11
                         {
                             this.Owner.Txterr.Text = this.Owner.Txterr.Text + StringDecoder.Decode(-2018711621 ^ -145001115 ^ 1895276350) + Convert.ToString(checkReader[StringDecoder.Decode(unchecked(-(1591876197)) ^ -1591914807)]) + StringDecoder.Decode(unchecked(-381761763 - -242876505) ^ -138908762);
                             this.Owner.Txterr.Refresh();
-                            this.Owner.TabControl2.SelectedIndex = 2;
+                            this.Owner.MainTabControl.SelectedIndex = 2;
                             this.Owner.Txterr.Focus();
                             this.Owner.Txterr.Select(this.Owner.Txterr.TextLength, 0);
                             this.Owner.Txterr.ScrollToCaret();
@@ -378,7 +378,7 @@ namespace K3CloudSync11
                         {
                             this.Owner.Txterr.Text = this.Owner.Txterr.Text + StringDecoder.Decode(1251109136 >> 6 ^ 19547204) + Convert.ToString(checkReader[StringDecoder.Decode(-217439239 ^ -217440593)]) + StringDecoder.Decode(-1025690180 ^ -1025692176);
                             this.Owner.Txterr.Refresh();
-                            this.Owner.TabControl2.SelectedIndex = 2;
+                            this.Owner.MainTabControl.SelectedIndex = 2;
                             this.Owner.Txterr.Focus();
                             this.Owner.Txterr.Select(this.Owner.Txterr.TextLength, 0);
                             this.Owner.Txterr.ScrollToCaret();
@@ -401,7 +401,7 @@ namespace K3CloudSync11
                         {
                             this.Owner.Txterr.Text = this.Owner.Txterr.Text + StringDecoder.Decode(unchecked(399096865 + -990121865) ^ -591027848) + Convert.ToString(checkReader[StringDecoder.Decode(1740485071 ^ 1740478663)]) + StringDecoder.Decode(unchecked(780298172 - -225344164) ^ 1005622998);
                             this.Owner.Txterr.Refresh();
-                            this.Owner.TabControl2.SelectedIndex = 2;
+                            this.Owner.MainTabControl.SelectedIndex = 2;
                             this.Owner.Txterr.Focus();
                             this.Owner.Txterr.Select(this.Owner.Txterr.TextLength, 0);
                             this.Owner.Txterr.ScrollToCaret();
@@ -418,7 +418,7 @@ namespace K3CloudSync11
                         this.Owner.Txterr.Text = this.Owner.Txterr.Text + StringDecoder.Decode(-1076029917 ^ -1076028941);
                         this.Owner.Txterr.Refresh();
                         Interaction.MsgBox(StringDecoder.Decode(1787225619 ^ 1787226605), MsgBoxStyle.OkOnly, StringDecoder.Decode(unchecked(51857068 - 526615493) ^ -474758461));
-                        this.Owner.TabControl2.SelectedIndex = 2;
+                        this.Owner.MainTabControl.SelectedIndex = 2;
                         return;
                     }
                     checkCommand.Dispose();
@@ -435,7 +435,7 @@ namespace K3CloudSync11
             // The abort box is reset, and the user is moved to the log tab (index 1) just as
             // posting starts.
             this.Owner.TxtAbort.Text = StringDecoder.Decode(unchecked(-(-1232592190)) ^ 1232579674);
-            this.Owner.TabControl2.SelectedIndex = 1;
+            this.Owner.MainTabControl.SelectedIndex = 1;
             // Posting opens here on a fresh connection. SaveBill opens its own connection for each
             // record while this reader stays open.
             OleDbConnection importConnection = new OleDbConnection(SessionState.ServerVersion);
@@ -805,7 +805,7 @@ namespace K3CloudSync11
                         if (!stepResult[StringDecoder.Decode(unchecked(51857068 - 526615493) ^ -474757879)][StringDecoder.Decode(unchecked(-(1591876197)) ^ -1591877019)][StringDecoder.Decode(~-836359424 ^ 836361441)].Value<bool>())
                         {
                             this.Owner.TxtAbort.Text = this.Owner.TxtAbort.Text + billNo + StringDecoder.Decode(unchecked(-666112423 - -1298223318) ^ 632110369);
-                            this.Owner.TabControl2.SelectedIndex = 2;
+                            this.Owner.MainTabControl.SelectedIndex = 2;
                             return false;
                         }
                         TextBox txtlog = this.Owner.txtlog;
@@ -825,7 +825,7 @@ namespace K3CloudSync11
                             this.Owner.txtlog.Focus();
                             this.Owner.txtlog.Select(this.Owner.txtlog.TextLength, 0);
                             this.Owner.txtlog.ScrollToCaret();
-                            this.Owner.TabControl2.SelectedIndex = 1;
+                            this.Owner.MainTabControl.SelectedIndex = 1;
                         }
                         return true;
                     }
@@ -836,7 +836,7 @@ namespace K3CloudSync11
                     JArray errors = JArray.Parse(result[StringDecoder.Decode(-1066751833 ^ -1066750135)][StringDecoder.Decode(-12474357 ^ -12472331)][StringDecoder.Decode(~-836359424 ^ 836361979)].ToString());
                     string message = errors[0][StringDecoder.Decode(unchecked(-(1591876197)) ^ -1591873649)].ToString();
                     this.Owner.Txterr.Text = this.Owner.Txterr.Text + StringDecoder.Decode(-983556502 ^ -1990073587 ^ 1275190711) + message + StringDecoder.Decode(-9192908 >> 6 ^ -144154);
-                    this.Owner.TabControl2.SelectedIndex = 2;
+                    this.Owner.MainTabControl.SelectedIndex = 2;
                     return false;
                 }
                 // A login state other than 1 returns false with no message of its own. The caller

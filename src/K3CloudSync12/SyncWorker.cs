@@ -542,7 +542,7 @@ namespace K3CloudSync12
                                            Resources.StringDecoder.urBtFrITOD(-810081490 ^ -810082016);
                                 // Switches to the success tab and scrolls to the end, so the newest
                                 // line stays visible as rows are processed.
-                                OwnerForm.TabControl2.SelectedIndex = 1;
+                                OwnerForm.MainTabControl.SelectedIndex = 1;
                                 OwnerForm.txtlog.Focus();
                                 OwnerForm.txtlog.Select(OwnerForm.txtlog.TextLength, 0);
                                 OwnerForm.txtlog.ScrollToCaret();
@@ -551,7 +551,7 @@ namespace K3CloudSync12
                             {
                                 OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + Resources.StringDecoder.urBtFrITOD(~-1186437358 ^ 1186435787) +
                                                         (submitOk ? auditResult : submitResult) + Resources.StringDecoder.urBtFrITOD(-1576200930 >> 6 ^ -24627622);
-                                OwnerForm.TabControl2.SelectedIndex = 2;
+                                OwnerForm.MainTabControl.SelectedIndex = 2;
                                 OwnerForm.Txterr.Focus();
                                 OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
                                 OwnerForm.Txterr.ScrollToCaret();
@@ -569,7 +569,7 @@ namespace K3CloudSync12
                                                     saveResult1 + Resources.StringDecoder.urBtFrITOD(-1576200930 >> 6 ^ -24627622);
                             // Switches to the error tab and scrolls to the newest error, so the
                             // view follows whichever log changed last.
-                            OwnerForm.TabControl2.SelectedIndex = 2;
+                            OwnerForm.MainTabControl.SelectedIndex = 2;
                             OwnerForm.Txterr.Focus();
                             OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
                             OwnerForm.Txterr.ScrollToCaret();

@@ -358,14 +358,14 @@ namespace K3CloudSync2
                 MessageBox.Show("系统提示：请修改正确的基础参数再试", "异常:");
                 ParentForm.Lb.Text = "";
                 ParentForm.Lb.Refresh();
-                ParentForm.TabControl2.SelectedIndex = 2;
+                ParentForm.MainTabControl.SelectedIndex = 2;
                 ParentForm.Refresh();
             }
             else
             {
                 flag = true;
                 ParentForm.TxtAbort.Text = "从数据源MS_GXSJK服务器的t_EEB_SOInfo_temp里获取数据...";
-                ParentForm.TabControl2.SelectedIndex = 1;
+                ParentForm.MainTabControl.SelectedIndex = 1;
 
                 #region 1.单据预处理
                 // Pre-processing runs only when SessionState.IsApproved is true. Otherwise the run
@@ -419,7 +419,7 @@ namespace K3CloudSync2
                                 TextBox txterr = ParentForm.Txterr;
                                 txterr.Text = txterr.Text + "[WMS采集中]:" + Convert.ToString(oleDbDataReader2["psvcPno"]) + Environment.NewLine;
                                 ParentForm.Txterr.Refresh();
-                                ParentForm.TabControl2.SelectedIndex = 2;
+                                ParentForm.MainTabControl.SelectedIndex = 2;
                                 ParentForm.Txterr.Focus();
                                 ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                                 ParentForm.Txterr.ScrollToCaret();
@@ -448,7 +448,7 @@ namespace K3CloudSync2
                                 TextBox txterr3 = ParentForm.Txterr;
                                 txterr3.Text = txterr3.Text + "[历史WMS采集中]:" + Convert.ToString(oleDbDataReader2["psvcPno"]) + Environment.NewLine;
                                 ParentForm.Txterr.Refresh();
-                                ParentForm.TabControl2.SelectedIndex = 2;
+                                ParentForm.MainTabControl.SelectedIndex = 2;
                                 ParentForm.Txterr.Focus();
                                 ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                                 ParentForm.Txterr.ScrollToCaret();
@@ -489,7 +489,7 @@ namespace K3CloudSync2
                                 TextBox txterr5 = ParentForm.Txterr;
                                 txterr5.Text = txterr5.Text + "[MS_GXSJK.dbo.EEB_SOInfo -- T-SQL④计算处理失败]Ext_公司码:" + Convert.ToString(oleDbDataReader2["psVcPno"]) + Environment.NewLine;
                                 ParentForm.Txterr.Refresh();
-                                ParentForm.TabControl2.SelectedIndex = 2;
+                                ParentForm.MainTabControl.SelectedIndex = 2;
                                 ParentForm.Txterr.Focus();
                                 ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                                 ParentForm.Txterr.ScrollToCaret();
@@ -514,7 +514,7 @@ namespace K3CloudSync2
                                 TextBox txterr7 = ParentForm.Txterr;
                                 txterr7.Text = txterr7.Text + Convert.ToString(oleDbDataReader2["psVcPno"]) + Environment.NewLine;
                                 ParentForm.Txterr.Refresh();
-                                ParentForm.TabControl2.SelectedIndex = 2;
+                                ParentForm.MainTabControl.SelectedIndex = 2;
                                 ParentForm.Txterr.Focus();
                                 ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                                 ParentForm.Txterr.ScrollToCaret();
@@ -539,7 +539,7 @@ namespace K3CloudSync2
                                 TextBox txterr9 = ParentForm.Txterr;
                                 txterr9.Text = txterr9.Text + "[WMS采集中]:" + Convert.ToString(oleDbDataReader2["billNo"]) + Environment.NewLine;
                                 ParentForm.Txterr.Refresh();
-                                ParentForm.TabControl2.SelectedIndex = 2;
+                                ParentForm.MainTabControl.SelectedIndex = 2;
                                 ParentForm.Txterr.Focus();
                                 ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                                 ParentForm.Txterr.ScrollToCaret();
@@ -565,7 +565,7 @@ namespace K3CloudSync2
                                 TextBox txterr11 = ParentForm.Txterr;
                                 txterr11.Text = txterr11.Text + "[WMS采集历史]:" + Convert.ToString(oleDbDataReader2["billNo"]) + Environment.NewLine;
                                 ParentForm.Txterr.Refresh();
-                                ParentForm.TabControl2.SelectedIndex = 2;
+                                ParentForm.MainTabControl.SelectedIndex = 2;
                                 ParentForm.Txterr.Focus();
                                 ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                                 ParentForm.Txterr.ScrollToCaret();
@@ -592,7 +592,7 @@ namespace K3CloudSync2
                                 TextBox txterr13 = ParentForm.Txterr;
                                 txterr13.Text = txterr13.Text + "[WMS采集中]:" + Convert.ToString(oleDbDataReader2["billNo"]) + Environment.NewLine;
                                 ParentForm.Txterr.Refresh();
-                                ParentForm.TabControl2.SelectedIndex = 2;
+                                ParentForm.MainTabControl.SelectedIndex = 2;
                                 ParentForm.Txterr.Focus();
                                 ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                                 ParentForm.Txterr.ScrollToCaret();
@@ -651,7 +651,7 @@ namespace K3CloudSync2
                                 TextBox txterr17 = ParentForm.Txterr;
                                 txterr17.Text = txterr17.Text + "[WMS采集中]:" + Convert.ToString(oleDbDataReader2["billno"]) + Convert.ToString(oleDbDataReader2["billType"]) + Environment.NewLine;
                                 ParentForm.Txterr.Refresh();
-                                ParentForm.TabControl2.SelectedIndex = 2;
+                                ParentForm.MainTabControl.SelectedIndex = 2;
                                 ParentForm.Txterr.Focus();
                                 ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
                                 ParentForm.Txterr.ScrollToCaret();
@@ -670,7 +670,7 @@ namespace K3CloudSync2
                             ParentForm.Txterr.Text += "7.移库单转换完成-------------------------------------" + Environment.NewLine;
                             ParentForm.Txterr.Refresh();
                             MessageBox.Show("恭喜,所有单据转换完成..", "提醒..");
-                            ParentForm.TabControl2.SelectedIndex = 2;
+                            ParentForm.MainTabControl.SelectedIndex = 2;
                             return;
                         }
                         oleDbCommand2.Dispose();
@@ -680,7 +680,7 @@ namespace K3CloudSync2
 
                 #region 2.开始调用K3 WebApi传递数据
                 ParentForm.TxtAbort.Text = "开始调用WebApi存储过程传递数据(~ ̄▽ ̄)~ ...";
-                ParentForm.TabControl2.SelectedIndex = 1;
+                ParentForm.MainTabControl.SelectedIndex = 1;
                 // Stage 2: each qualifying goods-receipt row becomes one STK_InStock save request.
                 using (OleDbConnection connection7 = new OleDbConnection(SessionState.ServerVersion))
                 {
@@ -1140,7 +1140,7 @@ namespace K3CloudSync2
                             ParentForm.txtlog.Focus();
                             ParentForm.txtlog.Select(ParentForm.txtlog.TextLength, 0);
                             ParentForm.txtlog.ScrollToCaret();
-                            ParentForm.TabControl2.SelectedIndex = 1;
+                            ParentForm.MainTabControl.SelectedIndex = 1;
                         }
                         return true;
                     }
@@ -1151,7 +1151,7 @@ namespace K3CloudSync2
                     JArray Fwuliao = JArray.Parse(jsonResp["Result"]["ResponseStatus"]["Errors"].ToString());
                     string message = Fwuliao[0]["Message"].ToString();
                     ParentForm.Txterr.Text = ParentForm.Txterr.Text + "------对应物料编码物料名称,或Max账号中2K3物料Max编码！\r\n------" + message + "\r\n";
-                    ParentForm.TabControl2.SelectedIndex = 2;
+                    ParentForm.MainTabControl.SelectedIndex = 2;
                     return false;
                 }
                 return false;

@@ -263,7 +263,7 @@ namespace K3CloudSync3
 							TextBox errorBox = ParentForm.Txterr;
 							errorBox.Text = errorBox.Text + "科目(F7)建议内容：" + Convert.ToString(reader["支付明细ID"]) + "未找到";
 							ParentForm.Txterr.Refresh();
-							ParentForm.TabControl2.SelectedIndex = 2;
+							ParentForm.MainTabControl.SelectedIndex = 2;
 							ParentForm.Txterr.Focus();
 							ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
 							ParentForm.Txterr.ScrollToCaret();
@@ -287,7 +287,7 @@ namespace K3CloudSync3
 							TextBox errorBox = ParentForm.Txterr;
 							errorBox.Text = errorBox.Text + "核算组织(F7)建议编码：" + Convert.ToString(reader["标题"]) + "未找到";
 							ParentForm.Txterr.Refresh();
-							ParentForm.TabControl2.SelectedIndex = 2;
+							ParentForm.MainTabControl.SelectedIndex = 2;
 							ParentForm.Txterr.Focus();
 							ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
 							ParentForm.Txterr.ScrollToCaret();
@@ -311,7 +311,7 @@ namespace K3CloudSync3
 							TextBox errorBox = ParentForm.Txterr;
 							errorBox.Text = errorBox.Text + "" + Convert.ToString(reader[""]) + "";
 							ParentForm.Txterr.Refresh();
-							ParentForm.TabControl2.SelectedIndex = 2;
+							ParentForm.MainTabControl.SelectedIndex = 2;
 							ParentForm.Txterr.Focus();
 							ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
 							ParentForm.Txterr.ScrollToCaret();
@@ -329,7 +329,7 @@ namespace K3CloudSync3
 						ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
 						ParentForm.Txterr.ScrollToCaret();
 						Interaction.MsgBox("建议处理后，重新校验处理！", MsgBoxStyle.OkOnly, "内容");
-						ParentForm.TabControl2.SelectedIndex = 2;
+						ParentForm.MainTabControl.SelectedIndex = 2;
 						return;
 					}
 					command.Dispose();
@@ -587,7 +587,7 @@ namespace K3CloudSync3
 						if (!stepResponse["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
 						{
 							ParentForm.TxtAbort.Text = ParentForm.TxtAbort.Text + detailId + "";
-							ParentForm.TabControl2.SelectedIndex = 2;
+							ParentForm.MainTabControl.SelectedIndex = 2;
 							return false;
 						}
 						TextBox resultLogBox = ParentForm.txtlog;
@@ -597,7 +597,7 @@ namespace K3CloudSync3
 							ParentForm.txtlog.Focus();
 							ParentForm.txtlog.Select(ParentForm.txtlog.TextLength, 0);
 							ParentForm.txtlog.ScrollToCaret();
-							ParentForm.TabControl2.SelectedIndex = 1;
+							ParentForm.MainTabControl.SelectedIndex = 1;
 						}
 						return true;
 					}
@@ -609,7 +609,7 @@ namespace K3CloudSync3
 					ParentForm.Txterr.Focus();
 					ParentForm.Txterr.Select(ParentForm.Txterr.TextLength, 0);
 					ParentForm.Txterr.ScrollToCaret();
-					ParentForm.TabControl2.SelectedIndex = 2;
+					ParentForm.MainTabControl.SelectedIndex = 2;
 					return false;
 				}
 				return false;

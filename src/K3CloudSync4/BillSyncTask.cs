@@ -439,7 +439,7 @@ namespace K3CloudSync4
                 Interaction.MsgBox(StringDecoder.Decode(1889502137 ^ 1889504435), MsgBoxStyle.OkOnly, StringDecoder.Decode(-1384095688 ^ -1384095716));
                 this.MainWindow.Lb.Text = "";
                 this.MainWindow.Lb.Refresh();
-                this.MainWindow.TabControl2.SelectedIndex = 2;
+                this.MainWindow.MainTabControl.SelectedIndex = 2;
                 this.MainWindow.Refresh();
                 return;
             }
@@ -447,7 +447,7 @@ namespace K3CloudSync4
             // Resets the flag so the reference-data checks below start from a clean result.
             ok = true;
             this.MainWindow.TxtAbort.Text = StringDecoder.Decode(-853083340 ^ -853112240);
-            this.MainWindow.TabControl2.SelectedIndex = 1;
+            this.MainWindow.MainTabControl.SelectedIndex = 1;
             // The reference-data checks run only when IsApproved is set; otherwise the import goes
             // straight to the bill loop.
             if (SessionState.IsApproved)
@@ -476,7 +476,7 @@ namespace K3CloudSync4
                         {
                             this.MainWindow.Txterr.Text = this.MainWindow.Txterr.Text + StringDecoder.Decode(~-1508531829 ^ 1508529044) + Convert.ToString(reader[StringDecoder.Decode(~-836359424 ^ 836345685)]) + StringDecoder.Decode(1740485071 ^ 1740452261);
                             this.MainWindow.Txterr.Refresh();
-                            this.MainWindow.TabControl2.SelectedIndex = 2;
+                            this.MainWindow.MainTabControl.SelectedIndex = 2;
                             this.MainWindow.Txterr.Focus();
                             this.MainWindow.Txterr.Select(MainWindow.Txterr.TextLength, 0);
                             this.MainWindow.Txterr.ScrollToCaret();
@@ -501,7 +501,7 @@ namespace K3CloudSync4
                         {
                             this.MainWindow.Txterr.Text = this.MainWindow.Txterr.Text + StringDecoder.Decode(-1401177042 ^ -1401179698) + Convert.ToString(reader[StringDecoder.Decode(unchecked(1057489755 - -204641045) ^ 1262113836)]) + StringDecoder.Decode(-1375058067 ^ -1375043027);
                             this.MainWindow.Txterr.Refresh();
-                            this.MainWindow.TabControl2.SelectedIndex = 2;
+                            this.MainWindow.MainTabControl.SelectedIndex = 2;
                             this.MainWindow.Txterr.Focus();
                             this.MainWindow.Txterr.Select(MainWindow.Txterr.TextLength, 0);
                             this.MainWindow.Txterr.ScrollToCaret();
@@ -523,7 +523,7 @@ namespace K3CloudSync4
                         {
                             this.MainWindow.Txterr.Text = this.MainWindow.Txterr.Text + Convert.ToString(reader[StringDecoder.Decode(unchecked(-(-788213537)) ^ 788218335)]) + StringDecoder.Decode(1889502137 ^ 1889530177);
                             this.MainWindow.Txterr.Refresh();
-                            this.MainWindow.TabControl2.SelectedIndex = 2;
+                            this.MainWindow.MainTabControl.SelectedIndex = 2;
                             this.MainWindow.Txterr.Focus();
                             this.MainWindow.Txterr.Select(MainWindow.Txterr.TextLength, 0);
                             this.MainWindow.Txterr.ScrollToCaret();
@@ -545,7 +545,7 @@ namespace K3CloudSync4
                         {
                             this.MainWindow.Txterr.Text = this.MainWindow.Txterr.Text + StringDecoder.Decode(1822474088 ^ 219201099 ^ 1638927555) + Convert.ToString(reader[StringDecoder.Decode(-15295715 ^ -15322111)]) + StringDecoder.Decode(1456900792 ^ 1456881212);
                             this.MainWindow.Txterr.Refresh();
-                            this.MainWindow.TabControl2.SelectedIndex = 2;
+                            this.MainWindow.MainTabControl.SelectedIndex = 2;
                             this.MainWindow.Txterr.Focus();
                             this.MainWindow.Txterr.Select(MainWindow.Txterr.TextLength, 0);
                             this.MainWindow.Txterr.ScrollToCaret();
@@ -569,7 +569,7 @@ namespace K3CloudSync4
                         {
                             this.MainWindow.Txterr.Text = this.MainWindow.Txterr.Text + StringDecoder.Decode(990159936 >> 6 ^ 15474545) + Convert.ToString(reader[StringDecoder.Decode(672908641 ^ 672885321)]) + StringDecoder.Decode(990159936 >> 6 ^ 15509413);
                             this.MainWindow.Txterr.Refresh();
-                            this.MainWindow.TabControl2.SelectedIndex = 2;
+                            this.MainWindow.MainTabControl.SelectedIndex = 2;
                             this.MainWindow.Txterr.Focus();
                             this.MainWindow.Txterr.Select(MainWindow.Txterr.TextLength, 0);
                             this.MainWindow.Txterr.ScrollToCaret();
@@ -592,7 +592,7 @@ namespace K3CloudSync4
                         {
                             this.MainWindow.Txterr.Text = this.MainWindow.Txterr.Text + StringDecoder.Decode(1604961519 ^ 1604962575) + Convert.ToString(reader[StringDecoder.Decode(1264330365 ^ 1264324469)]) + StringDecoder.Decode(1261092703 ^ -1175760163 ^ -222193356);
                             this.MainWindow.Txterr.Refresh();
-                            this.MainWindow.TabControl2.SelectedIndex = 2;
+                            this.MainWindow.MainTabControl.SelectedIndex = 2;
                             this.MainWindow.Txterr.Focus();
                             this.MainWindow.Txterr.Select(MainWindow.Txterr.TextLength, 0);
                             this.MainWindow.Txterr.ScrollToCaret();
@@ -608,7 +608,7 @@ namespace K3CloudSync4
                         this.MainWindow.Txterr.Text = this.MainWindow.Txterr.Text + StringDecoder.Decode(2141654226 << 4 ^ -93273360);
                         this.MainWindow.Txterr.Refresh();
                         MessageBox.Show(StringDecoder.Decode(1241922757 ^ 1241920315), StringDecoder.Decode(unchecked(550157192 - 516962601) ^ 33194619));
-                        this.MainWindow.TabControl2.SelectedIndex = 2;
+                        this.MainWindow.MainTabControl.SelectedIndex = 2;
                         return;
                     }
                     // Reached only when all checks pass. On the early return, the connection is
@@ -666,13 +666,13 @@ namespace K3CloudSync4
                         this.MainWindow.Txterr.Focus();
                         this.MainWindow.Txterr.Select(MainWindow.Txterr.TextLength, 0);
                         this.MainWindow.Txterr.ScrollToCaret();
-                        this.MainWindow.TabControl2.SelectedIndex = 2;
+                        this.MainWindow.MainTabControl.SelectedIndex = 2;
                     }
                     else
                     {
                         // Success returns to the log tab, so the tab shown follows the result of
                         // the most recent bill.
-                        this.MainWindow.TabControl2.SelectedIndex = 1;
+                        this.MainWindow.MainTabControl.SelectedIndex = 1;
                     }
                     this.MainWindow.Refresh();
                     current = current + 1;
@@ -1186,7 +1186,7 @@ namespace K3CloudSync4
                             this.MainWindow.txtlog.Focus();
                             this.MainWindow.txtlog.Select(MainWindow.txtlog.TextLength, 0);
                             this.MainWindow.txtlog.ScrollToCaret();
-                            this.MainWindow.TabControl2.SelectedIndex = 1;
+                            this.MainWindow.MainTabControl.SelectedIndex = 1;
                         }
                         
                         return true;
@@ -1200,7 +1200,7 @@ namespace K3CloudSync4
                         JArray errors = JArray.Parse(unchecked(result[StringDecoder.Decode(-958320926 ^ -958322420)][StringDecoder.Decode(399096865 + -990121865 ^ -591025306)][StringDecoder.Decode(-1386725872 + -1758807913 ^ 1149435043)]).ToString());
                         string message = errors[0][StringDecoder.Decode(-1066751833 ^ -1066753357)].ToString();
                         this.MainWindow.Txterr.Text = unchecked(MainWindow.Txterr.Text + StringDecoder.Decode(-(247494372) ^ -247486004) + message + StringDecoder.Decode(-(-788213537) ^ 788213039));
-                        this.MainWindow.TabControl2.SelectedIndex = 2;
+                        this.MainWindow.MainTabControl.SelectedIndex = 2;
                         return false;
                     }
                     

@@ -468,12 +468,12 @@ namespace K3CloudSync5 {
                                     StringDecoder.Decode(~-1307809919 ^ 1307809882));
                     OwnerForm.Lb.Text = "";
                     OwnerForm.Lb.Refresh();
-                    OwnerForm.TabControl2.SelectedIndex = 2;
+                    OwnerForm.MainTabControl.SelectedIndex = 2;
                     OwnerForm.Refresh();
                 } else {
                     flag = true;
                     OwnerForm.TxtAbort.Text = StringDecoder.Decode(1508635977 ^ 1508607021);
-                    OwnerForm.TabControl2.SelectedIndex = 1;
+                    OwnerForm.MainTabControl.SelectedIndex = 1;
                     if (SessionState.IsApproved) {
                         oleDbConnection = new OleDbConnection(Convert.ToString(SessionState.ServerVersion));
                         try {
@@ -509,7 +509,7 @@ namespace K3CloudSync5 {
                                     OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + StringDecoder.Decode(479456805 ^ -2061691597 ^ -1718683914) +
                                                              Convert.ToString(oleDbDataReader[StringDecoder.Decode(-908130927 ^ -908129485)]) + StringDecoder.Decode(990159936 >> 6 ^ 15491319);
                                     OwnerForm.Txterr.Refresh();
-                                    OwnerForm.TabControl2.SelectedIndex = 2;
+                                    OwnerForm.MainTabControl.SelectedIndex = 2;
                                     OwnerForm.Txterr.Focus();
                                     OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
                                     OwnerForm.Txterr.ScrollToCaret();
@@ -537,7 +537,7 @@ namespace K3CloudSync5 {
                                                              Convert.ToString(oleDbDataReader[StringDecoder.Decode(420268606 << 5 ^ 563709340)]) + StringDecoder.Decode(
                                                                  unchecked(-381761763 - -242876505) ^ -138935754);
                                     OwnerForm.Txterr.Refresh();
-                                    OwnerForm.TabControl2.SelectedIndex = 2;
+                                    OwnerForm.MainTabControl.SelectedIndex = 2;
                                     OwnerForm.Txterr.Focus();
                                     OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
                                     OwnerForm.Txterr.ScrollToCaret();
@@ -578,7 +578,7 @@ namespace K3CloudSync5 {
                                                              Convert.ToString(oleDbDataReader[StringDecoder.Decode(-1014904730 ^ -1014898322)]) + StringDecoder.Decode(
                                                                  149741408 ^ 149728214);
                                     OwnerForm.Txterr.Refresh();
-                                    OwnerForm.TabControl2.SelectedIndex = 2;
+                                    OwnerForm.MainTabControl.SelectedIndex = 2;
                                     OwnerForm.Txterr.Focus();
                                     OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
                                     OwnerForm.Txterr.ScrollToCaret();
@@ -605,7 +605,7 @@ namespace K3CloudSync5 {
                                                              Convert.ToString(oleDbDataReader[StringDecoder.Decode(-1576200930 >> 6 ^ -24618326)]) + StringDecoder.Decode(
                                                                  -1223389719 ^ -1223360751);
                                     OwnerForm.Txterr.Refresh();
-                                    OwnerForm.TabControl2.SelectedIndex = 2;
+                                    OwnerForm.MainTabControl.SelectedIndex = 2;
                                     OwnerForm.Txterr.Focus();
                                     OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
                                     OwnerForm.Txterr.ScrollToCaret();
@@ -631,7 +631,7 @@ namespace K3CloudSync5 {
                                                              Convert.ToString(oleDbDataReader[StringDecoder.Decode(-1410744610 ^ -735728021 ^ 2144170283)]) + StringDecoder.Decode(
                                                                  1560397665 ^ 1560323379);
                                     OwnerForm.Txterr.Refresh();
-                                    OwnerForm.TabControl2.SelectedIndex = 2;
+                                    OwnerForm.MainTabControl.SelectedIndex = 2;
                                     OwnerForm.Txterr.Focus();
                                     OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
                                     OwnerForm.Txterr.ScrollToCaret();
@@ -658,7 +658,7 @@ namespace K3CloudSync5 {
                                                              Convert.ToString(oleDbDataReader[StringDecoder.Decode(1506986634 ^ 1506976826)]) + StringDecoder.Decode(
                                                                  -908130927 ^ -908102089);
                                     OwnerForm.Txterr.Refresh();
-                                    OwnerForm.TabControl2.SelectedIndex = 2;
+                                    OwnerForm.MainTabControl.SelectedIndex = 2;
                                     OwnerForm.Txterr.Focus();
                                     OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
                                     OwnerForm.Txterr.ScrollToCaret();
@@ -684,7 +684,7 @@ namespace K3CloudSync5 {
                                                              Convert.ToString(oleDbDataReader[StringDecoder.Decode(1824279551 ^ 1824290473)]) + StringDecoder.Decode(
                                                                  unchecked(2006814897 - -619221261) ^ -1668924942);
                                     OwnerForm.Txterr.Refresh();
-                                    OwnerForm.TabControl2.SelectedIndex = 2;
+                                    OwnerForm.MainTabControl.SelectedIndex = 2;
                                     OwnerForm.Txterr.Focus();
                                     OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
                                     OwnerForm.Txterr.ScrollToCaret();
@@ -734,7 +734,7 @@ namespace K3CloudSync5 {
                                                                      Convert.ToString(oleDbDataReader[StringDecoder.Decode(1557292096 ^ 1557274308)]) +
                                                                      StringDecoder.Decode(-853083340 ^ -853116414);
                                             OwnerForm.Txterr.Refresh();
-                                            OwnerForm.TabControl2.SelectedIndex = 2;
+                                            OwnerForm.MainTabControl.SelectedIndex = 2;
                                             OwnerForm.Txterr.Focus();
                                             OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
                                             OwnerForm.Txterr.ScrollToCaret();
@@ -753,7 +753,7 @@ namespace K3CloudSync5 {
                                                                          unchecked(2006814897 - -619221261) ^ -1668916422)]) + StringDecoder.Decode(
                                                                          1612404971 ^ 1612437981);
                                             OwnerForm.Txterr.Refresh();
-                                            OwnerForm.TabControl2.SelectedIndex = 2;
+                                            OwnerForm.MainTabControl.SelectedIndex = 2;
                                             OwnerForm.Txterr.Focus();
                                             OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
                                             OwnerForm.Txterr.ScrollToCaret();
@@ -772,7 +772,7 @@ namespace K3CloudSync5 {
                                                                      Convert.ToString(oleDbDataReader[StringDecoder.Decode(unchecked(-(718374578)) ^ -718404662)]) +
                                                                      StringDecoder.Decode(564799343 ^ 564831833);
                                             OwnerForm.Txterr.Refresh();
-                                            OwnerForm.TabControl2.SelectedIndex = 2;
+                                            OwnerForm.MainTabControl.SelectedIndex = 2;
                                             OwnerForm.Txterr.Focus();
                                             OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
                                             OwnerForm.Txterr.ScrollToCaret();
@@ -790,7 +790,7 @@ namespace K3CloudSync5 {
                                 OwnerForm.Txterr.Refresh();
                                 MessageBox.Show(StringDecoder.Decode(unchecked(-678514653 - -1189823497) ^ 511310802),
                                                 StringDecoder.Decode(-1770644296 ^ -1770644324));
-                                OwnerForm.TabControl2.SelectedIndex = 2;
+                                OwnerForm.MainTabControl.SelectedIndex = 2;
                                 return;
                             }
                             oleDbCommand.Dispose();
@@ -801,7 +801,7 @@ namespace K3CloudSync5 {
                         }
                     }
                     OwnerForm.TxtAbort.Text = StringDecoder.Decode(unchecked(-(224897777)) ^ -224910229);
-                    OwnerForm.TabControl2.SelectedIndex = 1;
+                    OwnerForm.MainTabControl.SelectedIndex = 1;
                     oleDbConnection = new OleDbConnection(SessionState.ServerVersion);
                     try {
                         oleDbConnection.Open();
@@ -1161,7 +1161,7 @@ namespace K3CloudSync5 {
                             OwnerForm.txtlog.Focus();
                             OwnerForm.txtlog.Select(OwnerForm.txtlog.TextLength, 0);
                             OwnerForm.txtlog.ScrollToCaret();
-                            OwnerForm.TabControl2.SelectedIndex = 1;
+                            OwnerForm.MainTabControl.SelectedIndex = 1;
                         }
                         return true;
                     }
@@ -1171,7 +1171,7 @@ namespace K3CloudSync5 {
                     string value47 = jarray5[0][StringDecoder.Decode(-1770644296 ^ -1770645844)].ToString();
                     OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + StringDecoder.Decode(-1549443950 ^ -1549435838) + value47 + StringDecoder.Decode(
                                                  -1833269755 ^ -1833270261);
-                    OwnerForm.TabControl2.SelectedIndex = 2;
+                    OwnerForm.MainTabControl.SelectedIndex = 2;
                     return false;
                 }
                 return false;

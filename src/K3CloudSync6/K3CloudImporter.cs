@@ -132,7 +132,7 @@ namespace K3CloudSync6
             if (!valid)
             {
                 MessageBox.Show(Resources.StringDecoder.Decode(-599119846 ^ -148132951 ^ 727813305), Resources.StringDecoder.Decode(-1804364295 ^ -1804364323));
-                ImportForm.TabControl2.SelectedIndex = 2;
+                ImportForm.MainTabControl.SelectedIndex = 2;
                 ImportForm.Lb.Text = "";
                 ImportForm.Lb.Refresh();
                 ImportForm.Refresh();
@@ -168,7 +168,7 @@ namespace K3CloudSync6
                         {
                             ImportForm.Txterr.Text = ImportForm.Txterr.Text + Resources.StringDecoder.Decode(629784192 >> 5 ^ 19677204) + Convert.ToString(reader[Resources.StringDecoder.Decode(unchecked(629256133 + -1749863140) ^ -1120605629)]) + Resources.StringDecoder.Decode(-982309192 ^ -982308600);
                             ImportForm.Txterr.Refresh();
-                            ImportForm.TabControl2.SelectedIndex = 2;
+                            ImportForm.MainTabControl.SelectedIndex = 2;
                             ImportForm.Txterr.Focus();
                             ImportForm.Txterr.Select(ImportForm.Txterr.TextLength, 0);
                             ImportForm.Txterr.ScrollToCaret();
@@ -187,7 +187,7 @@ namespace K3CloudSync6
                         ImportForm.Txterr.Text = ImportForm.Txterr.Text + Resources.StringDecoder.Decode(479456805 ^ -2061691597 ^ -1718684474);
                         ImportForm.Txterr.Refresh();
                         MessageBox.Show(Resources.StringDecoder.Decode(2131130859 << 2 ^ -65410990), Resources.StringDecoder.Decode(1164412270 ^ 1164412234));
-                        ImportForm.TabControl2.SelectedIndex = 2;
+                        ImportForm.MainTabControl.SelectedIndex = 2;
                         return;
                     }
 
@@ -372,7 +372,7 @@ namespace K3CloudSync6
                                 ImportForm.txtlog.Focus();
                                 ImportForm.txtlog.Select(ImportForm.txtlog.TextLength, 0);
                                 ImportForm.txtlog.ScrollToCaret();
-                                ImportForm.TabControl2.SelectedIndex = 1;
+                                ImportForm.MainTabControl.SelectedIndex = 1;
                             }
                         }
                         else
@@ -384,7 +384,7 @@ namespace K3CloudSync6
                             ImportForm.Txterr.Text = ImportForm.Txterr.Text + Resources.StringDecoder.Decode(1560397665 ^ 1560399175) + errmessage + Resources.StringDecoder.Decode(-1967494588 ^ -1967495094);
                             // The error tab is brought forward after every failed save, so it can
                             // take focus away from the log while the loop is still running.
-                            ImportForm.TabControl2.SelectedIndex = 2;
+                            ImportForm.MainTabControl.SelectedIndex = 2;
                             ImportForm.Txterr.Focus();
                             ImportForm.Txterr.Select(ImportForm.Txterr.TextLength, 0);
                             ImportForm.Txterr.ScrollToCaret();
@@ -393,7 +393,7 @@ namespace K3CloudSync6
                     else
                     {
                         ImportForm.Txterr.Text = ImportForm.Txterr.Text + Resources.StringDecoder.Decode(1560397665 ^ 1560399175) + loginresult + Resources.StringDecoder.Decode(-1967494588 ^ -1967495094);
-                        ImportForm.TabControl2.SelectedIndex = 2;
+                        ImportForm.MainTabControl.SelectedIndex = 2;
                     }
                     ImportForm.Refresh();
                     i = i + 1;

@@ -261,7 +261,7 @@ namespace K3CloudSync7
             if (!isValid)
             {
                 MessageBox.Show("Excel模板中列数据不完整，模板可能被修改过", "提示");
-                Form.TabControl2.SelectedIndex = 2;
+                Form.MainTabControl.SelectedIndex = 2;
                 Form.Lb.Text = "";
                 Form.Lb.Refresh();
                 Form.Refresh();
@@ -320,7 +320,7 @@ namespace K3CloudSync7
                             // and the error tab is scrolled to its end.
                             Form.Txterr.Text += Environment.NewLine + "【" + Convert.ToString(oleDbDataReader["单据头_组织"]) + "】不能为空";
                             Form.Txterr.Refresh();
-                            Form.TabControl2.SelectedIndex = 2;
+                            Form.MainTabControl.SelectedIndex = 2;
                             Form.Txterr.Focus();
                             Form.Txterr.Select(Form.Txterr.TextLength, 0);
                             Form.Txterr.ScrollToCaret();
@@ -554,12 +554,12 @@ namespace K3CloudSync7
                         if (!stepResult["Result"]["ResponseStatus"].Value<bool>("IsSuccess"))
                         {
                             Form.TxtAbort.Text = Form.TxtAbort.Text + billType + " " + billDate + " " + orgNumber + "]同步中止";
-                            Form.TabControl2.SelectedIndex = 2;
+                            Form.MainTabControl.SelectedIndex = 2;
                             return false;
                         }
                         TextBox textBox = Form.txtlog;
                         textBox.Text = textBox.Text + Environment.NewLine + " 第" + billId + "张订单[订单编号:" + billNumber + "]同步完成";
-                        Form.TabControl2.SelectedIndex = 1;
+                        Form.MainTabControl.SelectedIndex = 1;
                         Form.txtlog.Focus();
                         Form.txtlog.Select(Form.txtlog.TextLength, 0);
                         Form.txtlog.ScrollToCaret();
@@ -573,7 +573,7 @@ namespace K3CloudSync7
                     string message = errors[0]["Message"].ToString();
                     TextBox textBox3 = Form.Txterr;
                     textBox3.Text = Form.Txterr.Text + Environment.NewLine + "中止原因:" + billType + " " + billDate + " " + orgNumber + " " + message + Environment.NewLine;
-                    Form.TabControl2.SelectedIndex = 2;
+                    Form.MainTabControl.SelectedIndex = 2;
                     Form.Txterr.Focus();
                     Form.Txterr.Select(Form.Txterr.TextLength, 0);
                     Form.Txterr.ScrollToCaret();

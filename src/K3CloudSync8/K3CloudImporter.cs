@@ -104,7 +104,7 @@ namespace K3CloudSync8
 			if (!flag)
 			{
 				MessageBox.Show(StringDecoder.urBtFrITOD(3850), StringDecoder.urBtFrITOD(36));
-				OwnerForm.TabControl2.SelectedIndex = 2;
+				OwnerForm.MainTabControl.SelectedIndex = 2;
 				OwnerForm.Lb.Text = "";
 				OwnerForm.Lb.Refresh();
 				OwnerForm.Refresh();
@@ -132,7 +132,7 @@ namespace K3CloudSync8
 					{
 						OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + StringDecoder.urBtFrITOD(3552) + Convert.ToString(oleDbDataReader2[StringDecoder.urBtFrITOD(8760)]) + StringDecoder.urBtFrITOD(8976);
 						OwnerForm.Txterr.Refresh();
-						OwnerForm.TabControl2.SelectedIndex = 2;
+						OwnerForm.MainTabControl.SelectedIndex = 2;
 						OwnerForm.Txterr.Focus();
 						OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
 						OwnerForm.Txterr.ScrollToCaret();
@@ -148,7 +148,7 @@ namespace K3CloudSync8
 					OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + StringDecoder.urBtFrITOD(4048);
 					OwnerForm.Txterr.Refresh();
 					MessageBox.Show(StringDecoder.urBtFrITOD(4094), StringDecoder.urBtFrITOD(36));
-					OwnerForm.TabControl2.SelectedIndex = 2;
+					OwnerForm.MainTabControl.SelectedIndex = 2;
 					return;
 				}
 				oleDbCommand2.Dispose();
@@ -276,25 +276,25 @@ namespace K3CloudSync8
 							}
 							if (jObject2[StringDecoder.urBtFrITOD(2030)][StringDecoder.urBtFrITOD(2046)][StringDecoder.urBtFrITOD(2078)].Value<bool>())
 							{
-								OwnerForm.TabControl2.SelectedIndex = 1;
+								OwnerForm.MainTabControl.SelectedIndex = 1;
 							}
 							else
 							{
 								OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + StringDecoder.urBtFrITOD(2598) + JArray.Parse(jObject2[StringDecoder.urBtFrITOD(2030)][StringDecoder.urBtFrITOD(2046)][StringDecoder.urBtFrITOD(2564)].ToString())[0][StringDecoder.urBtFrITOD(2580)].ToString() + StringDecoder.urBtFrITOD(526);
-								OwnerForm.TabControl2.SelectedIndex = 2;
+								OwnerForm.MainTabControl.SelectedIndex = 2;
 							}
 						}
 						else
 						{
 							// Only the first error message from the save result is shown.
 							OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + StringDecoder.urBtFrITOD(2598) + JArray.Parse(jObject[StringDecoder.urBtFrITOD(2030)][StringDecoder.urBtFrITOD(2046)][StringDecoder.urBtFrITOD(2564)].ToString())[0][StringDecoder.urBtFrITOD(2580)].ToString() + StringDecoder.urBtFrITOD(526);
-							OwnerForm.TabControl2.SelectedIndex = 2;
+							OwnerForm.MainTabControl.SelectedIndex = 2;
 						}
 					}
 					else
 					{
 						OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + StringDecoder.urBtFrITOD(2598) + text3 + StringDecoder.urBtFrITOD(526);
-						OwnerForm.TabControl2.SelectedIndex = 2;
+						OwnerForm.MainTabControl.SelectedIndex = 2;
 					}
 					OwnerForm.Refresh();
 					// Advances for every row, whether it was saved, failed or skipped.

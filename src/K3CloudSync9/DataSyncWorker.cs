@@ -212,7 +212,7 @@ namespace K3CloudSync9
                 Interaction.MsgBox(StringDecoder.Decode(1437600474 ^ -1894121271 ^ -626391783), MsgBoxStyle.OkOnly, StringDecoder.Decode(1437600474 ^ -1894121271 ^ -626390473));
                 ownerForm.Lb.Text = "";
                 ownerForm.Lb.Refresh();
-                ownerForm.TabControl2.SelectedIndex = 2;
+                ownerForm.MainTabControl.SelectedIndex = 2;
 
                 ownerForm.Refresh();
             }
@@ -253,7 +253,7 @@ namespace K3CloudSync9
                             {
                                 ownerForm.Txterr.Text += StringDecoder.Decode(539804118 ^ 539806774) + Convert.ToString(reader[StringDecoder.Decode(-74199989 ^ -74210667)]) + StringDecoder.Decode(-936252426 ^ -936273384);
                                 ownerForm.Txterr.Refresh();
-                                ownerForm.TabControl2.SelectedIndex = 2;
+                                ownerForm.MainTabControl.SelectedIndex = 2;
                                 ownerForm.Txterr.Focus();
                                 ownerForm.Txterr.Select(ownerForm.Txterr.TextLength, 0);
                                 ownerForm.Txterr.ScrollToCaret();
@@ -281,7 +281,7 @@ namespace K3CloudSync9
                             {
                                 ownerForm.Txterr.Text += Convert.ToString(reader[StringDecoder.Decode(-1833269755 ^ -1833244421)]) + StringDecoder.Decode(-853083340 ^ -853112372);
                                 ownerForm.Txterr.Refresh();
-                                ownerForm.TabControl2.SelectedIndex = 2;
+                                ownerForm.MainTabControl.SelectedIndex = 2;
                                 ownerForm.Txterr.Focus();
                                 ownerForm.Txterr.Select(ownerForm.Txterr.TextLength, 0);
                                 ownerForm.Txterr.ScrollToCaret();
@@ -312,7 +312,7 @@ namespace K3CloudSync9
                             {
                                 ownerForm.Txterr.Text += StringDecoder.Decode(-459297281 ^ -459300833) + Convert.ToString(reader[StringDecoder.Decode(1264330365 ^ 1264339149)]) + StringDecoder.Decode(245029868 ^ 245016650);
                                 ownerForm.Txterr.Refresh();
-                                ownerForm.TabControl2.SelectedIndex = 2;
+                                ownerForm.MainTabControl.SelectedIndex = 2;
                                 ownerForm.Txterr.Focus();
                                 ownerForm.Txterr.Select(ownerForm.Txterr.TextLength, 0);
                                 ownerForm.Txterr.ScrollToCaret();
@@ -339,7 +339,7 @@ namespace K3CloudSync9
                             {
                                 ownerForm.Txterr.Text += StringDecoder.Decode(unchecked(-(224897777)) ^ -224896785) + Convert.ToString(reader[StringDecoder.Decode(1164646136 << 4 ^ 1454461654)]) + StringDecoder.Decode(479456805 ^ -2061691597 ^ -1718688934);
                                 ownerForm.Txterr.Refresh();
-                                ownerForm.TabControl2.SelectedIndex = 2;
+                                ownerForm.MainTabControl.SelectedIndex = 2;
                                 ownerForm.Txterr.Focus();
                                 ownerForm.Txterr.Select(ownerForm.Txterr.TextLength, 0);
                                 ownerForm.Txterr.ScrollToCaret();
@@ -366,7 +366,7 @@ namespace K3CloudSync9
                             {
                                 ownerForm.Txterr.Text += StringDecoder.Decode(2131130859 << 2 ^ -65410484) + Convert.ToString(reader[StringDecoder.Decode(565976776 ^ 565983168)]) + StringDecoder.Decode(-516919413 ^ -516940995);
                                 ownerForm.Txterr.Refresh();
-                                ownerForm.TabControl2.SelectedIndex = 2;
+                                ownerForm.MainTabControl.SelectedIndex = 2;
                                 ownerForm.Txterr.Focus();
                                 ownerForm.Txterr.Select(ownerForm.Txterr.TextLength, 0);
                                 ownerForm.Txterr.ScrollToCaret();
@@ -384,7 +384,7 @@ namespace K3CloudSync9
                             ownerForm.Txterr.Text += StringDecoder.Decode(unchecked(-666112423 - -1298223318) ^ 632107263);
                             ownerForm.Txterr.Refresh();
                             Interaction.MsgBox(StringDecoder.Decode(unchecked(-(1487481694)) ^ -1487479972), MsgBoxStyle.OkOnly, StringDecoder.Decode(308656770 ^ 308656806));
-                            ownerForm.TabControl2.SelectedIndex = 2;
+                            ownerForm.MainTabControl.SelectedIndex = 2;
                             return;
                         }
                         command.Dispose();
@@ -793,7 +793,7 @@ namespace K3CloudSync9
                                 JArray stepErrors = JArray.Parse(stepResult[StringDecoder.Decode(unchecked(-381761763 - -242876505) ^ -138887016)][StringDecoder.Decode(-1932141800 ^ -1443146268 ^ 623806722)]
                                 [StringDecoder.Decode(-2018711621 ^ -145001115 ^ 1895274714)].ToString());
                                 ownerForm.Txterr.Text = ownerForm.Txterr.Text + StringDecoder.Decode(300211582 >> 5 ^ 9373243) + stepErrors[0][StringDecoder.Decode(1411227564 ^ 1411225016)].ToString() + StringDecoder.Decode(-140707255 ^ -140707769);
-                                ownerForm.TabControl2.SelectedIndex = 2;
+                                ownerForm.MainTabControl.SelectedIndex = 2;
                                 return false;
                             }
                             ownerForm.txtlog.Text = ownerForm.txtlog.Text + StringDecoder.Decode(unchecked(629256133 + -1749863140) ^ -1120604161) + newId + StringDecoder.Decode(unchecked(-(247494372)) ^ -247496148) + billNumber + StringDecoder.Decode(463176879 ^ 463177377);
@@ -804,7 +804,7 @@ namespace K3CloudSync9
                                 ownerForm.txtlog.Focus();
                                 ownerForm.txtlog.Select(ownerForm.txtlog.TextLength, 0);
                                 ownerForm.txtlog.ScrollToCaret();
-                                ownerForm.TabControl2.SelectedIndex = 1;
+                                ownerForm.MainTabControl.SelectedIndex = 1;
                             }
 
                             return true;
@@ -819,7 +819,7 @@ namespace K3CloudSync9
                             string errorMessage = errors[0][StringDecoder.Decode(1411227564 ^ 1411225016)].ToString();
 
                             ownerForm.Txterr.Text = ownerForm.Txterr.Text + StringDecoder.Decode(300211582 >> 5 ^ 9373243) + errorMessage + StringDecoder.Decode(-140707255 ^ -140707769);
-                            ownerForm.TabControl2.SelectedIndex = 2;
+                            ownerForm.MainTabControl.SelectedIndex = 2;
                             return false;
                         }
                     }

@@ -370,7 +370,7 @@ namespace K3Cloud数据接口
                     Interaction.MsgBox(Resources.StringDecoder.Decode(-1482642865 ^ -1482644155), MsgBoxStyle.OkOnly, Resources.StringDecoder.Decode(565976776 ^ 565976812));
                     HostForm.Lb.Text = "";
                     HostForm.Lb.Refresh();
-                    HostForm.TabControl2.SelectedIndex = 2;
+                    HostForm.MainTabControl.SelectedIndex = 2;
                     HostForm.Refresh();
                 }
                 else
@@ -405,7 +405,7 @@ namespace K3Cloud数据接口
                                 {
                                     HostForm.Txterr.Text = checked(HostForm.Txterr.Text + Resources.StringDecoder.Decode(-15295715 ^ -15296771) + System.Convert.ToString(oleDbDataReader[Resources.StringDecoder.Decode(51857068 - 526615493 ^ -474764231)]) + Resources.StringDecoder.Decode(-(1487481694) ^ -1487493812));
                                     HostForm.Txterr.Refresh();
-                                    HostForm.TabControl2.SelectedIndex = 2;
+                                    HostForm.MainTabControl.SelectedIndex = 2;
                                     HostForm.Txterr.Focus();
                                     HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                     HostForm.Txterr.ScrollToCaret();
@@ -433,7 +433,7 @@ namespace K3Cloud数据接口
                                 {
                                     HostForm.Txterr.Text = HostForm.Txterr.Text + System.Convert.ToString(oleDbDataReader[Resources.StringDecoder.Decode(-1944616155 ^ -1944588837)]) + Resources.StringDecoder.Decode(-570659787 ^ -570679603);
                                     HostForm.Txterr.Refresh();
-                                    HostForm.TabControl2.SelectedIndex = 2;
+                                    HostForm.MainTabControl.SelectedIndex = 2;
                                     HostForm.Txterr.Focus();
                                     HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                     HostForm.Txterr.ScrollToCaret();
@@ -459,7 +459,7 @@ namespace K3Cloud数据接口
                                 {
                                     HostForm.Txterr.Text = checked(HostForm.Txterr.Text + Resources.StringDecoder.Decode(unchecked(-(-551428635)) ^ 551432187) + System.Convert.ToString(oleDbDataReader[Resources.StringDecoder.Decode(672908641 ^ 672902097)]) + Resources.StringDecoder.Decode(~-2086189176 ^ 2086194129));
                                     HostForm.Txterr.Refresh();
-                                    HostForm.TabControl2.SelectedIndex = 2;
+                                    HostForm.MainTabControl.SelectedIndex = 2;
                                     HostForm.Txterr.Focus();
                                     HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                     HostForm.Txterr.ScrollToCaret();
@@ -482,7 +482,7 @@ namespace K3Cloud数据接口
                                 {
                                     HostForm.Txterr.Text = HostForm.Txterr.Text + checked(Resources.StringDecoder.Decode(1740485071 ^ 1740487727) + System.Convert.ToString(oleDbDataReader[Resources.StringDecoder.Decode(-1223389719 ^ -1223380801)]) + Resources.StringDecoder.Decode(-983556502 ^ -1990073587 ^ 1275192619));
                                     HostForm.Txterr.Refresh();
-                                    HostForm.TabControl2.SelectedIndex = 2;
+                                    HostForm.MainTabControl.SelectedIndex = 2;
                                     HostForm.Txterr.Focus();
                                     HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                     HostForm.Txterr.ScrollToCaret();
@@ -505,7 +505,7 @@ namespace K3Cloud数据接口
                                 {
                                     HostForm.Txterr.Text = unchecked(HostForm.Txterr.Text + Resources.StringDecoder.Decode(51857068 - 526615493 ^ -474755321) + System.Convert.ToString(oleDbDataReader[Resources.StringDecoder.Decode(1877634282 - -681587196 ^ -1735739410)]) + Resources.StringDecoder.Decode(399096865 + -990121865 ^ -591013842));
                                     HostForm.Txterr.Refresh();
-                                    HostForm.TabControl2.SelectedIndex = 2;
+                                    HostForm.MainTabControl.SelectedIndex = 2;
                                     HostForm.Txterr.Focus();
                                     HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                                     HostForm.Txterr.ScrollToCaret();
@@ -523,7 +523,7 @@ namespace K3Cloud数据接口
                                 HostForm.Txterr.Text = HostForm.Txterr.Text + Resources.StringDecoder.Decode(1651179206 ^ 1651175702);
                                 HostForm.Txterr.Refresh();
                                 Interaction.MsgBox(Resources.StringDecoder.Decode(-1804364295 ^ -1804363257), MsgBoxStyle.OkOnly, Resources.StringDecoder.Decode(-1066751833 ^ -1066751869));
-                                HostForm.TabControl2.SelectedIndex = 2;
+                                HostForm.MainTabControl.SelectedIndex = 2;
                                 return;
                             }
                             oleDbCommand.Dispose();
@@ -862,7 +862,7 @@ namespace K3Cloud数据接口
                         {
                             JArray jArray3 = JArray.Parse(jobject3[Resources.StringDecoder.Decode(-1537909915 ^ -979340434 ^ 1643458533)][Resources.StringDecoder.Decode(-58953222 ^ 1222188845 ^ -1264228055)][Resources.StringDecoder.Decode(378943817 ^ 378942285)].ToString());
                             HostForm.Txterr.Text = HostForm.Txterr.Text + Resources.StringDecoder.Decode(-1549443950 ^ -1549435838) + jArray3[0][Resources.StringDecoder.Decode(1411227564 ^ 1411225016)].ToString() + Resources.StringDecoder.Decode(1897733698 << 4 ^ 298968622);
-                            HostForm.TabControl2.SelectedIndex = 2;
+                            HostForm.MainTabControl.SelectedIndex = 2;
                             return false;
                         }
                         HostForm.txtlog.Text = HostForm.txtlog.Text + Resources.StringDecoder.Decode(~971459849 ^ -971458072) + value7 + Resources.StringDecoder.Decode(-1967494588 ^ -1967496844) + text4;
@@ -874,7 +874,7 @@ namespace K3Cloud数据接口
                             HostForm.txtlog.Focus();
                             HostForm.txtlog.Select(HostForm.txtlog.TextLength, 0);
                             HostForm.txtlog.ScrollToCaret();
-                            HostForm.TabControl2.SelectedIndex = 1;
+                            HostForm.MainTabControl.SelectedIndex = 1;
                         }
                         return true;
                     }
@@ -883,7 +883,7 @@ namespace K3Cloud数据接口
                     JArray jArray2 = JArray.Parse(jobject2[Resources.StringDecoder.Decode(-1537909915 ^ -979340434 ^ 1643458533)][Resources.StringDecoder.Decode(-58953222 ^ 1222188845 ^ -1264228055)][Resources.StringDecoder.Decode(378943817 ^ 378942285)].ToString());
                     string text5 = jArray2[0][Resources.StringDecoder.Decode(1411227564 ^ 1411225016)].ToString();
                     HostForm.Txterr.Text = HostForm.Txterr.Text + Resources.StringDecoder.Decode(-1549443950 ^ -1549435838) + text5 + Resources.StringDecoder.Decode(1897733698 << 4 ^ 298968622);
-                    HostForm.TabControl2.SelectedIndex = 2;
+                    HostForm.MainTabControl.SelectedIndex = 2;
                     return false;
                 }
                 // A failed login adds nothing to the error box here; the caller's failure line is

@@ -38,7 +38,7 @@ namespace K3Cloud数据接口
 					rs2.Open(strSql2, conn, CursorTypeEnum.adOpenStatic, LockTypeEnum.adLockReadOnly, -1);
 					while(!rs2.EOF)
 					{
-						TabControl2.SelectedIndex = 1;
+						MainTabControl.SelectedIndex = 1;
 						txtlog.Text += Resources.StringDecoder.urBtFrITOD(-(-1232592190) ^ 1232330760) + rs.Fields[Resources.StringDecoder.urBtFrITOD(-678514653 - -1189823497 ^ 511253398)].Value + Resources.StringDecoder.urBtFrITOD(1560397665 ^ 1560672807) + rs1.Fields[Resources.StringDecoder.urBtFrITOD(-982309192 ^ -982267646)].Value + Resources.StringDecoder.urBtFrITOD(425400566 ^ 425401080);
 						rs2.MoveNext();
 					}

@@ -210,7 +210,7 @@ namespace K3Cloud数据接口
 			using (OleDbConnection oleDbConnection = new OleDbConnection(text))
 			{
 				oleDbConnection.Open();
-				if (this.FilterRadioOne.Checked)
+				if (this.DataCenterEnabledRadio.Checked)
 				{
 					string text2 = urBtFrITOD(-1537909915 ^ -979340434 ^ 1643581897);
 					new OleDbCommand(text2, oleDbConnection).ExecuteNonQuery();

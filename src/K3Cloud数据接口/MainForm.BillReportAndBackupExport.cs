@@ -214,7 +214,7 @@ namespace K3Cloud数据接口
 					Resources.StringDecoder.Decode(425400566 ^ 425298492),
 					ExportStartDatePicker.Value.ToShortDateString(),
 					Resources.StringDecoder.Decode(-853083340 ^ -853249054),
-					EndDatePicker2.Value.ToShortDateString(),
+					ExportEndDatePicker.Value.ToShortDateString(),
 					Resources.StringDecoder.Decode(1513663460 ^ 1513765142),
 					CustomerBox.Text,
 					Resources.StringDecoder.Decode(-1529850518 >> 1 ^ -764763259),
@@ -223,7 +223,7 @@ namespace K3Cloud数据接口
 				});
 				oleDbDataReader.Close();
 			}
-			string sql = Resources.StringDecoder.Decode(-1458983880 ^ -1983958851 ^ 548850721) + AccountFilterBox.Text + Resources.StringDecoder.Decode(unchecked(780298172 - -225344164) ^ 1005630166) + CompanyFilterBox.Text + Resources.StringDecoder.Decode(-570659787 ^ -570671887) + ConditionBoxTwo.Text + Resources.StringDecoder.Decode(unchecked(-877505358 - 1572050924) ^ 1845423124) + ConditionBoxOne.Text;
+			string sql = Resources.StringDecoder.Decode(-1458983880 ^ -1983958851 ^ 548850721) + AccountFilterBox.Text + Resources.StringDecoder.Decode(unchecked(780298172 - -225344164) ^ 1005630166) + CompanyFilterBox.Text + Resources.StringDecoder.Decode(-570659787 ^ -570671887) + MiddleDbUserNameBox.Text + Resources.StringDecoder.Decode(unchecked(-877505358 - 1572050924) ^ 1845423124) + MiddleDbPasswordBox.Text;
 			SessionState.ExportDataText = text;
 			SessionState.ExportQuerySql = sql;
 			new FrmK3Export().ShowDialog();
@@ -254,7 +254,7 @@ namespace K3Cloud数据接口
 					Resources.StringDecoder.Decode(936446317 << 2 ^ -549013634),
 					ExportStartDatePicker.Value.ToShortDateString(),
 					Resources.StringDecoder.Decode(unchecked(-(1535323844)) ^ -1535223318),
-					EndDatePicker2.Value.ToShortDateString(),
+					ExportEndDatePicker.Value.ToShortDateString(),
 					Resources.StringDecoder.Decode(-853083340 ^ -853251642),
 					CustomerBox.Text,
 					Resources.StringDecoder.Decode(-1401177042 ^ -1401342690),
@@ -263,7 +263,7 @@ namespace K3Cloud数据接口
 				});
 				oleDbDataReader.Close();
 			}
-			string sql = Resources.StringDecoder.Decode(unchecked(-(718374578)) ^ -718394902) + AccountFilterBox.Text + Resources.StringDecoder.Decode(308656770 ^ 308668980) + CompanyFilterBox.Text + Resources.StringDecoder.Decode(565976776 ^ 565988876) + ConditionBoxTwo.Text + Resources.StringDecoder.Decode(1824279551 ^ 1824267053) + ConditionBoxOne.Text;
+			string sql = Resources.StringDecoder.Decode(unchecked(-(718374578)) ^ -718394902) + AccountFilterBox.Text + Resources.StringDecoder.Decode(308656770 ^ 308668980) + CompanyFilterBox.Text + Resources.StringDecoder.Decode(565976776 ^ 565988876) + MiddleDbUserNameBox.Text + Resources.StringDecoder.Decode(1824279551 ^ 1824267053) + MiddleDbPasswordBox.Text;
 			SessionState.ExportDataText = text;
 			SessionState.ExportQuerySql = sql;
 			new FrmK3Export().ShowDialog();

@@ -38,7 +38,7 @@ namespace K3Cloud数据接口
                     StringDecoder.Decode(-1549443950 ^ -1549283752),
                     ExportStartDatePicker.Value.ToShortDateString(),
                     StringDecoder.Decode(1651179206 ^ 1651013136),
-                    EndDatePicker2.Value.ToShortDateString(),
+                    ExportEndDatePicker.Value.ToShortDateString(),
                     StringDecoder.Decode(unchecked(-(1136617759)) ^ -1136524269),
                     CustomerBox.Text,
                     StringDecoder.Decode(271989741 << 2 ^ 1088054916),
@@ -55,9 +55,9 @@ namespace K3Cloud数据接口
                 StringDecoder.Decode(-1410744610 ^ -735728021 ^ 2144092163),
                 CompanyFilterBox.Text,
                 StringDecoder.Decode(unchecked(-27575765 + -8800791) ^ -36396848),
-                ConditionBoxTwo.Text,
+                MiddleDbUserNameBox.Text,
                 StringDecoder.Decode(~-2086189176 ^ 2086201509),
-                ConditionBoxOne.Text
+                MiddleDbPasswordBox.Text
             };
             string conditionText = string.Concat(conditionParts);
             SessionState.ExportDataText = exportQuery;

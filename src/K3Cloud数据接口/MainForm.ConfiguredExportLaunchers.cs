@@ -35,7 +35,7 @@ namespace K3Cloud数据接口
 					StringDecoder.Decode(unchecked(-(-551428635)) ^ 551334097),
 					ExportStartDatePicker.Value,
 					StringDecoder.Decode(-1529850518 >> 1 ^ -764763549),
-					EndDatePicker2.Value,
+					ExportEndDatePicker.Value,
 					StringDecoder.Decode(1164646136 << 4 ^ 1454636402),
 					CustomerBox.Text,
 					StringDecoder.Decode(378943817 ^ 378843257),
@@ -45,7 +45,7 @@ namespace K3Cloud数据接口
 				text = string.Concat(parts);
 				oleDbDataReader.Close();
 			}
-			string filterText = string.Concat(StringDecoder.Decode(2141654226 << 4 ^ -93282940), AccountFilterBox.Text, StringDecoder.Decode(1241922757 ^ 1241934963), CompanyFilterBox.Text, StringDecoder.Decode(-1549443950 ^ -1549464490), ConditionBoxTwo.Text, StringDecoder.Decode(-1537909915 ^ -979340434 ^ 1643477209), ConditionBoxOne.Text);
+			string filterText = string.Concat(StringDecoder.Decode(2141654226 << 4 ^ -93282940), AccountFilterBox.Text, StringDecoder.Decode(1241922757 ^ 1241934963), CompanyFilterBox.Text, StringDecoder.Decode(-1549443950 ^ -1549464490), MiddleDbUserNameBox.Text, StringDecoder.Decode(-1537909915 ^ -979340434 ^ 1643477209), MiddleDbPasswordBox.Text);
 			SessionState.PostalCode = text;
 			SessionState.FilterCondition = filterText;
 			FrmK3Export exportForm = new FrmK3Export();
@@ -75,7 +75,7 @@ namespace K3Cloud数据接口
 					StringDecoder.Decode(~971459849 ^ -971366340),
 					ExportStartDatePicker.Value,
 					StringDecoder.Decode(1889502137 ^ 1889340271),
-					EndDatePicker2.Value,
+					ExportEndDatePicker.Value,
 					StringDecoder.Decode(1164412270 ^ 1164253084),
 					CustomerBox.Text,
 					StringDecoder.Decode(-1401177042 ^ -1401342690),
@@ -85,7 +85,7 @@ namespace K3Cloud数据接口
 				text = string.Concat(parts);
 				oleDbDataReader.Close();
 			}
-			string filterText = string.Concat(StringDecoder.Decode(-1458983880 ^ -1983958851 ^ 548850721), AccountFilterBox.Text, StringDecoder.Decode(1269474787 ^ 1269495125), CompanyFilterBox.Text, StringDecoder.Decode(unchecked(-877505358 - 1572050924) ^ 1845423106), ConditionBoxTwo.Text, StringDecoder.Decode(unchecked(-(1535323844)) ^ -1535344146), ConditionBoxOne.Text);
+			string filterText = string.Concat(StringDecoder.Decode(-1458983880 ^ -1983958851 ^ 548850721), AccountFilterBox.Text, StringDecoder.Decode(1269474787 ^ 1269495125), CompanyFilterBox.Text, StringDecoder.Decode(unchecked(-877505358 - 1572050924) ^ 1845423106), MiddleDbUserNameBox.Text, StringDecoder.Decode(unchecked(-(1535323844)) ^ -1535344146), MiddleDbPasswordBox.Text);
 			SessionState.PostalCode = text;
 			SessionState.FilterCondition = filterText;
 			FrmK3Export exportForm = new FrmK3Export();
@@ -115,7 +115,7 @@ namespace K3Cloud数据接口
 					StringDecoder.Decode(-516919413 ^ -516752063),
 					ExportStartDatePicker.Value,
 					StringDecoder.Decode(539804118 ^ 539904256),
-					EndDatePicker2.Value,
+					ExportEndDatePicker.Value,
 					StringDecoder.Decode(1513663460 ^ 1513765142),
 					CustomerBox.Text,
 					StringDecoder.Decode(1560397665 ^ 1560497745),
@@ -125,7 +125,7 @@ namespace K3Cloud数据接口
 				text = string.Concat(parts);
 				oleDbDataReader.Close();
 			}
-			string filterText = string.Concat(StringDecoder.Decode(1513663460 ^ 1513683776), AccountFilterBox.Text, StringDecoder.Decode(1740485071 ^ 1740497273), CompanyFilterBox.Text, StringDecoder.Decode(308656770 ^ 308668998), ConditionBoxTwo.Text, StringDecoder.Decode(-1458983880 ^ -1983958851 ^ 548850775), ConditionBoxOne.Text);
+			string filterText = string.Concat(StringDecoder.Decode(1513663460 ^ 1513683776), AccountFilterBox.Text, StringDecoder.Decode(1740485071 ^ 1740497273), CompanyFilterBox.Text, StringDecoder.Decode(308656770 ^ 308668998), MiddleDbUserNameBox.Text, StringDecoder.Decode(-1458983880 ^ -1983958851 ^ 548850775), MiddleDbPasswordBox.Text);
 			SessionState.PostalCode = text;
 			SessionState.FilterCondition = filterText;
 			FrmK3Export exportForm = new FrmK3Export();
@@ -156,7 +156,7 @@ namespace K3Cloud数据接口
 					StringDecoder.Decode(-1461891257 ^ -1461723763),
 					ExportStartDatePicker.Value,
 					StringDecoder.Decode(1506986634 ^ 1506820700),
-					EndDatePicker2.Value,
+					ExportEndDatePicker.Value,
 					StringDecoder.Decode(unchecked(-1743631504 + -263379106) ^ -2007113668),
 					CustomerBox.Text,
 					StringDecoder.Decode(1560397665 ^ 1560497745),
@@ -166,7 +166,7 @@ namespace K3Cloud数据接口
 				text = string.Concat(parts);
 				oleDbDataReader.Close();
 			}
-			string filterText = string.Concat(StringDecoder.Decode(-1375058067 ^ -1375070263), AccountFilterBox.Text, StringDecoder.Decode(-1461891257 ^ -1461903375), CompanyFilterBox.Text, StringDecoder.Decode(586015962 ^ 586003486), ConditionBoxTwo.Text, StringDecoder.Decode(586015962 ^ 586003464), ConditionBoxOne.Text);
+			string filterText = string.Concat(StringDecoder.Decode(-1375058067 ^ -1375070263), AccountFilterBox.Text, StringDecoder.Decode(-1461891257 ^ -1461903375), CompanyFilterBox.Text, StringDecoder.Decode(586015962 ^ 586003486), MiddleDbUserNameBox.Text, StringDecoder.Decode(586015962 ^ 586003464), MiddleDbPasswordBox.Text);
 			SessionState.PostalCode = text;
 			SessionState.FilterCondition = filterText;
 			FrmK3Export exportForm = new FrmK3Export();
@@ -196,7 +196,7 @@ namespace K3Cloud数据接口
 					StringDecoder.Decode(1740485071 ^ 1740579589),
 					ExportStartDatePicker.Value,
 					StringDecoder.Decode(425400566 ^ 425300000),
-					EndDatePicker2.Value,
+					ExportEndDatePicker.Value,
 					StringDecoder.Decode(1411227564 ^ 1411321182),
 					CustomerBox.Text,
 					StringDecoder.Decode(-9192908 >> 6 ^ -47144),
@@ -206,7 +206,7 @@ namespace K3Cloud数据接口
 				text = string.Concat(parts);
 				oleDbDataReader.Close();
 			}
-			string filterText = string.Concat(StringDecoder.Decode(1340944928 ^ 1340957316), AccountFilterBox.Text, StringDecoder.Decode(unchecked(-1743631504 + -263379106) ^ -2007031176), CompanyFilterBox.Text, StringDecoder.Decode(1251109136 >> 6 ^ 19536224), ConditionBoxTwo.Text, StringDecoder.Decode(1164412270 ^ 1164432828), ConditionBoxOne.Text);
+			string filterText = string.Concat(StringDecoder.Decode(1340944928 ^ 1340957316), AccountFilterBox.Text, StringDecoder.Decode(unchecked(-1743631504 + -263379106) ^ -2007031176), CompanyFilterBox.Text, StringDecoder.Decode(1251109136 >> 6 ^ 19536224), MiddleDbUserNameBox.Text, StringDecoder.Decode(1164412270 ^ 1164432828), MiddleDbPasswordBox.Text);
 			SessionState.PostalCode = text;
 			SessionState.FilterCondition = filterText;
 			FrmK3Export exportForm = new FrmK3Export();
@@ -215,8 +215,8 @@ namespace K3Cloud数据接口
 
 		private void ExportSixthClick(object sender, EventArgs e)
 		{
-			string filterText = string.Concat(StringDecoder.Decode(-549623992 << 4 ^ -204069852), AccountFilterBox.Text, StringDecoder.Decode(1340944928 ^ 1340957334), CompanyFilterBox.Text, StringDecoder.Decode(564799343 ^ 564819883), ConditionBoxTwo.Text, StringDecoder.Decode(-9192908 >> 6 ^ -156102), ConditionBoxOne.Text);
-			string text = string.Concat(StringDecoder.Decode(1314915865 ^ 1315094717), SessionState.CompanyName, StringDecoder.Decode(unchecked(-(1591876197)) ^ -1591799573), ExportStartDatePicker.Text, StringDecoder.Decode(565976776 ^ 566138398), EndDatePicker2.Text, StringDecoder.Decode(unchecked(-(1136617759)) ^ -1136504577), CustomerBox.Text, StringDecoder.Decode(unchecked(-381761763 - -242876505) ^ -138785210), ExportEndCodeBox.Text, StringDecoder.Decode(1822474088 ^ 219201099 ^ 1639106423));
+			string filterText = string.Concat(StringDecoder.Decode(-549623992 << 4 ^ -204069852), AccountFilterBox.Text, StringDecoder.Decode(1340944928 ^ 1340957334), CompanyFilterBox.Text, StringDecoder.Decode(564799343 ^ 564819883), MiddleDbUserNameBox.Text, StringDecoder.Decode(-9192908 >> 6 ^ -156102), MiddleDbPasswordBox.Text);
+			string text = string.Concat(StringDecoder.Decode(1314915865 ^ 1315094717), SessionState.CompanyName, StringDecoder.Decode(unchecked(-(1591876197)) ^ -1591799573), ExportStartDatePicker.Text, StringDecoder.Decode(565976776 ^ 566138398), ExportEndDatePicker.Text, StringDecoder.Decode(unchecked(-(1136617759)) ^ -1136504577), CustomerBox.Text, StringDecoder.Decode(unchecked(-381761763 - -242876505) ^ -138785210), ExportEndCodeBox.Text, StringDecoder.Decode(1822474088 ^ 219201099 ^ 1639106423));
 			SessionState.PostalCode = text;
 			SessionState.FilterCondition = filterText;
 			FrmK3Export exportForm = new FrmK3Export();
@@ -225,8 +225,8 @@ namespace K3Cloud数据接口
 
 		private void ExportSeventhClick(object sender, EventArgs e)
 		{
-			string filterText = string.Concat(StringDecoder.Decode(245029868 ^ 245009224), AccountFilterBox.Text, StringDecoder.Decode(-1076029917 ^ -1076017515), CompanyFilterBox.Text, StringDecoder.Decode(unchecked(-(1136617759)) ^ -1136605659), ConditionBoxTwo.Text, StringDecoder.Decode(unchecked(47627905 + -1307333367) ^ -1259717800), ConditionBoxOne.Text);
-			string text = string.Concat(StringDecoder.Decode(~-836359424 ^ 836424659), SessionState.CompanyName, StringDecoder.Decode(2141654226 << 4 ^ -93074844), ExportStartDatePicker.Value, StringDecoder.Decode(-1770644296 ^ -1770735280), EndDatePicker2.Value, StringDecoder.Decode(1411227564 ^ 1411288198), CustomerBox.Text, StringDecoder.Decode(-758617702 ^ -758456150), ExportEndCodeBox.Text, StringDecoder.Decode(-74199989 ^ -74391767));
+			string filterText = string.Concat(StringDecoder.Decode(245029868 ^ 245009224), AccountFilterBox.Text, StringDecoder.Decode(-1076029917 ^ -1076017515), CompanyFilterBox.Text, StringDecoder.Decode(unchecked(-(1136617759)) ^ -1136605659), MiddleDbUserNameBox.Text, StringDecoder.Decode(unchecked(47627905 + -1307333367) ^ -1259717800), MiddleDbPasswordBox.Text);
+			string text = string.Concat(StringDecoder.Decode(~-836359424 ^ 836424659), SessionState.CompanyName, StringDecoder.Decode(2141654226 << 4 ^ -93074844), ExportStartDatePicker.Value, StringDecoder.Decode(-1770644296 ^ -1770735280), ExportEndDatePicker.Value, StringDecoder.Decode(1411227564 ^ 1411288198), CustomerBox.Text, StringDecoder.Decode(-758617702 ^ -758456150), ExportEndCodeBox.Text, StringDecoder.Decode(-74199989 ^ -74391767));
 			SessionState.PostalCode = text;
 			SessionState.FilterCondition = filterText;
 			FrmK3Export exportForm = new FrmK3Export();

@@ -38,30 +38,30 @@ namespace K3Cloud数据接口
             this.Txterr = new System.Windows.Forms.TextBox();
             this.UTimer = new System.Windows.Forms.Timer(this.components);
             this.ToolTip1 = new System.Windows.Forms.ToolTip(this.components);
-            this.TabControl2 = new System.Windows.Forms.TabControl();
-            this.TabPage1 = new System.Windows.Forms.TabPage();
-            this.TabPage2 = new System.Windows.Forms.TabPage();
-            this.TabPage3 = new System.Windows.Forms.TabPage();
+            this.MainTabControl = new System.Windows.Forms.TabControl();
+            this.LogTabPage = new System.Windows.Forms.TabPage();
+            this.ErrorReportTabPage = new System.Windows.Forms.TabPage();
+            this.AbortTabPage = new System.Windows.Forms.TabPage();
             this.TxtAbort = new System.Windows.Forms.TextBox();
             this.ADODB_Connection2 = new System.Data.OleDb.OleDbConnection();
             this.tsslbl21 = new System.Windows.Forms.ToolStripStatusLabel();
-            this.TabPage4 = new System.Windows.Forms.TabPage();
+            this.BillConversionTabPage = new System.Windows.Forms.TabPage();
             this.Bbom = new System.Windows.Forms.Button();
             this.Bpz = new System.Windows.Forms.Button();
             this.Bxsck = new System.Windows.Forms.Button();
             this.BXsdd = new System.Windows.Forms.Button();
             this.PictureBox1 = new System.Windows.Forms.PictureBox();
-            this.TabPage5 = new System.Windows.Forms.TabPage();
-            this.TabPage6 = new System.Windows.Forms.TabPage();
+            this.FirstBillJobsTabPage = new System.Windows.Forms.TabPage();
+            this.SecondBillJobsTabPage = new System.Windows.Forms.TabPage();
             this.DuplicateCheckImportButton = new System.Windows.Forms.Button();
             this.LocalBillImportButton = new System.Windows.Forms.Button();
             this.TxtEnd = new System.Windows.Forms.TextBox();
-            this.Label6 = new System.Windows.Forms.Label();
+            this.EndBillNoLabel = new System.Windows.Forms.Label();
             this.TxtStart = new System.Windows.Forms.TextBox();
-            this.Label4 = new System.Windows.Forms.Label();
+            this.StartBillNoLabel = new System.Windows.Forms.Label();
             this.BtFhta = new System.Windows.Forms.Button();
             this.BtSltz = new System.Windows.Forms.Button();
-            this.Dtp2 = new System.Windows.Forms.DateTimePicker();
+            this.ConversionEndDatePicker = new System.Windows.Forms.DateTimePicker();
             this.Btysptfp = new System.Windows.Forms.Button();
             this.Btyfptfp = new System.Windows.Forms.Button();
             this.Btxsptfp = new System.Windows.Forms.Button();
@@ -97,39 +97,39 @@ namespace K3Cloud数据接口
             this.Btcgsq = new System.Windows.Forms.Button();
             this.Btxsdd = new System.Windows.Forms.Button();
             this.Btwgrk = new System.Windows.Forms.Button();
-            this.Label2 = new System.Windows.Forms.Label();
-            this.Dtp1 = new System.Windows.Forms.DateTimePicker();
-            this.Label1 = new System.Windows.Forms.Label();
+            this.ConversionEndDateLabel = new System.Windows.Forms.Label();
+            this.ConversionStartDatePicker = new System.Windows.Forms.DateTimePicker();
+            this.ConversionStartDateLabel = new System.Windows.Forms.Label();
             this.PicturBox2 = new System.Windows.Forms.PictureBox();
             this.SS = new System.Windows.Forms.StatusStrip();
             this.ExtraTab = new System.Windows.Forms.TabPage();
             this.resultGrid = new FlexCell.Grid();
-            this.FilterTextBox2 = new System.Windows.Forms.TextBox();
-            this.FirstLabel = new System.Windows.Forms.Label();
+            this.FilterBillNoBox = new System.Windows.Forms.TextBox();
+            this.FilterBillNoLabel = new System.Windows.Forms.Label();
             this.FilterNameBox = new System.Windows.Forms.TextBox();
-            this.SecondLabel = new System.Windows.Forms.Label();
+            this.FilterNameLabel = new System.Windows.Forms.Label();
             this.FilterCodeBox = new System.Windows.Forms.TextBox();
-            this.ThirdLabel = new System.Windows.Forms.Label();
+            this.FilterCodeLabel = new System.Windows.Forms.Label();
             this.EndDatePicker = new System.Windows.Forms.DateTimePicker();
             this.QueryButton = new System.Windows.Forms.Button();
-            this.FourthLabel = new System.Windows.Forms.Label();
+            this.EndDateLabel = new System.Windows.Forms.Label();
             this.StartDatePicker = new System.Windows.Forms.DateTimePicker();
-            this.FifthLabel = new System.Windows.Forms.Label();
+            this.StartDateLabel = new System.Windows.Forms.Label();
             this.LogoBox = new System.Windows.Forms.PictureBox();
             this.ExportButton = new System.Windows.Forms.Button();
-            this.TabPage8 = new System.Windows.Forms.TabPage();
+            this.SettingsTabPage = new System.Windows.Forms.TabPage();
             this.ParamsGroup = new System.Windows.Forms.GroupBox();
-            this.SixthLabel = new System.Windows.Forms.Label();
-            this.SeventhLabel = new System.Windows.Forms.Label();
-            this.EighthLabel = new System.Windows.Forms.Label();
-            this.NinthLabel = new System.Windows.Forms.Label();
-            this.TenthLabel = new System.Windows.Forms.Label();
-            this.ParamBoxOne = new System.Windows.Forms.TextBox();
+            this.CloudServerAddressLabel = new System.Windows.Forms.Label();
+            this.CloudAccountIdLabel = new System.Windows.Forms.Label();
+            this.CloudUserNameLabel = new System.Windows.Forms.Label();
+            this.CloudPasswordLabel = new System.Windows.Forms.Label();
+            this.CloudOrgCodeLabel = new System.Windows.Forms.Label();
+            this.CloudSecondUserNameTextBox = new System.Windows.Forms.TextBox();
             this.FilterTextBox = new System.Windows.Forms.TextBox();
-            this.ParamBoxThree = new System.Windows.Forms.TextBox();
-            this.ParamBoxFour = new System.Windows.Forms.TextBox();
-            this.ParamBoxFive = new System.Windows.Forms.TextBox();
-            this.ParamBoxSix = new System.Windows.Forms.TextBox();
+            this.CloudPasswordTextBox = new System.Windows.Forms.TextBox();
+            this.CloudUserNameTextBox = new System.Windows.Forms.TextBox();
+            this.CloudAccountIdTextBox = new System.Windows.Forms.TextBox();
+            this.CloudServerAddressTextBox = new System.Windows.Forms.TextBox();
             this.ParamLabel = new System.Windows.Forms.Label();
             this.BSave = new System.Windows.Forms.Button();
             this.EnableCheck = new System.Windows.Forms.CheckBox();
@@ -191,8 +191,8 @@ namespace K3Cloud数据接口
             this.InitialImportButton = new System.Windows.Forms.Button();
             this.ModeGroup = new System.Windows.Forms.GroupBox();
             this.FilterGroup = new System.Windows.Forms.GroupBox();
-            this.FilterRadioOne = new System.Windows.Forms.RadioButton();
-            this.FilterRadioTwo = new System.Windows.Forms.RadioButton();
+            this.DataCenterEnabledRadio = new System.Windows.Forms.RadioButton();
+            this.DataCenterDisabledRadio = new System.Windows.Forms.RadioButton();
             this.ProgressStatusLabel = new System.Windows.Forms.ToolStripStatusLabel();
             this.BXScylqd = new System.Windows.Forms.Button();
             this.Bwlqd = new System.Windows.Forms.Button();
@@ -216,8 +216,8 @@ namespace K3Cloud数据接口
             this.AdoDataImportButton = new System.Windows.Forms.Button();
             this.ActionButtonTwentyFour = new System.Windows.Forms.Button();
             this.ScopeGroup = new System.Windows.Forms.GroupBox();
-            this.ScopeRadioOne = new System.Windows.Forms.RadioButton();
-            this.ScopeRadioTwo = new System.Windows.Forms.RadioButton();
+            this.NoPreImportCheckRadio = new System.Windows.Forms.RadioButton();
+            this.PreImportCheckRadio = new System.Windows.Forms.RadioButton();
             this.ActionButtonTwentyFive = new System.Windows.Forms.Button();
             this.ActionButtonTwentySix = new System.Windows.Forms.Button();
             this.ActionButtonTwentySeven = new System.Windows.Forms.Button();
@@ -241,18 +241,18 @@ namespace K3Cloud数据接口
             this.bcustgroup = new System.Windows.Forms.Button();
             this.bitemgroup = new System.Windows.Forms.Button();
             this.SortGroup = new System.Windows.Forms.GroupBox();
-            this.SortRadioOne = new System.Windows.Forms.RadioButton();
-            this.SortRadioTwo = new System.Windows.Forms.RadioButton();
+            this.MiddleDatabaseImportRadio = new System.Windows.Forms.RadioButton();
+            this.FileImportRadio = new System.Windows.Forms.RadioButton();
             this.ConditionGroup = new System.Windows.Forms.GroupBox();
             this.ConditionQueryButton = new System.Windows.Forms.Button();
-            this.ConditionBoxOne = new System.Windows.Forms.TextBox();
-            this.ConditionLabelOne = new System.Windows.Forms.Label();
-            this.ConditionBoxTwo = new System.Windows.Forms.TextBox();
-            this.ConditionLabelTwo = new System.Windows.Forms.Label();
+            this.MiddleDbPasswordBox = new System.Windows.Forms.TextBox();
+            this.MiddleDbPasswordLabel = new System.Windows.Forms.Label();
+            this.MiddleDbUserNameBox = new System.Windows.Forms.TextBox();
+            this.MiddleDbUserNameLabel = new System.Windows.Forms.Label();
             this.CompanyFilterBox = new System.Windows.Forms.TextBox();
-            this.ConditionLabelThree = new System.Windows.Forms.Label();
+            this.MiddleDbDatabaseLabel = new System.Windows.Forms.Label();
             this.AccountFilterBox = new System.Windows.Forms.TextBox();
-            this.ConditionLabelFour = new System.Windows.Forms.Label();
+            this.MiddleDbServerLabel = new System.Windows.Forms.Label();
             this.buser = new System.Windows.Forms.Button();
             this.bunit = new System.Windows.Forms.Button();
             this.PeriodTab = new System.Windows.Forms.TabPage();
@@ -266,37 +266,37 @@ namespace K3Cloud数据接口
             this.ProductionOrderExecutionButton = new System.Windows.Forms.Button();
             this.InterfaceDataLogButton = new System.Windows.Forms.Button();
             this.RdDemandButton = new System.Windows.Forms.Button();
-            this.PeriodBoxOne = new System.Windows.Forms.TextBox();
-            this.PeriodLabelOne = new System.Windows.Forms.Label();
+            this.PeriodTextBox = new System.Windows.Forms.TextBox();
+            this.PeriodLabel = new System.Windows.Forms.Label();
             this.ItemNameTextBox = new System.Windows.Forms.TextBox();
-            this.PeriodLabelTwo = new System.Windows.Forms.Label();
+            this.ItemNameLabel = new System.Windows.Forms.Label();
             this.CustomerTextBox = new System.Windows.Forms.TextBox();
-            this.PeriodLabelThree = new System.Windows.Forms.Label();
+            this.CustomerLabel = new System.Windows.Forms.Label();
             this.PeriodEndDatePicker = new System.Windows.Forms.DateTimePicker();
             this.MaterialMasterDataButton = new System.Windows.Forms.Button();
-            this.PeriodLabelFour = new System.Windows.Forms.Label();
+            this.PeriodStartLabel = new System.Windows.Forms.Label();
             this.PeriodStartDatePicker = new System.Windows.Forms.DateTimePicker();
-            this.PeriodLabelFive = new System.Windows.Forms.Label();
+            this.PeriodEndLabel = new System.Windows.Forms.Label();
             this.PeriodLogoBox = new System.Windows.Forms.PictureBox();
             this.PeriodGrid = new FlexCell.Grid();
             this.ErrorGroup = new System.Windows.Forms.GroupBox();
             this.ErrorQueryButton = new System.Windows.Forms.Button();
             this.PasswordTextBox = new System.Windows.Forms.TextBox();
-            this.ErrorLabelOne = new System.Windows.Forms.Label();
+            this.PasswordLabel = new System.Windows.Forms.Label();
             this.UserTextBox = new System.Windows.Forms.TextBox();
-            this.ErrorLabelTwo = new System.Windows.Forms.Label();
+            this.UserLabel = new System.Windows.Forms.Label();
             this.DatabaseTextBox = new System.Windows.Forms.TextBox();
-            this.ErrorLabelThree = new System.Windows.Forms.Label();
+            this.DatabaseLabel = new System.Windows.Forms.Label();
             this.ServerTextBox = new System.Windows.Forms.TextBox();
-            this.ErrorLabelFour = new System.Windows.Forms.Label();
+            this.ServerLabel = new System.Windows.Forms.Label();
             this.ReturnTab = new System.Windows.Forms.TabPage();
             this.ExportEndCodeBox = new System.Windows.Forms.TextBox();
-            this.ReturnLabelOne = new System.Windows.Forms.Label();
+            this.ExportBillNoLabel = new System.Windows.Forms.Label();
             this.CustomerBox = new System.Windows.Forms.TextBox();
-            this.ReturnLabelTwo = new System.Windows.Forms.Label();
-            this.EndDatePicker2 = new System.Windows.Forms.DateTimePicker();
-            this.ReturnLabelThree = new System.Windows.Forms.Label();
-            this.ReturnLabelFour = new System.Windows.Forms.Label();
+            this.ExportCustomerLabel = new System.Windows.Forms.Label();
+            this.ExportEndDatePicker = new System.Windows.Forms.DateTimePicker();
+            this.ExportEndDateLabel = new System.Windows.Forms.Label();
+            this.ExportStartDateLabel = new System.Windows.Forms.Label();
             this.ReturnLogoBox = new System.Windows.Forms.PictureBox();
             this.CustomerItemSqlReportButton = new System.Windows.Forms.Button();
             this.ReceiptCostDetailButton = new System.Windows.Forms.Button();
@@ -335,8 +335,8 @@ namespace K3Cloud数据接口
             this.ExportByPeriodButton = new System.Windows.Forms.Button();
             this.PostingStatusExportButton = new System.Windows.Forms.Button();
             this.ChoiceGroup = new System.Windows.Forms.GroupBox();
-            this.ChoiceRadioOne = new System.Windows.Forms.RadioButton();
-            this.ChoiceRadioTwo = new System.Windows.Forms.RadioButton();
+            this.UnpostedRadio = new System.Windows.Forms.RadioButton();
+            this.PostedRadio = new System.Windows.Forms.RadioButton();
             this.ActionButtonEightySix = new System.Windows.Forms.Button();
             this.BXscbld = new System.Windows.Forms.Button();
             this.Bscbld = new System.Windows.Forms.Button();
@@ -368,17 +368,17 @@ namespace K3Cloud数据接口
             this.BillSummaryReportButton = new System.Windows.Forms.Button();
             this.BasicBillReportButton = new System.Windows.Forms.Button();
             this.StatusStrip1.SuspendLayout();
-            this.TabControl2.SuspendLayout();
-            this.TabPage1.SuspendLayout();
-            this.TabPage2.SuspendLayout();
-            this.TabPage3.SuspendLayout();
-            this.TabPage4.SuspendLayout();
-            this.TabPage5.SuspendLayout();
-            this.TabPage6.SuspendLayout();
+            this.MainTabControl.SuspendLayout();
+            this.LogTabPage.SuspendLayout();
+            this.ErrorReportTabPage.SuspendLayout();
+            this.AbortTabPage.SuspendLayout();
+            this.BillConversionTabPage.SuspendLayout();
+            this.FirstBillJobsTabPage.SuspendLayout();
+            this.SecondBillJobsTabPage.SuspendLayout();
             this.ExtraTab.SuspendLayout();
             this.PeriodTab.SuspendLayout();
             this.ReturnTab.SuspendLayout();
-            this.TabPage8.SuspendLayout();
+            this.SettingsTabPage.SuspendLayout();
             this.ParamsGroup.SuspendLayout();
             this.ModeGroup.SuspendLayout();
             this.FilterGroup.SuspendLayout();
@@ -520,66 +520,66 @@ namespace K3Cloud数据接口
             this.ToolTip1.SetToolTip(this.btnConnectDB, "打开数据库！");
             this.ToolTip1.SetToolTip(this.ProgressIndicator, "数据转换进度");
             // 
-            // TabControl2
+            // MainTabControl
             // 
-            this.TabControl2.Alignment = System.Windows.Forms.TabAlignment.Bottom;
-            this.TabControl2.Controls.Add(this.TabPage4);
-            this.TabControl2.Controls.Add(this.TabPage1);
-            this.TabControl2.Controls.Add(this.TabPage2);
-            this.TabControl2.Controls.Add(this.TabPage3);
-            this.TabControl2.Controls.Add(this.TabPage5);
-            this.TabControl2.Controls.Add(this.TabPage6);
-            this.TabControl2.Controls.Add(this.ExtraTab);
-            this.TabControl2.Controls.Add(this.PeriodTab);
-            this.TabControl2.Controls.Add(this.ReturnTab);
-            this.TabControl2.Controls.Add(this.TabPage8);
-            this.TabControl2.Location = new System.Drawing.Point(4, 4);
-            this.TabControl2.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
-            this.TabControl2.Name = "TabControl2";
-            this.TabControl2.SelectedIndex = 0;
-            this.TabControl2.Size = new System.Drawing.Size(921, 428);
-            this.TabControl2.TabIndex = 31;
+            this.MainTabControl.Alignment = System.Windows.Forms.TabAlignment.Bottom;
+            this.MainTabControl.Controls.Add(this.BillConversionTabPage);
+            this.MainTabControl.Controls.Add(this.LogTabPage);
+            this.MainTabControl.Controls.Add(this.ErrorReportTabPage);
+            this.MainTabControl.Controls.Add(this.AbortTabPage);
+            this.MainTabControl.Controls.Add(this.FirstBillJobsTabPage);
+            this.MainTabControl.Controls.Add(this.SecondBillJobsTabPage);
+            this.MainTabControl.Controls.Add(this.ExtraTab);
+            this.MainTabControl.Controls.Add(this.PeriodTab);
+            this.MainTabControl.Controls.Add(this.ReturnTab);
+            this.MainTabControl.Controls.Add(this.SettingsTabPage);
+            this.MainTabControl.Location = new System.Drawing.Point(4, 4);
+            this.MainTabControl.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
+            this.MainTabControl.Name = "MainTabControl";
+            this.MainTabControl.SelectedIndex = 0;
+            this.MainTabControl.Size = new System.Drawing.Size(921, 428);
+            this.MainTabControl.TabIndex = 31;
             // 
-            // TabPage1
+            // LogTabPage
             // 
-            this.TabPage1.Controls.Add(this.txtlog);
-            this.TabPage1.Controls.Add(this.btnConnectDB);
-            this.TabPage1.Controls.Add(this.ProgressIndicator);
-            this.TabPage1.Controls.Add(this.Btnend);
-            this.TabPage1.Controls.Add(this.Lb);
-            this.TabPage1.ForeColor = System.Drawing.SystemColors.ControlText;
-            this.TabPage1.Location = new System.Drawing.Point(4, 4);
-            this.TabPage1.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
-            this.TabPage1.Name = "TabPage1";
-            this.TabPage1.Padding = new System.Windows.Forms.Padding(4);
-            this.TabPage1.Size = new System.Drawing.Size(913, 400);
-            this.TabPage1.TabIndex = 0;
-            this.TabPage1.Text = "程序日志";
-            this.TabPage1.UseVisualStyleBackColor = true;
+            this.LogTabPage.Controls.Add(this.txtlog);
+            this.LogTabPage.Controls.Add(this.btnConnectDB);
+            this.LogTabPage.Controls.Add(this.ProgressIndicator);
+            this.LogTabPage.Controls.Add(this.Btnend);
+            this.LogTabPage.Controls.Add(this.Lb);
+            this.LogTabPage.ForeColor = System.Drawing.SystemColors.ControlText;
+            this.LogTabPage.Location = new System.Drawing.Point(4, 4);
+            this.LogTabPage.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
+            this.LogTabPage.Name = "LogTabPage";
+            this.LogTabPage.Padding = new System.Windows.Forms.Padding(4);
+            this.LogTabPage.Size = new System.Drawing.Size(913, 400);
+            this.LogTabPage.TabIndex = 0;
+            this.LogTabPage.Text = "程序日志";
+            this.LogTabPage.UseVisualStyleBackColor = true;
             // 
-            // TabPage2
+            // ErrorReportTabPage
             // 
-            this.TabPage2.Controls.Add(this.Txterr);
-            this.TabPage2.Location = new System.Drawing.Point(4, 4);
-            this.TabPage2.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
-            this.TabPage2.Name = "TabPage2";
-            this.TabPage2.Padding = new System.Windows.Forms.Padding(3, 4, 3, 4);
-            this.TabPage2.Size = new System.Drawing.Size(913, 400);
-            this.TabPage2.TabIndex = 1;
-            this.TabPage2.Text = "错误报告";
-            this.TabPage2.UseVisualStyleBackColor = true;
+            this.ErrorReportTabPage.Controls.Add(this.Txterr);
+            this.ErrorReportTabPage.Location = new System.Drawing.Point(4, 4);
+            this.ErrorReportTabPage.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
+            this.ErrorReportTabPage.Name = "ErrorReportTabPage";
+            this.ErrorReportTabPage.Padding = new System.Windows.Forms.Padding(3, 4, 3, 4);
+            this.ErrorReportTabPage.Size = new System.Drawing.Size(913, 400);
+            this.ErrorReportTabPage.TabIndex = 1;
+            this.ErrorReportTabPage.Text = "错误报告";
+            this.ErrorReportTabPage.UseVisualStyleBackColor = true;
             // 
-            // TabPage3
+            // AbortTabPage
             // 
-            this.TabPage3.Controls.Add(this.TxtAbort);
-            this.TabPage3.Location = new System.Drawing.Point(4, 4);
-            this.TabPage3.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
-            this.TabPage3.Name = "TabPage3";
-            this.TabPage3.Padding = new System.Windows.Forms.Padding(3, 4, 3, 4);
-            this.TabPage3.Size = new System.Drawing.Size(913, 400);
-            this.TabPage3.TabIndex = 2;
-            this.TabPage3.Text = "转换终止表";
-            this.TabPage3.UseVisualStyleBackColor = true;
+            this.AbortTabPage.Controls.Add(this.TxtAbort);
+            this.AbortTabPage.Location = new System.Drawing.Point(4, 4);
+            this.AbortTabPage.Margin = new System.Windows.Forms.Padding(3, 4, 3, 4);
+            this.AbortTabPage.Name = "AbortTabPage";
+            this.AbortTabPage.Padding = new System.Windows.Forms.Padding(3, 4, 3, 4);
+            this.AbortTabPage.Size = new System.Drawing.Size(913, 400);
+            this.AbortTabPage.TabIndex = 2;
+            this.AbortTabPage.Text = "转换终止表";
+            this.AbortTabPage.UseVisualStyleBackColor = true;
             // 
             // TxtAbort
             // 
@@ -597,68 +597,68 @@ namespace K3Cloud数据接口
             this.tsslbl21.Name = "tsslbl21";
             this.tsslbl21.Size = new System.Drawing.Size(0, 19);
             // 
-            // TabPage4
+            // BillConversionTabPage
             // 
-            this.TabPage4.Controls.Add(this.Bbom);
-            this.TabPage4.Controls.Add(this.Bpz);
-            this.TabPage4.Controls.Add(this.Bxsck);
-            this.TabPage4.Controls.Add(this.BXsdd);
-            this.TabPage4.Controls.Add(this.PictureBox1);
-            this.TabPage4.Controls.Add(this.DuplicateCheckImportButton);
-            this.TabPage4.Controls.Add(this.LocalBillImportButton);
-            this.TabPage4.Controls.Add(this.TxtEnd);
-            this.TabPage4.Controls.Add(this.Label6);
-            this.TabPage4.Controls.Add(this.TxtStart);
-            this.TabPage4.Controls.Add(this.Label4);
-            this.TabPage4.Controls.Add(this.BtFhta);
-            this.TabPage4.Controls.Add(this.BtSltz);
-            this.TabPage4.Controls.Add(this.Dtp2);
-            this.TabPage4.Controls.Add(this.Btysptfp);
-            this.TabPage4.Controls.Add(this.Btyfptfp);
-            this.TabPage4.Controls.Add(this.Btxsptfp);
-            this.TabPage4.Controls.Add(this.Btcgptfp);
-            this.TabPage4.Controls.Add(this.Btwwrk);
-            this.TabPage4.Controls.Add(this.Btwwck);
-            this.TabPage4.Controls.Add(this.Btwwdd);
-            this.TabPage4.Controls.Add(this.OrderSyncButton);
-            this.TabPage4.Controls.Add(this.DataSyncButton);
-            this.TabPage4.Controls.Add(this.StockReceiptImportButton);
-            this.TabPage4.Controls.Add(this.BankStatementImportButton);
-            this.TabPage4.Controls.Add(this.CollectionBillImportButton);
-            this.TabPage4.Controls.Add(this.CloudSyncButton);
-            this.TabPage4.Controls.Add(this.Button9);
-            this.TabPage4.Controls.Add(this.SalesBillSyncButton);
-            this.TabPage4.Controls.Add(this.Btkh);
-            this.TabPage4.Controls.Add(this.Btgys);
-            this.TabPage4.Controls.Add(this.Btgdzz);
-            this.TabPage4.Controls.Add(this.Btbom);
-            this.TabPage4.Controls.Add(this.Btwl);
-            this.TabPage4.Controls.Add(this.Btpz);
-            this.TabPage4.Controls.Add(this.Btqtrk);
-            this.TabPage4.Controls.Add(this.Btqtck);
-            this.TabPage4.Controls.Add(this.Btdbd);
-            this.TabPage4.Controls.Add(this.Btpyrk);
-            this.TabPage4.Controls.Add(this.Btpkhs);
-            this.TabPage4.Controls.Add(this.Btxsfp);
-            this.TabPage4.Controls.Add(this.Btcgfp);
-            this.TabPage4.Controls.Add(this.Btcprk);
-            this.TabPage4.Controls.Add(this.Btscll);
-            this.TabPage4.Controls.Add(this.Btxsck);
-            this.TabPage4.Controls.Add(this.Btcgdd);
-            this.TabPage4.Controls.Add(this.Btcgsq);
-            this.TabPage4.Controls.Add(this.Btxsdd);
-            this.TabPage4.Controls.Add(this.Btwgrk);
-            this.TabPage4.Controls.Add(this.Label2);
-            this.TabPage4.Controls.Add(this.Dtp1);
-            this.TabPage4.Controls.Add(this.Label1);
-            this.TabPage4.Controls.Add(this.PicturBox2);
-            this.TabPage4.Location = new System.Drawing.Point(4, 4);
-            this.TabPage4.Name = "TabPage4";
-            this.TabPage4.Padding = new System.Windows.Forms.Padding(3);
-            this.TabPage4.Size = new System.Drawing.Size(913, 400);
-            this.TabPage4.TabIndex = 3;
-            this.TabPage4.Text = "单据转换";
-            this.TabPage4.UseVisualStyleBackColor = true;
+            this.BillConversionTabPage.Controls.Add(this.Bbom);
+            this.BillConversionTabPage.Controls.Add(this.Bpz);
+            this.BillConversionTabPage.Controls.Add(this.Bxsck);
+            this.BillConversionTabPage.Controls.Add(this.BXsdd);
+            this.BillConversionTabPage.Controls.Add(this.PictureBox1);
+            this.BillConversionTabPage.Controls.Add(this.DuplicateCheckImportButton);
+            this.BillConversionTabPage.Controls.Add(this.LocalBillImportButton);
+            this.BillConversionTabPage.Controls.Add(this.TxtEnd);
+            this.BillConversionTabPage.Controls.Add(this.EndBillNoLabel);
+            this.BillConversionTabPage.Controls.Add(this.TxtStart);
+            this.BillConversionTabPage.Controls.Add(this.StartBillNoLabel);
+            this.BillConversionTabPage.Controls.Add(this.BtFhta);
+            this.BillConversionTabPage.Controls.Add(this.BtSltz);
+            this.BillConversionTabPage.Controls.Add(this.ConversionEndDatePicker);
+            this.BillConversionTabPage.Controls.Add(this.Btysptfp);
+            this.BillConversionTabPage.Controls.Add(this.Btyfptfp);
+            this.BillConversionTabPage.Controls.Add(this.Btxsptfp);
+            this.BillConversionTabPage.Controls.Add(this.Btcgptfp);
+            this.BillConversionTabPage.Controls.Add(this.Btwwrk);
+            this.BillConversionTabPage.Controls.Add(this.Btwwck);
+            this.BillConversionTabPage.Controls.Add(this.Btwwdd);
+            this.BillConversionTabPage.Controls.Add(this.OrderSyncButton);
+            this.BillConversionTabPage.Controls.Add(this.DataSyncButton);
+            this.BillConversionTabPage.Controls.Add(this.StockReceiptImportButton);
+            this.BillConversionTabPage.Controls.Add(this.BankStatementImportButton);
+            this.BillConversionTabPage.Controls.Add(this.CollectionBillImportButton);
+            this.BillConversionTabPage.Controls.Add(this.CloudSyncButton);
+            this.BillConversionTabPage.Controls.Add(this.Button9);
+            this.BillConversionTabPage.Controls.Add(this.SalesBillSyncButton);
+            this.BillConversionTabPage.Controls.Add(this.Btkh);
+            this.BillConversionTabPage.Controls.Add(this.Btgys);
+            this.BillConversionTabPage.Controls.Add(this.Btgdzz);
+            this.BillConversionTabPage.Controls.Add(this.Btbom);
+            this.BillConversionTabPage.Controls.Add(this.Btwl);
+            this.BillConversionTabPage.Controls.Add(this.Btpz);
+            this.BillConversionTabPage.Controls.Add(this.Btqtrk);
+            this.BillConversionTabPage.Controls.Add(this.Btqtck);
+            this.BillConversionTabPage.Controls.Add(this.Btdbd);
+            this.BillConversionTabPage.Controls.Add(this.Btpyrk);
+            this.BillConversionTabPage.Controls.Add(this.Btpkhs);
+            this.BillConversionTabPage.Controls.Add(this.Btxsfp);
+            this.BillConversionTabPage.Controls.Add(this.Btcgfp);
+            this.BillConversionTabPage.Controls.Add(this.Btcprk);
+            this.BillConversionTabPage.Controls.Add(this.Btscll);
+            this.BillConversionTabPage.Controls.Add(this.Btxsck);
+            this.BillConversionTabPage.Controls.Add(this.Btcgdd);
+            this.BillConversionTabPage.Controls.Add(this.Btcgsq);
+            this.BillConversionTabPage.Controls.Add(this.Btxsdd);
+            this.BillConversionTabPage.Controls.Add(this.Btwgrk);
+            this.BillConversionTabPage.Controls.Add(this.ConversionEndDateLabel);
+            this.BillConversionTabPage.Controls.Add(this.ConversionStartDatePicker);
+            this.BillConversionTabPage.Controls.Add(this.ConversionStartDateLabel);
+            this.BillConversionTabPage.Controls.Add(this.PicturBox2);
+            this.BillConversionTabPage.Location = new System.Drawing.Point(4, 4);
+            this.BillConversionTabPage.Name = "BillConversionTabPage";
+            this.BillConversionTabPage.Padding = new System.Windows.Forms.Padding(3);
+            this.BillConversionTabPage.Size = new System.Drawing.Size(913, 400);
+            this.BillConversionTabPage.TabIndex = 3;
+            this.BillConversionTabPage.Text = "单据转换";
+            this.BillConversionTabPage.UseVisualStyleBackColor = true;
             // 
             // Bbom
             // 
@@ -708,117 +708,117 @@ namespace K3Cloud数据接口
             this.PictureBox1.TabIndex = 4;
             this.PictureBox1.TabStop = false;
             // 
-            // TabPage5
+            // FirstBillJobsTabPage
             // 
-            this.TabPage5.Controls.Add(this.DirectBillSyncButton);
-            this.TabPage5.Controls.Add(this.ReturnBillImportButton);
-            this.TabPage5.Controls.Add(this.BCgdd);
-            this.TabPage5.Controls.Add(this.BWgrk);
-            this.TabPage5.Controls.Add(this.OptionButtonFour);
-            this.TabPage5.Controls.Add(this.OptionButtonFive);
-            this.TabPage5.Controls.Add(this.AccountDataReleaseButton);
-            this.TabPage5.Controls.Add(this.BCust);
-            this.TabPage5.Controls.Add(this.ActionButtonOne);
-            this.TabPage5.Controls.Add(this.ActionButtonTwo);
-            this.TabPage5.Controls.Add(this.SalesBillUploadButton);
-            this.TabPage5.Controls.Add(this.ActionButtonFour);
-            this.TabPage5.Controls.Add(this.ActionButtonFive);
-            this.TabPage5.Controls.Add(this.ActionButtonSix);
-            this.TabPage5.Controls.Add(this.BStock);
-            this.TabPage5.Controls.Add(this.BSupp);
-            this.TabPage5.Controls.Add(this.BDept);
-            this.TabPage5.Controls.Add(this.BItem);
-            this.TabPage5.Controls.Add(this.BJdScrk);
-            this.TabPage5.Controls.Add(this.ActionButtonSeven);
-            this.TabPage5.Controls.Add(this.PurchaseBillUploadButton);
-            this.TabPage5.Controls.Add(this.BJdscll);
-            this.TabPage5.Controls.Add(this.RequisitionSuggestionImportButton);
-            this.TabPage5.Controls.Add(this.BJdsctl);
-            this.TabPage5.Controls.Add(this.BJdsctk);
-            this.TabPage5.Controls.Add(this.PurchaseRequisitionImportButton);
-            this.TabPage5.Controls.Add(this.ActionButtonEleven);
-            this.TabPage5.Controls.Add(this.BCgtl);
-            this.TabPage5.Controls.Add(this.ActionButtonTwelve);
-            this.TabPage5.Controls.Add(this.BXsth);
-            this.TabPage5.Controls.Add(this.ActionButtonThirteen);
-            this.TabPage5.Controls.Add(this.ActionButtonFourteen);
-            this.TabPage5.Controls.Add(this.BPyrk);
-            this.TabPage5.Controls.Add(this.BPk);
-            this.TabPage5.Controls.Add(this.ActionButtonFifteen);
-            this.TabPage5.Controls.Add(this.SelectDataSourceButton);
-            this.TabPage5.Controls.Add(this.ExcelBillImportButton);
-            this.TabPage5.Controls.Add(this.SalesBillImportButton);
-            this.TabPage5.Controls.Add(this.BSctkd);
-            this.TabPage5.Controls.Add(this.BScrkd);
-            this.TabPage5.Controls.Add(this.BSctld);
-            this.TabPage5.Controls.Add(this.BSclld);
-            this.TabPage5.Controls.Add(this.BMo);
-            this.TabPage5.Controls.Add(this.BWwtl);
-            this.TabPage5.Controls.Add(this.BWwlld);
-            this.TabPage5.Controls.Add(this.bwwdd);
-            this.TabPage5.Location = new System.Drawing.Point(4, 4);
-            this.TabPage5.Name = "TabPage5";
-            this.TabPage5.Padding = new System.Windows.Forms.Padding(3);
-            this.TabPage5.Size = new System.Drawing.Size(913, 400);
-            this.TabPage5.TabIndex = 4;
-            this.TabPage5.Text = "单据作业一";
-            this.TabPage5.UseVisualStyleBackColor = true;
+            this.FirstBillJobsTabPage.Controls.Add(this.DirectBillSyncButton);
+            this.FirstBillJobsTabPage.Controls.Add(this.ReturnBillImportButton);
+            this.FirstBillJobsTabPage.Controls.Add(this.BCgdd);
+            this.FirstBillJobsTabPage.Controls.Add(this.BWgrk);
+            this.FirstBillJobsTabPage.Controls.Add(this.OptionButtonFour);
+            this.FirstBillJobsTabPage.Controls.Add(this.OptionButtonFive);
+            this.FirstBillJobsTabPage.Controls.Add(this.AccountDataReleaseButton);
+            this.FirstBillJobsTabPage.Controls.Add(this.BCust);
+            this.FirstBillJobsTabPage.Controls.Add(this.ActionButtonOne);
+            this.FirstBillJobsTabPage.Controls.Add(this.ActionButtonTwo);
+            this.FirstBillJobsTabPage.Controls.Add(this.SalesBillUploadButton);
+            this.FirstBillJobsTabPage.Controls.Add(this.ActionButtonFour);
+            this.FirstBillJobsTabPage.Controls.Add(this.ActionButtonFive);
+            this.FirstBillJobsTabPage.Controls.Add(this.ActionButtonSix);
+            this.FirstBillJobsTabPage.Controls.Add(this.BStock);
+            this.FirstBillJobsTabPage.Controls.Add(this.BSupp);
+            this.FirstBillJobsTabPage.Controls.Add(this.BDept);
+            this.FirstBillJobsTabPage.Controls.Add(this.BItem);
+            this.FirstBillJobsTabPage.Controls.Add(this.BJdScrk);
+            this.FirstBillJobsTabPage.Controls.Add(this.ActionButtonSeven);
+            this.FirstBillJobsTabPage.Controls.Add(this.PurchaseBillUploadButton);
+            this.FirstBillJobsTabPage.Controls.Add(this.BJdscll);
+            this.FirstBillJobsTabPage.Controls.Add(this.RequisitionSuggestionImportButton);
+            this.FirstBillJobsTabPage.Controls.Add(this.BJdsctl);
+            this.FirstBillJobsTabPage.Controls.Add(this.BJdsctk);
+            this.FirstBillJobsTabPage.Controls.Add(this.PurchaseRequisitionImportButton);
+            this.FirstBillJobsTabPage.Controls.Add(this.ActionButtonEleven);
+            this.FirstBillJobsTabPage.Controls.Add(this.BCgtl);
+            this.FirstBillJobsTabPage.Controls.Add(this.ActionButtonTwelve);
+            this.FirstBillJobsTabPage.Controls.Add(this.BXsth);
+            this.FirstBillJobsTabPage.Controls.Add(this.ActionButtonThirteen);
+            this.FirstBillJobsTabPage.Controls.Add(this.ActionButtonFourteen);
+            this.FirstBillJobsTabPage.Controls.Add(this.BPyrk);
+            this.FirstBillJobsTabPage.Controls.Add(this.BPk);
+            this.FirstBillJobsTabPage.Controls.Add(this.ActionButtonFifteen);
+            this.FirstBillJobsTabPage.Controls.Add(this.SelectDataSourceButton);
+            this.FirstBillJobsTabPage.Controls.Add(this.ExcelBillImportButton);
+            this.FirstBillJobsTabPage.Controls.Add(this.SalesBillImportButton);
+            this.FirstBillJobsTabPage.Controls.Add(this.BSctkd);
+            this.FirstBillJobsTabPage.Controls.Add(this.BScrkd);
+            this.FirstBillJobsTabPage.Controls.Add(this.BSctld);
+            this.FirstBillJobsTabPage.Controls.Add(this.BSclld);
+            this.FirstBillJobsTabPage.Controls.Add(this.BMo);
+            this.FirstBillJobsTabPage.Controls.Add(this.BWwtl);
+            this.FirstBillJobsTabPage.Controls.Add(this.BWwlld);
+            this.FirstBillJobsTabPage.Controls.Add(this.bwwdd);
+            this.FirstBillJobsTabPage.Location = new System.Drawing.Point(4, 4);
+            this.FirstBillJobsTabPage.Name = "FirstBillJobsTabPage";
+            this.FirstBillJobsTabPage.Padding = new System.Windows.Forms.Padding(3);
+            this.FirstBillJobsTabPage.Size = new System.Drawing.Size(913, 400);
+            this.FirstBillJobsTabPage.TabIndex = 4;
+            this.FirstBillJobsTabPage.Text = "单据作业一";
+            this.FirstBillJobsTabPage.UseVisualStyleBackColor = true;
             // 
-            // TabPage6
+            // SecondBillJobsTabPage
             // 
-            this.TabPage6.Controls.Add(this.BXWwlld);
-            this.TabPage6.Controls.Add(this.BXscll);
-            this.TabPage6.Controls.Add(this.BXscrkd);
-            this.TabPage6.Controls.Add(this.button23);
-            this.TabPage6.Controls.Add(this.BXsctld);
-            this.TabPage6.Controls.Add(this.BXwwtld);
-            this.TabPage6.Controls.Add(this.button26);
-            this.TabPage6.Controls.Add(this.InitialImportButton);
-            this.TabPage6.Controls.Add(this.BXScylqd);
-            this.TabPage6.Controls.Add(this.Bwlqd);
-            this.TabPage6.Controls.Add(this.Bwwwlqd);
-            this.TabPage6.Controls.Add(this.BXwwwlqd);
-            this.TabPage6.Controls.Add(this.BXgsqd);
-            this.TabPage6.Controls.Add(this.BXxgsqd);
-            this.TabPage6.Controls.Add(this.AccountRestoreButton);
-            this.TabPage6.Controls.Add(this.button28);
-            this.TabPage6.Controls.Add(this.button29);
-            this.TabPage6.Controls.Add(this.WriteCommandSyncButton);
-            this.TabPage6.Controls.Add(this.ActionButtonNineteen);
-            this.TabPage6.Controls.Add(this.ActionButtonTwenty);
-            this.TabPage6.Controls.Add(this.DataUpdateButton);
-            this.TabPage6.Controls.Add(this.MaterialPrepListImportButton);
-            this.TabPage6.Controls.Add(this.AdoDataImportButton);
-            this.TabPage6.Controls.Add(this.ActionButtonTwentyFour);
-            this.TabPage6.Controls.Add(this.ActionButtonTwentyFive);
-            this.TabPage6.Controls.Add(this.ActionButtonTwentySix);
-            this.TabPage6.Controls.Add(this.ActionButtonTwentySeven);
-            this.TabPage6.Controls.Add(this.ActionButtonTwentyEight);
-            this.TabPage6.Controls.Add(this.ActionButtonTwentyNine);
-            this.TabPage6.Controls.Add(this.ActionButtonThirty);
-            this.TabPage6.Controls.Add(this.ActionButtonThirtyOne);
-            this.TabPage6.Controls.Add(this.ActionButtonThirtyTwo);
-            this.TabPage6.Controls.Add(this.BasicDataImportButton);
-            this.TabPage6.Controls.Add(this.DetailDataImportButton);
-            this.TabPage6.Controls.Add(this.FlowWriteBackImportButton);
-            this.TabPage6.Controls.Add(this.DistributionOrderDownloadButton);
-            this.TabPage6.Controls.Add(this.BTlsqd);
-            this.TabPage6.Controls.Add(this.bsubitem);
-            this.TabPage6.Controls.Add(this.AccountNumberImportButton);
-            this.TabPage6.Controls.Add(this.button43);
-            this.TabPage6.Controls.Add(this.StockBillSaveButton);
-            this.TabPage6.Controls.Add(this.WorkCenterButton);
-            this.TabPage6.Controls.Add(this.PurchaseReturnDetailButton);
-            this.TabPage6.Controls.Add(this.bsupgroup);
-            this.TabPage6.Controls.Add(this.bcustgroup);
-            this.TabPage6.Controls.Add(this.bitemgroup);
-            this.TabPage6.Location = new System.Drawing.Point(4, 4);
-            this.TabPage6.Name = "TabPage6";
-            this.TabPage6.Padding = new System.Windows.Forms.Padding(3);
-            this.TabPage6.Size = new System.Drawing.Size(913, 400);
-            this.TabPage6.TabIndex = 5;
-            this.TabPage6.Text = "单据作业二";
-            this.TabPage6.UseVisualStyleBackColor = true;
+            this.SecondBillJobsTabPage.Controls.Add(this.BXWwlld);
+            this.SecondBillJobsTabPage.Controls.Add(this.BXscll);
+            this.SecondBillJobsTabPage.Controls.Add(this.BXscrkd);
+            this.SecondBillJobsTabPage.Controls.Add(this.button23);
+            this.SecondBillJobsTabPage.Controls.Add(this.BXsctld);
+            this.SecondBillJobsTabPage.Controls.Add(this.BXwwtld);
+            this.SecondBillJobsTabPage.Controls.Add(this.button26);
+            this.SecondBillJobsTabPage.Controls.Add(this.InitialImportButton);
+            this.SecondBillJobsTabPage.Controls.Add(this.BXScylqd);
+            this.SecondBillJobsTabPage.Controls.Add(this.Bwlqd);
+            this.SecondBillJobsTabPage.Controls.Add(this.Bwwwlqd);
+            this.SecondBillJobsTabPage.Controls.Add(this.BXwwwlqd);
+            this.SecondBillJobsTabPage.Controls.Add(this.BXgsqd);
+            this.SecondBillJobsTabPage.Controls.Add(this.BXxgsqd);
+            this.SecondBillJobsTabPage.Controls.Add(this.AccountRestoreButton);
+            this.SecondBillJobsTabPage.Controls.Add(this.button28);
+            this.SecondBillJobsTabPage.Controls.Add(this.button29);
+            this.SecondBillJobsTabPage.Controls.Add(this.WriteCommandSyncButton);
+            this.SecondBillJobsTabPage.Controls.Add(this.ActionButtonNineteen);
+            this.SecondBillJobsTabPage.Controls.Add(this.ActionButtonTwenty);
+            this.SecondBillJobsTabPage.Controls.Add(this.DataUpdateButton);
+            this.SecondBillJobsTabPage.Controls.Add(this.MaterialPrepListImportButton);
+            this.SecondBillJobsTabPage.Controls.Add(this.AdoDataImportButton);
+            this.SecondBillJobsTabPage.Controls.Add(this.ActionButtonTwentyFour);
+            this.SecondBillJobsTabPage.Controls.Add(this.ActionButtonTwentyFive);
+            this.SecondBillJobsTabPage.Controls.Add(this.ActionButtonTwentySix);
+            this.SecondBillJobsTabPage.Controls.Add(this.ActionButtonTwentySeven);
+            this.SecondBillJobsTabPage.Controls.Add(this.ActionButtonTwentyEight);
+            this.SecondBillJobsTabPage.Controls.Add(this.ActionButtonTwentyNine);
+            this.SecondBillJobsTabPage.Controls.Add(this.ActionButtonThirty);
+            this.SecondBillJobsTabPage.Controls.Add(this.ActionButtonThirtyOne);
+            this.SecondBillJobsTabPage.Controls.Add(this.ActionButtonThirtyTwo);
+            this.SecondBillJobsTabPage.Controls.Add(this.BasicDataImportButton);
+            this.SecondBillJobsTabPage.Controls.Add(this.DetailDataImportButton);
+            this.SecondBillJobsTabPage.Controls.Add(this.FlowWriteBackImportButton);
+            this.SecondBillJobsTabPage.Controls.Add(this.DistributionOrderDownloadButton);
+            this.SecondBillJobsTabPage.Controls.Add(this.BTlsqd);
+            this.SecondBillJobsTabPage.Controls.Add(this.bsubitem);
+            this.SecondBillJobsTabPage.Controls.Add(this.AccountNumberImportButton);
+            this.SecondBillJobsTabPage.Controls.Add(this.button43);
+            this.SecondBillJobsTabPage.Controls.Add(this.StockBillSaveButton);
+            this.SecondBillJobsTabPage.Controls.Add(this.WorkCenterButton);
+            this.SecondBillJobsTabPage.Controls.Add(this.PurchaseReturnDetailButton);
+            this.SecondBillJobsTabPage.Controls.Add(this.bsupgroup);
+            this.SecondBillJobsTabPage.Controls.Add(this.bcustgroup);
+            this.SecondBillJobsTabPage.Controls.Add(this.bitemgroup);
+            this.SecondBillJobsTabPage.Location = new System.Drawing.Point(4, 4);
+            this.SecondBillJobsTabPage.Name = "SecondBillJobsTabPage";
+            this.SecondBillJobsTabPage.Padding = new System.Windows.Forms.Padding(3);
+            this.SecondBillJobsTabPage.Size = new System.Drawing.Size(913, 400);
+            this.SecondBillJobsTabPage.TabIndex = 5;
+            this.SecondBillJobsTabPage.Text = "单据作业二";
+            this.SecondBillJobsTabPage.UseVisualStyleBackColor = true;
             // 
             // DuplicateCheckImportButton
             // 
@@ -847,14 +847,14 @@ namespace K3Cloud数据接口
             this.TxtEnd.Size = new System.Drawing.Size(110, 23);
             this.TxtEnd.TabIndex = 7;
             // 
-            // Label6
+            // EndBillNoLabel
             // 
-            this.Label6.AutoSize = true;
-            this.Label6.Location = new System.Drawing.Point(554, 11);
-            this.Label6.Name = "Label6";
-            this.Label6.Size = new System.Drawing.Size(60, 17);
-            this.Label6.TabIndex = 8;
-            this.Label6.Text = "截止单号";
+            this.EndBillNoLabel.AutoSize = true;
+            this.EndBillNoLabel.Location = new System.Drawing.Point(554, 11);
+            this.EndBillNoLabel.Name = "EndBillNoLabel";
+            this.EndBillNoLabel.Size = new System.Drawing.Size(60, 17);
+            this.EndBillNoLabel.TabIndex = 8;
+            this.EndBillNoLabel.Text = "截止单号";
             // 
             // TxtStart
             // 
@@ -863,14 +863,14 @@ namespace K3Cloud数据接口
             this.TxtStart.Size = new System.Drawing.Size(110, 23);
             this.TxtStart.TabIndex = 9;
             // 
-            // Label4
+            // StartBillNoLabel
             // 
-            this.Label4.AutoSize = true;
-            this.Label4.Location = new System.Drawing.Point(372, 11);
-            this.Label4.Name = "Label4";
-            this.Label4.Size = new System.Drawing.Size(60, 17);
-            this.Label4.TabIndex = 10;
-            this.Label4.Text = "起始单号";
+            this.StartBillNoLabel.AutoSize = true;
+            this.StartBillNoLabel.Location = new System.Drawing.Point(372, 11);
+            this.StartBillNoLabel.Name = "StartBillNoLabel";
+            this.StartBillNoLabel.Size = new System.Drawing.Size(60, 17);
+            this.StartBillNoLabel.TabIndex = 10;
+            this.StartBillNoLabel.Text = "起始单号";
             // 
             // BtFhta
             // 
@@ -891,13 +891,13 @@ namespace K3Cloud数据接口
             this.BtSltz.UseVisualStyleBackColor = true;
             this.BtSltz.Visible = false;
             // 
-            // Dtp2
+            // ConversionEndDatePicker
             // 
-            this.Dtp2.Format = System.Windows.Forms.DateTimePickerFormat.Short;
-            this.Dtp2.Location = new System.Drawing.Point(256, 8);
-            this.Dtp2.Name = "Dtp2";
-            this.Dtp2.Size = new System.Drawing.Size(110, 23);
-            this.Dtp2.TabIndex = 13;
+            this.ConversionEndDatePicker.Format = System.Windows.Forms.DateTimePickerFormat.Short;
+            this.ConversionEndDatePicker.Location = new System.Drawing.Point(256, 8);
+            this.ConversionEndDatePicker.Name = "ConversionEndDatePicker";
+            this.ConversionEndDatePicker.Size = new System.Drawing.Size(110, 23);
+            this.ConversionEndDatePicker.TabIndex = 13;
             // 
             // Btysptfp
             // 
@@ -1233,31 +1233,31 @@ namespace K3Cloud数据接口
             this.Btwgrk.UseVisualStyleBackColor = true;
             this.Btwgrk.Click += new System.EventHandler(this.OnSecondSyncClick);
             // 
-            // Label2
+            // ConversionEndDateLabel
             // 
-            this.Label2.AutoSize = true;
-            this.Label2.Location = new System.Drawing.Point(190, 11);
-            this.Label2.Name = "Label2";
-            this.Label2.Size = new System.Drawing.Size(60, 17);
-            this.Label2.TabIndex = 49;
-            this.Label2.Text = "结束日期";
+            this.ConversionEndDateLabel.AutoSize = true;
+            this.ConversionEndDateLabel.Location = new System.Drawing.Point(190, 11);
+            this.ConversionEndDateLabel.Name = "ConversionEndDateLabel";
+            this.ConversionEndDateLabel.Size = new System.Drawing.Size(60, 17);
+            this.ConversionEndDateLabel.TabIndex = 49;
+            this.ConversionEndDateLabel.Text = "结束日期";
             // 
-            // Dtp1
+            // ConversionStartDatePicker
             // 
-            this.Dtp1.Format = System.Windows.Forms.DateTimePickerFormat.Short;
-            this.Dtp1.Location = new System.Drawing.Point(74, 8);
-            this.Dtp1.Name = "Dtp1";
-            this.Dtp1.Size = new System.Drawing.Size(110, 23);
-            this.Dtp1.TabIndex = 50;
+            this.ConversionStartDatePicker.Format = System.Windows.Forms.DateTimePickerFormat.Short;
+            this.ConversionStartDatePicker.Location = new System.Drawing.Point(74, 8);
+            this.ConversionStartDatePicker.Name = "ConversionStartDatePicker";
+            this.ConversionStartDatePicker.Size = new System.Drawing.Size(110, 23);
+            this.ConversionStartDatePicker.TabIndex = 50;
             // 
-            // Label1
+            // ConversionStartDateLabel
             // 
-            this.Label1.AutoSize = true;
-            this.Label1.Location = new System.Drawing.Point(8, 11);
-            this.Label1.Name = "Label1";
-            this.Label1.Size = new System.Drawing.Size(60, 17);
-            this.Label1.TabIndex = 51;
-            this.Label1.Text = "开始日期";
+            this.ConversionStartDateLabel.AutoSize = true;
+            this.ConversionStartDateLabel.Location = new System.Drawing.Point(8, 11);
+            this.ConversionStartDateLabel.Name = "ConversionStartDateLabel";
+            this.ConversionStartDateLabel.Size = new System.Drawing.Size(60, 17);
+            this.ConversionStartDateLabel.TabIndex = 51;
+            this.ConversionStartDateLabel.Text = "开始日期";
             // 
             // PicturBox2
             // 
@@ -1279,17 +1279,17 @@ namespace K3Cloud数据接口
             // ExtraTab
             // 
             this.ExtraTab.Controls.Add(this.resultGrid);
-            this.ExtraTab.Controls.Add(this.FilterTextBox2);
-            this.ExtraTab.Controls.Add(this.FirstLabel);
+            this.ExtraTab.Controls.Add(this.FilterBillNoBox);
+            this.ExtraTab.Controls.Add(this.FilterBillNoLabel);
             this.ExtraTab.Controls.Add(this.FilterNameBox);
-            this.ExtraTab.Controls.Add(this.SecondLabel);
+            this.ExtraTab.Controls.Add(this.FilterNameLabel);
             this.ExtraTab.Controls.Add(this.FilterCodeBox);
-            this.ExtraTab.Controls.Add(this.ThirdLabel);
+            this.ExtraTab.Controls.Add(this.FilterCodeLabel);
             this.ExtraTab.Controls.Add(this.EndDatePicker);
             this.ExtraTab.Controls.Add(this.QueryButton);
-            this.ExtraTab.Controls.Add(this.FourthLabel);
+            this.ExtraTab.Controls.Add(this.EndDateLabel);
             this.ExtraTab.Controls.Add(this.StartDatePicker);
-            this.ExtraTab.Controls.Add(this.FifthLabel);
+            this.ExtraTab.Controls.Add(this.StartDateLabel);
             this.ExtraTab.Controls.Add(this.LogoBox);
             this.ExtraTab.Controls.Add(this.ExportButton);
             this.ExtraTab.Location = new System.Drawing.Point(4, 4);
@@ -1307,21 +1307,21 @@ namespace K3Cloud数据接口
             this.resultGrid.Size = new System.Drawing.Size(897, 314);
             this.resultGrid.TabIndex = 0;
             // 
-            // FilterTextBox2
+            // FilterBillNoBox
             // 
-            this.FilterTextBox2.Location = new System.Drawing.Point(46, 8);
-            this.FilterTextBox2.Name = "FilterTextBox2";
-            this.FilterTextBox2.Size = new System.Drawing.Size(120, 23);
-            this.FilterTextBox2.TabIndex = 1;
+            this.FilterBillNoBox.Location = new System.Drawing.Point(46, 8);
+            this.FilterBillNoBox.Name = "FilterBillNoBox";
+            this.FilterBillNoBox.Size = new System.Drawing.Size(120, 23);
+            this.FilterBillNoBox.TabIndex = 1;
             // 
-            // FirstLabel
+            // FilterBillNoLabel
             // 
-            this.FirstLabel.AutoSize = true;
-            this.FirstLabel.Location = new System.Drawing.Point(8, 11);
-            this.FirstLabel.Name = "FirstLabel";
-            this.FirstLabel.Size = new System.Drawing.Size(32, 17);
-            this.FirstLabel.TabIndex = 2;
-            this.FirstLabel.Text = "单号";
+            this.FilterBillNoLabel.AutoSize = true;
+            this.FilterBillNoLabel.Location = new System.Drawing.Point(8, 11);
+            this.FilterBillNoLabel.Name = "FilterBillNoLabel";
+            this.FilterBillNoLabel.Size = new System.Drawing.Size(32, 17);
+            this.FilterBillNoLabel.TabIndex = 2;
+            this.FilterBillNoLabel.Text = "单号";
             // 
             // FilterNameBox
             // 
@@ -1330,14 +1330,14 @@ namespace K3Cloud数据接口
             this.FilterNameBox.Size = new System.Drawing.Size(120, 23);
             this.FilterNameBox.TabIndex = 3;
             // 
-            // SecondLabel
+            // FilterNameLabel
             // 
-            this.SecondLabel.AutoSize = true;
-            this.SecondLabel.Location = new System.Drawing.Point(172, 11);
-            this.SecondLabel.Name = "SecondLabel";
-            this.SecondLabel.Size = new System.Drawing.Size(32, 17);
-            this.SecondLabel.TabIndex = 4;
-            this.SecondLabel.Text = "名称";
+            this.FilterNameLabel.AutoSize = true;
+            this.FilterNameLabel.Location = new System.Drawing.Point(172, 11);
+            this.FilterNameLabel.Name = "FilterNameLabel";
+            this.FilterNameLabel.Size = new System.Drawing.Size(32, 17);
+            this.FilterNameLabel.TabIndex = 4;
+            this.FilterNameLabel.Text = "名称";
             // 
             // FilterCodeBox
             // 
@@ -1346,14 +1346,14 @@ namespace K3Cloud数据接口
             this.FilterCodeBox.Size = new System.Drawing.Size(120, 23);
             this.FilterCodeBox.TabIndex = 5;
             // 
-            // ThirdLabel
+            // FilterCodeLabel
             // 
-            this.ThirdLabel.AutoSize = true;
-            this.ThirdLabel.Location = new System.Drawing.Point(336, 11);
-            this.ThirdLabel.Name = "ThirdLabel";
-            this.ThirdLabel.Size = new System.Drawing.Size(32, 17);
-            this.ThirdLabel.TabIndex = 6;
-            this.ThirdLabel.Text = "编码";
+            this.FilterCodeLabel.AutoSize = true;
+            this.FilterCodeLabel.Location = new System.Drawing.Point(336, 11);
+            this.FilterCodeLabel.Name = "FilterCodeLabel";
+            this.FilterCodeLabel.Size = new System.Drawing.Size(32, 17);
+            this.FilterCodeLabel.TabIndex = 6;
+            this.FilterCodeLabel.Text = "编码";
             // 
             // EndDatePicker
             // 
@@ -1373,14 +1373,14 @@ namespace K3Cloud数据接口
             this.QueryButton.UseVisualStyleBackColor = true;
             this.QueryButton.Click += new System.EventHandler(this.QueryButton_Click);
             // 
-            // FourthLabel
+            // EndDateLabel
             // 
-            this.FourthLabel.AutoSize = true;
-            this.FourthLabel.Location = new System.Drawing.Point(682, 11);
-            this.FourthLabel.Name = "FourthLabel";
-            this.FourthLabel.Size = new System.Drawing.Size(60, 17);
-            this.FourthLabel.TabIndex = 9;
-            this.FourthLabel.Text = "结束日期";
+            this.EndDateLabel.AutoSize = true;
+            this.EndDateLabel.Location = new System.Drawing.Point(682, 11);
+            this.EndDateLabel.Name = "EndDateLabel";
+            this.EndDateLabel.Size = new System.Drawing.Size(60, 17);
+            this.EndDateLabel.TabIndex = 9;
+            this.EndDateLabel.Text = "结束日期";
             // 
             // StartDatePicker
             // 
@@ -1390,14 +1390,14 @@ namespace K3Cloud数据接口
             this.StartDatePicker.Size = new System.Drawing.Size(110, 23);
             this.StartDatePicker.TabIndex = 10;
             // 
-            // FifthLabel
+            // StartDateLabel
             // 
-            this.FifthLabel.AutoSize = true;
-            this.FifthLabel.Location = new System.Drawing.Point(500, 11);
-            this.FifthLabel.Name = "FifthLabel";
-            this.FifthLabel.Size = new System.Drawing.Size(60, 17);
-            this.FifthLabel.TabIndex = 11;
-            this.FifthLabel.Text = "开始日期";
+            this.StartDateLabel.AutoSize = true;
+            this.StartDateLabel.Location = new System.Drawing.Point(500, 11);
+            this.StartDateLabel.Name = "StartDateLabel";
+            this.StartDateLabel.Size = new System.Drawing.Size(60, 17);
+            this.StartDateLabel.TabIndex = 11;
+            this.StartDateLabel.Text = "开始日期";
             // 
             // LogoBox
             // 
@@ -1417,43 +1417,43 @@ namespace K3Cloud数据接口
             this.ExportButton.UseVisualStyleBackColor = true;
             this.ExportButton.Click += new System.EventHandler(this.ExportButtonClick);
             // 
-            // TabPage8
+            // SettingsTabPage
             // 
-            this.TabPage8.Controls.Add(this.ParamsGroup);
-            this.TabPage8.Controls.Add(this.BSave);
-            this.TabPage8.Controls.Add(this.EnableCheck);
-            this.TabPage8.Controls.Add(this.CheckLabel);
-            this.TabPage8.Controls.Add(this.AccountLoginButton);
-            this.TabPage8.Controls.Add(this.ModeGroup);
-            this.TabPage8.Controls.Add(this.SearchBox);
-            this.TabPage8.Controls.Add(this.SearchLabel);
-            this.TabPage8.Controls.Add(this.SearchButton);
-            this.TabPage8.Controls.Add(this.DetailLabel);
-            this.TabPage8.Controls.Add(this.DetailBox);
-            this.TabPage8.Controls.Add(this.ConditionGroup);
-            this.TabPage8.Controls.Add(this.buser);
-            this.TabPage8.Controls.Add(this.bunit);
-            this.TabPage8.Location = new System.Drawing.Point(4, 4);
-            this.TabPage8.Name = "TabPage8";
-            this.TabPage8.Padding = new System.Windows.Forms.Padding(3);
-            this.TabPage8.Size = new System.Drawing.Size(913, 400);
-            this.TabPage8.TabIndex = 9;
-            this.TabPage8.Text = "参数设置";
-            this.TabPage8.UseVisualStyleBackColor = true;
+            this.SettingsTabPage.Controls.Add(this.ParamsGroup);
+            this.SettingsTabPage.Controls.Add(this.BSave);
+            this.SettingsTabPage.Controls.Add(this.EnableCheck);
+            this.SettingsTabPage.Controls.Add(this.CheckLabel);
+            this.SettingsTabPage.Controls.Add(this.AccountLoginButton);
+            this.SettingsTabPage.Controls.Add(this.ModeGroup);
+            this.SettingsTabPage.Controls.Add(this.SearchBox);
+            this.SettingsTabPage.Controls.Add(this.SearchLabel);
+            this.SettingsTabPage.Controls.Add(this.SearchButton);
+            this.SettingsTabPage.Controls.Add(this.DetailLabel);
+            this.SettingsTabPage.Controls.Add(this.DetailBox);
+            this.SettingsTabPage.Controls.Add(this.ConditionGroup);
+            this.SettingsTabPage.Controls.Add(this.buser);
+            this.SettingsTabPage.Controls.Add(this.bunit);
+            this.SettingsTabPage.Location = new System.Drawing.Point(4, 4);
+            this.SettingsTabPage.Name = "SettingsTabPage";
+            this.SettingsTabPage.Padding = new System.Windows.Forms.Padding(3);
+            this.SettingsTabPage.Size = new System.Drawing.Size(913, 400);
+            this.SettingsTabPage.TabIndex = 9;
+            this.SettingsTabPage.Text = "参数设置";
+            this.SettingsTabPage.UseVisualStyleBackColor = true;
             // 
             // ParamsGroup
             // 
-            this.ParamsGroup.Controls.Add(this.SixthLabel);
-            this.ParamsGroup.Controls.Add(this.SeventhLabel);
-            this.ParamsGroup.Controls.Add(this.EighthLabel);
-            this.ParamsGroup.Controls.Add(this.NinthLabel);
-            this.ParamsGroup.Controls.Add(this.TenthLabel);
-            this.ParamsGroup.Controls.Add(this.ParamBoxOne);
+            this.ParamsGroup.Controls.Add(this.CloudServerAddressLabel);
+            this.ParamsGroup.Controls.Add(this.CloudAccountIdLabel);
+            this.ParamsGroup.Controls.Add(this.CloudUserNameLabel);
+            this.ParamsGroup.Controls.Add(this.CloudPasswordLabel);
+            this.ParamsGroup.Controls.Add(this.CloudOrgCodeLabel);
+            this.ParamsGroup.Controls.Add(this.CloudSecondUserNameTextBox);
             this.ParamsGroup.Controls.Add(this.FilterTextBox);
-            this.ParamsGroup.Controls.Add(this.ParamBoxThree);
-            this.ParamsGroup.Controls.Add(this.ParamBoxFour);
-            this.ParamsGroup.Controls.Add(this.ParamBoxFive);
-            this.ParamsGroup.Controls.Add(this.ParamBoxSix);
+            this.ParamsGroup.Controls.Add(this.CloudPasswordTextBox);
+            this.ParamsGroup.Controls.Add(this.CloudUserNameTextBox);
+            this.ParamsGroup.Controls.Add(this.CloudAccountIdTextBox);
+            this.ParamsGroup.Controls.Add(this.CloudServerAddressTextBox);
             this.ParamsGroup.Controls.Add(this.ParamLabel);
             this.ParamsGroup.Location = new System.Drawing.Point(8, 4);
             this.ParamsGroup.Name = "ParamsGroup";
@@ -1462,57 +1462,57 @@ namespace K3Cloud数据接口
             this.ParamsGroup.TabStop = false;
             this.ParamsGroup.Text = "云星空登录";
             // 
-            // SixthLabel
+            // CloudServerAddressLabel
             // 
-            this.SixthLabel.AutoSize = true;
-            this.SixthLabel.Location = new System.Drawing.Point(10, 25);
-            this.SixthLabel.Name = "SixthLabel";
-            this.SixthLabel.Size = new System.Drawing.Size(80, 17);
-            this.SixthLabel.TabIndex = 0;
-            this.SixthLabel.Text = "服务器地址";
+            this.CloudServerAddressLabel.AutoSize = true;
+            this.CloudServerAddressLabel.Location = new System.Drawing.Point(10, 25);
+            this.CloudServerAddressLabel.Name = "CloudServerAddressLabel";
+            this.CloudServerAddressLabel.Size = new System.Drawing.Size(80, 17);
+            this.CloudServerAddressLabel.TabIndex = 0;
+            this.CloudServerAddressLabel.Text = "服务器地址";
             // 
-            // SeventhLabel
+            // CloudAccountIdLabel
             // 
-            this.SeventhLabel.AutoSize = true;
-            this.SeventhLabel.Location = new System.Drawing.Point(10, 55);
-            this.SeventhLabel.Name = "SeventhLabel";
-            this.SeventhLabel.Size = new System.Drawing.Size(70, 17);
-            this.SeventhLabel.TabIndex = 1;
-            this.SeventhLabel.Text = "账套ID";
+            this.CloudAccountIdLabel.AutoSize = true;
+            this.CloudAccountIdLabel.Location = new System.Drawing.Point(10, 55);
+            this.CloudAccountIdLabel.Name = "CloudAccountIdLabel";
+            this.CloudAccountIdLabel.Size = new System.Drawing.Size(70, 17);
+            this.CloudAccountIdLabel.TabIndex = 1;
+            this.CloudAccountIdLabel.Text = "账套ID";
             // 
-            // EighthLabel
+            // CloudUserNameLabel
             // 
-            this.EighthLabel.AutoSize = true;
-            this.EighthLabel.Location = new System.Drawing.Point(225, 55);
-            this.EighthLabel.Name = "EighthLabel";
-            this.EighthLabel.Size = new System.Drawing.Size(70, 17);
-            this.EighthLabel.TabIndex = 2;
-            this.EighthLabel.Text = "用户名";
+            this.CloudUserNameLabel.AutoSize = true;
+            this.CloudUserNameLabel.Location = new System.Drawing.Point(225, 55);
+            this.CloudUserNameLabel.Name = "CloudUserNameLabel";
+            this.CloudUserNameLabel.Size = new System.Drawing.Size(70, 17);
+            this.CloudUserNameLabel.TabIndex = 2;
+            this.CloudUserNameLabel.Text = "用户名";
             // 
-            // NinthLabel
+            // CloudPasswordLabel
             // 
-            this.NinthLabel.AutoSize = true;
-            this.NinthLabel.Location = new System.Drawing.Point(10, 85);
-            this.NinthLabel.Name = "NinthLabel";
-            this.NinthLabel.Size = new System.Drawing.Size(70, 17);
-            this.NinthLabel.TabIndex = 3;
-            this.NinthLabel.Text = "密码";
+            this.CloudPasswordLabel.AutoSize = true;
+            this.CloudPasswordLabel.Location = new System.Drawing.Point(10, 85);
+            this.CloudPasswordLabel.Name = "CloudPasswordLabel";
+            this.CloudPasswordLabel.Size = new System.Drawing.Size(70, 17);
+            this.CloudPasswordLabel.TabIndex = 3;
+            this.CloudPasswordLabel.Text = "密码";
             // 
-            // TenthLabel
+            // CloudOrgCodeLabel
             // 
-            this.TenthLabel.AutoSize = true;
-            this.TenthLabel.Location = new System.Drawing.Point(225, 85);
-            this.TenthLabel.Name = "TenthLabel";
-            this.TenthLabel.Size = new System.Drawing.Size(70, 17);
-            this.TenthLabel.TabIndex = 4;
-            this.TenthLabel.Text = "组织编码";
+            this.CloudOrgCodeLabel.AutoSize = true;
+            this.CloudOrgCodeLabel.Location = new System.Drawing.Point(225, 85);
+            this.CloudOrgCodeLabel.Name = "CloudOrgCodeLabel";
+            this.CloudOrgCodeLabel.Size = new System.Drawing.Size(70, 17);
+            this.CloudOrgCodeLabel.TabIndex = 4;
+            this.CloudOrgCodeLabel.Text = "组织编码";
             // 
-            // ParamBoxOne
+            // CloudSecondUserNameTextBox
             // 
-            this.ParamBoxOne.Location = new System.Drawing.Point(84, 112);
-            this.ParamBoxOne.Name = "ParamBoxOne";
-            this.ParamBoxOne.Size = new System.Drawing.Size(120, 23);
-            this.ParamBoxOne.TabIndex = 5;
+            this.CloudSecondUserNameTextBox.Location = new System.Drawing.Point(84, 112);
+            this.CloudSecondUserNameTextBox.Name = "CloudSecondUserNameTextBox";
+            this.CloudSecondUserNameTextBox.Size = new System.Drawing.Size(120, 23);
+            this.CloudSecondUserNameTextBox.TabIndex = 5;
             // 
             // FilterTextBox
             // 
@@ -1521,33 +1521,33 @@ namespace K3Cloud数据接口
             this.FilterTextBox.Size = new System.Drawing.Size(120, 23);
             this.FilterTextBox.TabIndex = 6;
             // 
-            // ParamBoxThree
+            // CloudPasswordTextBox
             // 
-            this.ParamBoxThree.Location = new System.Drawing.Point(84, 82);
-            this.ParamBoxThree.Name = "ParamBoxThree";
-            this.ParamBoxThree.Size = new System.Drawing.Size(120, 23);
-            this.ParamBoxThree.TabIndex = 7;
+            this.CloudPasswordTextBox.Location = new System.Drawing.Point(84, 82);
+            this.CloudPasswordTextBox.Name = "CloudPasswordTextBox";
+            this.CloudPasswordTextBox.Size = new System.Drawing.Size(120, 23);
+            this.CloudPasswordTextBox.TabIndex = 7;
             // 
-            // ParamBoxFour
+            // CloudUserNameTextBox
             // 
-            this.ParamBoxFour.Location = new System.Drawing.Point(299, 52);
-            this.ParamBoxFour.Name = "ParamBoxFour";
-            this.ParamBoxFour.Size = new System.Drawing.Size(120, 23);
-            this.ParamBoxFour.TabIndex = 8;
+            this.CloudUserNameTextBox.Location = new System.Drawing.Point(299, 52);
+            this.CloudUserNameTextBox.Name = "CloudUserNameTextBox";
+            this.CloudUserNameTextBox.Size = new System.Drawing.Size(120, 23);
+            this.CloudUserNameTextBox.TabIndex = 8;
             // 
-            // ParamBoxFive
+            // CloudAccountIdTextBox
             // 
-            this.ParamBoxFive.Location = new System.Drawing.Point(84, 52);
-            this.ParamBoxFive.Name = "ParamBoxFive";
-            this.ParamBoxFive.Size = new System.Drawing.Size(120, 23);
-            this.ParamBoxFive.TabIndex = 9;
+            this.CloudAccountIdTextBox.Location = new System.Drawing.Point(84, 52);
+            this.CloudAccountIdTextBox.Name = "CloudAccountIdTextBox";
+            this.CloudAccountIdTextBox.Size = new System.Drawing.Size(120, 23);
+            this.CloudAccountIdTextBox.TabIndex = 9;
             // 
-            // ParamBoxSix
+            // CloudServerAddressTextBox
             // 
-            this.ParamBoxSix.Location = new System.Drawing.Point(94, 22);
-            this.ParamBoxSix.Name = "ParamBoxSix";
-            this.ParamBoxSix.Size = new System.Drawing.Size(336, 23);
-            this.ParamBoxSix.TabIndex = 10;
+            this.CloudServerAddressTextBox.Location = new System.Drawing.Point(94, 22);
+            this.CloudServerAddressTextBox.Name = "CloudServerAddressTextBox";
+            this.CloudServerAddressTextBox.Size = new System.Drawing.Size(336, 23);
+            this.CloudServerAddressTextBox.TabIndex = 10;
             // 
             // ParamLabel
             // 
@@ -2150,8 +2150,8 @@ namespace K3Cloud数据接口
             // 
             // FilterGroup
             // 
-            this.FilterGroup.Controls.Add(this.FilterRadioOne);
-            this.FilterGroup.Controls.Add(this.FilterRadioTwo);
+            this.FilterGroup.Controls.Add(this.DataCenterEnabledRadio);
+            this.FilterGroup.Controls.Add(this.DataCenterDisabledRadio);
             this.FilterGroup.Location = new System.Drawing.Point(8, 20);
             this.FilterGroup.Name = "FilterGroup";
             this.FilterGroup.Size = new System.Drawing.Size(140, 56);
@@ -2159,29 +2159,29 @@ namespace K3Cloud数据接口
             this.FilterGroup.TabStop = false;
             this.FilterGroup.Text = "数据中心";
             // 
-            // FilterRadioOne
+            // DataCenterEnabledRadio
             // 
-            this.FilterRadioOne.AutoSize = true;
-            this.FilterRadioOne.Location = new System.Drawing.Point(8, 24);
-            this.FilterRadioOne.Name = "FilterRadioOne";
-            this.FilterRadioOne.Size = new System.Drawing.Size(50, 21);
-            this.FilterRadioOne.TabIndex = 0;
-            this.FilterRadioOne.TabStop = true;
-            this.FilterRadioOne.Text = "启用";
-            this.FilterRadioOne.UseVisualStyleBackColor = true;
-            this.FilterRadioOne.Click += new System.EventHandler(this.SaveSelectedMode);
+            this.DataCenterEnabledRadio.AutoSize = true;
+            this.DataCenterEnabledRadio.Location = new System.Drawing.Point(8, 24);
+            this.DataCenterEnabledRadio.Name = "DataCenterEnabledRadio";
+            this.DataCenterEnabledRadio.Size = new System.Drawing.Size(50, 21);
+            this.DataCenterEnabledRadio.TabIndex = 0;
+            this.DataCenterEnabledRadio.TabStop = true;
+            this.DataCenterEnabledRadio.Text = "启用";
+            this.DataCenterEnabledRadio.UseVisualStyleBackColor = true;
+            this.DataCenterEnabledRadio.Click += new System.EventHandler(this.SaveSelectedMode);
             // 
-            // FilterRadioTwo
+            // DataCenterDisabledRadio
             // 
-            this.FilterRadioTwo.AutoSize = true;
-            this.FilterRadioTwo.Location = new System.Drawing.Point(72, 24);
-            this.FilterRadioTwo.Name = "FilterRadioTwo";
-            this.FilterRadioTwo.Size = new System.Drawing.Size(64, 21);
-            this.FilterRadioTwo.TabIndex = 1;
-            this.FilterRadioTwo.TabStop = true;
-            this.FilterRadioTwo.Text = "不启用";
-            this.FilterRadioTwo.UseVisualStyleBackColor = true;
-            this.FilterRadioTwo.Click += new System.EventHandler(this.SaveSelectedMode);
+            this.DataCenterDisabledRadio.AutoSize = true;
+            this.DataCenterDisabledRadio.Location = new System.Drawing.Point(72, 24);
+            this.DataCenterDisabledRadio.Name = "DataCenterDisabledRadio";
+            this.DataCenterDisabledRadio.Size = new System.Drawing.Size(64, 21);
+            this.DataCenterDisabledRadio.TabIndex = 1;
+            this.DataCenterDisabledRadio.TabStop = true;
+            this.DataCenterDisabledRadio.Text = "不启用";
+            this.DataCenterDisabledRadio.UseVisualStyleBackColor = true;
+            this.DataCenterDisabledRadio.Click += new System.EventHandler(this.SaveSelectedMode);
             // 
             // ProgressStatusLabel
             // 
@@ -2392,8 +2392,8 @@ namespace K3Cloud数据接口
             // 
             // ScopeGroup
             // 
-            this.ScopeGroup.Controls.Add(this.ScopeRadioOne);
-            this.ScopeGroup.Controls.Add(this.ScopeRadioTwo);
+            this.ScopeGroup.Controls.Add(this.NoPreImportCheckRadio);
+            this.ScopeGroup.Controls.Add(this.PreImportCheckRadio);
             this.ScopeGroup.Location = new System.Drawing.Point(154, 20);
             this.ScopeGroup.Name = "ScopeGroup";
             this.ScopeGroup.Size = new System.Drawing.Size(140, 56);
@@ -2401,29 +2401,29 @@ namespace K3Cloud数据接口
             this.ScopeGroup.TabStop = false;
             this.ScopeGroup.Text = "导入前检查资料";
             // 
-            // ScopeRadioOne
+            // NoPreImportCheckRadio
             // 
-            this.ScopeRadioOne.AutoSize = true;
-            this.ScopeRadioOne.Location = new System.Drawing.Point(8, 24);
-            this.ScopeRadioOne.Name = "ScopeRadioOne";
-            this.ScopeRadioOne.Size = new System.Drawing.Size(64, 21);
-            this.ScopeRadioOne.TabIndex = 0;
-            this.ScopeRadioOne.TabStop = true;
-            this.ScopeRadioOne.Text = "不检查";
-            this.ScopeRadioOne.UseVisualStyleBackColor = true;
-            this.ScopeRadioOne.Click += new System.EventHandler(this.ExecuteDeleteCommand);
+            this.NoPreImportCheckRadio.AutoSize = true;
+            this.NoPreImportCheckRadio.Location = new System.Drawing.Point(8, 24);
+            this.NoPreImportCheckRadio.Name = "NoPreImportCheckRadio";
+            this.NoPreImportCheckRadio.Size = new System.Drawing.Size(64, 21);
+            this.NoPreImportCheckRadio.TabIndex = 0;
+            this.NoPreImportCheckRadio.TabStop = true;
+            this.NoPreImportCheckRadio.Text = "不检查";
+            this.NoPreImportCheckRadio.UseVisualStyleBackColor = true;
+            this.NoPreImportCheckRadio.Click += new System.EventHandler(this.ExecuteDeleteCommand);
             // 
-            // ScopeRadioTwo
+            // PreImportCheckRadio
             // 
-            this.ScopeRadioTwo.AutoSize = true;
-            this.ScopeRadioTwo.Location = new System.Drawing.Point(72, 24);
-            this.ScopeRadioTwo.Name = "ScopeRadioTwo";
-            this.ScopeRadioTwo.Size = new System.Drawing.Size(50, 21);
-            this.ScopeRadioTwo.TabIndex = 1;
-            this.ScopeRadioTwo.TabStop = true;
-            this.ScopeRadioTwo.Text = "检查";
-            this.ScopeRadioTwo.UseVisualStyleBackColor = true;
-            this.ScopeRadioTwo.Click += new System.EventHandler(this.ExecuteCreateCommand);
+            this.PreImportCheckRadio.AutoSize = true;
+            this.PreImportCheckRadio.Location = new System.Drawing.Point(72, 24);
+            this.PreImportCheckRadio.Name = "PreImportCheckRadio";
+            this.PreImportCheckRadio.Size = new System.Drawing.Size(50, 21);
+            this.PreImportCheckRadio.TabIndex = 1;
+            this.PreImportCheckRadio.TabStop = true;
+            this.PreImportCheckRadio.Text = "检查";
+            this.PreImportCheckRadio.UseVisualStyleBackColor = true;
+            this.PreImportCheckRadio.Click += new System.EventHandler(this.ExecuteCreateCommand);
             // 
             // ActionButtonTwentyFive
             // 
@@ -2647,8 +2647,8 @@ namespace K3Cloud数据接口
             // 
             // SortGroup
             // 
-            this.SortGroup.Controls.Add(this.SortRadioOne);
-            this.SortGroup.Controls.Add(this.SortRadioTwo);
+            this.SortGroup.Controls.Add(this.MiddleDatabaseImportRadio);
+            this.SortGroup.Controls.Add(this.FileImportRadio);
             this.SortGroup.Location = new System.Drawing.Point(300, 20);
             this.SortGroup.Name = "SortGroup";
             this.SortGroup.Size = new System.Drawing.Size(140, 56);
@@ -2656,41 +2656,41 @@ namespace K3Cloud数据接口
             this.SortGroup.TabStop = false;
             this.SortGroup.Text = "导入方式";
             // 
-            // SortRadioOne
+            // MiddleDatabaseImportRadio
             // 
-            this.SortRadioOne.AutoSize = true;
-            this.SortRadioOne.Location = new System.Drawing.Point(8, 24);
-            this.SortRadioOne.Name = "SortRadioOne";
-            this.SortRadioOne.Size = new System.Drawing.Size(64, 21);
-            this.SortRadioOne.TabIndex = 0;
-            this.SortRadioOne.TabStop = true;
-            this.SortRadioOne.Text = "中间库";
-            this.SortRadioOne.UseVisualStyleBackColor = true;
-            this.SortRadioOne.Click += new System.EventHandler(this.ShowUserPanelClick);
+            this.MiddleDatabaseImportRadio.AutoSize = true;
+            this.MiddleDatabaseImportRadio.Location = new System.Drawing.Point(8, 24);
+            this.MiddleDatabaseImportRadio.Name = "MiddleDatabaseImportRadio";
+            this.MiddleDatabaseImportRadio.Size = new System.Drawing.Size(64, 21);
+            this.MiddleDatabaseImportRadio.TabIndex = 0;
+            this.MiddleDatabaseImportRadio.TabStop = true;
+            this.MiddleDatabaseImportRadio.Text = "中间库";
+            this.MiddleDatabaseImportRadio.UseVisualStyleBackColor = true;
+            this.MiddleDatabaseImportRadio.Click += new System.EventHandler(this.ShowUserPanelClick);
             // 
-            // SortRadioTwo
+            // FileImportRadio
             // 
-            this.SortRadioTwo.AutoSize = true;
-            this.SortRadioTwo.Location = new System.Drawing.Point(72, 24);
-            this.SortRadioTwo.Name = "SortRadioTwo";
-            this.SortRadioTwo.Size = new System.Drawing.Size(50, 21);
-            this.SortRadioTwo.TabIndex = 1;
-            this.SortRadioTwo.TabStop = true;
-            this.SortRadioTwo.Text = "文件";
-            this.SortRadioTwo.UseVisualStyleBackColor = true;
-            this.SortRadioTwo.Click += new System.EventHandler(this.HideUserPanelClick);
+            this.FileImportRadio.AutoSize = true;
+            this.FileImportRadio.Location = new System.Drawing.Point(72, 24);
+            this.FileImportRadio.Name = "FileImportRadio";
+            this.FileImportRadio.Size = new System.Drawing.Size(50, 21);
+            this.FileImportRadio.TabIndex = 1;
+            this.FileImportRadio.TabStop = true;
+            this.FileImportRadio.Text = "文件";
+            this.FileImportRadio.UseVisualStyleBackColor = true;
+            this.FileImportRadio.Click += new System.EventHandler(this.HideUserPanelClick);
             // 
             // ConditionGroup
             // 
             this.ConditionGroup.Controls.Add(this.ConditionQueryButton);
-            this.ConditionGroup.Controls.Add(this.ConditionBoxOne);
-            this.ConditionGroup.Controls.Add(this.ConditionLabelOne);
-            this.ConditionGroup.Controls.Add(this.ConditionBoxTwo);
-            this.ConditionGroup.Controls.Add(this.ConditionLabelTwo);
+            this.ConditionGroup.Controls.Add(this.MiddleDbPasswordBox);
+            this.ConditionGroup.Controls.Add(this.MiddleDbPasswordLabel);
+            this.ConditionGroup.Controls.Add(this.MiddleDbUserNameBox);
+            this.ConditionGroup.Controls.Add(this.MiddleDbUserNameLabel);
             this.ConditionGroup.Controls.Add(this.CompanyFilterBox);
-            this.ConditionGroup.Controls.Add(this.ConditionLabelThree);
+            this.ConditionGroup.Controls.Add(this.MiddleDbDatabaseLabel);
             this.ConditionGroup.Controls.Add(this.AccountFilterBox);
-            this.ConditionGroup.Controls.Add(this.ConditionLabelFour);
+            this.ConditionGroup.Controls.Add(this.MiddleDbServerLabel);
             this.ConditionGroup.Location = new System.Drawing.Point(456, 94);
             this.ConditionGroup.Name = "ConditionGroup";
             this.ConditionGroup.Size = new System.Drawing.Size(449, 120);
@@ -2708,37 +2708,37 @@ namespace K3Cloud数据接口
             this.ConditionQueryButton.UseVisualStyleBackColor = true;
             this.ConditionQueryButton.Click += new System.EventHandler(this.InitializeDatabaseClick);
             // 
-            // ConditionBoxOne
+            // MiddleDbPasswordBox
             // 
-            this.ConditionBoxOne.Location = new System.Drawing.Point(292, 52);
-            this.ConditionBoxOne.Name = "ConditionBoxOne";
-            this.ConditionBoxOne.Size = new System.Drawing.Size(136, 23);
-            this.ConditionBoxOne.TabIndex = 1;
+            this.MiddleDbPasswordBox.Location = new System.Drawing.Point(292, 52);
+            this.MiddleDbPasswordBox.Name = "MiddleDbPasswordBox";
+            this.MiddleDbPasswordBox.Size = new System.Drawing.Size(136, 23);
+            this.MiddleDbPasswordBox.TabIndex = 1;
             // 
-            // ConditionLabelOne
+            // MiddleDbPasswordLabel
             // 
-            this.ConditionLabelOne.AutoSize = true;
-            this.ConditionLabelOne.Location = new System.Drawing.Point(228, 55);
-            this.ConditionLabelOne.Name = "ConditionLabelOne";
-            this.ConditionLabelOne.Size = new System.Drawing.Size(60, 17);
-            this.ConditionLabelOne.TabIndex = 2;
-            this.ConditionLabelOne.Text = "密码";
+            this.MiddleDbPasswordLabel.AutoSize = true;
+            this.MiddleDbPasswordLabel.Location = new System.Drawing.Point(228, 55);
+            this.MiddleDbPasswordLabel.Name = "MiddleDbPasswordLabel";
+            this.MiddleDbPasswordLabel.Size = new System.Drawing.Size(60, 17);
+            this.MiddleDbPasswordLabel.TabIndex = 2;
+            this.MiddleDbPasswordLabel.Text = "密码";
             // 
-            // ConditionBoxTwo
+            // MiddleDbUserNameBox
             // 
-            this.ConditionBoxTwo.Location = new System.Drawing.Point(74, 52);
-            this.ConditionBoxTwo.Name = "ConditionBoxTwo";
-            this.ConditionBoxTwo.Size = new System.Drawing.Size(136, 23);
-            this.ConditionBoxTwo.TabIndex = 3;
+            this.MiddleDbUserNameBox.Location = new System.Drawing.Point(74, 52);
+            this.MiddleDbUserNameBox.Name = "MiddleDbUserNameBox";
+            this.MiddleDbUserNameBox.Size = new System.Drawing.Size(136, 23);
+            this.MiddleDbUserNameBox.TabIndex = 3;
             // 
-            // ConditionLabelTwo
+            // MiddleDbUserNameLabel
             // 
-            this.ConditionLabelTwo.AutoSize = true;
-            this.ConditionLabelTwo.Location = new System.Drawing.Point(10, 55);
-            this.ConditionLabelTwo.Name = "ConditionLabelTwo";
-            this.ConditionLabelTwo.Size = new System.Drawing.Size(60, 17);
-            this.ConditionLabelTwo.TabIndex = 4;
-            this.ConditionLabelTwo.Text = "用户名";
+            this.MiddleDbUserNameLabel.AutoSize = true;
+            this.MiddleDbUserNameLabel.Location = new System.Drawing.Point(10, 55);
+            this.MiddleDbUserNameLabel.Name = "MiddleDbUserNameLabel";
+            this.MiddleDbUserNameLabel.Size = new System.Drawing.Size(60, 17);
+            this.MiddleDbUserNameLabel.TabIndex = 4;
+            this.MiddleDbUserNameLabel.Text = "用户名";
             // 
             // CompanyFilterBox
             // 
@@ -2747,14 +2747,14 @@ namespace K3Cloud数据接口
             this.CompanyFilterBox.Size = new System.Drawing.Size(136, 23);
             this.CompanyFilterBox.TabIndex = 5;
             // 
-            // ConditionLabelThree
+            // MiddleDbDatabaseLabel
             // 
-            this.ConditionLabelThree.AutoSize = true;
-            this.ConditionLabelThree.Location = new System.Drawing.Point(228, 25);
-            this.ConditionLabelThree.Name = "ConditionLabelThree";
-            this.ConditionLabelThree.Size = new System.Drawing.Size(60, 17);
-            this.ConditionLabelThree.TabIndex = 6;
-            this.ConditionLabelThree.Text = "数据库";
+            this.MiddleDbDatabaseLabel.AutoSize = true;
+            this.MiddleDbDatabaseLabel.Location = new System.Drawing.Point(228, 25);
+            this.MiddleDbDatabaseLabel.Name = "MiddleDbDatabaseLabel";
+            this.MiddleDbDatabaseLabel.Size = new System.Drawing.Size(60, 17);
+            this.MiddleDbDatabaseLabel.TabIndex = 6;
+            this.MiddleDbDatabaseLabel.Text = "数据库";
             // 
             // AccountFilterBox
             // 
@@ -2763,14 +2763,14 @@ namespace K3Cloud数据接口
             this.AccountFilterBox.Size = new System.Drawing.Size(136, 23);
             this.AccountFilterBox.TabIndex = 7;
             // 
-            // ConditionLabelFour
+            // MiddleDbServerLabel
             // 
-            this.ConditionLabelFour.AutoSize = true;
-            this.ConditionLabelFour.Location = new System.Drawing.Point(10, 25);
-            this.ConditionLabelFour.Name = "ConditionLabelFour";
-            this.ConditionLabelFour.Size = new System.Drawing.Size(60, 17);
-            this.ConditionLabelFour.TabIndex = 8;
-            this.ConditionLabelFour.Text = "服务器";
+            this.MiddleDbServerLabel.AutoSize = true;
+            this.MiddleDbServerLabel.Location = new System.Drawing.Point(10, 25);
+            this.MiddleDbServerLabel.Name = "MiddleDbServerLabel";
+            this.MiddleDbServerLabel.Size = new System.Drawing.Size(60, 17);
+            this.MiddleDbServerLabel.TabIndex = 8;
+            this.MiddleDbServerLabel.Text = "服务器";
             // 
             // buser
             // 
@@ -2804,17 +2804,17 @@ namespace K3Cloud数据接口
             this.PeriodTab.Controls.Add(this.ProductionOrderExecutionButton);
             this.PeriodTab.Controls.Add(this.InterfaceDataLogButton);
             this.PeriodTab.Controls.Add(this.RdDemandButton);
-            this.PeriodTab.Controls.Add(this.PeriodBoxOne);
-            this.PeriodTab.Controls.Add(this.PeriodLabelOne);
+            this.PeriodTab.Controls.Add(this.PeriodTextBox);
+            this.PeriodTab.Controls.Add(this.PeriodLabel);
             this.PeriodTab.Controls.Add(this.ItemNameTextBox);
-            this.PeriodTab.Controls.Add(this.PeriodLabelTwo);
+            this.PeriodTab.Controls.Add(this.ItemNameLabel);
             this.PeriodTab.Controls.Add(this.CustomerTextBox);
-            this.PeriodTab.Controls.Add(this.PeriodLabelThree);
+            this.PeriodTab.Controls.Add(this.CustomerLabel);
             this.PeriodTab.Controls.Add(this.PeriodEndDatePicker);
             this.PeriodTab.Controls.Add(this.MaterialMasterDataButton);
-            this.PeriodTab.Controls.Add(this.PeriodLabelFour);
+            this.PeriodTab.Controls.Add(this.PeriodStartLabel);
             this.PeriodTab.Controls.Add(this.PeriodStartDatePicker);
-            this.PeriodTab.Controls.Add(this.PeriodLabelFive);
+            this.PeriodTab.Controls.Add(this.PeriodEndLabel);
             this.PeriodTab.Controls.Add(this.PeriodLogoBox);
             this.PeriodTab.Controls.Add(this.PeriodGrid);
             this.PeriodTab.Controls.Add(this.ErrorGroup);
@@ -2926,21 +2926,21 @@ namespace K3Cloud数据接口
             this.RdDemandButton.UseVisualStyleBackColor = true;
             this.RdDemandButton.Click += new System.EventHandler(this.QueryAndExport3);
             // 
-            // PeriodBoxOne
+            // PeriodTextBox
             // 
-            this.PeriodBoxOne.Location = new System.Drawing.Point(46, 8);
-            this.PeriodBoxOne.Name = "PeriodBoxOne";
-            this.PeriodBoxOne.Size = new System.Drawing.Size(100, 23);
-            this.PeriodBoxOne.TabIndex = 10;
+            this.PeriodTextBox.Location = new System.Drawing.Point(46, 8);
+            this.PeriodTextBox.Name = "PeriodTextBox";
+            this.PeriodTextBox.Size = new System.Drawing.Size(100, 23);
+            this.PeriodTextBox.TabIndex = 10;
             // 
-            // PeriodLabelOne
+            // PeriodLabel
             // 
-            this.PeriodLabelOne.AutoSize = true;
-            this.PeriodLabelOne.Location = new System.Drawing.Point(8, 11);
-            this.PeriodLabelOne.Name = "PeriodLabelOne";
-            this.PeriodLabelOne.Size = new System.Drawing.Size(32, 17);
-            this.PeriodLabelOne.TabIndex = 11;
-            this.PeriodLabelOne.Text = "期间";
+            this.PeriodLabel.AutoSize = true;
+            this.PeriodLabel.Location = new System.Drawing.Point(8, 11);
+            this.PeriodLabel.Name = "PeriodLabel";
+            this.PeriodLabel.Size = new System.Drawing.Size(32, 17);
+            this.PeriodLabel.TabIndex = 11;
+            this.PeriodLabel.Text = "期间";
             // 
             // ItemNameTextBox
             // 
@@ -2949,14 +2949,14 @@ namespace K3Cloud数据接口
             this.ItemNameTextBox.Size = new System.Drawing.Size(100, 23);
             this.ItemNameTextBox.TabIndex = 12;
             // 
-            // PeriodLabelTwo
+            // ItemNameLabel
             // 
-            this.PeriodLabelTwo.AutoSize = true;
-            this.PeriodLabelTwo.Location = new System.Drawing.Point(152, 11);
-            this.PeriodLabelTwo.Name = "PeriodLabelTwo";
-            this.PeriodLabelTwo.Size = new System.Drawing.Size(32, 17);
-            this.PeriodLabelTwo.TabIndex = 13;
-            this.PeriodLabelTwo.Text = "物料";
+            this.ItemNameLabel.AutoSize = true;
+            this.ItemNameLabel.Location = new System.Drawing.Point(152, 11);
+            this.ItemNameLabel.Name = "ItemNameLabel";
+            this.ItemNameLabel.Size = new System.Drawing.Size(32, 17);
+            this.ItemNameLabel.TabIndex = 13;
+            this.ItemNameLabel.Text = "物料";
             // 
             // CustomerTextBox
             // 
@@ -2965,14 +2965,14 @@ namespace K3Cloud数据接口
             this.CustomerTextBox.Size = new System.Drawing.Size(100, 23);
             this.CustomerTextBox.TabIndex = 14;
             // 
-            // PeriodLabelThree
+            // CustomerLabel
             // 
-            this.PeriodLabelThree.AutoSize = true;
-            this.PeriodLabelThree.Location = new System.Drawing.Point(296, 11);
-            this.PeriodLabelThree.Name = "PeriodLabelThree";
-            this.PeriodLabelThree.Size = new System.Drawing.Size(32, 17);
-            this.PeriodLabelThree.TabIndex = 15;
-            this.PeriodLabelThree.Text = "客户";
+            this.CustomerLabel.AutoSize = true;
+            this.CustomerLabel.Location = new System.Drawing.Point(296, 11);
+            this.CustomerLabel.Name = "CustomerLabel";
+            this.CustomerLabel.Size = new System.Drawing.Size(32, 17);
+            this.CustomerLabel.TabIndex = 15;
+            this.CustomerLabel.Text = "客户";
             // 
             // PeriodEndDatePicker
             // 
@@ -2992,14 +2992,14 @@ namespace K3Cloud数据接口
             this.MaterialMasterDataButton.UseVisualStyleBackColor = true;
             this.MaterialMasterDataButton.Click += new System.EventHandler(this.LoadGridFromSql);
             // 
-            // PeriodLabelFour
+            // PeriodStartLabel
             // 
-            this.PeriodLabelFour.AutoSize = true;
-            this.PeriodLabelFour.Location = new System.Drawing.Point(8, 43);
-            this.PeriodLabelFour.Name = "PeriodLabelFour";
-            this.PeriodLabelFour.Size = new System.Drawing.Size(60, 17);
-            this.PeriodLabelFour.TabIndex = 18;
-            this.PeriodLabelFour.Text = "开始日期";
+            this.PeriodStartLabel.AutoSize = true;
+            this.PeriodStartLabel.Location = new System.Drawing.Point(8, 43);
+            this.PeriodStartLabel.Name = "PeriodStartLabel";
+            this.PeriodStartLabel.Size = new System.Drawing.Size(60, 17);
+            this.PeriodStartLabel.TabIndex = 18;
+            this.PeriodStartLabel.Text = "开始日期";
             // 
             // PeriodStartDatePicker
             // 
@@ -3009,14 +3009,14 @@ namespace K3Cloud数据接口
             this.PeriodStartDatePicker.Size = new System.Drawing.Size(110, 23);
             this.PeriodStartDatePicker.TabIndex = 16;
             // 
-            // PeriodLabelFive
+            // PeriodEndLabel
             // 
-            this.PeriodLabelFive.AutoSize = true;
-            this.PeriodLabelFive.Location = new System.Drawing.Point(190, 43);
-            this.PeriodLabelFive.Name = "PeriodLabelFive";
-            this.PeriodLabelFive.Size = new System.Drawing.Size(60, 17);
-            this.PeriodLabelFive.TabIndex = 20;
-            this.PeriodLabelFive.Text = "结束日期";
+            this.PeriodEndLabel.AutoSize = true;
+            this.PeriodEndLabel.Location = new System.Drawing.Point(190, 43);
+            this.PeriodEndLabel.Name = "PeriodEndLabel";
+            this.PeriodEndLabel.Size = new System.Drawing.Size(60, 17);
+            this.PeriodEndLabel.TabIndex = 20;
+            this.PeriodEndLabel.Text = "结束日期";
             // 
             // PeriodLogoBox
             // 
@@ -3037,13 +3037,13 @@ namespace K3Cloud数据接口
             // 
             this.ErrorGroup.Controls.Add(this.ErrorQueryButton);
             this.ErrorGroup.Controls.Add(this.PasswordTextBox);
-            this.ErrorGroup.Controls.Add(this.ErrorLabelOne);
+            this.ErrorGroup.Controls.Add(this.PasswordLabel);
             this.ErrorGroup.Controls.Add(this.UserTextBox);
-            this.ErrorGroup.Controls.Add(this.ErrorLabelTwo);
+            this.ErrorGroup.Controls.Add(this.UserLabel);
             this.ErrorGroup.Controls.Add(this.DatabaseTextBox);
-            this.ErrorGroup.Controls.Add(this.ErrorLabelThree);
+            this.ErrorGroup.Controls.Add(this.DatabaseLabel);
             this.ErrorGroup.Controls.Add(this.ServerTextBox);
-            this.ErrorGroup.Controls.Add(this.ErrorLabelFour);
+            this.ErrorGroup.Controls.Add(this.ServerLabel);
             this.ErrorGroup.Location = new System.Drawing.Point(620, 4);
             this.ErrorGroup.Name = "ErrorGroup";
             this.ErrorGroup.Size = new System.Drawing.Size(285, 170);
@@ -3068,14 +3068,14 @@ namespace K3Cloud数据接口
             this.PasswordTextBox.Size = new System.Drawing.Size(130, 23);
             this.PasswordTextBox.TabIndex = 1;
             // 
-            // ErrorLabelOne
+            // PasswordLabel
             // 
-            this.ErrorLabelOne.AutoSize = true;
-            this.ErrorLabelOne.Location = new System.Drawing.Point(10, 115);
-            this.ErrorLabelOne.Name = "ErrorLabelOne";
-            this.ErrorLabelOne.Size = new System.Drawing.Size(60, 17);
-            this.ErrorLabelOne.TabIndex = 2;
-            this.ErrorLabelOne.Text = "密码";
+            this.PasswordLabel.AutoSize = true;
+            this.PasswordLabel.Location = new System.Drawing.Point(10, 115);
+            this.PasswordLabel.Name = "PasswordLabel";
+            this.PasswordLabel.Size = new System.Drawing.Size(60, 17);
+            this.PasswordLabel.TabIndex = 2;
+            this.PasswordLabel.Text = "密码";
             // 
             // UserTextBox
             // 
@@ -3084,14 +3084,14 @@ namespace K3Cloud数据接口
             this.UserTextBox.Size = new System.Drawing.Size(130, 23);
             this.UserTextBox.TabIndex = 3;
             // 
-            // ErrorLabelTwo
+            // UserLabel
             // 
-            this.ErrorLabelTwo.AutoSize = true;
-            this.ErrorLabelTwo.Location = new System.Drawing.Point(10, 85);
-            this.ErrorLabelTwo.Name = "ErrorLabelTwo";
-            this.ErrorLabelTwo.Size = new System.Drawing.Size(60, 17);
-            this.ErrorLabelTwo.TabIndex = 4;
-            this.ErrorLabelTwo.Text = "用户名";
+            this.UserLabel.AutoSize = true;
+            this.UserLabel.Location = new System.Drawing.Point(10, 85);
+            this.UserLabel.Name = "UserLabel";
+            this.UserLabel.Size = new System.Drawing.Size(60, 17);
+            this.UserLabel.TabIndex = 4;
+            this.UserLabel.Text = "用户名";
             // 
             // DatabaseTextBox
             // 
@@ -3100,14 +3100,14 @@ namespace K3Cloud数据接口
             this.DatabaseTextBox.Size = new System.Drawing.Size(130, 23);
             this.DatabaseTextBox.TabIndex = 5;
             // 
-            // ErrorLabelThree
+            // DatabaseLabel
             // 
-            this.ErrorLabelThree.AutoSize = true;
-            this.ErrorLabelThree.Location = new System.Drawing.Point(10, 55);
-            this.ErrorLabelThree.Name = "ErrorLabelThree";
-            this.ErrorLabelThree.Size = new System.Drawing.Size(60, 17);
-            this.ErrorLabelThree.TabIndex = 6;
-            this.ErrorLabelThree.Text = "数据库";
+            this.DatabaseLabel.AutoSize = true;
+            this.DatabaseLabel.Location = new System.Drawing.Point(10, 55);
+            this.DatabaseLabel.Name = "DatabaseLabel";
+            this.DatabaseLabel.Size = new System.Drawing.Size(60, 17);
+            this.DatabaseLabel.TabIndex = 6;
+            this.DatabaseLabel.Text = "数据库";
             // 
             // ServerTextBox
             // 
@@ -3116,24 +3116,24 @@ namespace K3Cloud数据接口
             this.ServerTextBox.Size = new System.Drawing.Size(130, 23);
             this.ServerTextBox.TabIndex = 7;
             // 
-            // ErrorLabelFour
+            // ServerLabel
             // 
-            this.ErrorLabelFour.AutoSize = true;
-            this.ErrorLabelFour.Location = new System.Drawing.Point(10, 25);
-            this.ErrorLabelFour.Name = "ErrorLabelFour";
-            this.ErrorLabelFour.Size = new System.Drawing.Size(60, 17);
-            this.ErrorLabelFour.TabIndex = 8;
-            this.ErrorLabelFour.Text = "服务器";
+            this.ServerLabel.AutoSize = true;
+            this.ServerLabel.Location = new System.Drawing.Point(10, 25);
+            this.ServerLabel.Name = "ServerLabel";
+            this.ServerLabel.Size = new System.Drawing.Size(60, 17);
+            this.ServerLabel.TabIndex = 8;
+            this.ServerLabel.Text = "服务器";
             // 
             // ReturnTab
             // 
             this.ReturnTab.Controls.Add(this.ExportEndCodeBox);
-            this.ReturnTab.Controls.Add(this.ReturnLabelOne);
+            this.ReturnTab.Controls.Add(this.ExportBillNoLabel);
             this.ReturnTab.Controls.Add(this.CustomerBox);
-            this.ReturnTab.Controls.Add(this.ReturnLabelTwo);
-            this.ReturnTab.Controls.Add(this.EndDatePicker2);
-            this.ReturnTab.Controls.Add(this.ReturnLabelThree);
-            this.ReturnTab.Controls.Add(this.ReturnLabelFour);
+            this.ReturnTab.Controls.Add(this.ExportCustomerLabel);
+            this.ReturnTab.Controls.Add(this.ExportEndDatePicker);
+            this.ReturnTab.Controls.Add(this.ExportEndDateLabel);
+            this.ReturnTab.Controls.Add(this.ExportStartDateLabel);
             this.ReturnTab.Controls.Add(this.ReturnLogoBox);
             this.ReturnTab.Controls.Add(this.CustomerItemSqlReportButton);
             this.ReturnTab.Controls.Add(this.ReceiptCostDetailButton);
@@ -3217,14 +3217,14 @@ namespace K3Cloud数据接口
             this.ExportEndCodeBox.Size = new System.Drawing.Size(120, 23);
             this.ExportEndCodeBox.TabIndex = 0;
             // 
-            // ReturnLabelOne
+            // ExportBillNoLabel
             // 
-            this.ReturnLabelOne.AutoSize = true;
-            this.ReturnLabelOne.Location = new System.Drawing.Point(8, 11);
-            this.ReturnLabelOne.Name = "ReturnLabelOne";
-            this.ReturnLabelOne.Size = new System.Drawing.Size(32, 17);
-            this.ReturnLabelOne.TabIndex = 1;
-            this.ReturnLabelOne.Text = "单号";
+            this.ExportBillNoLabel.AutoSize = true;
+            this.ExportBillNoLabel.Location = new System.Drawing.Point(8, 11);
+            this.ExportBillNoLabel.Name = "ExportBillNoLabel";
+            this.ExportBillNoLabel.Size = new System.Drawing.Size(32, 17);
+            this.ExportBillNoLabel.TabIndex = 1;
+            this.ExportBillNoLabel.Text = "单号";
             // 
             // CustomerBox
             // 
@@ -3233,40 +3233,40 @@ namespace K3Cloud数据接口
             this.CustomerBox.Size = new System.Drawing.Size(120, 23);
             this.CustomerBox.TabIndex = 2;
             // 
-            // ReturnLabelTwo
+            // ExportCustomerLabel
             // 
-            this.ReturnLabelTwo.AutoSize = true;
-            this.ReturnLabelTwo.Location = new System.Drawing.Point(172, 11);
-            this.ReturnLabelTwo.Name = "ReturnLabelTwo";
-            this.ReturnLabelTwo.Size = new System.Drawing.Size(32, 17);
-            this.ReturnLabelTwo.TabIndex = 3;
-            this.ReturnLabelTwo.Text = "客户";
+            this.ExportCustomerLabel.AutoSize = true;
+            this.ExportCustomerLabel.Location = new System.Drawing.Point(172, 11);
+            this.ExportCustomerLabel.Name = "ExportCustomerLabel";
+            this.ExportCustomerLabel.Size = new System.Drawing.Size(32, 17);
+            this.ExportCustomerLabel.TabIndex = 3;
+            this.ExportCustomerLabel.Text = "客户";
             // 
-            // EndDatePicker2
+            // ExportEndDatePicker
             // 
-            this.EndDatePicker2.Format = System.Windows.Forms.DateTimePickerFormat.Short;
-            this.EndDatePicker2.Location = new System.Drawing.Point(584, 8);
-            this.EndDatePicker2.Name = "EndDatePicker2";
-            this.EndDatePicker2.Size = new System.Drawing.Size(110, 23);
-            this.EndDatePicker2.TabIndex = 4;
+            this.ExportEndDatePicker.Format = System.Windows.Forms.DateTimePickerFormat.Short;
+            this.ExportEndDatePicker.Location = new System.Drawing.Point(584, 8);
+            this.ExportEndDatePicker.Name = "ExportEndDatePicker";
+            this.ExportEndDatePicker.Size = new System.Drawing.Size(110, 23);
+            this.ExportEndDatePicker.TabIndex = 4;
             // 
-            // ReturnLabelThree
+            // ExportEndDateLabel
             // 
-            this.ReturnLabelThree.AutoSize = true;
-            this.ReturnLabelThree.Location = new System.Drawing.Point(518, 11);
-            this.ReturnLabelThree.Name = "ReturnLabelThree";
-            this.ReturnLabelThree.Size = new System.Drawing.Size(60, 17);
-            this.ReturnLabelThree.TabIndex = 5;
-            this.ReturnLabelThree.Text = "结束日期";
+            this.ExportEndDateLabel.AutoSize = true;
+            this.ExportEndDateLabel.Location = new System.Drawing.Point(518, 11);
+            this.ExportEndDateLabel.Name = "ExportEndDateLabel";
+            this.ExportEndDateLabel.Size = new System.Drawing.Size(60, 17);
+            this.ExportEndDateLabel.TabIndex = 5;
+            this.ExportEndDateLabel.Text = "结束日期";
             // 
-            // ReturnLabelFour
+            // ExportStartDateLabel
             // 
-            this.ReturnLabelFour.AutoSize = true;
-            this.ReturnLabelFour.Location = new System.Drawing.Point(336, 11);
-            this.ReturnLabelFour.Name = "ReturnLabelFour";
-            this.ReturnLabelFour.Size = new System.Drawing.Size(60, 17);
-            this.ReturnLabelFour.TabIndex = 6;
-            this.ReturnLabelFour.Text = "开始日期";
+            this.ExportStartDateLabel.AutoSize = true;
+            this.ExportStartDateLabel.Location = new System.Drawing.Point(336, 11);
+            this.ExportStartDateLabel.Name = "ExportStartDateLabel";
+            this.ExportStartDateLabel.Size = new System.Drawing.Size(60, 17);
+            this.ExportStartDateLabel.TabIndex = 6;
+            this.ExportStartDateLabel.Text = "开始日期";
             // 
             // ReturnLogoBox
             // 
@@ -3637,8 +3637,8 @@ namespace K3Cloud数据接口
             // 
             // ChoiceGroup
             // 
-            this.ChoiceGroup.Controls.Add(this.ChoiceRadioOne);
-            this.ChoiceGroup.Controls.Add(this.ChoiceRadioTwo);
+            this.ChoiceGroup.Controls.Add(this.UnpostedRadio);
+            this.ChoiceGroup.Controls.Add(this.PostedRadio);
             this.ChoiceGroup.Location = new System.Drawing.Point(740, 0);
             this.ChoiceGroup.Name = "ChoiceGroup";
             this.ChoiceGroup.Size = new System.Drawing.Size(165, 44);
@@ -3646,29 +3646,29 @@ namespace K3Cloud数据接口
             this.ChoiceGroup.TabStop = false;
             this.ChoiceGroup.Text = "过账";
             // 
-            // ChoiceRadioOne
+            // UnpostedRadio
             // 
-            this.ChoiceRadioOne.AutoSize = true;
-            this.ChoiceRadioOne.Location = new System.Drawing.Point(8, 18);
-            this.ChoiceRadioOne.Name = "ChoiceRadioOne";
-            this.ChoiceRadioOne.Size = new System.Drawing.Size(64, 21);
-            this.ChoiceRadioOne.TabIndex = 0;
-            this.ChoiceRadioOne.TabStop = true;
-            this.ChoiceRadioOne.Text = "不过账";
-            this.ChoiceRadioOne.UseVisualStyleBackColor = true;
-            this.ChoiceRadioOne.Click += new System.EventHandler(this.OnExportNoChecked);
+            this.UnpostedRadio.AutoSize = true;
+            this.UnpostedRadio.Location = new System.Drawing.Point(8, 18);
+            this.UnpostedRadio.Name = "UnpostedRadio";
+            this.UnpostedRadio.Size = new System.Drawing.Size(64, 21);
+            this.UnpostedRadio.TabIndex = 0;
+            this.UnpostedRadio.TabStop = true;
+            this.UnpostedRadio.Text = "不过账";
+            this.UnpostedRadio.UseVisualStyleBackColor = true;
+            this.UnpostedRadio.Click += new System.EventHandler(this.OnExportNoChecked);
             // 
-            // ChoiceRadioTwo
+            // PostedRadio
             // 
-            this.ChoiceRadioTwo.AutoSize = true;
-            this.ChoiceRadioTwo.Location = new System.Drawing.Point(86, 18);
-            this.ChoiceRadioTwo.Name = "ChoiceRadioTwo";
-            this.ChoiceRadioTwo.Size = new System.Drawing.Size(50, 21);
-            this.ChoiceRadioTwo.TabIndex = 1;
-            this.ChoiceRadioTwo.TabStop = true;
-            this.ChoiceRadioTwo.Text = "过账";
-            this.ChoiceRadioTwo.UseVisualStyleBackColor = true;
-            this.ChoiceRadioTwo.Click += new System.EventHandler(this.OnExportYesChecked);
+            this.PostedRadio.AutoSize = true;
+            this.PostedRadio.Location = new System.Drawing.Point(86, 18);
+            this.PostedRadio.Name = "PostedRadio";
+            this.PostedRadio.Size = new System.Drawing.Size(50, 21);
+            this.PostedRadio.TabIndex = 1;
+            this.PostedRadio.TabStop = true;
+            this.PostedRadio.Text = "过账";
+            this.PostedRadio.UseVisualStyleBackColor = true;
+            this.PostedRadio.Click += new System.EventHandler(this.OnExportYesChecked);
             // 
             // ActionButtonEightySix
             // 
@@ -3968,7 +3968,7 @@ namespace K3Cloud数据接口
             this.AutoScaleDimensions = new System.Drawing.SizeF(8F, 15F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(925, 478);
-            this.Controls.Add(this.TabControl2);
+            this.Controls.Add(this.MainTabControl);
             this.Controls.Add(this.SS);
             this.Controls.Add(this.StatusStrip1);
             this.Font = new System.Drawing.Font("微软雅黑", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
@@ -3981,32 +3981,32 @@ namespace K3Cloud数据接口
             this.Text = "K3Cloud数据接口";
             this.StatusStrip1.ResumeLayout(false);
             this.StatusStrip1.PerformLayout();
-            this.TabControl2.ResumeLayout(false);
-            this.TabPage1.ResumeLayout(false);
-            this.TabPage1.PerformLayout();
-            this.TabPage2.ResumeLayout(false);
-            this.TabPage2.PerformLayout();
-            this.TabPage3.ResumeLayout(false);
-            this.TabPage3.PerformLayout();
+            this.MainTabControl.ResumeLayout(false);
+            this.LogTabPage.ResumeLayout(false);
+            this.LogTabPage.PerformLayout();
+            this.ErrorReportTabPage.ResumeLayout(false);
+            this.ErrorReportTabPage.PerformLayout();
+            this.AbortTabPage.ResumeLayout(false);
+            this.AbortTabPage.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.PictureBox1)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.PicturBox2)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.LogoBox)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.PeriodLogoBox)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.ReturnLogoBox)).EndInit();
-            this.TabPage4.ResumeLayout(false);
-            this.TabPage4.PerformLayout();
-            this.TabPage5.ResumeLayout(false);
-            this.TabPage5.PerformLayout();
-            this.TabPage6.ResumeLayout(false);
-            this.TabPage6.PerformLayout();
+            this.BillConversionTabPage.ResumeLayout(false);
+            this.BillConversionTabPage.PerformLayout();
+            this.FirstBillJobsTabPage.ResumeLayout(false);
+            this.FirstBillJobsTabPage.PerformLayout();
+            this.SecondBillJobsTabPage.ResumeLayout(false);
+            this.SecondBillJobsTabPage.PerformLayout();
             this.ExtraTab.ResumeLayout(false);
             this.ExtraTab.PerformLayout();
             this.PeriodTab.ResumeLayout(false);
             this.PeriodTab.PerformLayout();
             this.ReturnTab.ResumeLayout(false);
             this.ReturnTab.PerformLayout();
-            this.TabPage8.ResumeLayout(false);
-            this.TabPage8.PerformLayout();
+            this.SettingsTabPage.ResumeLayout(false);
+            this.SettingsTabPage.PerformLayout();
             this.ParamsGroup.ResumeLayout(false);
             this.ParamsGroup.PerformLayout();
             this.ModeGroup.ResumeLayout(false);
@@ -4040,8 +4040,8 @@ namespace K3Cloud数据接口
         private System.Windows.Forms.ToolStripStatusLabel TSSLbl12;
         private System.Windows.Forms.Timer UTimer;
         private System.Windows.Forms.ToolTip ToolTip1;
-        public System.Windows.Forms.TabPage TabPage2;
-        private System.Windows.Forms.TabPage TabPage3;
+        public System.Windows.Forms.TabPage ErrorReportTabPage;
+        private System.Windows.Forms.TabPage AbortTabPage;
         private System.Data.OleDb.OleDbConnection ADODB_Connection2;
         private System.Windows.Forms.ToolStripStatusLabel tsslbl21;
     }

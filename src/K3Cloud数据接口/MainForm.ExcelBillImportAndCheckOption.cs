@@ -232,8 +232,8 @@ namespace K3Cloud数据接口
 			{
 				oleDbConnection.Open();
 				// The connection is opened even when this option is unchecked. The command runs
-				// only for ScopeRadioTwo.
-				if (ScopeRadioTwo.Checked)
+				// only for PreImportCheckRadio.
+				if (PreImportCheckRadio.Checked)
 				{
 					string cmdText = Resources.StringDecoder.urBtFrITOD(271989741 << 2 ^ 1088075170);
 					OleDbCommand oleDbCommand = new OleDbCommand(cmdText, oleDbConnection);
@@ -252,9 +252,9 @@ namespace K3Cloud数据接口
 			using (OleDbConnection oleDbConnection = new OleDbConnection(connectionString))
 			{
 				oleDbConnection.Open();
-				// Same pattern as the create handler, but the command runs only when ScopeRadioOne
+				// Same pattern as the create handler, but the command runs only when NoPreImportCheckRadio
 				// is checked.
-				if (ScopeRadioOne.Checked)
+				if (NoPreImportCheckRadio.Checked)
 				{
 					string cmdText = Resources.StringDecoder.urBtFrITOD(-1576200930 >> 6 ^ -24482090);
 					OleDbCommand oleDbCommand = new OleDbCommand(cmdText, oleDbConnection);

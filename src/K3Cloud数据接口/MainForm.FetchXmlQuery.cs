@@ -31,7 +31,7 @@ namespace K3Cloud数据接口
                 this.txtlog.Focus();
                 this.txtlog.Select(this.txtlog.TextLength, 0);
                 this.txtlog.ScrollToCaret();
-                this.TabControl2.SelectedIndex = 1;
+                this.MainTabControl.SelectedIndex = 1;
 
             
                 // 创建Command对象 

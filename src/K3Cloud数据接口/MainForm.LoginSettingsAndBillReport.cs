@@ -161,65 +161,65 @@ namespace K3Cloud数据接口
         }
         private void ValidateAndSaveLogin(object e, EventArgs o)
         {
-            K3CloudApiClient client = new K3CloudApiClient(ParamBoxSix.Text);
-            string loginResult = client.ValidateLogin(ParamBoxFive.Text, ParamBoxFour.Text, ParamBoxThree.Text, SessionState.DefaultPort);
+            K3CloudApiClient client = new K3CloudApiClient(CloudServerAddressTextBox.Text);
+            string loginResult = client.ValidateLogin(CloudAccountIdTextBox.Text, CloudUserNameTextBox.Text, CloudPasswordTextBox.Text, SessionState.DefaultPort);
             JObject loginJson = JObject.Parse(loginResult);
             int resultType = loginJson[Resources.StringDecoder.urBtFrITOD(1340944928 ^ 1340944438)].Value<int>();
             if (resultType == 1)
             {
-                MessageBox.Show(ParamBoxFour.Text + Resources.StringDecoder.urBtFrITOD(629256133 + -1749863140 ^ -1120594375), Resources.StringDecoder.urBtFrITOD(-(-551428635) ^ 551428671), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(CloudUserNameTextBox.Text + Resources.StringDecoder.urBtFrITOD(629256133 + -1749863140 ^ -1120594375), Resources.StringDecoder.urBtFrITOD(-(-551428635) ^ 551428671), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 string current = Directory.GetCurrentDirectory();
                 string connectionString = Resources.StringDecoder.urBtFrITOD(1822474088 ^ 219201099 ^ 1639009159) + current + Resources.StringDecoder.urBtFrITOD(1264330365 ^ 1264414073);
                 using (OleDbConnection conn = new OleDbConnection(connectionString))
                 {
                     conn.Open();
-                    string cmdText = Resources.StringDecoder.urBtFrITOD(1264330365 ^ 1264440475) + ParamBoxSix.Text + Resources.StringDecoder.urBtFrITOD(-1944616155 ^ -1944686533) + ParamBoxFive.Text + Resources.StringDecoder.urBtFrITOD(unchecked(2006814897 - -619221261) ^ -1668820346) + ParamBoxFour.Text + Resources.StringDecoder.urBtFrITOD(unchecked(1642778868 - -1699258887) ^ -952991315) + ParamBoxThree.Text + Resources.StringDecoder.urBtFrITOD(-1375058067 ^ -1374964711) + FilterTextBox.Text + Resources.StringDecoder.urBtFrITOD(unchecked(-(-1922514242)) ^ 1922485968) + ParamBoxOne.Text + Resources.StringDecoder.urBtFrITOD(unchecked(1877634282 - -681587196) ^ -1735692982) + DetailBox.Text + Resources.StringDecoder.urBtFrITOD(-1014904730 ^ -1015006296) + EnableCheck.Checked;
+                    string cmdText = Resources.StringDecoder.urBtFrITOD(1264330365 ^ 1264440475) + CloudServerAddressTextBox.Text + Resources.StringDecoder.urBtFrITOD(-1944616155 ^ -1944686533) + CloudAccountIdTextBox.Text + Resources.StringDecoder.urBtFrITOD(unchecked(2006814897 - -619221261) ^ -1668820346) + CloudUserNameTextBox.Text + Resources.StringDecoder.urBtFrITOD(unchecked(1642778868 - -1699258887) ^ -952991315) + CloudPasswordTextBox.Text + Resources.StringDecoder.urBtFrITOD(-1375058067 ^ -1374964711) + FilterTextBox.Text + Resources.StringDecoder.urBtFrITOD(unchecked(-(-1922514242)) ^ 1922485968) + CloudSecondUserNameTextBox.Text + Resources.StringDecoder.urBtFrITOD(unchecked(1877634282 - -681587196) ^ -1735692982) + DetailBox.Text + Resources.StringDecoder.urBtFrITOD(-1014904730 ^ -1015006296) + EnableCheck.Checked;
                     OleDbCommand cmd = new OleDbCommand(cmdText, conn);
                     cmd.ExecuteNonQuery();
                     cmd.Dispose();
                 }
-                SessionState.ServerAddress = ParamBoxSix.Text;
-                SessionState.DatabaseAlias = ParamBoxFive.Text;
-                SessionState.LoginName = ParamBoxFour.Text;
-                SessionState.AccountCode = ParamBoxThree.Text;
+                SessionState.ServerAddress = CloudServerAddressTextBox.Text;
+                SessionState.DatabaseAlias = CloudAccountIdTextBox.Text;
+                SessionState.LoginName = CloudUserNameTextBox.Text;
+                SessionState.AccountCode = CloudPasswordTextBox.Text;
                 SessionState.CompanyName = FilterTextBox.Text;
-                SessionState.TemplateName = ParamBoxOne.Text;
+                SessionState.TemplateName = CloudSecondUserNameTextBox.Text;
                 SessionState.LanguageCode = DetailBox.Text;
                 SessionState.ReportTitle = DetailBox.Text;
             }
             else
             {
-                MessageBox.Show(ParamBoxFour.Text + Resources.StringDecoder.urBtFrITOD(-1644715538 ^ -1644801528), Resources.StringDecoder.urBtFrITOD(~-1307809919 ^ 1307809882), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(CloudUserNameTextBox.Text + Resources.StringDecoder.urBtFrITOD(-1644715538 ^ -1644801528), Resources.StringDecoder.urBtFrITOD(~-1307809919 ^ 1307809882), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
-            client = new K3CloudApiClient(ParamBoxSix.Text);
-            loginResult = client.ValidateLogin(ParamBoxFive.Text, ParamBoxOne.Text, DetailBox.Text, SessionState.DefaultPort);
+            client = new K3CloudApiClient(CloudServerAddressTextBox.Text);
+            loginResult = client.ValidateLogin(CloudAccountIdTextBox.Text, CloudSecondUserNameTextBox.Text, DetailBox.Text, SessionState.DefaultPort);
             loginJson = JObject.Parse(loginResult);
             resultType = loginJson[Resources.StringDecoder.urBtFrITOD(unchecked(-(718374578)) ^ -718374056)].Value<int>();
             if (resultType == 1)
             {
-                MessageBox.Show(ParamBoxOne.Text + Resources.StringDecoder.urBtFrITOD(1050486580 ^ 1050465772), Resources.StringDecoder.urBtFrITOD(1241922757 ^ 1241922785), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(CloudSecondUserNameTextBox.Text + Resources.StringDecoder.urBtFrITOD(1050486580 ^ 1050465772), Resources.StringDecoder.urBtFrITOD(1241922757 ^ 1241922785), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 string current = Directory.GetCurrentDirectory();
                 string connectionString = Resources.StringDecoder.urBtFrITOD(-982309192 ^ -982356964) + current + Resources.StringDecoder.urBtFrITOD(-1461891257 ^ -1461975997);
                 using (OleDbConnection conn = new OleDbConnection(connectionString))
                 {
                     conn.Open();
-                    string cmdText = Resources.StringDecoder.urBtFrITOD(1513663460 ^ 1513707778) + ParamBoxSix.Text + Resources.StringDecoder.urBtFrITOD(1740485071 ^ 1740391121) + ParamBoxFive.Text + Resources.StringDecoder.urBtFrITOD(-459297281 ^ -459383097) + ParamBoxFour.Text + Resources.StringDecoder.urBtFrITOD(751647727 ^ 751618233) + ParamBoxThree.Text + Resources.StringDecoder.urBtFrITOD(unchecked(-(-1035356050)) ^ 1035449574) + FilterTextBox.Text + Resources.StringDecoder.urBtFrITOD(1508635977 ^ 1508509403) + ParamBoxOne.Text + Resources.StringDecoder.urBtFrITOD(unchecked(-(1136617759)) ^ -1136565567) + DetailBox.Text + Resources.StringDecoder.urBtFrITOD(1164646136 << 4 ^ 1454414926) + EnableCheck.Checked;
+                    string cmdText = Resources.StringDecoder.urBtFrITOD(1513663460 ^ 1513707778) + CloudServerAddressTextBox.Text + Resources.StringDecoder.urBtFrITOD(1740485071 ^ 1740391121) + CloudAccountIdTextBox.Text + Resources.StringDecoder.urBtFrITOD(-459297281 ^ -459383097) + CloudUserNameTextBox.Text + Resources.StringDecoder.urBtFrITOD(751647727 ^ 751618233) + CloudPasswordTextBox.Text + Resources.StringDecoder.urBtFrITOD(unchecked(-(-1035356050)) ^ 1035449574) + FilterTextBox.Text + Resources.StringDecoder.urBtFrITOD(1508635977 ^ 1508509403) + CloudSecondUserNameTextBox.Text + Resources.StringDecoder.urBtFrITOD(unchecked(-(1136617759)) ^ -1136565567) + DetailBox.Text + Resources.StringDecoder.urBtFrITOD(1164646136 << 4 ^ 1454414926) + EnableCheck.Checked;
                     OleDbCommand cmd = new OleDbCommand(cmdText, conn);
                     cmd.ExecuteNonQuery();
                     cmd.Dispose();
                 }
-                SessionState.ServerAddress = ParamBoxSix.Text;
-                SessionState.DatabaseAlias = ParamBoxFive.Text;
-                SessionState.LoginName = ParamBoxFour.Text;
-                SessionState.AccountCode = ParamBoxThree.Text;
+                SessionState.ServerAddress = CloudServerAddressTextBox.Text;
+                SessionState.DatabaseAlias = CloudAccountIdTextBox.Text;
+                SessionState.LoginName = CloudUserNameTextBox.Text;
+                SessionState.AccountCode = CloudPasswordTextBox.Text;
                 SessionState.CompanyName = FilterTextBox.Text;
-                SessionState.TemplateName = ParamBoxOne.Text;
+                SessionState.TemplateName = CloudSecondUserNameTextBox.Text;
                 SessionState.LanguageCode = DetailBox.Text;
                 SessionState.ReportTitle = DetailBox.Text;
             }
             else
             {
-                MessageBox.Show(ParamBoxOne.Text + Resources.StringDecoder.urBtFrITOD(936446317 << 2 ^ -549072394), Resources.StringDecoder.urBtFrITOD(unchecked(-(1487481694)) ^ -1487481722), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                MessageBox.Show(CloudSecondUserNameTextBox.Text + Resources.StringDecoder.urBtFrITOD(936446317 << 2 ^ -549072394), Resources.StringDecoder.urBtFrITOD(unchecked(-(1487481694)) ^ -1487481722), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
         }
     }

@@ -134,10 +134,10 @@ namespace K3Cloud数据接口
                 OleDbDataReader myReader = countCommand.ExecuteReader();
                 myReader.Read();
                 exportData = exportData + myReader["化验单数量"] + "'";
-                exportData = exportData + " AND 应发日期 >='" + ExportStartDatePicker.Value + "' AND 订单日期<='" + EndDatePicker2.Value + "' and 质检时间='" + CustomerBox.Text + "' and 质检人='" + ExportEndCodeBox.Text + "'";
+                exportData = exportData + " AND 应发日期 >='" + ExportStartDatePicker.Value + "' AND 订单日期<='" + ExportEndDatePicker.Value + "' and 质检时间='" + CustomerBox.Text + "' and 质检人='" + ExportEndCodeBox.Text + "'";
                 myReader.Close();
             }
-            string conditions = "" + AccountFilterBox.Text + "" + CompanyFilterBox.Text + "" + ConditionBoxTwo.Text + "" + ConditionBoxOne.Text;
+            string conditions = "" + AccountFilterBox.Text + "" + CompanyFilterBox.Text + "" + MiddleDbUserNameBox.Text + "" + MiddleDbPasswordBox.Text;
             SessionState.PostalCode = exportData;
             SessionState.ExportConditionText = conditions;
             FrmK3Export export = new FrmK3Export();
@@ -158,10 +158,10 @@ namespace K3Cloud数据接口
                 OleDbDataReader myReader = countCommand.ExecuteReader();
                 myReader.Read();
                 exportData = exportData + myReader["化验单数量"] + "'";
-                exportData = exportData + "AND 应发日期 ='" + ExportStartDatePicker.Value + "' AND 订单日期='" + EndDatePicker2.Value + "' and 订单号='" + CustomerBox.Text + "'AND 物料代码n ='" + ExportEndCodeBox.Text + "'";
+                exportData = exportData + "AND 应发日期 ='" + ExportStartDatePicker.Value + "' AND 订单日期='" + ExportEndDatePicker.Value + "' and 订单号='" + CustomerBox.Text + "'AND 物料代码n ='" + ExportEndCodeBox.Text + "'";
                 myReader.Close();
             }
-            string conditions = "" + AccountFilterBox.Text + "" + CompanyFilterBox.Text + "" + ConditionBoxTwo.Text + "" + ConditionBoxOne.Text;
+            string conditions = "" + AccountFilterBox.Text + "" + CompanyFilterBox.Text + "" + MiddleDbUserNameBox.Text + "" + MiddleDbPasswordBox.Text;
             SessionState.PostalCode = exportData;
             SessionState.ExportConditionText = conditions;
             FrmK3Export export = new FrmK3Export();
@@ -182,10 +182,10 @@ namespace K3Cloud数据接口
                 OleDbDataReader myReader = countCommand.ExecuteReader();
                 myReader.Read();
                 exportData = exportData + myReader["化验单数量"] + "";
-                exportData = exportData + "" + ExportStartDatePicker.Value + "" + EndDatePicker2.Value + "" + CustomerBox.Text + "" + ExportEndCodeBox.Text + "";
+                exportData = exportData + "" + ExportStartDatePicker.Value + "" + ExportEndDatePicker.Value + "" + CustomerBox.Text + "" + ExportEndCodeBox.Text + "";
                 myReader.Close();
             }
-            string conditions = "" + AccountFilterBox.Text + "" + CompanyFilterBox.Text + "" + ConditionBoxTwo.Text + "" + ConditionBoxOne.Text;
+            string conditions = "" + AccountFilterBox.Text + "" + CompanyFilterBox.Text + "" + MiddleDbUserNameBox.Text + "" + MiddleDbPasswordBox.Text;
             SessionState.PostalCode = exportData;
             SessionState.ExportConditionText = conditions;
             FrmK3Export export = new FrmK3Export();
@@ -194,8 +194,8 @@ namespace K3Cloud数据接口
 
         private void ShowExportWithSettings(object e, EventArgs o)
         {
-            string conditions = "" + AccountFilterBox.Text + "" + CompanyFilterBox.Text + "" + ConditionBoxTwo.Text + "" + ConditionBoxOne.Text;
-            string exportData = "" + SessionState.CompanyName + "" + ExportStartDatePicker.Value + "" + EndDatePicker2.Value + "" + CustomerBox.Text + "" + ExportEndCodeBox.Text + "";
+            string conditions = "" + AccountFilterBox.Text + "" + CompanyFilterBox.Text + "" + MiddleDbUserNameBox.Text + "" + MiddleDbPasswordBox.Text;
+            string exportData = "" + SessionState.CompanyName + "" + ExportStartDatePicker.Value + "" + ExportEndDatePicker.Value + "" + CustomerBox.Text + "" + ExportEndCodeBox.Text + "";
             SessionState.PostalCode = exportData;
             SessionState.ExportConditionText = conditions;
             FrmK3Export export = new FrmK3Export();

@@ -166,7 +166,7 @@ namespace K3Cloud数据接口
 				oleDbDataReader.Read();
 				text = text + oleDbDataReader[Resources.StringDecoder.Decode(1262130800 ^ 1261962446)] + Resources.StringDecoder.Decode(-1014904730 ^ -1014904216);
 				object[] obj = new object[10] { text, Resources.StringDecoder.Decode(-853083340 ^ -853251586), ExportStartDatePicker.Value, Resources.StringDecoder.Decode(308656770 ^ 308752980), null, null, null, null, null, null };
-				obj[4] = EndDatePicker2.Value;
+				obj[4] = ExportEndDatePicker.Value;
 				obj[5] = Resources.StringDecoder.Decode(~971459849 ^ -971366396);
 				obj[6] = CustomerBox.Text;
 				obj[7] = Resources.StringDecoder.Decode(-15295715 ^ -15461843);
@@ -175,7 +175,7 @@ namespace K3Cloud数据接口
 				text = string.Concat(obj);
 				oleDbDataReader.Close();
 			}
-			string dBInitString = Resources.StringDecoder.Decode(1035356050 ^ 1035343670) + AccountFilterBox.Text + Resources.StringDecoder.Decode(-1375058067 ^ -1375070245) + CompanyFilterBox.Text + Resources.StringDecoder.Decode(-1967494588 ^ -1967506816) + ConditionBoxTwo.Text + Resources.StringDecoder.Decode(1321775076 ^ 1321795382) + ConditionBoxOne.Text;
+			string dBInitString = Resources.StringDecoder.Decode(1035356050 ^ 1035343670) + AccountFilterBox.Text + Resources.StringDecoder.Decode(-1375058067 ^ -1375070245) + CompanyFilterBox.Text + Resources.StringDecoder.Decode(-1967494588 ^ -1967506816) + MiddleDbUserNameBox.Text + Resources.StringDecoder.Decode(1321775076 ^ 1321795382) + MiddleDbPasswordBox.Text;
 			SessionState.ExportDataText = text;
 			SessionState.DbInitString = dBInitString;
 			new FrmK3Export().ShowDialog();
@@ -196,7 +196,7 @@ namespace K3Cloud数据接口
 				oleDbDataReader.Read();
 				text = text + oleDbDataReader[Resources.StringDecoder.Decode(1277692173 << 3 ^ 1631771350)] + Resources.StringDecoder.Decode(378943817 ^ 378944327);
 				object[] obj = new object[10] { text, Resources.StringDecoder.Decode(1251109136 >> 6 ^ 19454830), ExportStartDatePicker.Value, Resources.StringDecoder.Decode(-1967494588 ^ -1967594862), null, null, null, null, null, null };
-				obj[4] = EndDatePicker2.Value;
+				obj[4] = ExportEndDatePicker.Value;
 				obj[5] = Resources.StringDecoder.Decode(1456900792 ^ 1456740426);
 				obj[6] = CustomerBox.Text;
 				obj[7] = Resources.StringDecoder.Decode(~-1307809919 ^ 1307644238);
@@ -205,7 +205,7 @@ namespace K3Cloud数据接口
 				text = string.Concat(obj);
 				oleDbDataReader.Close();
 			}
-			string dBInitString = Resources.StringDecoder.Decode(-1529850518 >> 1 ^ -764904943) + AccountFilterBox.Text + Resources.StringDecoder.Decode(-551364619 ^ -551385277) + CompanyFilterBox.Text + Resources.StringDecoder.Decode(-1458983880 ^ -1983958851 ^ 548850753) + ConditionBoxTwo.Text + Resources.StringDecoder.Decode(1295153676 ^ 1295133406) + ConditionBoxOne.Text;
+			string dBInitString = Resources.StringDecoder.Decode(-1529850518 >> 1 ^ -764904943) + AccountFilterBox.Text + Resources.StringDecoder.Decode(-551364619 ^ -551385277) + CompanyFilterBox.Text + Resources.StringDecoder.Decode(-1458983880 ^ -1983958851 ^ 548850753) + MiddleDbUserNameBox.Text + Resources.StringDecoder.Decode(1295153676 ^ 1295133406) + MiddleDbPasswordBox.Text;
 			SessionState.ExportDataText = text;
 			SessionState.DbInitString = dBInitString;
 			new FrmK3Export().ShowDialog();
@@ -226,7 +226,7 @@ namespace K3Cloud数据接口
 				oleDbDataReader.Read();
 				text = text + oleDbDataReader[Resources.StringDecoder.Decode(1262130800 ^ 1261962446)] + Resources.StringDecoder.Decode(463176879 ^ 463177377);
 				object[] obj = new object[10] { text, Resources.StringDecoder.Decode(~-836359424 ^ 836453941), ExportStartDatePicker.Value, Resources.StringDecoder.Decode(-138885258 ^ -138784864), null, null, null, null, null, null };
-				obj[4] = EndDatePicker2.Value;
+				obj[4] = ExportEndDatePicker.Value;
 				obj[5] = Resources.StringDecoder.Decode(-247494372 ^ -247653394);
 				obj[6] = CustomerBox.Text;
 				obj[7] = Resources.StringDecoder.Decode(1269474787 ^ 1269312723);
@@ -235,7 +235,7 @@ namespace K3Cloud数据接口
 				text = string.Concat(obj);
 				oleDbDataReader.Close();
 			}
-			string dBInitString = Resources.StringDecoder.Decode(-474758425 ^ -474770877) + AccountFilterBox.Text + Resources.StringDecoder.Decode(-1487481694 ^ -1487502316) + CompanyFilterBox.Text + Resources.StringDecoder.Decode(-1770644296 ^ -1770632068) + ConditionBoxTwo.Text + Resources.StringDecoder.Decode(1456900792 ^ 1456921194) + ConditionBoxOne.Text;
+			string dBInitString = Resources.StringDecoder.Decode(-474758425 ^ -474770877) + AccountFilterBox.Text + Resources.StringDecoder.Decode(-1487481694 ^ -1487502316) + CompanyFilterBox.Text + Resources.StringDecoder.Decode(-1770644296 ^ -1770632068) + MiddleDbUserNameBox.Text + Resources.StringDecoder.Decode(1456900792 ^ 1456921194) + MiddleDbPasswordBox.Text;
 			SessionState.ExportDataText = text;
 			SessionState.DbInitString = dBInitString;
 			new FrmK3Export().ShowDialog();

@@ -55,7 +55,7 @@ namespace K3Cloud数据接口
         private void InitializeDatabaseClick(object sender, global::System.EventArgs e)
         {
             global::System.Data.SqlClient.SqlConnection sqlConnection = new global::System.Data.SqlClient.SqlConnection();
-            sqlConnection.ConnectionString = string.Concat(new string[] { StringDecoder.Decode(1456900792 ^ 1456921116), AccountFilterBox.Text, StringDecoder.Decode(-983556502 ^ -1990073587 ^ 1275178449), CompanyFilterBox.Text, StringDecoder.Decode(-1410744610 ^ -735728021 ^ 2144092273), ConditionBoxTwo.Text, StringDecoder.Decode(~-1508531829 ^ 1508511398), ConditionBoxOne.Text });
+            sqlConnection.ConnectionString = string.Concat(new string[] { StringDecoder.Decode(1456900792 ^ 1456921116), AccountFilterBox.Text, StringDecoder.Decode(-983556502 ^ -1990073587 ^ 1275178449), CompanyFilterBox.Text, StringDecoder.Decode(-1410744610 ^ -735728021 ^ 2144092273), MiddleDbUserNameBox.Text, StringDecoder.Decode(~-1508531829 ^ 1508511398), MiddleDbPasswordBox.Text });
             sqlConnection.Open();
             string text = StringDecoder.Decode(-1076029917 ^ -1075879161);
             global::System.Data.SqlClient.SqlCommand sqlCommand = new global::System.Data.SqlClient.SqlCommand(text, sqlConnection);
@@ -68,7 +68,7 @@ namespace K3Cloud数据接口
             try
             {
                 oleDbConnection.Open();
-                string text3 = string.Concat(new string[] { StringDecoder.Decode(-122797193 ^ -122930565), AccountFilterBox.Text.Replace("'", "''"), StringDecoder.Decode(1506986634 ^ 1506849740), CompanyFilterBox.Text.Replace("'", "''"), StringDecoder.Decode(-459297281 ^ -459418461), ConditionBoxTwo.Text.Replace("'", "''"), StringDecoder.Decode(unchecked(-(718374578)) ^ -718536652), ConditionBoxOne.Text.Replace("'", "''"), StringDecoder.Decode(1164412270 ^ 1164431130) });
+                string text3 = string.Concat(new string[] { StringDecoder.Decode(-122797193 ^ -122930565), AccountFilterBox.Text.Replace("'", "''"), StringDecoder.Decode(1506986634 ^ 1506849740), CompanyFilterBox.Text.Replace("'", "''"), StringDecoder.Decode(-459297281 ^ -459418461), MiddleDbUserNameBox.Text.Replace("'", "''"), StringDecoder.Decode(unchecked(-(718374578)) ^ -718536652), MiddleDbPasswordBox.Text.Replace("'", "''"), StringDecoder.Decode(1164412270 ^ 1164431130) });
                 global::System.Data.OleDb.OleDbCommand oleDbCommand = new global::System.Data.OleDb.OleDbCommand(text3, oleDbConnection);
                 oleDbCommand.ExecuteNonQuery();
                 oleDbCommand.Dispose();
@@ -89,7 +89,7 @@ namespace K3Cloud数据接口
             using (global::System.Data.OleDb.OleDbConnection oleDbConnection = new global::System.Data.OleDb.OleDbConnection(text))
             {
                 oleDbConnection.Open();
-                if (SortRadioTwo.Checked)
+                if (FileImportRadio.Checked)
                 {
                     string text2 = StringDecoder.Decode(479456805 ^ -2061691597 ^ -1718844786);
                     global::System.Data.OleDb.OleDbCommand oleDbCommand = new global::System.Data.OleDb.OleDbCommand(text2, oleDbConnection);
@@ -117,7 +117,7 @@ namespace K3Cloud数据接口
             using (global::System.Data.OleDb.OleDbConnection oleDbConnection = new global::System.Data.OleDb.OleDbConnection(text))
             {
                 oleDbConnection.Open();
-                if (SortRadioOne.Checked)
+                if (MiddleDatabaseImportRadio.Checked)
                 {
                     string text2 = StringDecoder.Decode(-217439239 ^ -217556483);
                     global::System.Data.OleDb.OleDbCommand oleDbCommand = new global::System.Data.OleDb.OleDbCommand(text2, oleDbConnection);

@@ -58,11 +58,11 @@ namespace K3Cloud数据接口
 				// layout and paging parameters.
 				srv = srv + oleDbDataReader["url_GUID"] + "&headName=过账状态&isFullscreen=true&pname=blact_CellEntity&funName=query&layout=55_100_100_50_300/45_137_100_50_300/25_0_100_25_97&maxcol=15&mintri=30&minint=300&isFlxGrid=True&colend=18&timeinterval=1000";
 				// The picker values are joined as DateTime text in the current culture.
-				srv = srv + "&startdate=" + ExportStartDatePicker.Value + "&enddate=" + EndDatePicker2.Value + "&name=" + CustomerBox.Text + "&pjno=" + ExportEndCodeBox.Text + "";
+				srv = srv + "&startdate=" + ExportStartDatePicker.Value + "&enddate=" + ExportEndDatePicker.Value + "&name=" + CustomerBox.Text + "&pjno=" + ExportEndCodeBox.Text + "";
 				oleDbDataReader.Close();
 			}
 			// Four filters, each after a '$', so empty boxes give "$$$$".
-			string text3 = "$" + AccountFilterBox.Text + "$" + CompanyFilterBox.Text + "$" + ConditionBoxTwo.Text + "$" + ConditionBoxOne.Text;
+			string text3 = "$" + AccountFilterBox.Text + "$" + CompanyFilterBox.Text + "$" + MiddleDbUserNameBox.Text + "$" + MiddleDbPasswordBox.Text;
 			// The query string and filter text go through SessionState, because the export dialog
 			// is created without arguments.
 			SessionState.PostalCode = srv;
@@ -80,9 +80,9 @@ namespace K3Cloud数据接口
 			using (OleDbConnection oleDbConnection = new OleDbConnection(text))
 			{
 				oleDbConnection.Open();
-				// Only acts when ChoiceRadioTwo is checked, so the event raised when it is cleared
+				// Only acts when PostedRadio is checked, so the event raised when it is cleared
 				// writes nothing.
-				if (ChoiceRadioTwo.Checked)
+				if (PostedRadio.Checked)
 				{
 					// Row 101 holds the posted flag; this handler stores 1.
 					string cmdText = "update Cells set blact_CellEntity=1 where ID=101";
@@ -100,9 +100,9 @@ namespace K3Cloud数据接口
 			using (OleDbConnection oleDbConnection = new OleDbConnection(text))
 			{
 				oleDbConnection.Open();
-				// Only acts when ChoiceRadioOne is checked; the other handler stores 1 and this
+				// Only acts when UnpostedRadio is checked; the other handler stores 1 and this
 				// one stores 0.
-				if (ChoiceRadioOne.Checked)
+				if (UnpostedRadio.Checked)
 				{
 					string cmdText = "update Cells set blact_CellEntity=0 where ID=101";
 					OleDbCommand oleDbCommand = new OleDbCommand(cmdText, oleDbConnection);

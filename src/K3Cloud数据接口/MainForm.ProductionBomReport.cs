@@ -33,12 +33,12 @@ namespace K3Cloud数据接口
                 // format, so the filter text depends on the current culture. Status F and G rows
                 // are excluded, and only close status A is kept.
                 FilterString = "FPrdOrgId.FNumber='" + App.Records.SessionState.CompanyName.Replace("'", "''") + "' and FDATE>='" + StartDatePicker.Value.Date.ToShortDateString() + "' and FDATE<='" + EndDatePicker.Value.Date.ToShortDateString() + "' and FSTATUS<>'F' and FSTATUS<>'G' and  FCLOSESTATUS='A'";
-                if ((FilterTextBox2.Text != ""))
+                if ((FilterBillNoBox.Text != ""))
                 {
                     // No wildcard is added, so the typed text is used as given. It matches exactly
                     // unless the user types the pattern characters. Quotes are doubled as in the
                     // organisation filter.
-                    FilterString += " and FMOBillNO like '" + FilterTextBox2.Text.Replace("'", "''") + "'";
+                    FilterString += " and FMOBillNO like '" + FilterBillNoBox.Text.Replace("'", "''") + "'";
                 }
                 string OrderString = "FBILLNO";
                 // TopRowCount, StartRow and Limit are all zero and are sent as such in the query

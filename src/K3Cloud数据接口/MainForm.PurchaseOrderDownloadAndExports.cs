@@ -44,7 +44,7 @@ namespace K3Cloud数据接口
 				strWhere = strWhere + thisReader[Resources.StringDecoder.Decode(672908641 ^ 672749535)] + "or 1 = 1)";
 				
 				strWhere = strWhere + Resources.StringDecoder.Decode(1295153676 ^ 1295050950) + ExportStartDatePicker.Value
-					+ Resources.StringDecoder.Decode(unchecked(-(-1883824131)) ^ 1883924693) + EndDatePicker2.Value
+					+ Resources.StringDecoder.Decode(unchecked(-(-1883824131)) ^ 1883924693) + ExportEndDatePicker.Value
 					+ Resources.StringDecoder.Decode(479456805 ^ -2061691597 ^ -1718851100) + CustomerBox.Text
 					+ Resources.StringDecoder.Decode(-1770644296 ^ -1770744440) + ExportEndCodeBox.Text
 					+ Resources.StringDecoder.Decode(1164646136 << 4 ^ 1454636196);
@@ -54,8 +54,8 @@ namespace K3Cloud数据接口
 			
 			strCondition = Resources.StringDecoder.Decode(unchecked(47627905 + -1307333367) ^ -1259717842) + AccountFilterBox.Text
 				+ Resources.StringDecoder.Decode(~-1186437358 ^ 1186449499) + CompanyFilterBox.Text
-				+ Resources.StringDecoder.Decode(1508635977 ^ 1508615565) + ConditionBoxTwo.Text
-				+ Resources.StringDecoder.Decode(1164412270 ^ 1164432828) + ConditionBoxOne.Text;
+				+ Resources.StringDecoder.Decode(1508635977 ^ 1508615565) + MiddleDbUserNameBox.Text
+				+ Resources.StringDecoder.Decode(1164412270 ^ 1164432828) + MiddleDbPasswordBox.Text;
 			
 			SessionState.ExportDataText = strWhere;
 			SessionState.FilterCondition = strCondition;
@@ -73,12 +73,12 @@ namespace K3Cloud数据接口
 			
 			strCondition = Resources.StringDecoder.Decode(1261092703 ^ -1175760163 ^ -222184154) + AccountFilterBox.Text
 				+ Resources.StringDecoder.Decode(unchecked(-(643147530)) ^ -643168192) + CompanyFilterBox.Text
-				+ Resources.StringDecoder.Decode(-140707255 ^ -140727667) + ConditionBoxTwo.Text
-				+ Resources.StringDecoder.Decode(unchecked(-27575765 + -8800791) ^ -36396858) + ConditionBoxOne.Text;
+				+ Resources.StringDecoder.Decode(-140707255 ^ -140727667) + MiddleDbUserNameBox.Text
+				+ Resources.StringDecoder.Decode(unchecked(-27575765 + -8800791) ^ -36396858) + MiddleDbPasswordBox.Text;
 			
 			strFilter = Resources.StringDecoder.Decode(1164646136 << 4 ^ 1454537802) + SessionState.CompanyId
 				+ Resources.StringDecoder.Decode(~-1307809919 ^ 1307609990) + ExportStartDatePicker.Text
-				+ Resources.StringDecoder.Decode(751647727 ^ 751809337) + EndDatePicker2.Text
+				+ Resources.StringDecoder.Decode(751647727 ^ 751809337) + ExportEndDatePicker.Text
 				+ Resources.StringDecoder.Decode(1050486580 ^ 1050665258) + CustomerBox.Text
 				+ Resources.StringDecoder.Decode(1164412270 ^ 1164250206) + ExportEndCodeBox.Text
 				+ Resources.StringDecoder.Decode(1164412270 ^ 1164264250);
@@ -230,12 +230,12 @@ namespace K3Cloud数据接口
 			
 			strCondition = Resources.StringDecoder.Decode(1822474088 ^ 219201099 ^ 1638945159) + AccountFilterBox.Text
 				+ Resources.StringDecoder.Decode(unchecked(-381761763 - -242876505) ^ -138897472) + CompanyFilterBox.Text
-				+ Resources.StringDecoder.Decode(-1223389719 ^ -1223369427) + ConditionBoxTwo.Text
-				+ Resources.StringDecoder.Decode(420268606 << 5 ^ 563681042) + ConditionBoxOne.Text;
+				+ Resources.StringDecoder.Decode(-1223389719 ^ -1223369427) + MiddleDbUserNameBox.Text
+				+ Resources.StringDecoder.Decode(420268606 << 5 ^ 563681042) + MiddleDbPasswordBox.Text;
 			
 			strFilter = Resources.StringDecoder.Decode(-1076029917 ^ -1075870295) + SessionState.CompanyId
 				+ Resources.StringDecoder.Decode(672908641 ^ 672717555) + ExportStartDatePicker.Value
-				+ Resources.StringDecoder.Decode(629784192 >> 5 ^ 19842338) + EndDatePicker2.Value
+				+ Resources.StringDecoder.Decode(629784192 >> 5 ^ 19842338) + ExportEndDatePicker.Value
 				+ Resources.StringDecoder.Decode(-1025690180 ^ -1025530034) + CustomerBox.Text
 				+ Resources.StringDecoder.Decode(1612404971 ^ 1612304859) + ExportEndCodeBox.Text
 				+ Resources.StringDecoder.Decode(-549623992 << 4 ^ -204123456);
@@ -255,12 +255,12 @@ namespace K3Cloud数据接口
 			
 			strCondition = Resources.StringDecoder.Decode(-122797193 ^ -122809389) + AccountFilterBox.Text
 				+ Resources.StringDecoder.Decode(-1537909915 ^ -979340434 ^ 1643477181) + CompanyFilterBox.Text
-				+ Resources.StringDecoder.Decode(unchecked(-(-1232592190)) ^ 1232571898) + ConditionBoxTwo.Text
-				+ Resources.StringDecoder.Decode(1164412270 ^ 1164432828) + ConditionBoxOne.Text;
+				+ Resources.StringDecoder.Decode(unchecked(-(-1232592190)) ^ 1232571898) + MiddleDbUserNameBox.Text
+				+ Resources.StringDecoder.Decode(1164412270 ^ 1164432828) + MiddleDbPasswordBox.Text;
 			
 			strFilter = Resources.StringDecoder.Decode(unchecked(-(643147530)) ^ -643203462) + SessionState.CompanyId
 				+ Resources.StringDecoder.Decode(-1770644296 ^ -1770702212) + ExportStartDatePicker.Value
-				+ Resources.StringDecoder.Decode(-982309192 ^ -982511454) + EndDatePicker2.Value
+				+ Resources.StringDecoder.Decode(-982309192 ^ -982511454) + ExportEndDatePicker.Value
 				+ Resources.StringDecoder.Decode(unchecked(-(1535323844)) ^ -1535121576) + CustomerBox.Text
 				+ Resources.StringDecoder.Decode(unchecked(-678514653 - -1189823497) ^ 511361680) + ExportEndCodeBox.Text
 				+ Resources.StringDecoder.Decode(951930285 ^ 952007335);
@@ -280,12 +280,12 @@ namespace K3Cloud数据接口
 			
 			strCondition = Resources.StringDecoder.Decode(unchecked(-(1535323844)) ^ -1535344232) + AccountFilterBox.Text
 				+ Resources.StringDecoder.Decode(-1076029917 ^ -1076017515) + CompanyFilterBox.Text
-				+ Resources.StringDecoder.Decode(unchecked(629256133 + -1749863140) ^ -1120619483) + ConditionBoxTwo.Text
-				+ Resources.StringDecoder.Decode(564799343 ^ 564819901) + ConditionBoxOne.Text;
+				+ Resources.StringDecoder.Decode(unchecked(629256133 + -1749863140) ^ -1120619483) + MiddleDbUserNameBox.Text
+				+ Resources.StringDecoder.Decode(564799343 ^ 564819901) + MiddleDbPasswordBox.Text;
 			
 			strFilter = Resources.StringDecoder.Decode(1411227564 ^ 1411330796) + SessionState.CompanyId
 				+ Resources.StringDecoder.Decode(unchecked(629256133 + -1749863140) ^ -1120414847) + ExportStartDatePicker.Value
-				+ Resources.StringDecoder.Decode(-1384095688 ^ -1383938608) + EndDatePicker2.Value
+				+ Resources.StringDecoder.Decode(-1384095688 ^ -1383938608) + ExportEndDatePicker.Value
 				+ Resources.StringDecoder.Decode(-1549443950 ^ -1549287376) + CustomerBox.Text
 				+ Resources.StringDecoder.Decode(unchecked(922480922 - -296287536) ^ 1218865018) + ExportEndCodeBox.Text
 				+ Resources.StringDecoder.Decode(unchecked(-(-1035356050)) ^ 1035268234);

@@ -70,7 +70,7 @@ namespace K3Cloud数据接口
 					Literal(-1578886959 ^ -1578726885),
 					ExportStartDatePicker.Value,
 					Literal(unchecked(550157192 - 516962601) ^ 33032841),
-					EndDatePicker2.Value,
+					ExportEndDatePicker.Value,
 					Literal(1314915865 ^ 1315083499),
 					CustomerBox.Text,
 					Literal(-459297281 ^ -459463473),
@@ -84,9 +84,9 @@ namespace K3Cloud数据接口
 				Literal(~-1307809919 ^ 1307822280),
 				CompanyFilterBox.Text,
 				Literal(539804118 ^ 539791634),
-				ConditionBoxTwo.Text,
+				MiddleDbUserNameBox.Text,
 				Literal(unchecked(550157192 - 516962601) ^ 33215117),
-				ConditionBoxOne.Text);
+				MiddleDbPasswordBox.Text);
 			// The export dialog reads its inputs from SessionState, so both texts must be stored
 			// before it is shown.
 			SessionState.ExportDataText = exportData;
@@ -116,7 +116,7 @@ namespace K3Cloud数据接口
 					Literal(unchecked(-(-1035356050)) ^ 1035261272),
 					ExportStartDatePicker.Value,
 					Literal(-74199989 ^ -74365795),
-					EndDatePicker2.Value,
+					ExportEndDatePicker.Value,
 					Literal(1164646136 << 4 ^ 1454636402),
 					CustomerBox.Text,
 					Literal(unchecked(780298172 - -225344164) ^ 1005742928),
@@ -130,9 +130,9 @@ namespace K3Cloud数据接口
 				Literal(unchecked(-(247494372)) ^ -247473750),
 				CompanyFilterBox.Text,
 				Literal(unchecked(550157192 - 516962601) ^ 33215131),
-				ConditionBoxTwo.Text,
+				MiddleDbUserNameBox.Text,
 				Literal(437428798 ^ 437449452),
-				ConditionBoxOne.Text);
+				MiddleDbPasswordBox.Text);
 			SessionState.ExportDataText = exportData;
 			SessionState.ExportConditionText = condition;
 			FrmK3Export frm = new FrmK3Export();

@@ -179,11 +179,11 @@ namespace K3Cloud数据接口
                     StringDecoder.Decode(1508635977 ^ 1508622141);
                 // The text condition is added only when the box is not empty. An empty box leaves
                 // the company and date filter as it is.
-                if (FilterTextBox2.Text != "")
+                if (FilterBillNoBox.Text != "")
                 {
                     // Each single quote is doubled so the typed text stays inside the quoted
                     // literal of the filter. For example, O'Neil becomes O''Neil.
-                    filterString = filterString + StringDecoder.Decode(-1461891257 ^ -1461760695) + FilterTextBox2.Text.Replace("'", "''") + StringDecoder.Decode(1560397665 ^ 1560382741);
+                    filterString = filterString + StringDecoder.Decode(-1461891257 ^ -1461760695) + FilterBillNoBox.Text.Replace("'", "''") + StringDecoder.Decode(1560397665 ^ 1560382741);
                 }
 
                 string orderString = StringDecoder.Decode(1508635977 ^ 1508606971);

@@ -238,12 +238,12 @@ namespace K3Cloud数据接口
 				// Fields are joined with '&' and the string ends with a trailing '&'. For example,
 				// a max ID of 57 appends "&57&" followed by the two dates, the customer text and
 				// the end code, each closed by '&'.
-				text2 = text2 + "&" + oleDbDataReader["Maxid"] + "&" + ExportStartDatePicker.Value.ToShortDateString() + "&" + EndDatePicker2.Value.ToShortDateString() + "&" + this.CustomerBox.Text + "&" + this.ExportEndCodeBox.Text + "&";
+				text2 = text2 + "&" + oleDbDataReader["Maxid"] + "&" + ExportStartDatePicker.Value.ToShortDateString() + "&" + ExportEndDatePicker.Value.ToShortDateString() + "&" + this.CustomerBox.Text + "&" + this.ExportEndCodeBox.Text + "&";
 				oleDbDataReader.Close();
 			}
 			// text3 is reused here for a dot-joined condition string made from the four filter
 			// boxes, in that order.
-			text3 = this.AccountFilterBox.Text + "." + CompanyFilterBox.Text + "." + ConditionBoxTwo.Text + "." + ConditionBoxOne.Text;
+			text3 = this.AccountFilterBox.Text + "." + CompanyFilterBox.Text + "." + MiddleDbUserNameBox.Text + "." + MiddleDbPasswordBox.Text;
 			App.Records.SessionState.PostalCode = text2;
 			App.Records.SessionState.ExportCondition = text3;
 			FrmK3Export frmK3Export = new FrmK3Export();

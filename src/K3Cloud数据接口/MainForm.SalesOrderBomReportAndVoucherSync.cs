@@ -206,9 +206,9 @@ namespace K3Cloud数据接口
 
 		private void OpenExportWithFilters(object sender, EventArgs e)
         {
-            string sHWBM = Resources.StringDecoder.Decode(20644) + AccountFilterBox.Text + Resources.StringDecoder.Decode(20662) + CompanyFilterBox.Text + Resources.StringDecoder.Decode(20676) + ConditionBoxTwo.Text + Resources.StringDecoder.Decode(20690) + ConditionBoxOne.Text;
+            string sHWBM = Resources.StringDecoder.Decode(20644) + AccountFilterBox.Text + Resources.StringDecoder.Decode(20662) + CompanyFilterBox.Text + Resources.StringDecoder.Decode(20676) + MiddleDbUserNameBox.Text + Resources.StringDecoder.Decode(20690) + MiddleDbPasswordBox.Text;
 
-            string sCondition = Resources.StringDecoder.Decode(186888) + SessionState.CompanyId + Resources.StringDecoder.Decode(186932) + ExportStartDatePicker.Value + Resources.StringDecoder.Decode(189570) + EndDatePicker2.Value + Resources.StringDecoder.Decode(189610) + CustomerBox.Text + Resources.StringDecoder.Decode(189660) + ExportEndCodeBox.Text + Resources.StringDecoder.Decode(189702);
+            string sCondition = Resources.StringDecoder.Decode(186888) + SessionState.CompanyId + Resources.StringDecoder.Decode(186932) + ExportStartDatePicker.Value + Resources.StringDecoder.Decode(189570) + ExportEndDatePicker.Value + Resources.StringDecoder.Decode(189610) + CustomerBox.Text + Resources.StringDecoder.Decode(189660) + ExportEndCodeBox.Text + Resources.StringDecoder.Decode(189702);
             SessionState.ExportDataText = sCondition;
             SessionState.MaterialRangeText = sHWBM;
             FrmK3Export fr = new FrmK3Export();
@@ -217,9 +217,9 @@ namespace K3Cloud数据接口
 
         private void OpenExportWithDetail(object sender, EventArgs e)
         {
-            string sHWBM = Resources.StringDecoder.Decode(20644) + AccountFilterBox.Text + Resources.StringDecoder.Decode(20662) + CompanyFilterBox.Text + Resources.StringDecoder.Decode(20676) + ConditionBoxTwo.Text + Resources.StringDecoder.Decode(20690) + ConditionBoxOne.Text;
+            string sHWBM = Resources.StringDecoder.Decode(20644) + AccountFilterBox.Text + Resources.StringDecoder.Decode(20662) + CompanyFilterBox.Text + Resources.StringDecoder.Decode(20676) + MiddleDbUserNameBox.Text + Resources.StringDecoder.Decode(20690) + MiddleDbPasswordBox.Text;
 
-            string sCondition = Resources.StringDecoder.Decode(181924) + SessionState.CompanyId + Resources.StringDecoder.Decode(189782) + ExportStartDatePicker.Text + Resources.StringDecoder.Decode(166102) + EndDatePicker2.Text + Resources.StringDecoder.Decode(181790) + CustomerBox.Text + Resources.StringDecoder.Decode(166192) + ExportEndCodeBox.Text + Resources.StringDecoder.Decode(181844);
+            string sCondition = Resources.StringDecoder.Decode(181924) + SessionState.CompanyId + Resources.StringDecoder.Decode(189782) + ExportStartDatePicker.Text + Resources.StringDecoder.Decode(166102) + ExportEndDatePicker.Text + Resources.StringDecoder.Decode(181790) + CustomerBox.Text + Resources.StringDecoder.Decode(166192) + ExportEndCodeBox.Text + Resources.StringDecoder.Decode(181844);
             SessionState.ExportDataText = sCondition;
             SessionState.MaterialRangeText = sHWBM;
             FrmK3Export fr = new FrmK3Export();
@@ -241,11 +241,11 @@ namespace K3Cloud数据接口
                 OleDbDataReader reader = command.ExecuteReader();
                 reader.Read();
                 sCondition = sCondition + reader[Resources.StringDecoder.Decode(168638)] + Resources.StringDecoder.Decode(526);
-                sCondition = sCondition + Resources.StringDecoder.Decode(168650) + ExportStartDatePicker.Value + Resources.StringDecoder.Decode(166102) + EndDatePicker2.Value + Resources.StringDecoder.Decode(168690) + CustomerBox.Text + Resources.StringDecoder.Decode(166192) + ExportEndCodeBox.Text + Resources.StringDecoder.Decode(168740);
+                sCondition = sCondition + Resources.StringDecoder.Decode(168650) + ExportStartDatePicker.Value + Resources.StringDecoder.Decode(166102) + ExportEndDatePicker.Value + Resources.StringDecoder.Decode(168690) + CustomerBox.Text + Resources.StringDecoder.Decode(166192) + ExportEndCodeBox.Text + Resources.StringDecoder.Decode(168740);
                 reader.Close();
             }
 
-            string sHWBM = Resources.StringDecoder.Decode(20644) + AccountFilterBox.Text + Resources.StringDecoder.Decode(20662) + CompanyFilterBox.Text + Resources.StringDecoder.Decode(20676) + ConditionBoxTwo.Text + Resources.StringDecoder.Decode(20690) + ConditionBoxOne.Text;
+            string sHWBM = Resources.StringDecoder.Decode(20644) + AccountFilterBox.Text + Resources.StringDecoder.Decode(20662) + CompanyFilterBox.Text + Resources.StringDecoder.Decode(20676) + MiddleDbUserNameBox.Text + Resources.StringDecoder.Decode(20690) + MiddleDbPasswordBox.Text;
             SessionState.ExportDataText = sCondition;
             SessionState.MaterialRangeText = sHWBM;
             FrmK3Export fr = new FrmK3Export();

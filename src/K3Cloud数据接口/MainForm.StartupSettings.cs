@@ -68,16 +68,16 @@ namespace K3Cloud数据接口
                     cmdReader.Read();
                     if ((cmdReader.HasRows))
                     {
-                        // A DataCenter value of 0 selects FilterRadioTwo with Priority 0, and any
-                        // other value selects FilterRadioOne with Priority 1.
+                        // A DataCenter value of 0 selects DataCenterDisabledRadio with Priority 0, and any
+                        // other value selects DataCenterEnabledRadio with Priority 1.
                         if ((Convert.ToInt16(cmdReader["DataCenter"]) == 0))
                         {
-                            FilterRadioTwo.Checked = true;
+                            DataCenterDisabledRadio.Checked = true;
                             SessionState.Priority = 0;
                         }
                         else
                         {
-                            FilterRadioOne.Checked = true;
+                            DataCenterEnabledRadio.Checked = true;
                             SessionState.Priority = 1;
                         }
                         cmdReader.Close();
@@ -93,7 +93,7 @@ namespace K3Cloud数据接口
                         cmd.CommandText = "Insert Into AppImportList(DataCenter) Values(0)";
                         cmd.ExecuteNonQuery();
                         SessionState.Priority = 0;
-                        FilterRadioTwo.Checked = true;
+                        DataCenterDisabledRadio.Checked = true;
                         //复选框设置完成
                     }
 
@@ -106,7 +106,7 @@ namespace K3Cloud数据接口
                         // and leaves the condition controls with their designer visibility.
                         if ((Convert.ToInt16(cmdReader["ImportWay"]) == 0))
                         {
-                            SortRadioTwo.Checked = true;
+                            FileImportRadio.Checked = true;
                             ConditionGroup.Visible = false;
                             buser.Visible = false;
                             bunit.Visible = false;
@@ -114,7 +114,7 @@ namespace K3Cloud数据接口
                         }
                         else if ((Convert.ToInt16(cmdReader["ImportWay"]) == 1))
                         {
-                            SortRadioOne.Checked = true;
+                            MiddleDatabaseImportRadio.Checked = true;
                             ConditionGroup.Visible = true;
                             buser.Visible = true;
                             bunit.Visible = true;
@@ -124,15 +124,15 @@ namespace K3Cloud数据接口
                     else
                     {
                         cmdReader.Close();
-                        // The row seeded here is 1, but this branch sets ScopeRadioOne and
-                        // IsApproved instead of SortRadioOne and the condition controls. On the
+                        // The row seeded here is 1, but this branch sets NoPreImportCheckRadio and
+                        // IsApproved instead of MiddleDatabaseImportRadio and the condition controls. On the
                         // next start the stored 1 takes the branch above. IsApproved and the Scope
                         // radios are set again by the ImportMethod block below, so their values
                         // from here are overwritten.
                         cmd.CommandText = "Insert Into ImportWay(ImportWay) Values(1)";
                         cmd.ExecuteNonQuery();
                         SessionState.IsApproved = true;
-                        ScopeRadioOne.Checked = true;
+                        NoPreImportCheckRadio.Checked = true;
                     }
 
                     cmd.CommandText = "Select * from ImportMethod";
@@ -140,17 +140,17 @@ namespace K3Cloud数据接口
                     cmdReader.Read();
                     if ((cmdReader.HasRows))
                     {
-                        // ImportMethod 0 means ScopeRadioTwo with IsApproved true, and 1 means
-                        // ScopeRadioOne with IsApproved false. Any other value leaves IsApproved
+                        // ImportMethod 0 means PreImportCheckRadio with IsApproved true, and 1 means
+                        // NoPreImportCheckRadio with IsApproved false. Any other value leaves IsApproved
                         // as set by the ImportWay block or by its default.
                         if ((Convert.ToInt16(cmdReader["ImportMethod"]) == 0))
                         {
-                            ScopeRadioTwo.Checked = true;
+                            PreImportCheckRadio.Checked = true;
                             SessionState.IsApproved = true;
                         }
                         else if ((Convert.ToInt16(cmdReader["ImportMethod"]) == 1))
                         {
-                            ScopeRadioOne.Checked = true;
+                            NoPreImportCheckRadio.Checked = true;
                             SessionState.IsApproved = false;
                         }
                         cmdReader.Close();
@@ -161,7 +161,7 @@ namespace K3Cloud数据接口
                         cmd.CommandText = "Insert Into ImportMethod(ImportMethod) Values(0)";
                         cmd.ExecuteNonQuery();
                         SessionState.IsApproved = true;
-                        ScopeRadioTwo.Checked = true;
+                        PreImportCheckRadio.Checked = true;
                     }
 
                     cmd.CommandText = "Select * from OperatorTest";
@@ -169,16 +169,16 @@ namespace K3Cloud数据接口
                     cmdReader.Read();
                     if ((cmdReader.HasRows))
                     {
-                        // OperatorType follows the same pattern: 0 selects ChoiceRadioTwo with
-                        // IsPosted true, and 1 selects ChoiceRadioOne with IsPosted false.
+                        // OperatorType follows the same pattern: 0 selects PostedRadio with
+                        // IsPosted true, and 1 selects UnpostedRadio with IsPosted false.
                         if ((Convert.ToInt16(cmdReader["OperatorType"]) == 0))
                         {
-                            ChoiceRadioTwo.Checked = true;
+                            PostedRadio.Checked = true;
                             SessionState.IsPosted = true;
                         }
                         else if ((Convert.ToInt16(cmdReader["OperatorType"]) == 1))
                         {
-                            ChoiceRadioOne.Checked = true;
+                            UnpostedRadio.Checked = true;
                             SessionState.IsPosted = false;
                         }
                         cmdReader.Close();
@@ -189,7 +189,7 @@ namespace K3Cloud数据接口
                         cmd.CommandText = "Insert Into OperatorTest(OperatorType) Values(0)";
                         cmd.ExecuteNonQuery();
                         SessionState.IsPosted = true;
-                        ChoiceRadioTwo.Checked = true;
+                        PostedRadio.Checked = true;
                     }
 
                     cmd.CommandText = "Select * from ACCOUNTTYPE";
@@ -208,8 +208,8 @@ namespace K3Cloud数据接口
                     cmdReader.Read();
                     AccountFilterBox.Text = cmdReader["FCURRENCYID"].ToString();
                     CompanyFilterBox.Text = cmdReader["FNAME"].ToString();
-                    ConditionBoxTwo.Text = cmdReader["FNUMBER"].ToString();
-                    ConditionBoxOne.Text = cmdReader["FSHORTNAME"].ToString();
+                    MiddleDbUserNameBox.Text = cmdReader["FNUMBER"].ToString();
+                    MiddleDbPasswordBox.Text = cmdReader["FSHORTNAME"].ToString();
                     cmdReader.Close();
 
                     strCmd = "Select * from ORGANIZATION";
@@ -245,12 +245,12 @@ namespace K3Cloud数据接口
                     StatusLabel.Text = "主区";
                 }
 
-                ParamBoxSix.Text = SessionState.ServerAddress;
-                ParamBoxFive.Text = SessionState.DatabaseAlias;
-                ParamBoxFour.Text = SessionState.LoginName;
-                ParamBoxThree.Text = SessionState.AccountCode;
+                CloudServerAddressTextBox.Text = SessionState.ServerAddress;
+                CloudAccountIdTextBox.Text = SessionState.DatabaseAlias;
+                CloudUserNameTextBox.Text = SessionState.LoginName;
+                CloudPasswordTextBox.Text = SessionState.AccountCode;
                 FilterTextBox.Text = SessionState.CompanyName;
-                ParamBoxOne.Text = SessionState.TemplateName;
+                CloudSecondUserNameTextBox.Text = SessionState.TemplateName;
                 DetailBox.Text = SessionState.ReportTitle;
                 EnableCheck.Checked = SessionState.IsDemoMode;
                 // strTable stays empty unless ColumnWidth is 3, so the assignment to TxtAbort
@@ -589,7 +589,7 @@ namespace K3Cloud数据接口
                     PeriodStartDatePicker.Value = SessionState.StartDate;
                     PeriodEndDatePicker.Value = SessionState.EndDate;
                     ExportStartDatePicker.Value = Convert.ToDateTime(("2020-01-01"));
-                    EndDatePicker2.Value = DateTime.Now.Date;
+                    ExportEndDatePicker.Value = DateTime.Now.Date;
                     FilterCodeBox.Text = "";
                     FilterNameBox.Text = "C:" + @"\金附件存放文件\";
                     CustomerTextBox.Text = "";

@@ -20,8 +20,8 @@ namespace K3Cloud数据接口
 
         private void OpenExportForm(object e, EventArgs o)
         {
-            string exportFilter = "FROM K3CSTOCKTRANSFER WHERE FPROJECTNO = '" + EscapeSqlValue(this.AccountFilterBox.Text) + "' AND FMATERIALID = '" + EscapeSqlValue(this.CompanyFilterBox.Text) + "' AND FSUPPLIERNO = '" + EscapeSqlValue(this.ConditionBoxTwo.Text) + "' AND FBILLTYPE = '" + EscapeSqlValue(this.ConditionBoxOne.Text);
-            string exportData = "FROM IC_STKTRANSFERDETAIL T1 INNER JOIN IC_STKTRANSFER T2 ON T2.FID = T1.FID LEFT JOIN BD_OPERATORGROUPDETAIL T3 ON T3.FTeamId = T1.FWorkGroup WHERE T3.FOPERATORGNAME = '" + EscapeSqlValue(SessionState.CompanyId) + "' AND T2.FDATE >='" + this.ExportStartDatePicker.Value + "' AND T2.FDATE <= '" + this.EndDatePicker2.Value + "' AND T2.FPROJECTNO = '" + EscapeSqlValue(this.CustomerBox.Text) + "' AND T1.FMATERIALID = '" + EscapeSqlValue(this.ExportEndCodeBox.Text) + "'";
+            string exportFilter = "FROM K3CSTOCKTRANSFER WHERE FPROJECTNO = '" + EscapeSqlValue(this.AccountFilterBox.Text) + "' AND FMATERIALID = '" + EscapeSqlValue(this.CompanyFilterBox.Text) + "' AND FSUPPLIERNO = '" + EscapeSqlValue(this.MiddleDbUserNameBox.Text) + "' AND FBILLTYPE = '" + EscapeSqlValue(this.MiddleDbPasswordBox.Text);
+            string exportData = "FROM IC_STKTRANSFERDETAIL T1 INNER JOIN IC_STKTRANSFER T2 ON T2.FID = T1.FID LEFT JOIN BD_OPERATORGROUPDETAIL T3 ON T3.FTeamId = T1.FWorkGroup WHERE T3.FOPERATORGNAME = '" + EscapeSqlValue(SessionState.CompanyId) + "' AND T2.FDATE >='" + this.ExportStartDatePicker.Value + "' AND T2.FDATE <= '" + this.ExportEndDatePicker.Value + "' AND T2.FPROJECTNO = '" + EscapeSqlValue(this.CustomerBox.Text) + "' AND T1.FMATERIALID = '" + EscapeSqlValue(this.ExportEndCodeBox.Text) + "'";
             SessionState.ExportDataText = exportData;
             SessionState.DNa1wOAlsc = exportFilter;
             FrmK3Export frmK3Export = new FrmK3Export();

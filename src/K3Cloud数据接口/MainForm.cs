@@ -23,9 +23,9 @@ namespace K3Cloud数据接口
 		/// referenced from outside the form by name, so renaming or changing their access can break
 		/// code elsewhere in the assembly.
 		/// </summary>
-		public TabControl TabControl2;
+		public TabControl MainTabControl;
 
-		public TabPage TabPage4;
+		public TabPage BillConversionTabPage;
 
 		public Button Bbom;
 
@@ -37,7 +37,7 @@ namespace K3Cloud数据接口
 
 		public PictureBox PictureBox1;
 
-		public TabPage TabPage5;
+		public TabPage FirstBillJobsTabPage;
 
 		/// <summary>
 		/// Log output is written here as text. Error text is kept apart in Txterr on its own tab
@@ -45,7 +45,7 @@ namespace K3Cloud数据接口
 		/// </summary>
 		public TextBox txtlog;
 
-		public TabPage TabPage6;
+		public TabPage SecondBillJobsTabPage;
 
 		public TextBox Txterr;
 
@@ -55,21 +55,21 @@ namespace K3Cloud数据接口
 
 		public TextBox TxtEnd;
 
-		public Label Label6;
+		public Label EndBillNoLabel;
 
 		public TextBox TxtStart;
 
-		public Label Label4;
+		public Label StartBillNoLabel;
 
 		public Button BtFhta;
 
 		public Button BtSltz;
 
 		/// <summary>
-		/// Dtp1 and Dtp2 are independent pickers. Nothing in this declaration keeps one before the
+		/// ConversionStartDatePicker and ConversionEndDatePicker are independent pickers. Nothing in this declaration keeps one before the
 		/// other.
 		/// </summary>
-		public DateTimePicker Dtp2;
+		public DateTimePicker ConversionEndDatePicker;
 
 		public Button Btysptfp;
 
@@ -141,15 +141,15 @@ namespace K3Cloud数据接口
 
 		public Button Btwgrk;
 
-		public Label Label2;
+		public Label ConversionEndDateLabel;
 
-		public DateTimePicker Dtp1;
+		public DateTimePicker ConversionStartDatePicker;
 
-		public Label Label1;
+		public Label ConversionStartDateLabel;
 
 		public PictureBox PicturBox2;
 
-		public TabPage TabPage1;
+		public TabPage LogTabPage;
 
 		public TextBox TxtAbort;
 
@@ -176,33 +176,33 @@ namespace K3Cloud数据接口
 		/// The filter boxes and date pickers from here to ExportButton share ExtraTab with
 		/// resultGrid, so they read as one query-and-export panel.
 		/// </summary>
-		internal TextBox FilterTextBox2;
+		internal TextBox FilterBillNoBox;
 
-		internal Label FirstLabel;
+		internal Label FilterBillNoLabel;
 
 		internal TextBox FilterNameBox;
 
-		internal Label SecondLabel;
+		internal Label FilterNameLabel;
 
 		internal TextBox FilterCodeBox;
 
-		internal Label ThirdLabel;
+		internal Label FilterCodeLabel;
 
 		internal DateTimePicker EndDatePicker;
 
 		internal Button QueryButton;
 
-		internal Label FourthLabel;
+		internal Label EndDateLabel;
 
 		internal DateTimePicker StartDatePicker;
 
-		internal Label FifthLabel;
+		internal Label StartDateLabel;
 
 		internal PictureBox LogoBox;
 
 		internal Button ExportButton;
 
-		public TabPage TabPage8;
+		public TabPage SettingsTabPage;
 
 		/// <summary>
 		/// ParamsGroup holds the connection parameter boxes and their labels. BSave is declared
@@ -211,27 +211,27 @@ namespace K3Cloud数据接口
 		/// </summary>
 		private GroupBox ParamsGroup;
 
-		private Label SixthLabel;
+		private Label CloudServerAddressLabel;
 
-		private Label SeventhLabel;
+		private Label CloudAccountIdLabel;
 
-		private Label EighthLabel;
+		private Label CloudUserNameLabel;
 
-		private Label NinthLabel;
+		private Label CloudPasswordLabel;
 
-		private Label TenthLabel;
+		private Label CloudOrgCodeLabel;
 
-		private TextBox ParamBoxOne;
+		private TextBox CloudSecondUserNameTextBox;
 
 		private TextBox FilterTextBox;
 
-		private TextBox ParamBoxThree;
+		private TextBox CloudPasswordTextBox;
 
-		private TextBox ParamBoxFour;
+		private TextBox CloudUserNameTextBox;
 
-		private TextBox ParamBoxFive;
+		private TextBox CloudAccountIdTextBox;
 
-		private TextBox ParamBoxSix;
+		private TextBox CloudServerAddressTextBox;
 
 		private Label ParamLabel;
 
@@ -356,13 +356,13 @@ namespace K3Cloud数据接口
 		private GroupBox FilterGroup;
 
 		/// <summary>
-		/// Radio buttons within one GroupBox are mutually exclusive, so FilterRadioOne and
-		/// FilterRadioTwo select exactly one option at a time. ModeGroup, SortGroup, ScopeGroup and
+		/// Radio buttons within one GroupBox are mutually exclusive, so DataCenterEnabledRadio and
+		/// DataCenterDisabledRadio select exactly one option at a time. ModeGroup, SortGroup, ScopeGroup and
 		/// ChoiceGroup each form their own separate exclusive set.
 		/// </summary>
-		private RadioButton FilterRadioOne;
+		private RadioButton DataCenterEnabledRadio;
 
-		private RadioButton FilterRadioTwo;
+		private RadioButton DataCenterDisabledRadio;
 
 		private ToolStripStatusLabel ProgressStatusLabel;
 
@@ -410,9 +410,9 @@ namespace K3Cloud数据接口
 
 		private GroupBox ScopeGroup;
 
-		private RadioButton ScopeRadioOne;
+		private RadioButton NoPreImportCheckRadio;
 
-		private RadioButton ScopeRadioTwo;
+		private RadioButton PreImportCheckRadio;
 
 		internal Button ActionButtonTwentyFive;
 
@@ -466,29 +466,29 @@ namespace K3Cloud数据接口
 
 		private GroupBox SortGroup;
 
-		private RadioButton SortRadioOne;
+		private RadioButton MiddleDatabaseImportRadio;
 
-		private RadioButton SortRadioTwo;
+		private RadioButton FileImportRadio;
 
 		internal GroupBox ConditionGroup;
 
 		internal Button ConditionQueryButton;
 
-		internal TextBox ConditionBoxOne;
+		internal TextBox MiddleDbPasswordBox;
 
-		internal Label ConditionLabelOne;
+		internal Label MiddleDbPasswordLabel;
 
-		internal TextBox ConditionBoxTwo;
+		internal TextBox MiddleDbUserNameBox;
 
-		internal Label ConditionLabelTwo;
+		internal Label MiddleDbUserNameLabel;
 
 		internal TextBox CompanyFilterBox;
 
-		internal Label ConditionLabelThree;
+		internal Label MiddleDbDatabaseLabel;
 
 		internal TextBox AccountFilterBox;
 
-		internal Label ConditionLabelFour;
+		internal Label MiddleDbServerLabel;
 
 		public Button buser;
 
@@ -516,27 +516,27 @@ namespace K3Cloud数据接口
 
 		internal Button RdDemandButton;
 
-		internal TextBox PeriodBoxOne;
+		internal TextBox PeriodTextBox;
 
-		internal Label PeriodLabelOne;
+		internal Label PeriodLabel;
 
 		internal TextBox ItemNameTextBox;
 
-		internal Label PeriodLabelTwo;
+		internal Label ItemNameLabel;
 
 		internal TextBox CustomerTextBox;
 
-		internal Label PeriodLabelThree;
+		internal Label CustomerLabel;
 
 		internal DateTimePicker PeriodEndDatePicker;
 
 		internal Button MaterialMasterDataButton;
 
-		internal Label PeriodLabelFour;
+		internal Label PeriodStartLabel;
 
 		internal DateTimePicker PeriodStartDatePicker;
 
-		internal Label PeriodLabelFive;
+		internal Label PeriodEndLabel;
 
 		internal PictureBox PeriodLogoBox;
 
@@ -557,35 +557,35 @@ namespace K3Cloud数据接口
 		/// </summary>
 		internal TextBox PasswordTextBox;
 
-		internal Label ErrorLabelOne;
+		internal Label PasswordLabel;
 
 		internal TextBox UserTextBox;
 
-		internal Label ErrorLabelTwo;
+		internal Label UserLabel;
 
 		internal TextBox DatabaseTextBox;
 
-		internal Label ErrorLabelThree;
+		internal Label DatabaseLabel;
 
 		internal TextBox ServerTextBox;
 
-		internal Label ErrorLabelFour;
+		internal Label ServerLabel;
 
 		private TabPage ReturnTab;
 
 		internal TextBox ExportEndCodeBox;
 
-		internal Label ReturnLabelOne;
+		internal Label ExportBillNoLabel;
 
 		internal TextBox CustomerBox;
 
-		internal Label ReturnLabelTwo;
+		internal Label ExportCustomerLabel;
 
-		internal DateTimePicker EndDatePicker2;
+		internal DateTimePicker ExportEndDatePicker;
 
-		internal Label ReturnLabelThree;
+		internal Label ExportEndDateLabel;
 
-		internal Label ReturnLabelFour;
+		internal Label ExportStartDateLabel;
 
 		internal PictureBox ReturnLogoBox;
 
@@ -663,9 +663,9 @@ namespace K3Cloud数据接口
 
 		private GroupBox ChoiceGroup;
 
-		private RadioButton ChoiceRadioOne;
+		private RadioButton UnpostedRadio;
 
-		private RadioButton ChoiceRadioTwo;
+		private RadioButton PostedRadio;
 
 		internal Button ActionButtonEightySix;
 
@@ -674,7 +674,7 @@ namespace K3Cloud数据接口
 		public Button Bscbld;
 
 		/// <summary>
-		/// ExportStartDatePicker pairs with EndDatePicker2 on ReturnTab. The order of the two dates
+		/// ExportStartDatePicker pairs with ExportEndDatePicker on ReturnTab. The order of the two dates
 		/// is not enforced here.
 		/// </summary>
 		internal DateTimePicker ExportStartDatePicker;

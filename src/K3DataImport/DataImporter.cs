@@ -187,7 +187,7 @@ namespace K3DataImport
 			}
 			allOk = true;
 			OwnerForm.TxtAbort.Text = Resources.StringDecoder.Decode(1513663460 ^ 1513675392);
-			OwnerForm.TabControl2.SelectedIndex = 1;
+			OwnerForm.MainTabControl.SelectedIndex = 1;
 
 
 			if (App.Records.SessionState.IsApproved)
@@ -210,7 +210,7 @@ namespace K3DataImport
 						{
 							OwnerForm.Txterr.Text += "取物料表聚合ID出错 代码：" + System.Convert.ToString(reader[Resources.StringDecoder.Decode(-(1136617759) ^ -1136617405)]) + Resources.StringDecoder.Decode(-(-551428635) ^ 551440509);
 							OwnerForm.Txterr.Refresh();
-							OwnerForm.TabControl2.SelectedIndex = 2;
+							OwnerForm.MainTabControl.SelectedIndex = 2;
 							OwnerForm.Txterr.Focus();
 							OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
 							OwnerForm.Txterr.ScrollToCaret();
@@ -232,7 +232,7 @@ namespace K3DataImport
 						{
 							OwnerForm.Txterr.Text += "取客户表聚合ID出错 代码：" + System.Convert.ToString(reader[Resources.StringDecoder.Decode(1437600474 ^ -1894121271 ^ -626301593)]) + Resources.StringDecoder.Decode(936446317 << 2 ^ -549104308);
 							OwnerForm.Txterr.Refresh();
-							OwnerForm.TabControl2.SelectedIndex = 2;
+							OwnerForm.MainTabControl.SelectedIndex = 2;
 							OwnerForm.Txterr.Focus();
 							OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
 							OwnerForm.Txterr.ScrollToCaret();
@@ -254,7 +254,7 @@ namespace K3DataImport
 						{
 							OwnerForm.Txterr.Text += Resources.StringDecoder.Decode(-1375058067 ^ -1375057267) + System.Convert.ToString(reader[Resources.StringDecoder.Decode(1164646136 << 4 ^ 1454388960)]) + Resources.StringDecoder.Decode(1560397665 ^ 1560327881);
 							OwnerForm.Txterr.Refresh();
-							OwnerForm.TabControl2.SelectedIndex = 2;
+							OwnerForm.MainTabControl.SelectedIndex = 2;
 							OwnerForm.Txterr.Focus();
 							OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
 							OwnerForm.Txterr.ScrollToCaret();
@@ -276,7 +276,7 @@ namespace K3DataImport
 						{
 							OwnerForm.Txterr.Text += Resources.StringDecoder.Decode(unchecked(2006814897 - -619221261) ^ -1668928418) + System.Convert.ToString(reader[Resources.StringDecoder.Decode(-(1487481694) ^ -1487451430)]) + Resources.StringDecoder.Decode(~-2086189176 ^ 2086213651);
 							OwnerForm.Txterr.Refresh();
-							OwnerForm.TabControl2.SelectedIndex = 2;
+							OwnerForm.MainTabControl.SelectedIndex = 2;
 							OwnerForm.Txterr.Focus();
 							OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
 							OwnerForm.Txterr.ScrollToCaret();
@@ -298,7 +298,7 @@ namespace K3DataImport
 						{
 							OwnerForm.Txterr.Text += Resources.StringDecoder.Decode(990159936 >> 6 ^ 15474545) + System.Convert.ToString(reader[Resources.StringDecoder.Decode(unchecked(-(1535323844)) ^ -1535184116)]) + Resources.StringDecoder.Decode(-810081490 ^ -810293766);
 							OwnerForm.Txterr.Refresh();
-							OwnerForm.TabControl2.SelectedIndex = 2;
+							OwnerForm.MainTabControl.SelectedIndex = 2;
 							OwnerForm.Txterr.Focus();
 							OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
 							OwnerForm.Txterr.ScrollToCaret();
@@ -320,7 +320,7 @@ namespace K3DataImport
 						{
 							OwnerForm.Txterr.Text += Resources.StringDecoder.Decode(-516919413 ^ -516922773) + System.Convert.ToString(reader[Resources.StringDecoder.Decode(-983556502 ^ -1990073587 ^ 1275094007)]) + Resources.StringDecoder.Decode(463176879 ^ 463087273);
 							OwnerForm.Txterr.Refresh();
-							OwnerForm.TabControl2.SelectedIndex = 2;
+							OwnerForm.MainTabControl.SelectedIndex = 2;
 							OwnerForm.Txterr.Focus();
 							OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
 							OwnerForm.Txterr.ScrollToCaret();
@@ -342,7 +342,7 @@ namespace K3DataImport
 						{
 							OwnerForm.Txterr.Text += Resources.StringDecoder.Decode(-1223389719 ^ -1223393271) + System.Convert.ToString(reader[Resources.StringDecoder.Decode(unchecked(-(224897777)) ^ -224880813)]) + Resources.StringDecoder.Decode(-1076029917 ^ -1075981469);
 							OwnerForm.Txterr.Refresh();
-							OwnerForm.TabControl2.SelectedIndex = 2;
+							OwnerForm.MainTabControl.SelectedIndex = 2;
 							OwnerForm.Txterr.Focus();
 							OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
 							OwnerForm.Txterr.ScrollToCaret();
@@ -364,7 +364,7 @@ namespace K3DataImport
 						{
 							OwnerForm.Txterr.Text += System.Convert.ToString(reader[Resources.StringDecoder.Decode(-982309192 ^ -982300602)]) + Resources.StringDecoder.Decode(1321775076 ^ 1321786652);
 							OwnerForm.Txterr.Refresh();
-							OwnerForm.TabControl2.SelectedIndex = 2;
+							OwnerForm.MainTabControl.SelectedIndex = 2;
 							OwnerForm.Txterr.Focus();
 							OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
 							OwnerForm.Txterr.ScrollToCaret();
@@ -388,7 +388,7 @@ namespace K3DataImport
 							{
 								OwnerForm.Txterr.Text += Resources.StringDecoder.Decode(-891464673 ^ -891474329) + System.Convert.ToString(reader[Resources.StringDecoder.Decode(1164412270 ^ 1164443414)]) + Resources.StringDecoder.Decode(1506986634 ^ 1506954146) + System.Convert.ToString(reader[Resources.StringDecoder.Decode(1889502137 ^ 1889532221)]) + Resources.StringDecoder.Decode(271989741 << 2 ^ 1087925890);
 								OwnerForm.Txterr.Refresh();
-								OwnerForm.TabControl2.SelectedIndex = 2;
+								OwnerForm.MainTabControl.SelectedIndex = 2;
 								OwnerForm.Txterr.Focus();
 								OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
 								OwnerForm.Txterr.ScrollToCaret();
@@ -403,7 +403,7 @@ namespace K3DataImport
 							{
 								OwnerForm.Txterr.Text += Resources.StringDecoder.Decode(1651179206 ^ 1651147966) + System.Convert.ToString(reader[Resources.StringDecoder.Decode(-936252426 ^ -936275570)]) + Resources.StringDecoder.Decode(-853083340 ^ -853116388) + System.Convert.ToString(reader[Resources.StringDecoder.Decode(-982309192 ^ -982295492)]) + Resources.StringDecoder.Decode(1557292096 ^ 1557325174);
 								OwnerForm.Txterr.Refresh();
-								OwnerForm.TabControl2.SelectedIndex = 2;
+								OwnerForm.MainTabControl.SelectedIndex = 2;
 								OwnerForm.Txterr.Focus();
 								OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
 								OwnerForm.Txterr.ScrollToCaret();
@@ -419,7 +419,7 @@ namespace K3DataImport
 						OwnerForm.Txterr.Text += Resources.StringDecoder.Decode(unchecked(629256133 + -1749863140) ^ -1120605391);
 						OwnerForm.Txterr.Refresh();
 						System.Windows.Forms.MessageBox.Show(Resources.StringDecoder.Decode(unchecked(922480922 - -296287536) ^ 1218765236), Resources.StringDecoder.Decode(-1644715538 ^ -1644715574));
-						OwnerForm.TabControl2.SelectedIndex = 2;
+						OwnerForm.MainTabControl.SelectedIndex = 2;
 						return;
 					}
 					command.Dispose();
@@ -469,11 +469,11 @@ namespace K3DataImport
 						OwnerForm.Txterr.Focus();
 						OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
 						OwnerForm.Txterr.ScrollToCaret();
-						OwnerForm.TabControl2.SelectedIndex = 2;
+						OwnerForm.MainTabControl.SelectedIndex = 2;
 					}
 					else
 					{
-						OwnerForm.TabControl2.SelectedIndex = 1;
+						OwnerForm.MainTabControl.SelectedIndex = 1;
 					}
 					OwnerForm.Refresh();
 					step++;
@@ -772,7 +772,7 @@ namespace K3DataImport
 							OwnerForm.txtlog.Focus();
 							OwnerForm.txtlog.Select(OwnerForm.txtlog.TextLength, 0);
 							OwnerForm.txtlog.ScrollToCaret();
-							OwnerForm.TabControl2.SelectedIndex = 1;
+							OwnerForm.MainTabControl.SelectedIndex = 1;
 						}
 						return true;
 					}

@@ -166,7 +166,7 @@ namespace K3DataSync {
                 Interaction.MsgBox(Str(-459297281 ^ -459300107), MsgBoxStyle.OkOnly, Str(~971459849 ^ -971459886));
                 MainForm.Lb.Text = "";
                 MainForm.Lb.Refresh();
-                MainForm.TabControl2.SelectedIndex = 2;
+                MainForm.MainTabControl.SelectedIndex = 2;
                 MainForm.Refresh();
                 return;
             }
@@ -271,7 +271,7 @@ namespace K3DataSync {
                         MainForm.Txterr.Text = string.Concat(MainForm.Txterr.Text, Str(unchecked(-1386725872 + -1758807913) ^ 1149434231));
                         MainForm.Txterr.Refresh();
                         Interaction.MsgBox(Str(1340944928 ^ 1340947934), MsgBoxStyle.OkOnly, Str(unchecked(-678514653 - -1189823497) ^ 511308808));
-                        MainForm.TabControl2.SelectedIndex = 2;
+                        MainForm.MainTabControl.SelectedIndex = 2;
                         return;
                     }
                     command.Dispose();
@@ -279,7 +279,7 @@ namespace K3DataSync {
             }
 
             MainForm.TxtAbort.Text = Str(-1014904730 ^ -1014908670);
-            MainForm.TabControl2.SelectedIndex = 1;
+            MainForm.MainTabControl.SelectedIndex = 1;
             using (OleDbConnection connection = new OleDbConnection(SessionState.ServerVersion)) {
                 connection.Open();
                 sql = string.Concat(Str(~1518635174 ^ -1518612215), SessionState.ClientVersion, Str(unchecked(550157192 - 516962601) ^ 33200049));
@@ -343,7 +343,7 @@ namespace K3DataSync {
         private void ShowCheckError(string text) {
             MainForm.Txterr.Text = string.Concat(MainForm.Txterr.Text, text);
             MainForm.Txterr.Refresh();
-            MainForm.TabControl2.SelectedIndex = 2;
+            MainForm.MainTabControl.SelectedIndex = 2;
             MainForm.Txterr.Focus();
             MainForm.Txterr.Select(MainForm.Txterr.TextLength, 0);
             MainForm.Txterr.ScrollToCaret();
@@ -551,7 +551,7 @@ namespace K3DataSync {
                     }
                     if (!stepResult[Str(-976626665 ^ -976626695)][Str(unchecked(399096865 + -990121865) ^ -591025306)][Str(1557292096 ^ 1557294174)].Value<bool>()) {
                         MainForm.TxtAbort.Text = MainForm.TxtAbort.Text + billNo + Str(1557292096 ^ 1557292622);
-                        MainForm.TabControl2.SelectedIndex = 2;
+                        MainForm.MainTabControl.SelectedIndex = 2;
                         return false;
                     }
                     log = MainForm.txtlog;
@@ -562,7 +562,7 @@ namespace K3DataSync {
                         MainForm.txtlog.Focus();
                         MainForm.txtlog.Select(MainForm.txtlog.TextLength, 0);
                         MainForm.txtlog.ScrollToCaret();
-                        MainForm.TabControl2.SelectedIndex = 1;
+                        MainForm.MainTabControl.SelectedIndex = 1;
                     }
                     return true;
                 }
@@ -574,7 +574,7 @@ namespace K3DataSync {
                 JArray errors = JArray.Parse(result[Str(788213537 ^ 788211919)][Str(539804118 ^ 539805224)][Str(1740485071 ^ 1740487627)].ToString());
                 string message = errors[0][Str(~-836359424 ^ 836361963)].ToString();
                 MainForm.Txterr.Text = MainForm.Txterr.Text + Str(-936252426 ^ -936260826) + message + Str(-976626665 ^ -976626151);
-                MainForm.TabControl2.SelectedIndex = 2;
+                MainForm.MainTabControl.SelectedIndex = 2;
                 return false;
             }
         }

@@ -82,7 +82,7 @@ namespace SalesOrderSync
                 if (!ok)
                 {
                     MessageBox.Show("数据文件必须含字段:单据编号,单据类型! ", "系统提示");
-                    HostForm.TabControl2.SelectedIndex = 2;
+                    HostForm.MainTabControl.SelectedIndex = 2;
                     HostForm.Lb.Text = "";
                     HostForm.Lb.Refresh();
                     HostForm.Refresh();
@@ -113,7 +113,7 @@ namespace SalesOrderSync
                         {
                             HostForm.Txterr.Text = HostForm.Txterr.Text + "\r\n--无此单据类型:" + System.Convert.ToString(reader["单据类型"]) + ",具体请参照\"系统代码对照表.xls\"";
                             HostForm.Txterr.Refresh();
-                            HostForm.TabControl2.SelectedIndex = 2;
+                            HostForm.MainTabControl.SelectedIndex = 2;
                             HostForm.Txterr.Focus();
                             HostForm.Txterr.Select(HostForm.Txterr.TextLength, 0);
                             HostForm.Txterr.ScrollToCaret();
@@ -130,7 +130,7 @@ namespace SalesOrderSync
                         HostForm.Txterr.Text = HostForm.Txterr.Text + "\r\n==============核查结束=============\r\n";
                         HostForm.Txterr.Refresh();
                         MessageBox.Show("您提交的单据中包含系统没有的单据类型!", "系统提示");
-                        HostForm.TabControl2.SelectedIndex = 2;
+                        HostForm.MainTabControl.SelectedIndex = 2;
                         return;
                     }
                     cmd.Dispose();
@@ -273,13 +273,13 @@ namespace SalesOrderSync
                                 }
                                 if (stepJson["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
                                 {
-                                    HostForm.TabControl2.SelectedIndex = 1;
+                                    HostForm.MainTabControl.SelectedIndex = 1;
                                 }
                                 else
                                 {
                                     JArray stepErrors = JArray.Parse(stepJson[StringDecoder.urBtFrITOD(629784192 >> 5 ^ 19679770)][StringDecoder.urBtFrITOD(-1014904730 ^ -1014902888)][StringDecoder.urBtFrITOD((51857068 - 526615493) ^ -474756893)].ToString());
                                     HostForm.Txterr.Text = HostForm.Txterr.Text + "\r\n\r\n错误信息:" + stepErrors[0][StringDecoder.urBtFrITOD(-(643147530) ^ -643149086)].ToString() + "\r\n\r\n";
-                                    HostForm.TabControl2.SelectedIndex = 2;
+                                    HostForm.MainTabControl.SelectedIndex = 2;
                                 }
 
                             }
@@ -290,7 +290,7 @@ namespace SalesOrderSync
                                 JArray errors = JArray.Parse(saveJson[StringDecoder.urBtFrITOD(629784192 >> 5 ^ 19679770)][StringDecoder.urBtFrITOD(-1014904730 ^ -1014902888)][StringDecoder.urBtFrITOD((51857068 - 526615493) ^ -474756893)].ToString());
                                 string message = errors[0][StringDecoder.urBtFrITOD(-(643147530) ^ -643149086)].ToString();
                                 HostForm.Txterr.Text = HostForm.Txterr.Text + "\r\n\r\n错误信息:" + message + "\r\n\r\n";
-                                HostForm.TabControl2.SelectedIndex = 2;
+                                HostForm.MainTabControl.SelectedIndex = 2;
                             }
 
 
@@ -298,7 +298,7 @@ namespace SalesOrderSync
                         else
                         {
                             HostForm.Txterr.Text = HostForm.Txterr.Text + "\r\n\r\n错误信息:登录失败,单据" + System.Convert.ToString(reader["单据编号"]) + "未导入\r\n\r\n";
-                            HostForm.TabControl2.SelectedIndex = 2;
+                            HostForm.MainTabControl.SelectedIndex = 2;
                         }
 
                         HostForm.Refresh();

@@ -295,14 +295,14 @@ namespace SyncTasks
                     dataTable.Dispose();
                     oleDbDataReader.Close();
                 }
-                // A missing column stops the run before any ERP call is made. TabControl2 page 2
+                // A missing column stops the run before any ERP call is made. MainTabControl page 2
                 // is the page that holds the error text box.
                 if (!isValid)
                 {
                     Interaction.MsgBox("参数配置表的数据有错,导出中止。", MsgBoxStyle.OkOnly, "抱歉");
                     this.OwnerForm.Lb.Text = "";
                     this.OwnerForm.Lb.Refresh();
-                    this.OwnerForm.TabControl2.SelectedIndex = 2;
+                    this.OwnerForm.MainTabControl.SelectedIndex = 2;
                     this.OwnerForm.Refresh();
                 }
                 else
@@ -467,7 +467,7 @@ namespace SyncTasks
                                 {
                                     OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + "旧编码不存在:" + Convert.ToString(oleDbDataReader["CHName"]) + " " + Convert.ToString(oleDbDataReader["Data_Org"]) + "\r\n";
                                     OwnerForm.Txterr.Refresh();
-                                    OwnerForm.TabControl2.SelectedIndex = 2;
+                                    OwnerForm.MainTabControl.SelectedIndex = 2;
                                     OwnerForm.Txterr.Focus();
                                     OwnerForm.Txterr.Select(OwnerForm.Txterr.TextLength, 0);
                                     OwnerForm.Txterr.ScrollToCaret();
@@ -492,7 +492,7 @@ namespace SyncTasks
                                 this.OwnerForm.Txterr.Text += "映射列配置检查时,有错不能运行。处理后重新运行。";
                                 this.OwnerForm.Txterr.Refresh();
                                 Interaction.MsgBox("映射列配置配置有问题,导出中止。", MsgBoxStyle.OkOnly, "抱歉");
-                                this.OwnerForm.TabControl2.SelectedIndex = 2;
+                                this.OwnerForm.MainTabControl.SelectedIndex = 2;
                                 return;
                             }
                             oleDbCommand.Dispose();
@@ -501,7 +501,7 @@ namespace SyncTasks
                     // Stage 3 exports one ERP document per mapping row that has Use_YN = 'Y', in
                     // cs_id order.
                     this.OwnerForm.TxtAbort.Text = "";
-                    this.OwnerForm.TabControl2.SelectedIndex = 1;
+                    this.OwnerForm.MainTabControl.SelectedIndex = 1;
                     using (OleDbConnection oleDbConnection = new OleDbConnection(SessionState.ServerVersion))
                     {
                         oleDbConnection.Open();
@@ -543,7 +543,7 @@ namespace SyncTasks
                                 this.OwnerForm.Txterr.Focus();
                                 this.OwnerForm.Txterr.Select(this.OwnerForm.Txterr.TextLength, 0);
                                 this.OwnerForm.Txterr.ScrollToCaret();
-                                this.OwnerForm.TabControl2.SelectedIndex = 2;
+                                this.OwnerForm.MainTabControl.SelectedIndex = 2;
                             }
                             elapsed = DateAndTime.DateDiff("n", startTime, DateTime.Now, FirstDayOfWeek.Sunday, FirstWeekOfYear.Jan1);
                             this.OwnerForm.StatusLabel.Text = "了解目前进度了没?\r\n是谁让电脑工作,是你\r\n已经过了" + Strings.Format(elapsed / 60.0, "0.00") + "分钟";
@@ -881,14 +881,14 @@ namespace SyncTasks
                                 this.OwnerForm.txtlog.Focus();
                                 this.OwnerForm.txtlog.Select(this.OwnerForm.txtlog.TextLength, 0);
                                 this.OwnerForm.txtlog.ScrollToCaret();
-                                this.OwnerForm.TabControl2.SelectedIndex = 1;
+                                this.OwnerForm.MainTabControl.SelectedIndex = 1;
                             }
                             result = true;
                         }
                         else
                         {
                             this.OwnerForm.TxtAbort.Text = this.OwnerForm.TxtAbort.Text + tableName + "处理失败:\r\n";
-                            this.OwnerForm.TabControl2.SelectedIndex = 2;
+                            this.OwnerForm.MainTabControl.SelectedIndex = 2;
                             result = false;
                         }
                     }
@@ -903,7 +903,7 @@ namespace SyncTasks
                         this.OwnerForm.Txterr.Focus();
                         this.OwnerForm.Txterr.Select(this.OwnerForm.Txterr.TextLength, 0);
                         this.OwnerForm.Txterr.ScrollToCaret();
-                        this.OwnerForm.TabControl2.SelectedIndex = 2;
+                        this.OwnerForm.MainTabControl.SelectedIndex = 2;
                         result = false;
                     }
                 }

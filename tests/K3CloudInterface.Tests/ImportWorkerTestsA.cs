@@ -132,7 +132,7 @@ namespace K3CloudInterface.Tests
             Source("create table 申请 (" + columns + ");"
                 + "insert into 申请 (ID, FID, FENTRYSEQ, FBILLNO, FDATE, FBILLTYPE, FBILLTYPEDETAIL, FBILLTYPEID_NUMBER, FRECEIVEORGNUMBER, FRECEIVEORGNAME,"
                 + " FQTY, FQTYSTOCK, FAUXQTYCONVERTNUM, FWEIGHT) values (1, 1, 1, 'B1', '2024-05-14', 1, 1, 'CGSQD01_SYS', '100', '总部', 2, 0, 1, 3);");
-            // ImportMethod 1 (ScopeRadioOne) skips the ERP data check and posts straight away.
+            // ImportMethod 1 (NoPreImportCheckRadio) skips the ERP data check and posts straight away.
             Ui.Sql(Path.Combine(Ui.Folder, "ConfigData.mdb"), "update ImportMethod set ImportMethod = 1");
             AssertTrialLimit("OnFirstSyncClick", "申请", "更新提醒");
 

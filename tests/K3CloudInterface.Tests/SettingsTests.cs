@@ -18,7 +18,7 @@ namespace K3CloudInterface.Tests
             {
                 using (var form = new MainForm())
                 {
-                    Reflect.Get<TextBox>(form, "ParamBoxSix").Text = "http://127.0.0.1/other/";
+                    Reflect.Get<TextBox>(form, "CloudServerAddressTextBox").Text = "http://127.0.0.1/other/";
                     return Click(form, "ValidateAndSaveLogin"); // BSave
                 }
             });
@@ -36,9 +36,9 @@ namespace K3CloudInterface.Tests
             // Each handler with the radio button that its control's click checks first (none for the buttons).
             var handlers = new[]
             {
-                new[] { "SaveSelectedMode", "FilterRadioOne" }, new[] { "ExecuteCreateCommand", "ScopeRadioTwo" },
-                new[] { "ExecuteDeleteCommand", "ScopeRadioOne" }, new[] { "ShowUserPanelClick", "SortRadioOne" },
-                new[] { "HideUserPanelClick", "SortRadioTwo" }, new[] { "TestConnectionClick", null }, new[] { "InitializeDatabaseClick", null },
+                new[] { "SaveSelectedMode", "DataCenterEnabledRadio" }, new[] { "ExecuteCreateCommand", "PreImportCheckRadio" },
+                new[] { "ExecuteDeleteCommand", "NoPreImportCheckRadio" }, new[] { "ShowUserPanelClick", "MiddleDatabaseImportRadio" },
+                new[] { "HideUserPanelClick", "FileImportRadio" }, new[] { "TestConnectionClick", null }, new[] { "InitializeDatabaseClick", null },
             };
             foreach (var handler in handlers)
             {
@@ -69,11 +69,11 @@ namespace K3CloudInterface.Tests
             {
                 using (var form = new MainForm())
                 {
-                    Reflect.Get<RadioButton>(form, "ChoiceRadioTwo").Checked = true;
+                    Reflect.Get<RadioButton>(form, "PostedRadio").Checked = true;
                     Reflect.Click(form, "OnExportYesChecked");
                     Assert.Equal(1L, Ui.Scalar(cells, "select blact_CellEntity from Cells where ID = 101"));
                     Assert.True(SessionState.IsPosted);
-                    Reflect.Get<RadioButton>(form, "ChoiceRadioOne").Checked = true;
+                    Reflect.Get<RadioButton>(form, "UnpostedRadio").Checked = true;
                     Reflect.Click(form, "OnExportNoChecked");
                     Assert.Equal(0L, Ui.Scalar(cells, "select blact_CellEntity from Cells where ID = 101"));
                     Assert.False(SessionState.IsPosted);

@@ -21,15 +21,15 @@ namespace K3CloudInterface.Tests
             {
                 using (var form = new MainForm())
                 {
-                    Assert.Equal(Ui.Scalar(config, "select Url from ServerInfo"), Reflect.Get<TextBox>(form, "ParamBoxSix").Text);
-                    Assert.Equal(Ui.Scalar(config, "select Account from ServerInfo"), Reflect.Get<TextBox>(form, "ParamBoxFive").Text);
-                    Assert.Equal(Ui.Scalar(config, "select UserName from ServerInfo"), Reflect.Get<TextBox>(form, "ParamBoxFour").Text);
-                    Assert.Equal(Ui.Scalar(config, "select ImportPath from ServerInfo"), Reflect.Get<TextBox>(form, "ParamBoxOne").Text);
+                    Assert.Equal(Ui.Scalar(config, "select Url from ServerInfo"), Reflect.Get<TextBox>(form, "CloudServerAddressTextBox").Text);
+                    Assert.Equal(Ui.Scalar(config, "select Account from ServerInfo"), Reflect.Get<TextBox>(form, "CloudAccountIdTextBox").Text);
+                    Assert.Equal(Ui.Scalar(config, "select UserName from ServerInfo"), Reflect.Get<TextBox>(form, "CloudUserNameTextBox").Text);
+                    Assert.Equal(Ui.Scalar(config, "select ImportPath from ServerInfo"), Reflect.Get<TextBox>(form, "CloudSecondUserNameTextBox").Text);
                     Assert.Equal(Ui.Scalar(config, "select ExportFilePath from ServerInfo"), Reflect.Get<TextBox>(form, "DetailBox").Text);
-                    Assert.True(Reflect.Get<RadioButton>(form, "FilterRadioOne").Checked);
-                    Assert.True(Reflect.Get<RadioButton>(form, "SortRadioTwo").Checked);
-                    Assert.True(Reflect.Get<RadioButton>(form, "ScopeRadioOne").Checked);
-                    Assert.True(Reflect.Get<RadioButton>(form, "ChoiceRadioOne").Checked);
+                    Assert.True(Reflect.Get<RadioButton>(form, "DataCenterEnabledRadio").Checked);
+                    Assert.True(Reflect.Get<RadioButton>(form, "FileImportRadio").Checked);
+                    Assert.True(Reflect.Get<RadioButton>(form, "NoPreImportCheckRadio").Checked);
+                    Assert.True(Reflect.Get<RadioButton>(form, "UnpostedRadio").Checked);
                     Assert.Equal(1, SessionState.Priority);
                     Assert.False(SessionState.IsApproved);
                     Assert.False(SessionState.IsPosted);

@@ -379,7 +379,7 @@ namespace App.DataSync
                 Interaction.MsgBox(StringDecoder.Decode(-2018711621 ^ -145001115 ^ 1895275988), MsgBoxStyle.OkOnly, StringDecoder.Decode(1824279551 ^ 1824279515));
                 Form.Lb.Text = "";
                 Form.Lb.Refresh();
-                Form.TabControl2.SelectedIndex = 2;
+                Form.MainTabControl.SelectedIndex = 2;
                 Form.Refresh();
                 return;
             }
@@ -410,7 +410,7 @@ namespace App.DataSync
                         {
                             Form.Txterr.Text = Form.Txterr.Text + StringDecoder.Decode(1314915865 ^ 1314917369) + Convert.ToString(reader[StringDecoder.Decode(-1076029917 ^ -1076011639)]) + StringDecoder.Decode(-459297281 ^ -459330155);
                             Form.Txterr.Refresh();
-                            Form.TabControl2.SelectedIndex = 2;
+                            Form.MainTabControl.SelectedIndex = 2;
                             Form.Txterr.Focus();
                             Form.Txterr.Select(Form.Txterr.TextLength, 0);
                             Form.Txterr.ScrollToCaret();
@@ -438,7 +438,7 @@ namespace App.DataSync
                         {
                             Form.Txterr.Text = Form.Txterr.Text + StringDecoder.Decode(unchecked(2006814897 - -619221261) ^ -1668928418) + Convert.ToString(reader[StringDecoder.Decode(unchecked(-27575765 + -8800791) ^ -36425144)]) + StringDecoder.Decode(-(718374578) ^ -718357490);
                             Form.Txterr.Refresh();
-                            Form.TabControl2.SelectedIndex = 2;
+                            Form.MainTabControl.SelectedIndex = 2;
                             Form.Txterr.Focus();
                             Form.Txterr.Select(Form.Txterr.TextLength, 0);
                             Form.Txterr.ScrollToCaret();
@@ -461,7 +461,7 @@ namespace App.DataSync
                         {
                             Form.Txterr.Text = Form.Txterr.Text + Convert.ToString(reader[StringDecoder.Decode(1822474088 ^ 219201099 ^ 1638952925)]) + StringDecoder.Decode(1740485071 ^ 1740489527);
                             Form.Txterr.Refresh();
-                            Form.TabControl2.SelectedIndex = 2;
+                            Form.MainTabControl.SelectedIndex = 2;
                             Form.Txterr.Focus();
                             Form.Txterr.Select(Form.Txterr.TextLength, 0);
                             Form.Txterr.ScrollToCaret();
@@ -484,7 +484,7 @@ namespace App.DataSync
                         {
                             Form.Txterr.Text = Form.Txterr.Text + StringDecoder.Decode(463176879 ^ 463178063) + Convert.ToString(reader[StringDecoder.Decode(~-2086189176 ^ 2086173437)]) + StringDecoder.Decode(-976626665 ^ -976676349);
                             Form.Txterr.Refresh();
-                            Form.TabControl2.SelectedIndex = 2;
+                            Form.MainTabControl.SelectedIndex = 2;
                             Form.Txterr.Focus();
                             Form.Txterr.Select(Form.Txterr.TextLength, 0);
                             Form.Txterr.ScrollToCaret();
@@ -507,7 +507,7 @@ namespace App.DataSync
                         {
                             Form.Txterr.Text = Form.Txterr.Text + StringDecoder.Decode(unchecked(-35452886 - -1769654514) ^ 1734204668) + Convert.ToString(reader[StringDecoder.Decode(-(-788213537) ^ 788234301)]) + StringDecoder.Decode(463176879 ^ 463155243);
                             Form.Txterr.Refresh();
-                            Form.TabControl2.SelectedIndex = 2;
+                            Form.MainTabControl.SelectedIndex = 2;
                             Form.Txterr.Focus();
                             Form.Txterr.Select(Form.Txterr.TextLength, 0);
                             Form.Txterr.ScrollToCaret();
@@ -531,7 +531,7 @@ namespace App.DataSync
                         {
                             Form.Txterr.Text = Form.Txterr.Text + StringDecoder.Decode(-1401177042 ^ -1401179698) + Convert.ToString(reader[StringDecoder.Decode(unchecked(1057489755 - -204641045) ^ 1262155968)]) + StringDecoder.Decode(~-1307809919 ^ 1307831256);
                             Form.Txterr.Refresh();
-                            Form.TabControl2.SelectedIndex = 2;
+                            Form.MainTabControl.SelectedIndex = 2;
                             Form.Txterr.Focus();
                             Form.Txterr.Select(Form.Txterr.TextLength, 0);
                             Form.Txterr.ScrollToCaret();
@@ -576,7 +576,7 @@ namespace App.DataSync
                         {
                             Form.Txterr.Text = Form.Txterr.Text + StringDecoder.Decode(936446317 << 2 ^ -549181356) + Convert.ToString(reader[StringDecoder.Decode(1050486580 ^ 1050483298)]) + StringDecoder.Decode(1437600474 ^ -1894121271 ^ -626388385);
                             Form.Txterr.Refresh();
-                            Form.TabControl2.SelectedIndex = 2;
+                            Form.MainTabControl.SelectedIndex = 2;
                             Form.Txterr.Focus();
                             Form.Txterr.Select(Form.Txterr.TextLength, 0);
                             Form.Txterr.ScrollToCaret();
@@ -599,7 +599,7 @@ namespace App.DataSync
                         {
                             Form.Txterr.Text = Form.Txterr.Text + StringDecoder.Decode(1513663460 ^ 1513661956) + Convert.ToString(reader[StringDecoder.Decode(2131130859 << 2 ^ -65417564)]) + StringDecoder.Decode(990159936 >> 6 ^ 15492647);
                             Form.Txterr.Refresh();
-                            Form.TabControl2.SelectedIndex = 2;
+                            Form.MainTabControl.SelectedIndex = 2;
                             Form.Txterr.Focus();
                             Form.Txterr.Select(Form.Txterr.TextLength, 0);
                             Form.Txterr.ScrollToCaret();
@@ -616,7 +616,7 @@ namespace App.DataSync
                         Form.Txterr.Text += StringDecoder.Decode(-(643147530) ^ -643147994);
                         Form.Txterr.Refresh();
                         Interaction.MsgBox(StringDecoder.Decode(-908130927 ^ -908129681), MsgBoxStyle.OkOnly, StringDecoder.Decode(-1644715538 ^ -1644715574));
-                        Form.TabControl2.SelectedIndex = 2;
+                        Form.MainTabControl.SelectedIndex = 2;
                         return;
                     }
                     command.Dispose();
@@ -630,7 +630,7 @@ namespace App.DataSync
                 }
             }
             Form.TxtAbort.Text = StringDecoder.Decode(271989741 << 2 ^ 1087938256);
-            Form.TabControl2.SelectedIndex = 1;
+            Form.MainTabControl.SelectedIndex = 1;
             connection = new OleDbConnection(SessionState.ServerVersion);
             try
             {
@@ -1040,7 +1040,7 @@ namespace App.DataSync
                             Form.txtlog.Focus();
                             Form.txtlog.Select(Form.txtlog.TextLength, 0);
                             Form.txtlog.ScrollToCaret();
-                            Form.TabControl2.SelectedIndex = 1;
+                            Form.MainTabControl.SelectedIndex = 1;
                         }
                         return true;
                     }
@@ -1050,7 +1050,7 @@ namespace App.DataSync
                     JArray errors = JArray.Parse(saveResult[StringDecoder.Decode(-599119846 ^ -148132951 ^ 727811165)][StringDecoder.Decode(1437600474 ^ -1894121271 ^ -626389523)][StringDecoder.Decode(-58953222 ^ 1222188845 ^ -1264229165)].ToString());
                     string errorMessage = errors[0][StringDecoder.Decode(-(1136617759) ^ -1136616203)].ToString();
                     Form.Txterr.Text = Form.Txterr.Text + StringDecoder.Decode(unchecked(399096865 + -990121865) ^ -591033272) + errorMessage + StringDecoder.Decode(unchecked(-27575765 + -8800791) ^ -36376038);
-                    Form.TabControl2.SelectedIndex = 2;
+                    Form.MainTabControl.SelectedIndex = 2;
                     return false;
                 }
                 // Reached only when the login result is not 1.

@@ -87,7 +87,7 @@ namespace App.Import
 							this.Form.Txterr.Focus();
 							this.Form.Txterr.Select(this.Form.Txterr.TextLength, 0);
 							this.Form.Txterr.ScrollToCaret();
-							this.Form.TabControl2.SelectedIndex = 2;
+							this.Form.MainTabControl.SelectedIndex = 2;
 						}
 						else
 						{
@@ -103,7 +103,7 @@ namespace App.Import
 							this.Form.txtlog.Focus();
 							this.Form.txtlog.Select(this.Form.txtlog.TextLength, 0);
 							this.Form.txtlog.ScrollToCaret();
-							this.Form.TabControl2.SelectedIndex = 1;
+							this.Form.MainTabControl.SelectedIndex = 1;
 						}
 					}
 					// DateDiff with "s" gives whole seconds, so 90 seconds shows as "1.5" minutes.

@@ -266,7 +266,7 @@ namespace DataSync.Import
                 Interaction.MsgBox(StringDecoder.Decode(751647727 ^ 751645925), MsgBoxStyle.OkOnly, StringDecoder.Decode(unchecked(1057489755 - -204641045) ^ 1262130772));
                 MainWindow.Lb.Text = "";
                 MainWindow.Lb.Refresh();
-                MainWindow.TabControl2.SelectedIndex = 2;
+                MainWindow.MainTabControl.SelectedIndex = 2;
                 MainWindow.Refresh();
                 return;
             }
@@ -293,7 +293,7 @@ namespace DataSync.Import
                         {
                             MainWindow.Txterr.Text = MainWindow.Txterr.Text + StringDecoder.Decode(unchecked(-2094072618 - 505633302) ^ 1695264544) + Convert.ToString(SQLReader2[StringDecoder.Decode(479456805 ^ -2061691597 ^ -1718701892)]) + StringDecoder.Decode(1612404971 ^ 1612437633);
                             MainWindow.Txterr.Refresh();
-                            MainWindow.TabControl2.SelectedIndex = 2;
+                            MainWindow.MainTabControl.SelectedIndex = 2;
                             MainWindow.Txterr.Focus();
                             MainWindow.Txterr.Select(MainWindow.Txterr.TextLength, 0);
                             MainWindow.Txterr.ScrollToCaret();
@@ -317,7 +317,7 @@ namespace DataSync.Import
                         {
                             MainWindow.Txterr.Text = MainWindow.Txterr.Text + StringDecoder.Decode(2141654226 << 4 ^ -93273920) + Convert.ToString(SQLReader2[StringDecoder.Decode(-853083340 ^ -853132952)]) + StringDecoder.Decode(425400566 ^ 425450934);
                             MainWindow.Txterr.Refresh();
-                            MainWindow.TabControl2.SelectedIndex = 2;
+                            MainWindow.MainTabControl.SelectedIndex = 2;
                             MainWindow.Txterr.Focus();
                             MainWindow.Txterr.Select(MainWindow.Txterr.TextLength, 0);
                             MainWindow.Txterr.ScrollToCaret();
@@ -341,7 +341,7 @@ namespace DataSync.Import
                         {
                             MainWindow.Txterr.Text = MainWindow.Txterr.Text + Convert.ToString(SQLReader2[StringDecoder.Decode(1295153676 ^ 1295127794)]) + StringDecoder.Decode(~-2086189176 ^ 2086193807);
                             MainWindow.Txterr.Refresh();
-                            MainWindow.TabControl2.SelectedIndex = 2;
+                            MainWindow.MainTabControl.SelectedIndex = 2;
                             MainWindow.Txterr.Focus();
                             MainWindow.Txterr.Select(MainWindow.Txterr.TextLength, 0);
                             MainWindow.Txterr.ScrollToCaret();
@@ -365,7 +365,7 @@ namespace DataSync.Import
                         {
                             MainWindow.Txterr.Text = MainWindow.Txterr.Text + StringDecoder.Decode(-810081490 ^ -810078514) + Convert.ToString(SQLReader2[StringDecoder.Decode(1269474787 ^ 1269543967)]) + StringDecoder.Decode(1340944928 ^ 1340875058);
                             MainWindow.Txterr.Refresh();
-                            MainWindow.TabControl2.SelectedIndex = 2;
+                            MainWindow.MainTabControl.SelectedIndex = 2;
                             MainWindow.Txterr.Focus();
                             MainWindow.Txterr.Select(MainWindow.Txterr.TextLength, 0);
                             MainWindow.Txterr.ScrollToCaret();
@@ -389,7 +389,7 @@ namespace DataSync.Import
                         {
                             MainWindow.Txterr.Text = MainWindow.Txterr.Text + StringDecoder.Decode(1879443545 ^ 1879442873) + Convert.ToString(SQLReader2[StringDecoder.Decode(unchecked(-(-222785620)) ^ 222814024)]) + StringDecoder.Decode(unchecked(-140405765 - 410958854) ^ -551394447);
                             MainWindow.Txterr.Refresh();
-                            MainWindow.TabControl2.SelectedIndex = 2;
+                            MainWindow.MainTabControl.SelectedIndex = 2;
                             MainWindow.Txterr.Focus();
                             MainWindow.Txterr.Select(MainWindow.Txterr.TextLength, 0);
                             MainWindow.Txterr.ScrollToCaret();
@@ -413,7 +413,7 @@ namespace DataSync.Import
                         {
                             MainWindow.Txterr.Text = MainWindow.Txterr.Text + StringDecoder.Decode(-58953222 ^ 1222188845 ^ -1264229577) + Convert.ToString(SQLReader2[StringDecoder.Decode(unchecked(-(-1922514242)) ^ 1922520050)]) + StringDecoder.Decode(760075001 >> 2 ^ 189990680);
                             MainWindow.Txterr.Refresh();
-                            MainWindow.TabControl2.SelectedIndex = 2;
+                            MainWindow.MainTabControl.SelectedIndex = 2;
                             MainWindow.Txterr.Focus();
                             MainWindow.Txterr.Select(MainWindow.Txterr.TextLength, 0);
                             MainWindow.Txterr.ScrollToCaret();
@@ -437,7 +437,7 @@ namespace DataSync.Import
                         {
                             MainWindow.Txterr.Text = MainWindow.Txterr.Text + StringDecoder.Decode(-58953222 ^ 1222188845 ^ -1264229577) + Convert.ToString(SQLReader2[StringDecoder.Decode(1340944928 ^ 1340972296)]) + StringDecoder.Decode(1437600474 ^ -1894121271 ^ -626344153);
                             MainWindow.Txterr.Refresh();
-                            MainWindow.TabControl2.SelectedIndex = 2;
+                            MainWindow.MainTabControl.SelectedIndex = 2;
                             MainWindow.Txterr.Focus();
                             MainWindow.Txterr.Select(MainWindow.Txterr.TextLength, 0);
                             MainWindow.Txterr.ScrollToCaret();
@@ -461,7 +461,7 @@ namespace DataSync.Import
                         {
                             MainWindow.Txterr.Text = MainWindow.Txterr.Text + StringDecoder.Decode(378943817 ^ 378942633) + Convert.ToString(SQLReader2[StringDecoder.Decode(751647727 ^ 751634105)]) + StringDecoder.Decode(unchecked(399096865 + -990121865) ^ -591022892);
                             MainWindow.Txterr.Refresh();
-                            MainWindow.TabControl2.SelectedIndex = 2;
+                            MainWindow.MainTabControl.SelectedIndex = 2;
                             MainWindow.Txterr.Focus();
                             MainWindow.Txterr.Select(MainWindow.Txterr.TextLength, 0);
                             MainWindow.Txterr.ScrollToCaret();
@@ -485,7 +485,7 @@ namespace DataSync.Import
                         {
                             MainWindow.Txterr.Text = MainWindow.Txterr.Text + StringDecoder.Decode(1340944928 ^ 1340948416) + Convert.ToString(SQLReader2[StringDecoder.Decode(1513663460 ^ 1513652972)]) + StringDecoder.Decode(unchecked(-(1136617759)) ^ -1136598441);
                             MainWindow.Txterr.Refresh();
-                            MainWindow.TabControl2.SelectedIndex = 2;
+                            MainWindow.MainTabControl.SelectedIndex = 2;
                             MainWindow.Txterr.Focus();
                             MainWindow.Txterr.Select(MainWindow.Txterr.TextLength, 0);
                             MainWindow.Txterr.ScrollToCaret();
@@ -501,7 +501,7 @@ namespace DataSync.Import
                         MainWindow.Txterr.Text = MainWindow.Txterr.Text + StringDecoder.Decode(437428798 ^ 437431790);
                         MainWindow.Txterr.Refresh();
                         Interaction.MsgBox(StringDecoder.Decode(-74199989 ^ -74202187), MsgBoxStyle.OkOnly, StringDecoder.Decode(~971459849 ^ -971459886));
-                        MainWindow.TabControl2.SelectedIndex = 2;
+                        MainWindow.MainTabControl.SelectedIndex = 2;
                         return;
                     }
 
@@ -515,7 +515,7 @@ namespace DataSync.Import
             }
 
             MainWindow.TxtAbort.Text = StringDecoder.Decode(1560397665 ^ 1560393221);
-            MainWindow.TabControl2.SelectedIndex = 1;
+            MainWindow.MainTabControl.SelectedIndex = 1;
             OleDbConnection SQLConn001 = new OleDbConnection(SessionState.ServerVersion);
             try
             {
@@ -864,7 +864,7 @@ namespace DataSync.Import
                                 MainWindow.txtlog.Focus();
                                 MainWindow.txtlog.Select(MainWindow.txtlog.TextLength, 0);
                                 MainWindow.txtlog.ScrollToCaret();
-                                MainWindow.TabControl2.SelectedIndex = 1;
+                                MainWindow.MainTabControl.SelectedIndex = 1;
                             }
                             return true;
                         }
@@ -873,7 +873,7 @@ namespace DataSync.Import
                     JArray Errors = JArray.Parse(saveresult[StringDecoder.Decode(-983556502 ^ -1990073587 ^ 1275198089)][StringDecoder.Decode(-983556502 ^ -1990073587 ^ 1275198105)][StringDecoder.Decode(425400566 ^ 425399026)].ToString());
                     string message = Errors[0][StringDecoder.Decode(-1944616155 ^ -1944614607)].ToString();
                     MainWindow.Txterr.Text = MainWindow.Txterr.Text + StringDecoder.Decode(unchecked(-678514653 - -1189823497) ^ 511300860) + message + StringDecoder.Decode(-12474357 ^ -12473851);
-                    MainWindow.TabControl2.SelectedIndex = 2;
+                    MainWindow.MainTabControl.SelectedIndex = 2;
                     return false;
                 }
                 return false;
