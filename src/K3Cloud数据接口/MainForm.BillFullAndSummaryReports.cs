@@ -227,7 +227,7 @@ namespace K3Cloud数据接口
 			}
 		}
 
-		private void ExportSummaryReport2(object e, EventArgs o)
+		private void ExportBillSummaryReport(object e, EventArgs o)
 		{
 			K3CloudApiClient k3CloudApiClient = new K3CloudApiClient(SessionState.ServerAddress);
 			string text = k3CloudApiClient.ValidateLogin(SessionState.DatabaseAlias, SessionState.TemplateName, SessionState.LanguageCode, SessionState.DefaultPort);

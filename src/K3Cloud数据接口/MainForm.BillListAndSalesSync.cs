@@ -8,7 +8,7 @@ namespace K3Cloud数据接口
 {
 	public partial class MainForm : Form
 	{
-		private void ExportBillList2(object sender, EventArgs e)
+		private void ExportBillListByDate(object sender, EventArgs e)
 		{
 			K3CloudApiClient k3CloudApiClient = new K3CloudApiClient(App.Records.SessionState.ServerUrl);
 			string loginResult = k3CloudApiClient.ValidateLogin(App.Records.SessionState.AccountId, App.Records.SessionState.UserName, App.Records.SessionState.Password, App.Records.SessionState.LanguageId);

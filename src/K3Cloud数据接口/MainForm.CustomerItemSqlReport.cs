@@ -12,7 +12,7 @@ namespace K3Cloud数据接口
         /// date, customer and item boxes, fills a 27-column grid, then offers an Excel export. Any
         /// SQL or connection error propagates out of the handler, since nothing here catches it.
         /// </summary>
-        private void QueryAndExport6(object sender, EventArgs e)
+        private void ExportCustomerItemSqlReport(object sender, EventArgs e)
         {
             string[] connectionParts = new string[8];
             connectionParts[0] = Resources.StringDecoder.Decode(-9192908 >> 6 ^ -156084);

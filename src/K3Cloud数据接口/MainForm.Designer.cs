@@ -1060,7 +1060,7 @@ namespace K3Cloud数据接口
             this.Btgys.TabIndex = 30;
             this.Btgys.Text = "供应商";
             this.Btgys.UseVisualStyleBackColor = true;
-            this.Btgys.Click += new System.EventHandler(this.ExportSummaryReport3);
+            this.Btgys.Click += new System.EventHandler(this.ExportSupplierList);
             // 
             // Btgdzz
             // 
@@ -1079,7 +1079,7 @@ namespace K3Cloud数据接口
             this.Btbom.TabIndex = 32;
             this.Btbom.Text = "用料清单";
             this.Btbom.UseVisualStyleBackColor = true;
-            this.Btbom.Click += new System.EventHandler(this.OnExportClick2);
+            this.Btbom.Click += new System.EventHandler(this.ExportProductionBom);
             // 
             // Btwl
             // 
@@ -1634,7 +1634,7 @@ namespace K3Cloud数据接口
             this.BWgrk.TabIndex = 3;
             this.BWgrk.Text = "外购入库(Excel)";
             this.BWgrk.UseVisualStyleBackColor = true;
-            this.BWgrk.Click += new System.EventHandler(this.OnOpenClick2);
+            this.BWgrk.Click += new System.EventHandler(this.ImportPurchaseReceipts);
             // 
             // OptionButtonFour
             // 
@@ -1834,7 +1834,7 @@ namespace K3Cloud数据接口
             this.BJdsctl.TabIndex = 23;
             this.BJdsctl.Text = "拣货单";
             this.BJdsctl.UseVisualStyleBackColor = true;
-            this.BJdsctl.Click += new System.EventHandler(this.ExportSummaryClick2);
+            this.BJdsctl.Click += new System.EventHandler(this.ExportPickingList);
             // 
             // BJdsctk
             // 
@@ -2004,7 +2004,7 @@ namespace K3Cloud数据接口
             this.BSctld.TabIndex = 40;
             this.BSctld.Text = "收料单";
             this.BSctld.UseVisualStyleBackColor = true;
-            this.BSctld.Click += new System.EventHandler(this.QueryAndExport4);
+            this.BSctld.Click += new System.EventHandler(this.ExportPurchaseReceiveBills);
             // 
             // BSclld
             // 
@@ -2114,7 +2114,7 @@ namespace K3Cloud数据接口
             this.BXwwtld.TabIndex = 5;
             this.BXwwtld.Text = "销售订单BOM";
             this.BXwwtld.UseVisualStyleBackColor = true;
-            this.BXwwtld.Click += new System.EventHandler(this.ExportBillsToExcel3);
+            this.BXwwtld.Click += new System.EventHandler(this.ExportSalesOrderBom);
             // 
             // button26
             // 
@@ -2236,7 +2236,7 @@ namespace K3Cloud数据接口
             this.BXgsqd.TabIndex = 12;
             this.BXgsqd.Text = "通行证查询";
             this.BXgsqd.UseVisualStyleBackColor = true;
-            this.BXgsqd.Click += new System.EventHandler(this.ExportBillsToExcel2);
+            this.BXgsqd.Click += new System.EventHandler(this.ExportPassportBills);
             // 
             // BXxgsqd
             // 
@@ -2834,7 +2834,7 @@ namespace K3Cloud数据接口
             this.SalesReturnStatsButton.TabIndex = 0;
             this.SalesReturnStatsButton.Text = "退货统计";
             this.SalesReturnStatsButton.UseVisualStyleBackColor = true;
-            this.SalesReturnStatsButton.Click += new System.EventHandler(this.QueryAndExport2);
+            this.SalesReturnStatsButton.Click += new System.EventHandler(this.ExportSalesReturnStats);
             // 
             // CustomerOrderButton
             // 
@@ -2844,7 +2844,7 @@ namespace K3Cloud数据接口
             this.CustomerOrderButton.TabIndex = 1;
             this.CustomerOrderButton.Text = "客户订单";
             this.CustomerOrderButton.UseVisualStyleBackColor = true;
-            this.CustomerOrderButton.Click += new System.EventHandler(this.ExportReport2);
+            this.CustomerOrderButton.Click += new System.EventHandler(this.ExportCustomerOrderReport);
             // 
             // ActionButtonFortyFive
             // 
@@ -2884,7 +2884,7 @@ namespace K3Cloud数据接口
             this.WipCostButton.TabIndex = 5;
             this.WipCostButton.Text = "在制品成本";
             this.WipCostButton.UseVisualStyleBackColor = true;
-            this.WipCostButton.Click += new System.EventHandler(this.ExportReportClick2);
+            this.WipCostButton.Click += new System.EventHandler(this.ExportWipCostReport);
             // 
             // ContractProductDetailButton
             // 
@@ -2904,7 +2904,7 @@ namespace K3Cloud数据接口
             this.ProductionOrderExecutionButton.TabIndex = 7;
             this.ProductionOrderExecutionButton.Text = "生产订单执行";
             this.ProductionOrderExecutionButton.UseVisualStyleBackColor = true;
-            this.ProductionOrderExecutionButton.Click += new System.EventHandler(this.ExportReport3);
+            this.ProductionOrderExecutionButton.Click += new System.EventHandler(this.ExportProductionOrderExecution);
             // 
             // InterfaceDataLogButton
             // 
@@ -2924,7 +2924,7 @@ namespace K3Cloud数据接口
             this.RdDemandButton.TabIndex = 9;
             this.RdDemandButton.Text = "研发需求单";
             this.RdDemandButton.UseVisualStyleBackColor = true;
-            this.RdDemandButton.Click += new System.EventHandler(this.QueryAndExport3);
+            this.RdDemandButton.Click += new System.EventHandler(this.ExportRdDemandReport);
             // 
             // PeriodTextBox
             // 
@@ -3284,7 +3284,7 @@ namespace K3Cloud数据接口
             this.CustomerItemSqlReportButton.TabIndex = 8;
             this.CustomerItemSqlReportButton.Text = "SQL报表3";
             this.CustomerItemSqlReportButton.UseVisualStyleBackColor = true;
-            this.CustomerItemSqlReportButton.Click += new System.EventHandler(this.QueryAndExport6);
+            this.CustomerItemSqlReportButton.Click += new System.EventHandler(this.ExportCustomerItemSqlReport);
             // 
             // ReceiptCostDetailButton
             // 
@@ -3294,7 +3294,7 @@ namespace K3Cloud数据接口
             this.ReceiptCostDetailButton.TabIndex = 9;
             this.ReceiptCostDetailButton.Text = "入库成本明细";
             this.ReceiptCostDetailButton.UseVisualStyleBackColor = true;
-            this.ReceiptCostDetailButton.Click += new System.EventHandler(this.ExportButtonClick2);
+            this.ReceiptCostDetailButton.Click += new System.EventHandler(this.ExportReceiptCostDetail);
             // 
             // XmlSqlQueryButton
             // 
@@ -3840,7 +3840,7 @@ namespace K3Cloud数据接口
             this.BillListExportButton.TabIndex = 62;
             this.BillListExportButton.Text = "单据列表导出";
             this.BillListExportButton.UseVisualStyleBackColor = true;
-            this.BillListExportButton.Click += new System.EventHandler(this.ExportBillList2);
+            this.BillListExportButton.Click += new System.EventHandler(this.ExportBillListByDate);
             // 
             // BillDetailExportButton
             // 
@@ -3870,7 +3870,7 @@ namespace K3Cloud数据接口
             this.StockReceiptQueryButton.TabIndex = 65;
             this.StockReceiptQueryButton.Text = "入库单查询";
             this.StockReceiptQueryButton.UseVisualStyleBackColor = true;
-            this.StockReceiptQueryButton.Click += new System.EventHandler(this.QueryAndExportBills2);
+            this.StockReceiptQueryButton.Click += new System.EventHandler(this.ExportStockReceiptBills);
             // 
             // button65
             // 
@@ -3900,7 +3900,7 @@ namespace K3Cloud数据接口
             this.EngineeringPlanOrderButton.TabIndex = 68;
             this.EngineeringPlanOrderButton.Text = "工程计划订单";
             this.EngineeringPlanOrderButton.UseVisualStyleBackColor = true;
-            this.EngineeringPlanOrderButton.Click += new System.EventHandler(this.ExportBillsClick2);
+            this.EngineeringPlanOrderButton.Click += new System.EventHandler(this.ExportEngineeringPlanOrders);
             // 
             // PlanOrderButton
             // 
@@ -3950,7 +3950,7 @@ namespace K3Cloud数据接口
             this.BillSummaryReportButton.TabIndex = 73;
             this.BillSummaryReportButton.Text = "单据汇总3";
             this.BillSummaryReportButton.UseVisualStyleBackColor = true;
-            this.BillSummaryReportButton.Click += new System.EventHandler(this.ExportSummaryReport2);
+            this.BillSummaryReportButton.Click += new System.EventHandler(this.ExportBillSummaryReport);
             // 
             // BasicBillReportButton
             // 

@@ -229,7 +229,7 @@ namespace K3Cloud数据接口
 			}
 		}
 
-		private void ExportSummaryReport3(Object e, System.EventArgs o)
+		private void ExportSupplierList(Object e, System.EventArgs o)
 		{
 			var reqJson = "";
 

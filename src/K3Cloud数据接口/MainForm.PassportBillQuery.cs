@@ -17,7 +17,7 @@ namespace K3Cloud数据接口
         /// 1 to 14) and exports it. Nothing happens past the login check if the login result is
         /// false.
         /// </summary>
-        private void ExportBillsToExcel2(object e, EventArgs o)
+        private void ExportPassportBills(object e, EventArgs o)
         {
             K3CloudApiClient _K3CloudApiClient = new K3CloudApiClient(StringDecoder.urBtFrITOD(-1410744610 ^ -735728021 ^ 2144158599));
             string strPath = AppDomain.CurrentDomain.BaseDirectory + StringDecoder.urBtFrITOD(unchecked(-(247494372)) ^ -247539082);

@@ -17,7 +17,7 @@ namespace K3Cloud数据接口
 		/// Export handler for picking lists. It logs in again on every click and acts only when
 		/// LoginResultType is 1; any other result returns silently with no message.
 		/// </summary>
-		private void ExportSummaryClick2(object e, EventArgs o)
+		private void ExportPickingList(object e, EventArgs o)
 		{
 			K3CloudApiClient K3 = new K3CloudApiClient(SessionState.ServerAddress);
 			string LoginResultType = K3.ValidateLogin(SessionState.DatabaseAlias, SessionState.TemplateName, SessionState.LanguageCode, SessionState.DefaultPort);

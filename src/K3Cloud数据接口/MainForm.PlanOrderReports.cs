@@ -14,7 +14,7 @@ namespace K3Cloud数据接口
         /// fills the grid and exports it to Excel. Nothing happens, with no message, when the login
         /// fails.
         /// </summary>
-        private void ExportBillsClick2(object e, EventArgs o)
+        private void ExportEngineeringPlanOrders(object e, EventArgs o)
         {
             K3CloudApiClient client = new K3CloudApiClient(App.Records.SessionState.ServerUrl);
             var loginResult = client.ValidateLogin(App.Records.SessionState.AccountId, App.Records.SessionState.UserName, App.Records.SessionState.Password, App.Records.SessionState.LanguageId);
@@ -174,7 +174,7 @@ namespace K3Cloud数据接口
         }
 
         /// <summary>
-        /// Does the same as ExportBillsClick2, but against PLN_PLANORDER and with one less column
+        /// Does the same as ExportEngineeringPlanOrders, but against PLN_PLANORDER and with one less column
         /// (22 instead of 23).
         /// </summary>
         private void ExportReportClick(object e, EventArgs o)
@@ -205,7 +205,7 @@ namespace K3Cloud数据接口
                 List<List<Object>> rows = client.ExecuteBillQuery(queryJson);
                 // Row 0 is the header row, so the grid has one row more than the result count.
                 this.resultGrid.Rows = rows.Count + 1;
-                // Columns 1 to 22 are used here, one fewer than in ExportBillsClick2.
+                // Columns 1 to 22 are used here, one fewer than in ExportEngineeringPlanOrders.
                 this.resultGrid.Cols = 23;
                 // With an empty result only the headers are shown and exported.
                 if (rows.Count > 0)
@@ -240,7 +240,7 @@ namespace K3Cloud数据接口
                         this.resultGrid.Cell(i1 + 1, 22).Text = Convert.ToString(row[21]);
                     }
                 }
-                // Column 3's header says 订单状态 here, where ExportBillsClick2 uses 计划状态.
+                // Column 3's header says 订单状态 here, where ExportEngineeringPlanOrders uses 计划状态.
                 this.resultGrid.Cell(0, 1).Text = "计划订单编号";
                 this.resultGrid.Cell(0, 2).Text = "下达日期";
                 this.resultGrid.Cell(0, 3).Text = "订单状态";

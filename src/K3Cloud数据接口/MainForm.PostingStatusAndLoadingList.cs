@@ -21,7 +21,7 @@ namespace K3Cloud数据接口
 		/// <summary>
 		/// Clears the sort column before the open dialog, so each open starts unsorted.
 		/// </summary>
-		private void OnOpenClick2(object e, EventArgs o)
+		private void ImportPurchaseReceipts(object e, EventArgs o)
 		{
 			SessionState.SortColumn = "";
 			FrmOpenA.Default.ShowDialog();

@@ -15,7 +15,7 @@ namespace K3Cloud数据接口
         /// header row plus one row per record, formats some columns, then exports to Excel. Nothing
         /// happens when login fails.
         /// </summary>
-        private void OnExportClick2(object e, EventArgs o)
+        private void ExportProductionBom(object e, EventArgs o)
         {
             var client = new K3CloudApiClient(App.Records.SessionState.ServerAddress);
             string data = client.ValidateLogin(App.Records.SessionState.DatabaseAlias, App.Records.SessionState.TemplateName, App.Records.SessionState.LanguageCode, App.Records.SessionState.DefaultPort);

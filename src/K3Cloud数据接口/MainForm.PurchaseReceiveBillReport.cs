@@ -17,7 +17,7 @@ namespace K3Cloud数据接口
         /// for the session company and date range, fills the grid and exports it to Excel. It uses
         /// a fresh client per click, so each query carries its own login.
         /// </summary>
-        private void QueryAndExport4(object e, EventArgs o)
+        private void ExportPurchaseReceiveBills(object e, EventArgs o)
         {
 
             var client = new Kingdee.BOS.WebApi.Client.K3CloudApiClient(SessionState.ServerUrl);

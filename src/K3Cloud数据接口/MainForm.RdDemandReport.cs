@@ -13,7 +13,7 @@ namespace K3Cloud数据接口
         /// to fill it. Both passes must see the same data, or the grid ends up with blank rows or
         /// too few rows.
         /// </summary>
-        private void QueryAndExport3(object sender, System.EventArgs e)
+        private void ExportRdDemandReport(object sender, System.EventArgs e)
            {
                string connstr,ssql;
                // The connection string is built straight from the text boxes, so a value

@@ -10,7 +10,7 @@ namespace K3Cloud数据接口
         /// Click handler: reads rows from the rtbb table for the chosen range into resultGrid, sets
         /// the header row and number formats, then exports the grid to Excel.
         /// </summary>
-        private void ExportButtonClick2(object e, System.EventArgs o) {string @as, by; SqlConnection de;int df; SqlCommand dg;SqlDataReader dh;DataTable di;int dj;FlexCell.Column dk, dl, dm, dn, @do, dp, dq, dr;
+        private void ExportReceiptCostDetail(object e, System.EventArgs o) {string @as, by; SqlConnection de;int df; SqlCommand dg;SqlDataReader dh;DataTable di;int dj;FlexCell.Column dk, dl, dm, dn, @do, dp, dq, dr;
                          // The order-by column comes from ItemNameTextBox and is only wrapped with
                          // QuoteIdentifier, so the name must match a real column or the query
                          // fails when it runs.

@@ -14,7 +14,7 @@ namespace K3Cloud数据接口
 {
 	public partial class MainForm : Form
 	{
-		private void ExportBillsToExcel3(object sender, EventArgs e)
+		private void ExportSalesOrderBom(object sender, EventArgs e)
 		{
 			var client = new K3CloudApiClient(SessionState.ServerUrl);
 			string sResult = client.ValidateLogin(SessionState.AccountId, SessionState.UserName, SessionState.Password, SessionState.LanguageId);

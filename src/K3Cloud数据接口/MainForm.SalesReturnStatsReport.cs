@@ -8,7 +8,7 @@ namespace K3Cloud数据接口
 
     public partial class MainForm : Form
     {
-        private void QueryAndExport2(object e, EventArgs o)
+        private void ExportSalesReturnStats(object e, EventArgs o)
         {
             string connectionString = new SqlConnectionStringBuilder { DataSource = ServerTextBox.Text, InitialCatalog = DatabaseTextBox.Text, UserID = UserTextBox.Text, Password = PasswordTextBox.Text }.ConnectionString;
             string CommandText = "EXEC GASPJ " + "@Filter," + "@EndDate," + "@StartDate," + "@Customer," + "@ItemName";

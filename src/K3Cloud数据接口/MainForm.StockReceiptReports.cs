@@ -208,7 +208,7 @@ namespace K3Cloud数据接口
 		/// Same query as QueryAndExportBillsDetailed, but it fills 22 columns from indices 0 to 20,
 		/// reads row[12] into column 13, and formats columns 13, 19, 20 and 21.
 		/// </summary>
-		private void QueryAndExportBills2(object e, EventArgs o)
+		private void ExportStockReceiptBills(object e, EventArgs o)
 		{
 			K3CloudApiClient client = new K3CloudApiClient(SessionState.ServerUrl);
 			string loginResult = client.ValidateLogin(SessionState.AccountId, SessionState.UserName, SessionState.Password, SessionState.LanguageId);

@@ -12,7 +12,7 @@ namespace K3Cloud数据接口
 		/// Runs the work-in-progress query twice on one open connection: once to size the grid,
 		/// once to fill it, then labels and formats the columns and exports the grid to Excel.
 		/// </summary>
-		private void ExportReportClick2(object e, EventArgs o)
+		private void ExportWipCostReport(object e, EventArgs o)
 		{
 			string connectionString;
 			string sql;

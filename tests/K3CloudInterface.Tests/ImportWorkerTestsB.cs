@@ -266,15 +266,15 @@ namespace K3CloudInterface.Tests
             Ui.NewFolder();
             Table(Mdb, "Bills$", "序号,单号,单据类型,赠品Y或N,物料编码,物料名称,名称,助记码,物料来源,ERP物料属性,物料属性,生产日期,物料整单类型,业务类型,上级编码,计量单位,计价单位,直接调拨单  复核,仓库,账本,账簿,账套编码,供应商（Y或N）,导入状态,源单位",
                 "(单据类型, 导入状态) values ('采购入库', null)", "(单据类型, 导入状态) values ('采购入库', null)");
-            AssertTrialRefusal("OnOpenClick2", Ui.Jet("Data.mdb"), "Bills");
-            Outcome run = Pick("OnOpenClick2", Ui.Jet("Data.mdb"), "Bills", 2);
+            AssertTrialRefusal("ImportPurchaseReceipts", Ui.Jet("Data.mdb"), "Bills");
+            Outcome run = Pick("ImportPurchaseReceipts", Ui.Jet("Data.mdb"), "Bills", 2);
             Assert.DoesNotContain("缺少", run.Err);
             Assert.EndsWith("正在导入：采购入库" + Environment.NewLine, run.Log);
             Assert.NotNull(run.Error);
             Assert.False(File.Exists(Store));
             // A line that occurs once is imported too.
             Ui.Sql(Mdb, "delete from \"Bills$\" where rowid = 2");
-            run = Pick("OnOpenClick2", Ui.Jet("Data.mdb"), "Bills", 1);
+            run = Pick("ImportPurchaseReceipts", Ui.Jet("Data.mdb"), "Bills", 1);
             Assert.EndsWith("正在导入：采购入库" + Environment.NewLine, run.Log);
         }
 

@@ -54,7 +54,7 @@ namespace K3CloudInterface.Tests
                     // LoginResultType read under a hidden name: Value<int>() gets no token.
                     Assert.IsType<ArgumentNullException>(Click(form, "ExportBillsToExcel")); // Bwlqd
                     // The passport file's name is hidden.
-                    Assert.IsType<FileNotFoundException>(Click(form, "ExportBillsToExcel2")); // BXgsqd
+                    Assert.IsType<FileNotFoundException>(Click(form, "ExportPassportBills")); // BXgsqd
                     // Read with JObject.Value<int>(hidden name): 0, so the handler just returns.
                     Assert.Null(Click(form, "QueryAndExportBills")); // Bwwwlqd
                     Assert.Equal(1, Reflect.Get<Grid>(form, "resultGrid").Rows);
@@ -161,7 +161,7 @@ namespace K3CloudInterface.Tests
                 using (var form = new MainForm())
                 {
                     // The connection opens; SQLite knows no EXEC of a stored procedure.
-                    Assert.Contains("near \"EXEC\": syntax error", Click(form, "QueryAndExport2").Message); // SalesReturnStatsButton
+                    Assert.Contains("near \"EXEC\": syntax error", Click(form, "ExportSalesReturnStats").Message); // SalesReturnStatsButton
                     // The connection opens; the query is the customer and item boxes' text, as the start set them.
                     Assert.Contains("near \"YOUR_SESSION_ID\": syntax error", Click(form, "LoadGridFromSql").Message); // MaterialMasterDataButton
                     // A hidden connection string.
