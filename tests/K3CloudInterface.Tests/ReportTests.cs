@@ -181,10 +181,10 @@ namespace K3CloudInterface.Tests
         /// <summary>Saves a material into the ERP stand-in as a caller of the ERP client would.</summary>
         private static void SaveMaterial(string id, string number, string name)
         {
-            new Kingdee.BOS.WebApi.Client.K3CloudApiClient("http://127.0.0.1/k3cloud/").Save("BD_MATERIAL", "{\"Model\":{\"FMATERIALID\":\"" + id + "\",\"FNumber\":\"" + number
+            Save("BD_MATERIAL", "{\"FMATERIALID\":\"" + id + "\",\"FNumber\":\"" + number
                 // The report asks for the creator and its FUserID both.
                 + "\",\"FCreateDate\":\"2024-03-01\",\"FCreatorId\":\"7\",\"FCreatorId.FUserID\":\"100007\",\"FName\":\"" + name
-                + "\",\"FMaterialGroup\":{\"FNumber\":\"G-1\",\"FName\":\"Fasteners\",\"FID\":\"11\",\"FStandard\":\"M6\",\"FUnit\":\"pcs\"}}}");
+                + "\",\"FMaterialGroup\":{\"FNumber\":\"G-1\",\"FName\":\"Fasteners\",\"FID\":\"11\",\"FStandard\":\"M6\",\"FUnit\":\"pcs\"}}");
         }
 
         /// <summary>Runs the report handler on a started main window; the texts of its grid (resultGrid unless named), row by row.</summary>
