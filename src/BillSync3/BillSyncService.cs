@@ -635,7 +635,7 @@ namespace BillSync3
 				#region 登陆
 				if (code == 1)
 				{
-					string op = "Save";
+					string op = "PRD_PickMtrl";
 					
 					var values = new JArray();
 					var NCGoodIDs_list = new JArray();
