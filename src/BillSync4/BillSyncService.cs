@@ -837,10 +837,9 @@ namespace BillSync4
                                 JArray entries = new JArray();
                                 JObject entry = new JObject();
                                 // LoadMaterialRatios sets SessionState.DiscountRate and TaxRate,
-                                // and the next lines read them right away. It is called with bomId
-                                // and bomEntryId, which LoadMaterial never sets, so their values
-                                // are whatever the last LoadBom call left.
-                                LoadMaterialRatios(bomId, bomEntryId);
+                                // and the next lines read them right away. It is called with the
+                                // materialId and materialType that LoadMaterial just set.
+                                LoadMaterialRatios(materialId, materialType);
                                 // DiscountRate is written under two keys and TaxRate is also
                                 // written into the entry below. All three come from the global
                                 // session state set just above.
