@@ -989,7 +989,7 @@ namespace DataLoading
                         FInStockEntry.Add("FStockQty", Convert.ToDouble(dr["X24"]));
                         FInStockEntry.Add("FAmount_LC", Math.Round(Convert.ToDouble(dr["X24"]) * Convert.ToDouble(dr["X26"]), 2));
 
-                        string sDeliveryDate = Convert.ToString(dr["X24"]);
+                        string sDeliveryDate = Convert.ToString(dr["X4"]);
                         FInStockEntry.Add("FDeliveryDate", sDeliveryDate);
 
                         JArray FOrderEntryPlan = new JArray();
