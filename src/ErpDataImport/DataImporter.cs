@@ -148,7 +148,7 @@ namespace ErpDataImport
 						bool loaded = ErpGateway.TryLoadBill2("表名错误", Convert.ToString(oleDbDataReader["表名"]), SessionState.FilterExpression, IntSettings2.PageSize);
 						if (!loaded)
 						{
-							string result = SaveAndAudit(Convert.ToString(oleDbDataReader["单据类型"]), Convert.ToString(oleDbDataReader["单据编号"]));
+							string result = SaveAndAudit(Convert.ToString(oleDbDataReader["单据编号"]), DateTime.Now.ToShortDateString());
 							// SaveAndAudit returns "" for a failed login, save, submit or audit, and a
 							// non-empty string only when all of them succeeded.
 							if (result == "")
