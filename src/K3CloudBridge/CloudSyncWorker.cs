@@ -103,10 +103,13 @@ namespace K3CloudBridge
                 NumberKV1.Add("Number", sNumber);
                 FSAL_SALORDERENTRY.Add("EntryField02", NumberKV1);
                 FSAL_SALORDERENTRY.Add("EntryField03", "EntryValue03");
-                // This must run before EndpointUrl is read on the next line. Its result is not
-                // checked, so when it returns false the value left over from an earlier load is
-                // used.
+                // This must run before EndpointUrl is read below. When it returns false nothing is
+                // saved, so no value left over from an earlier load is used.
                 bool iSaveReturn = LoadBillInfo("", "");
+                if (!iSaveReturn)
+                {
+                    return false;
+                }
                 sNumber = StringSettings.EndpointUrl;
                 JObject NumberKV2 = new JObject();
                 NumberKV2.Add("Number", sNumber);

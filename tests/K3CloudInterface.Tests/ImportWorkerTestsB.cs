@@ -279,15 +279,16 @@ namespace K3CloudInterface.Tests
         }
 
         [Fact]
-        public void CloudBridgeSavesAnInventoryBillThatCanBeQueried()
+        public void CloudBridgeSavesNoInventoryBillWhenItsBillLookupFails()
         {
             // K3CloudBridge.CloudSyncWorker has no trial gate and reads no local table: it queries the ERP, then saves.
+            // Its lookup finds no bill, so it saves nothing rather than a bill with the number an earlier lookup left.
             Ui.NewFolder();
             Table(Mdb, "Sheet1", "a", "default values");
             Outcome run = Pick("CloudBridgeClick", Ui.Jet("Data.mdb"), "Sheet1", 1);
             Assert.Null(run.Error);
-            Assert.Contains("保存成功！", run.Log);
-            Assert.Equal(2L, Ui.Scalar(Store, "select count(*) from IOM_STK_INVENTORY"));
+            Assert.DoesNotContain("保存成功！", run.Log);
+            Assert.False(File.Exists(Store));
         }
 
         // The workers that read a SQL Server catalog named by the picked connection string (no trial gate).
