@@ -542,7 +542,7 @@ namespace K3CloudSync7
                         JArray returnData = JArray.Parse(result["Result"]["SuccessEntitys"].ToString());
                         // The bill number for the log comes from the first success entity; the
                         // number used for Submit and Audit comes from Result.Number.
-                        string billNumber = returnData[0]["FNumber"].ToString();
+                        string billNumber = returnData[0]["Number"].ToString();
                         string number = result["Result"].Value<string>("Number");
                         // Submit runs before Audit. A rejected Submit or Audit puts the bill in the
                         // abort box and returns false.
