@@ -274,11 +274,11 @@ namespace K3CloudSync7
             using (OleDbConnection oledbConnection = new OleDbConnection(SessionState.ServerVersion))
             {
                 oledbConnection.Open();
-                string cmdText = "SELECT * from [" + SessionState.ClientVersion + "$] ";
+                string cmdText = "SELECT 单据头_单据类型,单据头_日期,单据头_组织 from [" + SessionState.ClientVersion + "$] ";
                 // Groups by the header columns so that each result row stands for one bill rather
                 // than one sheet line, and RowCount becomes the number of bills.
                 cmdText += " group by " +
-"单据头_日期,单据头_组织,单据头_供应商,单据头_采购组织,单据头_付款组织,单据头_币别,单据头_结算币别,单据头_汇率类型,单据头_汇率,单据头_备注";
+"单据头_单据类型,单据头_日期,单据头_组织,单据头_供应商,单据头_采购组织,单据头_付款组织,单据头_币别,单据头_结算币别,单据头_汇率类型,单据头_汇率,单据头_备注";
                 OleDbCommand oleDbCommand = new OleDbCommand(cmdText, oledbConnection);
                 OleDbDataReader oleDbDataReader = oleDbCommand.ExecuteReader();
                 DataTable dataTable = new DataTable();

@@ -291,6 +291,13 @@ namespace K3CloudInterface.Tests
             Assert.Null(run.Error);
             Assert.EndsWith("张订单[订单编号:1]同步完成", run.Log);
             Assert.Equal("C", Ui.Scalar(Store, "select group_concat(distinct FDocumentStatus) from PUR_PurchaseOrder"));
+            // The bill type is part of the group: two lines alike but for it are two bills, each with its own type.
+            Ui.NewFolder();
+            Table(Mdb, "Orders$", "单据头_单据类型,单据头_日期,单据头_组织,单据头_供应商,单据头_采购组织,单据头_付款组织,单据头_币别,单据头_结算币别,单据头_汇率类型,单据头_汇率,单据头_备注,单据体_物料编码,单据体_数量,单据体_单位,单据体_辅助属性,单据体_批号,单据体_生产日期,单据体_有效期至,单据体_保质期,单据头_使用组织",
+                "(单据头_单据类型, 单据头_备注) values ('T1', '2024-01-02')", "(单据头_单据类型, 单据头_备注) values ('T2', '2024-01-02')");
+            run = Pick("OnOpenAndLoadClick", Ui.Jet("Data.mdb"), "Orders", 2);
+            Assert.Null(run.Error);
+            Assert.Equal("T1,T2", Ui.Scalar(Store, "select group_concat(t) from (select distinct Id, \"FBillTypeID.FNumber\" t from PUR_PurchaseOrder order by Id)"));
         }
 
         [Fact]
