@@ -100,10 +100,10 @@ namespace BillImport
 							fieldZero[2] = true;
 							break;
 						case "QHBillNo":
-							fieldZero[4] = true;
+							fieldZero[3] = true;
 							break;
 						case "QHDate":
-							fieldZero[3] = true;
+							fieldZero[4] = true;
 							break;
 						case "QHDocumentStatus":
 							fieldZero[5] = true;
