@@ -363,8 +363,12 @@ namespace K3CloudSync7
                 if (loginResultType == 1)
                 {
                     // Only the first matching sheet row is read, so every header and entry value
-                    // below comes from that one row.
-                    oleDbDataReader.Read();
+                    // below comes from that one row. With no matching row nothing is saved and
+                    // false is returned.
+                    if (!oleDbDataReader.Read())
+                    {
+                        return false;
+                    }
                     string formId = "PUR_PurchaseOrder";
                     JArray returnFields = new JArray();
                     JArray bizTypes = new JArray();
@@ -430,7 +434,7 @@ namespace K3CloudSync7
                     model.Add("FID", 0);
                     model.Add("FNumber", orgNumber);
                     JObject useOrg = new JObject();
-                    int useOrgId = ErpGateway.QueryFirstInt(Convert.ToString(oleDbDataReader["单据头_使用组织"]));
+                    int useOrgId = ErpGateway.QueryFirstInt(Convert.ToString(oleDbDataReader["单据头_组织"]));
                     useOrg.Add("FOrgID", useOrgId);
                     model.Add("FCreateOrgId", useOrg);
                     // Create and use organisation share the same JObject, so both get the same ID.
@@ -528,9 +532,6 @@ namespace K3CloudSync7
                     saveOptions.Add("Model", model);
 
                     string saveData = saveOptions.ToString(Formatting.None, null);
-                    // The serialized text is changed after serialization: every "}}" gets a
-                    // trailing comma before it is sent to Save.
-                    saveData = saveData.Replace("}}", "}},");
                     string saveResult = k3CloudApiClient.Save(formId, saveData);
                     JObject result = JObject.Parse(saveResult);
                     // A response without Result or ResponseStatus throws here instead of returning

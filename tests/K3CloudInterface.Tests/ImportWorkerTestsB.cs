@@ -281,11 +281,11 @@ namespace K3CloudInterface.Tests
         [Fact]
         public void ExcelPurchaseOrderImportSavesSubmitsAndAuditsEachBill()
         {
-            // K3CloudSync7.K3CloudImporter reads the sheet "<name>$": its 19 columns pass, and it imports one bill per
-            // header group (the end date is 单据头_备注 plus 单据体_单位 months).
+            // K3CloudSync7.K3CloudImporter reads the sheet "<name>$": exactly its 19 template columns pass, and it imports
+            // one bill per header group (the end date is 单据头_备注 plus 单据体_单位 months).
+            const string columns = "单据头_单据类型,单据头_日期,单据头_组织,单据头_供应商,单据头_采购组织,单据头_付款组织,单据头_币别,单据头_结算币别,单据头_汇率类型,单据头_汇率,单据头_备注,单据体_物料编码,单据体_数量,单据体_单位,单据体_辅助属性,单据体_批号,单据体_生产日期,单据体_有效期至,单据体_保质期";
             Ui.NewFolder();
-            Table(Mdb, "Orders$", "单据头_单据类型,单据头_日期,单据头_组织,单据头_供应商,单据头_采购组织,单据头_付款组织,单据头_币别,单据头_结算币别,单据头_汇率类型,单据头_汇率,单据头_备注,单据体_物料编码,单据体_数量,单据体_单位,单据体_辅助属性,单据体_批号,单据体_生产日期,单据体_有效期至,单据体_保质期,单据头_使用组织",
-                "(单据头_单据类型, 单据头_备注) values ('T1', '2024-01-02')");
+            Table(Mdb, "Orders$", columns, "(单据头_单据类型, 单据头_备注) values ('T1', '2024-01-02')");
             AssertTrialRefusal("OnOpenAndLoadClick", Ui.Jet("Data.mdb"), "Orders");
             Outcome run = Pick("OnOpenAndLoadClick", Ui.Jet("Data.mdb"), "Orders", 1);
             Assert.Null(run.Error);
@@ -293,11 +293,17 @@ namespace K3CloudInterface.Tests
             Assert.Equal("C", Ui.Scalar(Store, "select group_concat(distinct FDocumentStatus) from PUR_PurchaseOrder"));
             // The bill type is part of the group: two lines alike but for it are two bills, each with its own type.
             Ui.NewFolder();
-            Table(Mdb, "Orders$", "单据头_单据类型,单据头_日期,单据头_组织,单据头_供应商,单据头_采购组织,单据头_付款组织,单据头_币别,单据头_结算币别,单据头_汇率类型,单据头_汇率,单据头_备注,单据体_物料编码,单据体_数量,单据体_单位,单据体_辅助属性,单据体_批号,单据体_生产日期,单据体_有效期至,单据体_保质期,单据头_使用组织",
-                "(单据头_单据类型, 单据头_备注) values ('T1', '2024-01-02')", "(单据头_单据类型, 单据头_备注) values ('T2', '2024-01-02')");
+            Table(Mdb, "Orders$", columns, "(单据头_单据类型, 单据头_备注) values ('T1', '2024-01-02')", "(单据头_单据类型, 单据头_备注) values ('T2', '2024-01-02')");
             run = Pick("OnOpenAndLoadClick", Ui.Jet("Data.mdb"), "Orders", 2);
             Assert.Null(run.Error);
             Assert.Equal("T1,T2", Ui.Scalar(Store, "select group_concat(t) from (select distinct Id, \"FBillTypeID.FNumber\" t from PUR_PurchaseOrder order by Id)"));
+            // A bill whose 单据头_组织 is empty finds no sheet row by its key: it is reported, and the next bill is imported.
+            Ui.NewFolder();
+            Table(Mdb, "Orders$", columns, "(单据头_单据类型, 单据头_组织, 单据头_备注) values ('T1', null, '2024-01-02')", "(单据头_单据类型, 单据头_备注) values ('T2', '2024-01-02')");
+            run = Pick("OnOpenAndLoadClick", Ui.Jet("Data.mdb"), "Orders", 2);
+            Assert.Null(run.Error);
+            Assert.EndsWith("【】不能为空", run.Err);
+            Assert.Equal("T2", Ui.Scalar(Store, "select group_concat(distinct \"FBillTypeID.FNumber\") from PUR_PurchaseOrder"));
         }
 
         [Fact]
