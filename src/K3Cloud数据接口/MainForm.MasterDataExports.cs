@@ -118,8 +118,8 @@ namespace K3Cloud数据接口
             {
                 // 单据查询
                 string FormId = "BD_MATERIALGROUP";
-                // Four fields are requested, but only the first two are written to the grid. Cols
-                // is 3, and column 0 holds the row number.
+                // Four fields are requested, but only FLongNumber and FName are written to the
+                // grid. Cols is 3, and column 0 holds the row number.
                 string FieldKeys = "FParentID,FName,FMGroupID,FLongNumber";
                 string FilterString = "";
                 if (App.IntSettings.IntSettings2.TimeoutSeconds != 1)
@@ -148,7 +148,7 @@ namespace K3Cloud数据接口
                 for (int i = 0; i <= data.Count - 1; i++)
                 {
                     List<object> rowValue = data[i];
-                    resultGrid.Cell(i + 1, 1).Text = Conversions.ToString(rowValue[0]);
+                    resultGrid.Cell(i + 1, 1).Text = Conversions.ToString(rowValue[3]);
                     resultGrid.Cell(i + 1, 2).Text = Conversions.ToString(rowValue[1]);
                 }
 

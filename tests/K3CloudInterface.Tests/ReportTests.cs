@@ -106,6 +106,10 @@ namespace K3CloudInterface.Tests
             Assert.Equal(new[] { "5001", day, "TLD01_SYS", "CG", "TL001" }, bills[1].Skip(1).Take(5));
             var stock = Ui.Run(() => Report("ExportDetailReport", range));
             Assert.Equal(new[] { "101", day, "M-01", "Bolt", "M6", "pcs", "5", "", "Shop 1", "", "2.5", "3", "4" }, stock[1].Skip(1).Take(13));
+            // A material group shows its code (FLongNumber) under 编码, beside its name (bitemgroup).
+            Save("BD_MATERIALGROUP", "{\"FParentID\":\"0\",\"FName\":\"Fasteners\",\"FMGroupID\":\"11\",\"FLongNumber\":\"G-1\",\"FModifyDate\":\"2024-06-14\"}");
+            var groups = Ui.Run(() => Report("ExportBillSummary"));
+            Assert.Equal(new[] { "G-1", "Fasteners" }, groups[1].Skip(1));
         }
 
         [Fact]
