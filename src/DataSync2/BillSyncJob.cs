@@ -1019,6 +1019,15 @@ namespace DataSync2
 		}
 
 		/// <summary>
+		/// A staging cell as a number; an empty cell (DBNull) counts as 0, as Convert.ToDouble counts
+		/// null.
+		/// </summary>
+		private static double CellToDouble(object value)
+		{
+			return value is DBNull ? 0.0 : Convert.ToDouble(value);
+		}
+
+		/// <summary>
 		/// Sends one save request for the bill identified by type, receiving org, date and id, then
 		/// submits and audits it if the save succeeds. Returns true only when the save, submit and
 		/// audit succeed. It returns false when the login fails or any of them is rejected.
@@ -1415,44 +1424,44 @@ namespace DataSync2
 						value10 = "CK001";
 						jobject6.Add("FNumber", value10);
 						jobject3.Add("FSTOCKID", jobject6);
-						double num3 = Convert.ToDouble(oleDbDataReader["FQTY"]);
+						double num3 = CellToDouble(oleDbDataReader["FQTY"]);
 						jobject3.Add("FZBQTY", num3);
 						// The two branches differ only in their last field: a non-zero FQTY sends
 						// FWEIGHT, and a zero FQTY sends FGrossWeight.
-						if (Convert.ToDouble(oleDbDataReader["FQTY"]) != 0.0)
+						if (CellToDouble(oleDbDataReader["FQTY"]) != 0.0)
 						{
-							if (Convert.ToDouble(oleDbDataReader["FQTYSTOCK"]) != 0.0)
+							if (CellToDouble(oleDbDataReader["FQTYSTOCK"]) != 0.0)
 							{
 								JObject jobject7 = new JObject();
 								string value38 = Convert.ToString(oleDbDataReader["FQTYBILLNO"]);
 								jobject7.Add("FNumber", value38);
 								jobject3.Add("FUnitID", jobject7);
-								double num6 = Convert.ToDouble(oleDbDataReader["FAUXQTY"]);
+								double num6 = CellToDouble(oleDbDataReader["FAUXQTY"]);
 								jobject3.Add("FAUXQTY", num6);
-								double num7 = Convert.ToDouble(oleDbDataReader["FAUXPRICEPERUNIT"]);
+								double num7 = CellToDouble(oleDbDataReader["FAUXPRICEPERUNIT"]);
 								jobject3.Add("FAUXPRICEPERUNIT", num7);
 							}
-							double num8 = Convert.ToDouble(oleDbDataReader["FAUXQTYCONVERTNUM"]);
+							double num8 = CellToDouble(oleDbDataReader["FAUXQTYCONVERTNUM"]);
 							jobject3.Add("FAUXQTYCONVERTNUM", num8);
-							double num5 = Convert.ToDouble(oleDbDataReader["FWEIGHT"]);
+							double num5 = CellToDouble(oleDbDataReader["FWEIGHT"]);
 							jobject3.Add("FWEIGHT", num5);
 						}
 						else
 						{
-							if (Convert.ToDouble(oleDbDataReader["FQTYSTOCK"]) != 0.0)
+							if (CellToDouble(oleDbDataReader["FQTYSTOCK"]) != 0.0)
 							{
 								JObject jobject7 = new JObject();
 								string value48 = Convert.ToString(oleDbDataReader["FQTYBILLNO"]);
 								jobject7.Add("FNumber", value48);
 								jobject3.Add("FUnitID", jobject7);
-								double num6 = Convert.ToDouble(oleDbDataReader["FAUXQTY"]);
+								double num6 = CellToDouble(oleDbDataReader["FAUXQTY"]);
 								jobject3.Add("FAUXQTY", num6);
-								double num7 = Convert.ToDouble(oleDbDataReader["FAUXPRICEPERUNIT"]);
+								double num7 = CellToDouble(oleDbDataReader["FAUXPRICEPERUNIT"]);
 								jobject3.Add("FAUXPRICEPERUNIT", num7);
 							}
-							double num9 = Convert.ToDouble(oleDbDataReader["FAUXQTYCONVERTNUM"]);
+							double num9 = CellToDouble(oleDbDataReader["FAUXQTYCONVERTNUM"]);
 							jobject3.Add("FAUXQTYCONVERTNUM", num9);
-							double num10 = Convert.ToDouble(oleDbDataReader["FGrossWeight"]);
+							double num10 = CellToDouble(oleDbDataReader["FGrossWeight"]);
 							jobject3.Add("FGrossWeight", num10);
 						}
 						jarray4.Add(jobject3);

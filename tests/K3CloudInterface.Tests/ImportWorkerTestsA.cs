@@ -150,6 +150,10 @@ namespace K3CloudInterface.Tests
             Click("OnFirstSyncClick");
             Assert.Equal("M1,M2", Ui.Scalar(Store,
                 "select group_concat(m) from (select \"FMATERIALID.FNumber\" m from PUR_RequisitionBill where FBILLNO = 'B2' order by m)"));
+            // A line whose weight and conversion cells are empty counts them as 0, and its bill is posted.
+            Ui.Sql(Path.Combine(Ui.Folder, "Data.mdb"), "update 申请 set FID = 8, FBILLNO = 'B3', FWEIGHT = null, FAUXQTYCONVERTNUM = null where ID = 1;");
+            Click("OnFirstSyncClick");
+            Assert.Equal("0.0|0.0", Ui.Scalar(Store, "select printf('%.1f|%.1f', FWEIGHT, FAUXQTYCONVERTNUM) from PUR_RequisitionBill where FBILLNO = 'B3'"));
         }
 
         [Fact]
