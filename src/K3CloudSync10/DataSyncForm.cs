@@ -480,12 +480,11 @@ namespace K3CloudSync10
             connection.Open();
             string str1 = "SELECT name,sql FROM [sqlite_master] ";
             string str2 = str1 + "where type=" + Convert.ToString(Strings.Chr(39)) + "table" + Convert.ToString(Strings.Chr(39)) + " and name=" + Convert.ToString(Strings.Chr(39)) + SessionState.ClientVersion + Convert.ToString(Strings.Chr(39));
-            // The LIKE conditions are joined with OR and no parentheses. AND binds tighter than
-            // OR, so each OR branch is tested on its own rather than together with the type and
-            // name filter.
-            string str3 = str2 + " and sql like" + Convert.ToString(Strings.Chr(39)) + "%InterID%" + Convert.ToString(Strings.Chr(39));
+            // The LIKE conditions are joined with OR inside parentheses, so each of them is tested
+            // together with the type and name filter.
+            string str3 = str2 + " and (sql like" + Convert.ToString(Strings.Chr(39)) + "%InterID%" + Convert.ToString(Strings.Chr(39));
             string str4 = str3 + " or sql like" + Convert.ToString(Strings.Chr(39)) + "%FNumber%" + Convert.ToString(Strings.Chr(39));
-            string cmdText8 = str4 + " or sql like" + Convert.ToString(Strings.Chr(39)) + "%RedInvoice%" + Convert.ToString(Strings.Chr(39));
+            string cmdText8 = str4 + " or sql like" + Convert.ToString(Strings.Chr(39)) + "%RedInvoice%" + Convert.ToString(Strings.Chr(39)) + ")";
             OleDbCommand oleDbCommand = new OleDbCommand(cmdText8, connection);
             OleDbDataReader dataReader = oleDbCommand.ExecuteReader();
             DataTable dataTable3 = new DataTable();
@@ -554,7 +553,7 @@ namespace K3CloudSync10
 
     /// <summary>
     /// Builds and saves one PUR_Requisition from all local rows that match uuid, orderno and
-    /// orderseq, then submits and audits it. Returns false if login fails or the save fails.
+    /// orderseq, then submits and audits it. Returns false if login, save, submit or audit fails.
     /// Exceptions from parsing or conversion are not caught here.
     /// </summary>
     private bool CreateRequisition(
@@ -792,26 +791,33 @@ namespace K3CloudSync10
             // the log text calls it a row.
             int num10 = jobject22["Result"]["Id"].Value<int>();
             JArray jarray6 = JArray.Parse(jobject22["Result"]["SuccessEntitys"].ToString());
-            // Only the first success entity is submitted and audited. The Submit and Audit
-            // responses are not checked, so a refused audit still returns true.
+            // Only the first success entity is submitted and audited. A refused submit or audit
+            // goes to the failure report below with its own errors and returns false.
             string str16 = jarray6[0]["Id"].ToString();
-            string jsonData1 = api.Submit("PUR_Requisition", "{\"Ids\":\"" + str16 + "\"}");
-            string jsonData2 = api.Audit("PUR_Requisition", "{\"Ids\":\"" + str16 + "\"}");
-            TextBox control = this.MainForm.txtlog;
-            control.Text = control.Text + "第" + num10 + "行生成单号" + str16 + "生成完成" + Convert.ToString(Strings.Chr(13));
-            // The log tab is brought forward only when IsPosted is set. Error paths always switch
-            // to tab 2.
-            if (SessionState.IsPosted)
+            jobject22 = JObject.Parse(api.Submit("PUR_Requisition", "{\"Ids\":\"" + str16 + "\"}"));
+            if (jobject22["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
             {
-              this.MainForm.txtlog.Focus();
-              this.MainForm.txtlog.Select(this.MainForm.txtlog.TextLength, 0);
-              this.MainForm.txtlog.ScrollToCaret();
-              this.MainForm.MainTabControl.SelectedIndex = 1;
+              jobject22 = JObject.Parse(api.Audit("PUR_Requisition", "{\"Ids\":\"" + str16 + "\"}"));
             }
-            return true;
+            if (jobject22["Result"]["ResponseStatus"]["IsSuccess"].Value<bool>())
+            {
+              TextBox control = this.MainForm.txtlog;
+              control.Text = control.Text + "第" + num10 + "行生成单号" + str16 + "生成完成" + Convert.ToString(Strings.Chr(13));
+              // The log tab is brought forward only when IsPosted is set. Error paths always switch
+              // to tab 2.
+              if (SessionState.IsPosted)
+              {
+                this.MainForm.txtlog.Focus();
+                this.MainForm.txtlog.Select(this.MainForm.txtlog.TextLength, 0);
+                this.MainForm.txtlog.ScrollToCaret();
+                this.MainForm.MainTabControl.SelectedIndex = 1;
+              }
+              return true;
+            }
           }
-          // Only the first error is reported, and its FieldName is shown in the "row" position of
-          // the message. If the Errors array is empty, the [0] index throws.
+          // A refused save, submit or audit ends here. Only the first error is reported, and its
+          // FieldName is shown in the "row" position of the message. If the Errors array is
+          // empty, the [0] index throws.
           JArray jarray8 = JArray.Parse(jobject22["Result"]["ResponseStatus"]["Errors"].ToString());
           string str31 = jarray8[0]["FieldName"].ToString();
           this.MainForm.Txterr.Text = this.MainForm.Txterr.Text + "第" + str31 + "行生成需求单失败！请对源数据重新检查！" + Convert.ToString(Strings.Chr(13));
@@ -826,8 +832,8 @@ namespace K3CloudSync10
     }
 
     /// <summary>
-    /// Looks up FBaseQty on PUR_ReqRelation for the given pair and stores the result in both
-    /// DiscountRate and TaxRate.
+    /// Looks up FBaseQty on the PUR_ReqRelation row with the given FID and FEntryID, as
+    /// FindReqRelation returns them, and stores the result in both DiscountRate and TaxRate.
     /// </summary>
     private void LoadReqRelationRates(long headId, long entryId)
     {
@@ -837,8 +843,8 @@ namespace K3CloudSync10
       {
         string str5 = "PUR_ReqRelation";
         string str6 = "FBaseQty";
-        string str1 = "FMaterialId.FMasterId=";
-        string str2 = " and FId=";
+        string str1 = "FId=";
+        string str2 = " and FEntryID=";
         // Both numbers are appended as plain integers, with no quoting, into the filter text.
         string str3 = str1 + headId + str2 + entryId;
         string str4 = "";
