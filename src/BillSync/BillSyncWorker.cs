@@ -606,10 +606,10 @@ namespace BillSync
                             var appBase = new Microsoft.VisualBasic.ApplicationServices.WindowsFormsApplicationBase();
                             appBase.DoEvents();
                             // Arguments go in this order: ID, jdSalesNo, materialNo, createOrgId,
-                            // submitter. UploadBill uses them in its own places, so keep this
-                            // order in step with its parameter list. A failed row is reported and
-                            // the loop carries on with the next row.
-                            if (!UploadBill(Convert.ToString(reader["ID"]), Convert.ToString(reader["jdSalesNo"]), Convert.ToString(reader["materialNo"]), Convert.ToString(reader["createOrgId"]), Convert.ToString(reader["submitter"])))
+                            // submitter, customerNo. UploadBill uses them in its own places, so keep
+                            // this order in step with its parameter list. A failed row is reported
+                            // and the loop carries on with the next row.
+                            if (!UploadBill(Convert.ToString(reader["ID"]), Convert.ToString(reader["jdSalesNo"]), Convert.ToString(reader["materialNo"]), Convert.ToString(reader["createOrgId"]), Convert.ToString(reader["submitter"]), Convert.ToString(reader["customerNo"])))
                             {
                                 OwnerForm.Txterr.Text = OwnerForm.Txterr.Text + ("ID：" + Convert.ToString(reader["ID"]) + "验证失败，请更正后再行上传!" + "\r\n");
                                 OwnerForm.Txterr.Refresh();
@@ -644,7 +644,7 @@ namespace BillSync
         /// success it submits and audits the notice. It returns true only when the save, submit and
         /// audit succeed. A failed login, save, submit or audit returns false.
         /// </summary>
-        private bool UploadBill(string rowId, string salesNo, string materialNo, string orgId, string submitter)
+        private bool UploadBill(string rowId, string salesNo, string materialNo, string orgId, string submitter, string customerNo)
         {
             var logBox = OwnerForm.txtlog;
             logBox.Text = logBox.Text + Convert.ToString(DateTime.Now) + "开始执行【" + materialNo + "】\r\n";
@@ -730,9 +730,9 @@ namespace BillSync
                     model.Add("FSaleOrgId", saleOrg);
                     model.Add("FStockOrgId", saleOrg);
                     JObject customerRef = new JObject();
-                    // The first argument, the row ID, is used as the customer number. The same
-                    // JObject fills all four customer roles and FORDERENTRY.
-                    string value = rowId;
+                    // The row's customerNo is the customer number. The same JObject fills all four
+                    // customer roles and FORDERENTRY.
+                    string value = customerNo;
                     customerRef.Add("FNUMBER", value);
                     model.Add("FCustomerID", customerRef);
                     model.Add("FPayCustomerID", customerRef);
