@@ -10,7 +10,7 @@ namespace ErpDataSync2
 {
     /// <summary>
     /// Runs the staging sync on the UI thread. It reads pending rows, saves a bill for each through
-    /// the web API, then runs the stored procedure for that row.
+    /// the web API, then runs the stored procedure for each row whose bill was saved.
     /// </summary>
     sealed class StockSyncJob
     {
@@ -80,11 +80,13 @@ namespace ErpDataSync2
                     OwnerForm.txtlog.Text = "" + OwnerForm.txtlog.Text + Convert.ToString(DateTime.Now) + @" " + Convert.ToString(sqlda["POID"]) + ";开始读取" + @"
 ";
                     OwnerForm.Txterr.Refresh();
-                    SaveBill(Convert.ToString(sqlda["POID"]));
-                    // The procedure runs for every row, whether or not SaveBill succeeded. Its
-                    // return value is not checked.
-                    string sidss = "exec  [dbo].[ServerZXPur_OrderSource]   " + QuoteSqlString(Convert.ToString(sqlda["POID"])) + "," + "'" + "N" + "'";
-                    var ss1 = K3Cloud.Integration.ErpGateway.ExecuteSql(strcON, sidss);
+                    // The procedure runs only for a row whose bill SaveBill saved; a row whose save
+                    // failed stays as it is. The procedure's return value is not checked.
+                    if (SaveBill(Convert.ToString(sqlda["POID"])) != "")
+                    {
+                        string sidss = "exec  [dbo].[ServerZXPur_OrderSource]   " + QuoteSqlString(Convert.ToString(sqlda["POID"])) + "," + "'" + "N" + "'";
+                        var ss1 = K3Cloud.Integration.ErpGateway.ExecuteSql(strcON, sidss);
+                    }
                     // DateDiff with "n" counts minute boundaries crossed. The value is divided by
                     // 60 for display, so 90 becomes "1.50".
                     d2 = Microsoft.VisualBasic.DateAndTime.DateDiff("n", d1, DateTime.Now, Microsoft.VisualBasic.FirstDayOfWeek.Sunday, Microsoft.VisualBasic.FirstWeekOfYear.Jan1);
