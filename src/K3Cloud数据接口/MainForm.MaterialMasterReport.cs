@@ -59,6 +59,11 @@ namespace K3Cloud数据接口
 			+ "LEFT OUTER JOIN BD_UNIT BD_UNIT2 ON (BD_UNIT2.FUNITID=BD_MATERIALPURCHASE.FPURCHASEUNITID) "
 
 			+ "WHERE left(BD_MATERIAL.FNUMBER,2) in ('JI','C6')  AND BD_MATERIAL.FDOCUMENTSTATUS = 'C' AND BD_MATERIAL.FFORBIDSTATUS = 'A' "
+			+ " AND BD_MATERIAL.FNUMBER LIKE '%' + @Filter + '%'"
+			+ " AND BD_MATERIAL.FMODIFYDATE < @EndDate"
+			+ " AND BD_MATERIAL.FMODIFYDATE >= @StartDate"
+			+ " AND ORG_ORGANIZATIONS.FNAME LIKE '%' + @Customer + '%'"
+			+ " AND BD_MATERIAL.FNAME LIKE '%' + @ItemName + '%' "
 
 			+ "UNION "
 
@@ -106,15 +111,14 @@ namespace K3Cloud数据接口
 				sqlCon.Open();
 
 				SqlCommand cmd = new SqlCommand(sql, sqlCon);
-				// These parameters feed only the second SELECT of the UNION; the first SELECT uses
-				// just its own fixed WHERE. With an empty box, LIKE '%' + '' + '%' matches any
-				// non-NULL value. A NULL column never matches LIKE, though, so rows with no
-				// organization name are dropped by the customer filter.
+				// These parameters feed both SELECTs of the UNION. With an empty box, LIKE '%' +
+				// '' + '%' matches any non-NULL value. A NULL column never matches LIKE, though, so
+				// rows with no organization name are dropped by the customer filter.
 				cmd.Parameters.AddWithValue("@Filter", FilterTextBox.Text);
 				// The range runs from the start of the start date up to, but not including, the
 				// day after the end date, so the pickers' time of day does not matter.
-				cmd.Parameters.AddWithValue("@EndDate", PeriodStartDatePicker.Value.Date.AddDays(1));
-				cmd.Parameters.AddWithValue("@StartDate", PeriodEndDatePicker.Value.Date);
+				cmd.Parameters.AddWithValue("@EndDate", PeriodEndDatePicker.Value.Date.AddDays(1));
+				cmd.Parameters.AddWithValue("@StartDate", PeriodStartDatePicker.Value.Date);
 				cmd.Parameters.AddWithValue("@Customer", CustomerTextBox.Text);
 				cmd.Parameters.AddWithValue("@ItemName", ItemNameTextBox.Text);
 
