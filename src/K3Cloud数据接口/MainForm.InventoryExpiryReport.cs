@@ -27,10 +27,11 @@ namespace K3Cloud数据接口
             {
                 string FBillNo = "STK_Inventory";
                 string FFormId = String.Empty;
-                // Single quotes in the company id are doubled so it cannot end the quoted literal
-                // early. The dates use the current culture's short date format, so the filter text
-                // changes with the machine's regional settings.
-                string FFieldKeys = (SessionState.CompanyId ?? String.Empty).Replace("'", "''") + "' And FMaterialId.FNumber>='" + StartDatePicker.Value.Date.ToShortDateString() + "' And FMaterialId.FNumber<='" + EndDatePicker.Value.Date.ToShortDateString() + " '";
+                // The stock organisation and the date range, as the inventory report filters the
+                // same form. Single quotes in the company id are doubled so it cannot end the
+                // quoted literal early. The dates use the current culture's short date format, so
+                // the filter text changes with the machine's regional settings.
+                string FFieldKeys = "FStockOrgId.FNumber='" + (SessionState.CompanyId ?? String.Empty).Replace("'", "''") + "' And FDate>='" + StartDatePicker.Value.Date.ToShortDateString() + "' And FDate<='" + EndDatePicker.Value.Date.ToShortDateString() + " '";
                 string FFilterString = "FMaterialId.FNumber DESC";
                 int FTopRowCount = 0;
                 int FLimit = 0;
