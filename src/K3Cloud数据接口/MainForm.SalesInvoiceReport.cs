@@ -116,9 +116,10 @@ namespace K3Cloud数据接口
 				resultGrid.Cell(0, 5).Text = "单据状态";
 				resultGrid.Cell(0, 6).Text = "开票日期";
 				// Formatting is applied by grid column index, so a column added or moved above
-				// must shift these indexes too.
+				// must shift these indexes too. Only 价税合计 (column 27) is shown as a number; the
+				// date, address, organisation, code and contract columns keep their text.
 				Column column = resultGrid.Column(6);
-				column.Mask = MaskEnum.Numeric;
+				column.Mask = MaskEnum.General;
 				column.DecimalLength = 6;
 				column.Alignment = AlignmentEnum.RightCenter;
 				resultGrid.Cell(0, 7).Text = "账期";
@@ -126,22 +127,22 @@ namespace K3Cloud数据接口
 				resultGrid.Cell(0, 9).Text = "付款条件";
 				resultGrid.Cell(0, 10).Text = "收货地址";
 				Column column2 = resultGrid.Column(10);
-				column2.Mask = MaskEnum.Numeric;
+				column2.Mask = MaskEnum.General;
 				column2.DecimalLength = 2;
 				column2.Alignment = AlignmentEnum.RightCenter;
 				resultGrid.Cell(0, 11).Text = "销售组织";
 				Column column3 = resultGrid.Column(11);
-				column3.Mask = MaskEnum.Numeric;
+				column3.Mask = MaskEnum.General;
 				column3.DecimalLength = 0;
 				column3.Alignment = AlignmentEnum.RightCenter;
 				resultGrid.Cell(0, 12).Text = "结算组织";
 				Column column4 = resultGrid.Column(12);
-				column4.Mask = MaskEnum.Numeric;
+				column4.Mask = MaskEnum.General;
 				column4.DecimalLength = 6;
 				column4.Alignment = AlignmentEnum.RightCenter;
 				resultGrid.Cell(0, 13).Text = "客户的编码";
 				Column column5 = resultGrid.Column(13);
-				column5.Mask = MaskEnum.Numeric;
+				column5.Mask = MaskEnum.General;
 				column5.DecimalLength = 2;
 				column5.Alignment = AlignmentEnum.RightCenter;
 				resultGrid.Cell(0, 14).Text = "客户";
@@ -153,7 +154,7 @@ namespace K3Cloud数据接口
 				resultGrid.Cell(0, 20).Text = "价税合计是否含税";
 				resultGrid.Cell(0, 21).Text = "物料编码";
 				Column column6 = resultGrid.Column(21);
-				column6.Mask = MaskEnum.Numeric;
+				column6.Mask = MaskEnum.General;
 				column6.DecimalLength = 0;
 				column6.Alignment = AlignmentEnum.RightCenter;
 				resultGrid.Cell(0, 22).Text = "计价单位";
@@ -170,7 +171,7 @@ namespace K3Cloud数据接口
 				resultGrid.Cell(0, 29).Text = "商机";
 				resultGrid.Cell(0, 30).Text = "合同编号";
 				Column column8 = resultGrid.Column(30);
-				column8.Mask = MaskEnum.Numeric;
+				column8.Mask = MaskEnum.General;
 				column8.DecimalLength = 0;
 				column8.Alignment = AlignmentEnum.RightCenter;
 				resultGrid.DisplayRowNumber = true;
