@@ -337,7 +337,7 @@ namespace K3CloudSync7
         /// <summary>
         /// Loads the sheet rows that match one bill, logs in, and saves the bill to the purchase
         /// order form. Returns true only when Save, Submit and Audit report success; a failed login,
-        /// save, submit or audit returns false.
+        /// a bill with no matching sheet row, or a failed save, submit or audit returns false.
         /// </summary>
         private bool ImportBill(string billType, string billDate, string orgNumber)
         {
